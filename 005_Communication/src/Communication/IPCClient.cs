@@ -1,0 +1,12 @@
+namespace Communication
+{
+    /// <summary>
+    /// Contains only an empty StartServer method.
+    /// </summary>
+    class IPCClient
+    {
+        public void StartServer()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Monitoring
+{
+    class Constants
+    {
+        public const int BUFFER_SIZE = 16384;
+    }
+}

@@ -1,0 +1,72 @@
+using Monitoring.Databases.Common;
+using Monitoring.GlobalVariables;
+using Monitoring.WinForms.Dialogs;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+
+namespace Monitoring.WinForms.FoundEventsControls
+{
+    public class ExportToPdf
+    {
+        public ExportToPdf() { }
+
+        public class MdbDataViewToPdf
+        {
+            private MdbDataView view1 = null;
+            private string Path = string.Empty;
+            public MdbDataViewToPdf(MdbDataView e)
+            {
+                view1 = e;
+            }
+
+            /// <summary>
+            /// Builds a one-page report with only a frame, footer line and footer text, saves it to
+            /// the given path, then opens it; an existing file at that path is overwritten.
+            /// </summary>
+            public void GeneratePdf_Events(string Path)
+            {
+                this.Path = Path;
+                PdfDocument document = new PdfDocument();
+                // Unicode encoding lets the Czech diacritics in the title and footer render in the
+                // PDF.
+                XPdfFontOptions options = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
+                document.Info.Title = "Monitoring insolvenčního rejstříku";
+                PdfPage page = document.AddPage();
+                XGraphics gfx = XGraphics.FromPdfPage(page);
+                XFont font = new XFont("Calibri", 11, XFontStyle.Regular, options);
+
+                // Measures the managed heap before and after the query and shows the difference in
+                // kilobytes, so a message box appears on every export.
+                long memory1 = GC.GetTotalMemory(false);
+                var DataTable = Databases.MdbClient.Execute("SELECT * FROM Temp", view1.TempDB.Database.Path, view1.TempDB.Database.Password);
+                long memory2 = GC.GetTotalMemory(false);
+                MessageBox.Show(((memory2 - memory1)/1000).ToString() + "kB");
+
+                // The footer rule sits 42 points above the bottom edge, just above the footer text
+                // box that starts 40 points up.
+                gfx.DrawLine(new XPen(XColor.FromKnownColor(KnownColor.DimGray)), new XPoint(20, page.Height - 42), new XPoint(page.Width - 20, page.Height - 42));
+                gfx.DrawRectangle(new XPen(XColor.FromKnownColor(KnownColor.Black)), new XSolidBrush(XColor.FromArgb(255, 255, 255, 255)), new XRect(20, 20, page.Width - 40, 200));
+                gfx.DrawString("Tento dokument byl vygenerován softwarovou aplikací Monitoring insolvenčního rejstříku.", font, XBrushes.Black, new XRect(20, page.Height - 40, page.Width - 40, 20), XStringFormats.BottomCenter);
+                document.Save(this.Path);
+
+                this.OpenPdf();
+            }
+
+            public void OpenPdf()
+            {
+                // Opens only after a path was set by a generation run and the file exists, so
+                // calling this first does nothing.
+                if (Path != string.Empty && File.Exists(Path))
+                {
+                    // Hands the file to the shell, which opens it with whatever program is
+                    // associated with PDF files.
+                    System.Diagnostics.Process.Start(Path);
+                }
+            }
+        }
+    }
+}
