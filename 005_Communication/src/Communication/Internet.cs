@@ -1,4 +1,4 @@
-using CommunicationDebugger;
+using static Communication.CommunicationDebugger;
 using System;
 using System.Net;
 using System.IO;
@@ -591,7 +591,7 @@ namespace Communication
                         // debugger never shows it.
                         if (item != null)
                             item.PROXY += string.Format("Proxy-credentials:\nUserName: {0}\nPassWord: {1}\nDomain: {2}",
-                                _ProxySettings.UserName, CompleteString.Complete("", "*", _ProxySettings.PassWord.Length, Common.CompleteString.CompleteStringMargin.RightFill), _ProxySettings.Domain);
+                                _ProxySettings.UserName, CompleteString.Complete("", "*", _ProxySettings.PassWord.Length, Common.CompleteString.CompleteStringMargin.OnRight), _ProxySettings.Domain);
                     }
                     else
                     {
