@@ -10,6 +10,7 @@ using System.Xml;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Security.Cryptography;
+using System.Configuration;
 
 namespace ADISREGParser
 {
@@ -42,6 +43,11 @@ namespace ADISREGParser
         public string AdisURL { get; set; }
 
         public string AssemblyPath { get; set; }
+
+        // Roots of the register's HTML form and of its SOAP service (app.config keys AdisRegURL, AdisRwsURL),
+        // read once, before the first request.
+        static readonly string AdisRegRoot = ConfigurationManager.AppSettings["AdisRegURL"] ?? "http://adisreg.mfcr.cz";
+        static readonly string AdisRwsRoot = ConfigurationManager.AppSettings["AdisRwsURL"] ?? "https://adisrws.mfcr.cz";
 
         private ArrayList DIC
         {
@@ -182,7 +188,7 @@ namespace ADISREGParser
                             throw new Exception("Nelze kontaktovat server adisrws.mfcr.cz. Prosím zkontrolujte dostupnost. (Chyba Bad gateway.)");
                         }
 
-                        string URL = "https://adisrws.mfcr.cz/dpr/axis2/services/rozhraniCRPDPH.rozhraniCRPDPHSOAP";
+                        string URL = AdisRwsRoot + "/dpr/axis2/services/rozhraniCRPDPH.rozhraniCRPDPHSOAP";
 
                         object[] ret = Communication.Downloader.ConnectAndDownloadSoap(URL, soapEnvelopeXml);
                         string source = (string)ret[0];
@@ -243,7 +249,7 @@ namespace ADISREGParser
         public string[] CreateURL()
         {
             string[] outputValues = new string[4];
-            outputValues[0] = "http://adisreg.mfcr.cz";
+            outputValues[0] = AdisRegRoot;
             if (DIC.Count > 0)
             {
                 string ActionRequest;
@@ -302,7 +308,7 @@ namespace ADISREGParser
             string[] outputValues = new string[2];
             string viewStateValue = "";
 
-            object[] ret = ((Communication.Downloader.ConnectAndDownloadURL(string.Format("http://adisreg.mfcr.cz/adistc/DphReg?ZPRAC=FDPHI1"), "")) as object[]);
+            object[] ret = ((Communication.Downloader.ConnectAndDownloadURL(AdisRegRoot + "/adistc/DphReg?ZPRAC=FDPHI1", "")) as object[]);
 
             string inputValues = (string)ret[0];
             MatchCollection mc = Regex.Matches(inputValues, "<(input|form)(.*?)>", RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace | RegexOptions.IgnoreCase);
@@ -340,7 +346,7 @@ namespace ADISREGParser
             string[] outputValues = new string[2];
             string viewStateValue = "";
 
-            object[] ret = (( Communication.Downloader.ConnectAndDownloadURL("http://adisreg.mfcr.cz" + ActionRequest, string.Format("form:dt:0:inputDic=&form:dt:1:inputDic=&autoScroll=&form:nespolehlivost=0&form:pocet_radek={0}&form:_idJsp58=Zobraz&form_SUBMIT=1&form:_idcl=&form:_link_hidden_=&javax.faces.ViewState={1}", DIC.Count, ViewStateRequest))) as object[]);
+            object[] ret = (( Communication.Downloader.ConnectAndDownloadURL(AdisRegRoot + ActionRequest, string.Format("form:dt:0:inputDic=&form:dt:1:inputDic=&autoScroll=&form:nespolehlivost=0&form:pocet_radek={0}&form:_idJsp58=Zobraz&form_SUBMIT=1&form:_idcl=&form:_link_hidden_=&javax.faces.ViewState={1}", DIC.Count, ViewStateRequest))) as object[]);
             string inputValues = (string)ret[0];
 
             viewStateValue = "";

@@ -417,8 +417,8 @@ namespace ADISREGParser
 
                 // When the input number differs from the one on the page, the input is stored as
                 // DIC_ORIGINAL and the page value as DIC_SKUPINOVE. Prefix case variants and any
-                // part up to "-" are removed before comparing.
-                if (!DIC[actualSubject - 1].ToString().Equals(dicNalezeno.Replace("CZ", "").Replace("Cz", "").Replace("cZ", "").Replace("cz", "").Substring(dashIndex >= 0 ? dashIndex + 1 : 0)))
+                // part up to "-" are removed before comparing. A re-parsed saved page has no input.
+                if (DIC != null && !DIC[actualSubject - 1].ToString().Equals(dicNalezeno.Replace("CZ", "").Replace("Cz", "").Replace("cZ", "").Replace("cz", "").Substring(dashIndex >= 0 ? dashIndex + 1 : 0)))
                 {
                   companyRow["DIC_ORIGINAL"] = "CZ" + DIC[actualSubject - 1];
                   companyRow["DIC_SKUPINOVE"] = dicNalezeno;
