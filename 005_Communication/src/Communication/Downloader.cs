@@ -86,10 +86,8 @@ namespace Communication
                 httpRequest.Method = "POST";
                 httpRequest.ContentType = "application/x-www-form-urlencoded";
                 httpRequest.ContentLength = postData.Length;
-                // Writing the body sends the request, so headers set after this, such as Referer,
-                // can throw because the request has already started.
-                httpRequest.GetRequestStream().Write(postData, 0, postData.Length);
                 httpRequest.Referer = siteURL;
+                httpRequest.GetRequestStream().Write(postData, 0, postData.Length);
             }
             debugItem.Loading = true;
             // Only the timeout reaches the text; the first two arguments are unused and the method

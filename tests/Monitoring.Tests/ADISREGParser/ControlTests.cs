@@ -22,7 +22,7 @@ namespace Monitoring.Tests.ADISREGParser
             return company.Select("DIC = '" + dic + "'").Single();
         }
 
-        [Fact(Skip = "Communication.Downloader sets Referer after writing the POST body: InvalidOperationException")]
+        [Fact]
         public void HtmlRegisterFillsCompanyRegistrationAndAccountTables()
         {
             register.Run(HtmlRegisterFillsCompanyRegistrationAndAccountTablesIn);
@@ -80,7 +80,7 @@ namespace Monitoring.Tests.ADISREGParser
             Assert.Equal(256, Convert.FromBase64String(md5Enc).Length);
         }
 
-        [Fact(Skip = "Communication.Downloader sets Referer after writing the POST body: InvalidOperationException")]
+        [Fact]
         public void SavedDownloadsAreParsedAgain()
         {
             register.Run(SavedDownloadsAreParsedAgainIn);
