@@ -132,7 +132,7 @@ namespace CommonDataTable
                 int ascORdesc = (SortBy.Length > 1 && SortBy[1].Equals("DESC", StringComparison.InvariantCultureIgnoreCase) ? 2 : 1); //1 for ASC, 2 for DESC
                 Type type = this.Columns[ColuDPHndex].DataType;
 
-                Boolean swapped = false;
+                Boolean swapped = true;
                 while (swapped)
                 {
                     swapped = false;
