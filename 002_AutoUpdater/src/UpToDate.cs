@@ -25,10 +25,10 @@ namespace AutoUpdater {
         public UpToDate(string Path) {
             // Running Monitoring processes are killed so their files are not locked while they are
             // overwritten.
-            foreach(Process Proc in Process.GetProcesses()) {
-                if (Proc.ProcessName.Equals("Monitoring", StringComparison.InvariantCultureIgnoreCase)) {
-                    Proc.Kill();
-                }
+            // GetProcessesByName, unlike reading ProcessName of every process under Mono, does not
+            // throw when another process ends during the scan.
+            foreach(Process Proc in Process.GetProcessesByName("Monitoring")) {
+                Proc.Kill();
             }
             int Hodnota = 6;
             int Pokus = 0;
@@ -123,7 +123,7 @@ namespace AutoUpdater {
 
                                     int Size = 2048;
                                     byte[] Data = new byte[2048];
-                                    PrectenaDelkaSouboruBajt += Data.Length;
+                                    PrectenaDelkaSouboruBajt += ZE.Size;
                                     while (true) {
                                         // Read returns 0 at the end of the current entry, not at
                                         // the end of the archive.
@@ -136,7 +136,7 @@ namespace AutoUpdater {
                                     }
                                     SW.Close();
                                 }
-                                Percent = Convert.ToInt32((PrectenaDelkaSouboruBajt * 100 * 1000) / CelkovaDelkaSouboruBajt);
+                                Percent = Convert.ToInt32((PrectenaDelkaSouboruBajt * 100) / CelkovaDelkaSouboruBajt);
                             }
                         }
                     }
