@@ -57,6 +57,7 @@ public class Proxy
     {
         Automatic,
         Disabled,
-        Enabled
+        Enabled,
+        NoProxy = Disabled
     }    
 }

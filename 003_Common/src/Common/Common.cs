@@ -131,9 +131,9 @@ namespace Common {
         /// <summary>
         /// marže na dané straně
         /// </summary>
-        public enum CompleteStringMargin { OnLeft, OnRight };
+        public enum CompleteStringMargin { OnLeft, OnRight, Left = OnLeft };
 
-        public static string Complete(string OriginalString, string CompleteWith, int FinalLength, CompleteStringMargin Margin) {
+        public static string Complete(string OriginalString, string CompleteWith, int FinalLength, CompleteStringMargin Margin = CompleteStringMargin.OnLeft) {
             // Any other margin value returns the input unchanged.
             if (Margin == CompleteStringMargin.OnLeft || Margin == CompleteStringMargin.OnRight) {
                 // The empty-filler test keeps the loop from running forever. The whole filler is

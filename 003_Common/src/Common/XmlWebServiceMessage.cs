@@ -196,7 +196,8 @@ namespace Common
             _400_BadRequest = 400,
             _401_Unauthorized = 401,
             _403_Forbidden = 403,
-            _500_ServerError = 500
+            _500_ServerError = 500,
+            OK = _200_OK
         }
 
         public enum StateEnum
@@ -204,7 +205,9 @@ namespace Common
             NotSet,
             Success,
             Warning,
-            Fail
+            Fail,
+            Ok = Success, OK = Success, Sucess = Success, CorrectMessage = Success,
+            Error = Fail, MessageError = Fail, MessageWarning = Warning, WarningThroughXmlTransmitter = Warning
         }
 
         private DataTable MessageTypeTable = null;
@@ -325,15 +328,15 @@ namespace Common
                         // unknown value leaves State unchanged.
                         if (xDoc.DocumentElement.ChildNodes[0].Name.Equals("state", StringComparison.InvariantCultureIgnoreCase) == true)
                         {
-                            if (xDoc.DocumentElement.ChildNodes[0].InnerText.Equals(StateEnum.Success.ToString(), StringComparison.InvariantCultureIgnoreCase) == true)
+                            if (xDoc.DocumentElement.ChildNodes[0].InnerText.Equals(nameof(StateEnum.Success), StringComparison.InvariantCultureIgnoreCase) == true)
                             {
                                 State = StateEnum.Success;
                             }
-                            else if (xDoc.DocumentElement.ChildNodes[0].InnerText.Equals(StateEnum.Warning.ToString(), StringComparison.InvariantCultureIgnoreCase) == true)
+                            else if (xDoc.DocumentElement.ChildNodes[0].InnerText.Equals(nameof(StateEnum.Warning), StringComparison.InvariantCultureIgnoreCase) == true)
                             {
                                 State = StateEnum.Warning;
                             }
-                            else if (xDoc.DocumentElement.ChildNodes[0].InnerText.Equals(StateEnum.Fail.ToString(), StringComparison.InvariantCultureIgnoreCase) == true)
+                            else if (xDoc.DocumentElement.ChildNodes[0].InnerText.Equals(nameof(StateEnum.Fail), StringComparison.InvariantCultureIgnoreCase) == true)
                             {
                                 State = StateEnum.Fail;
                             }

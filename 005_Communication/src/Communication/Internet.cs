@@ -104,13 +104,15 @@ namespace Communication
             showProxyVerError = true;
         }
 
+        public static string CheckConnectionPage = System.Configuration.ConfigurationManager.AppSettings["CheckConnectionPage"] ?? "http://www.monitoring-service.example/monitoringapp/";
+
         /// <summary>
         /// Checks the monitoring server. Every request method calls this first unless
         /// EnableCheckConnection is false, so each such request costs an extra GET.
         /// </summary>
         public static ServerResponse CheckConnection(Proxy proxy = null)
         {
-            return CheckServerConnection("http://www.monitoring-service.example/monitoringapp/", proxy);
+            return CheckServerConnection(CheckConnectionPage, proxy);
         }
 
         /// <summary>
@@ -126,7 +128,7 @@ namespace Communication
 
             // Known pages get a fixed caption in the debugger. Any other page is parsed as a Uri,
             // and a malformed page throws here, before the try block.
-            if (page.Equals("http://www.monitoring-service.example/monitoringapp/", StringComparison.InvariantCultureIgnoreCase))
+            if (page.Equals(CheckConnectionPage, StringComparison.InvariantCultureIgnoreCase))
             {
                 item.URL = "Kontrola spojení na iDomino server.";
             }
