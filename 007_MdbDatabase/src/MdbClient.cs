@@ -51,7 +51,7 @@ using CommonDataTable;
         {
             DatabaseResult DataTableResult = new DatabaseResult();
 
-            System.Data.OleDb.OleDbCommand commandDB = null;
+            OleDbCommand commandDB = null;
             try
             {
                 commandDB = prepareCommand(query, DataBasePath, DataBasePassword);
@@ -100,7 +100,7 @@ using CommonDataTable;
         {
             DatabaseResult DataTableResult = new DatabaseResult();
 
-            System.Data.OleDb.OleDbCommand commandDB = null;
+            OleDbCommand commandDB = null;
             try
             {
                 commandDB = prepareCommand(query, DataBasePath, DataBasePassword);
@@ -157,7 +157,7 @@ using CommonDataTable;
         {
             DatabaseResult DataTableResult = new DatabaseResult();
 
-            System.Data.OleDb.OleDbCommand commandDB = null;
+            OleDbCommand commandDB = null;
             try
             {
                 commandDB = prepareCommand(query, DataBasePath, DataBasePassword);
@@ -197,7 +197,7 @@ using CommonDataTable;
         {
             DatabaseResult DataTableResult = new DatabaseResult();
 
-            System.Data.OleDb.OleDbCommand commandDB = null;
+            OleDbCommand commandDB = null;
             try
             {
                 commandDB = prepareCommand(query, DataBasePath, DataBasePassword);
@@ -219,11 +219,11 @@ using CommonDataTable;
         /// Runs on the caller's connection and transaction; committing, rolling back and closing
         /// remain the caller's job.
         /// </summary>
-        public static DatabaseResult transactionNonQuery(string query, System.Data.OleDb.OleDbConnection connection, System.Data.OleDb.OleDbTransaction transaction)
+        public static DatabaseResult transactionNonQuery(string query, OleDbConnection connection, OleDbTransaction transaction)
         {
             DatabaseResult DataTableResult = new DatabaseResult();
 
-            System.Data.OleDb.OleDbCommand commandDB = null;
+            OleDbCommand commandDB = null;
             try
             {
                 commandDB = new OleDbCommand();

@@ -299,7 +299,7 @@ namespace MdbObjectType
                                     // column is stored as varchar(50), so any Memo text longer
                                     // than that is at risk, and the in-memory type is set to
                                     // match.
-                                    System.Data.OleDb.OleDbCommand q = new System.Data.OleDb.OleDbCommand("ALTER TABLE UctyDPH ALTER COLUMN UCET varchar(50);", Connection);
+                                    OleDbCommand q = new OleDbCommand("ALTER TABLE UctyDPH ALTER COLUMN UCET varchar(50);", Connection);
                                     q.ExecuteNonQuery();
                                     definition.Type = MdbDatabase.DataType.Type.Varchar;
                                 }
@@ -309,7 +309,7 @@ namespace MdbObjectType
                                     && definition.Type == MdbDatabase.DataType.Type.Memo
                                 )
                                 {
-                                    System.Data.OleDb.OleDbCommand q = new System.Data.OleDb.OleDbCommand("ALTER TABLE SubjektyDPH ALTER COLUMN NAZEV varchar(50);", Connection);
+                                    OleDbCommand q = new OleDbCommand("ALTER TABLE SubjektyDPH ALTER COLUMN NAZEV varchar(50);", Connection);
                                     q.ExecuteNonQuery();
                                     definition.Type = MdbDatabase.DataType.Type.Varchar;
                                 }
