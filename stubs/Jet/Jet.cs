@@ -87,6 +87,8 @@ namespace JetStandIn
             }
             var c = new SqliteConnection("Data Source=" + p + ";Version=3");
             c.Open();
+            // Jet writes each statement without waiting for the disk; so does this, or bulk inserts crawl.
+            Exec(c, "PRAGMA synchronous = OFF");
             lock (openFiles) openFiles[Key(path)] = (openFiles.TryGetValue(Key(path), out int n) ? n : 0) + 1;
             return c;
         }
@@ -212,14 +214,19 @@ namespace JetStandIn
             }).ToList();
         }
 
-        /// <summary>Jet numbers an autoincrement column itself when an insert leaves it empty.</summary>
+        /// <summary>
+        /// Jet numbers an autoincrement column itself when an insert leaves it empty; a hidden index
+        /// keeps finding the highest number quick.
+        /// </summary>
         internal static void SetAutoIncrement(SqliteConnection c, string table, string column, bool on)
         {
-            string trigger = Quote("MSysAutoIncrement$" + table + "$" + column);
-            Exec(c, "DROP TRIGGER IF EXISTS " + trigger);
-            if (on)
-                Exec(c, "CREATE TRIGGER " + trigger + " AFTER INSERT ON " + Quote(table) + " WHEN NEW." + Quote(column) + " IS NULL BEGIN UPDATE " + Quote(table) + " SET " + Quote(column) +
-                    " = (SELECT IFNULL(MAX(" + Quote(column) + "), 0) + 1 FROM " + Quote(table) + ") WHERE _rowid_ = NEW._rowid_; END");
+            string name = Quote("MSysAutoIncrement$" + table + "$" + column);
+            Exec(c, "DROP TRIGGER IF EXISTS " + name);
+            Exec(c, "DROP INDEX IF EXISTS " + name);
+            if (!on) return;
+            Exec(c, "CREATE INDEX " + name + " ON " + Quote(table) + " (" + Quote(column) + ")");
+            Exec(c, "CREATE TRIGGER " + name + " AFTER INSERT ON " + Quote(table) + " WHEN NEW." + Quote(column) + " IS NULL BEGIN UPDATE " + Quote(table) + " SET " + Quote(column) +
+                " = (SELECT IFNULL(MAX(" + Quote(column) + "), 0) + 1 FROM " + Quote(table) + ") WHERE _rowid_ = NEW._rowid_; END");
         }
 
         /// <summary>Index names are per table in Jet but per file in SQLite, so the stored name carries the table's.</summary>
@@ -235,7 +242,7 @@ namespace JetStandIn
             foreach (var ix in Query(c, "PRAGMA index_list(" + Quote(table) + ")"))
             {
                 string name = (string)ix[1];
-                if (name.StartsWith("sqlite_")) continue;
+                if (name.StartsWith("sqlite_") || name.StartsWith("MSys")) continue;
                 foreach (var col in Query(c, "PRAGMA index_info(" + Quote(name) + ")"))
                     list.Add(Tuple.Create(name.Substring(name.IndexOf('$') + 1), (string)col[2], Convert.ToInt64(ix[2]) != 0));
             }

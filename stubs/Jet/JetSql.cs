@@ -164,8 +164,8 @@ namespace JetStandIn
                         t[i] = new T(K.Word, "CAST");
                         break;
                     case "CDATE": t.RemoveAt(i); break;
-                    case "NOW": t[i] = new T(K.Word, "strftime('%Y-%m-%d %H:%M:%S', 'now', 'localtime'"); t.RemoveAt(i + 1); break;
-                    case "DATE": if (close == i + 2) { t[i] = new T(K.Word, "date('now', 'localtime'"); t.RemoveAt(i + 1); } break;
+                    case "NOW": t[i] = new T(K.Word, "strftime"); t.Insert(i + 2, new T(K.Word, "'%Y-%m-%d %H:%M:%S', 'now', 'localtime'")); break;
+                    case "DATE": if (close == i + 2) { t[i] = new T(K.Word, "date"); t.Insert(i + 2, new T(K.Word, "'now', 'localtime'")); } break;
                     case "LEN": t[i] = new T(K.Word, "length"); break;
                     case "UCASE": t[i] = new T(K.Word, "upper"); break;
                     case "LCASE": t[i] = new T(K.Word, "lower"); break;

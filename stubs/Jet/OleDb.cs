@@ -84,6 +84,7 @@ namespace JetStandIn.OleDb
                 {
                     aliases[file] = link.Alias = "link" + aliases.Count;
                     Jet.Exec(Sqlite, "ATTACH DATABASE ? AS " + link.Alias, file);
+                    Jet.Exec(Sqlite, "PRAGMA " + link.Alias + ".synchronous = OFF");
                 }
                 Links[link.Name] = link;
             }

@@ -6,7 +6,7 @@ from files in its data folder, which a test or a try fills; nothing is canned.
     python3 stubs/server/server.py --port 8765 --data DIR
 
 Each module named *_service.py beside this file registers its routes with route(); a route's
-handler gets (request, data_folder) and returns (status, content_type, body_bytes).
+handler gets (request, data_folder) and returns (status, content_type, body_bytes[, headers]).
 """
 import argparse
 import glob
@@ -52,11 +52,13 @@ class Handler(BaseHTTPRequestHandler):
         req = Request(method, parts.path, parse_qs(parts.query), self.headers, body)
         for m, suffix, handler in ROUTES:
             if (m is None or m == method) and parts.path.lower().endswith(suffix):
-                status, ctype, payload = handler(req, self.data)
+                status, ctype, payload, *headers = handler(req, self.data)
                 break
         else:
-            status, ctype, payload = 404, "text/plain", b"not found"
+            status, ctype, payload, headers = 404, "text/plain", b"not found", []
         self.send_response(status)
+        for name, value in (headers[0] if headers else {}).items():
+            self.send_header(name, value)
         self.send_header("Content-Type", ctype)
         self.send_header("Content-Length", str(len(payload)))
         self.end_headers()

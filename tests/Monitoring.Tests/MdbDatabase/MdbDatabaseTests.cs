@@ -78,6 +78,38 @@ namespace Monitoring.Tests.MdbDatabase
         }
 
         [Fact]
+        public void SchemaLoadTurnsMemoAccountIntoVarcharKeepingRows()
+        {
+            var accounts = new MdbTableClass { Name = "UctyDPH" };
+            accounts.Columns.Add(new MdbColumnClass("UCET", DataType.Type.Memo, 0, false, true));
+            string path = Create("ucty", accounts);
+            MdbClient.ExecuteNonQuery("INSERT INTO UctyDPH (UCET) VALUES ('19-123/0100')", path, "");
+            Assert.Equal(DataType.Type.Varchar, new MdbDatabaseClass(path, "", "").Tables[0].GetColumn("UCET").Type);
+            var reloaded = new MdbDatabaseClass(path, "", "").Tables[0].GetColumn("UCET");
+            Assert.Equal(DataType.Type.Varchar, reloaded.Type);
+            Assert.True(reloaded.Index);
+            Assert.Equal("19-123/0100", Scalar("SELECT UCET FROM UctyDPH", path));
+        }
+
+        [Fact]
+        public void JetStatementsRunAcrossLinks()
+        {
+            string subjects = Create("subjects", Subjects());
+            string results = Create("results", Subjects("Vysledky"));
+            MdbDatabaseManager.LinkTable(new MdbDatabaseClass(subjects, "", ""), "Subjekty", new MdbDatabaseClass(results, "", ""));
+            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (NAZEV, POZNAMKA) VALUES ('A', 'x')", subjects, "");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (NAZEV, POZNAMKA) SELECT NAZEV, 'http://old/' & ID FROM Subjekty", results, "");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (NAZEV, POZNAMKA) VALUES ('b', 'http://old/2')", results, "");
+
+            Assert.Equal(1, MdbClient.ExecuteNonQuery("UPDATE Vysledky INNER JOIN Subjekty ON Vysledky.NAZEV = Subjekty.NAZEV SET Vysledky.CAS = Now() WHERE Subjekty.POZNAMKA = 'X'", results, "").Result);
+            Assert.Equal(2, MdbClient.ExecuteNonQuery("UPDATE Vysledky SET POZNAMKA = 'http://new/' & RIGHT(POZNAMKA, LEN(POZNAMKA) - LEN('http://old/')) WHERE LEFT(POZNAMKA, 11) = 'http://old/'", results, "").Result);
+            Assert.Equal("http://new/1", Scalar("SELECT POZNAMKA FROM Vysledky WHERE NOT CAS IS NULL", results));
+            Assert.Equal(1, MdbClient.ExecuteNonQuery("DELETE Vysledky.* FROM Vysledky INNER JOIN Subjekty ON Vysledky.NAZEV = Subjekty.NAZEV", results, "").Result);
+            Assert.Equal(DatabaseResult.StateEnum.Ok, MdbClient.ExecuteNonQuery("SELECT ID, First(NAZEV) AS NAZEV INTO Kopie FROM Vysledky GROUP BY ID", results, "").State);
+            Assert.Equal("b", Scalar("SELECT TOP 1 NAZEV FROM Kopie", results));
+        }
+
+        [Fact]
         public void LinkedTableIsReadAndUpdatedAndDroppedWithItsSource()
         {
             string source = Create("source", Subjects());
