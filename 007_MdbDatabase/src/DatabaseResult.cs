@@ -30,7 +30,9 @@ using ADODB;
         // uchovává stav operace
         public enum StateEnum
         {
-            NotSet, Ok, Error
+            NotSet, Ok, Error,
+            OK = Ok, Success = Ok, Successful = Ok, SuccessfullyExecution = Ok, Sucess = Ok, Executed = Ok, Finished = Ok, Result = Ok, ResultFilled = Ok, CorrectData = Ok,
+            ERROR = Error, Exception = Error, EXCEPTION = Error, Failed = Error, NotSuccess = Error, OleDbException = Error
         }
 
     }

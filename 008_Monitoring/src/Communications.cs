@@ -10,7 +10,7 @@ namespace Monitoring
 {
     public class Communications
     {
-        private static string Server_syleLinValue = "http://www.monitor-service.example/monitoringapp/";
+        private static string Server_syleLinValue = System.Configuration.ConfigurationManager.AppSettings["Server_syleLin"] ?? "http://www.monitor-service.example/monitoringapp/";
         public static string Server_syleLin
         {
             get

@@ -66,7 +66,7 @@ namespace Monitoring
                 }
             }
 
-            ContactDownloaded.Invoke();
+            ContactDownloaded?.Invoke();
         }
 
     }

@@ -59,17 +59,17 @@ namespace Monitoring
             DatabaseResult dbr = MdbClient.Execute(string.Format("SELECT * FROM Licences WHERE EXPIRATION_DATE IS NULL Or EXPIRATION_DATE = CDate('2000-01-01 00:00:00') Or EXPIRATION_DATE > CDate('{0:yyy-MM-dd 00:00:00}')", DateTime.Now), Config.Path, Config.Password);
             if (dbr.State == DatabaseResult.StateEnum.OK)
             {
-                foreach (DataRow dr in dbr.Result.Rows)
+                foreach (DataRow dr in (dbr.Result as DataTable).Rows)
                 {
                     switch (dr["APPLICATION_IDENTIFIER"].ToString().ToLower())
                     {
                         case "mir_lic":
                             valMirLicence = true;
                             // A NULL EXPIRATION_DATE passes the query filter, but
-                            // Convert.ToDateTime turns DBNull into DateTime.MinValue. The
+                            // it is read as DateTime.MinValue. The
                             // MirLicence getter then reports false even though the row was
                             // accepted.
-                            valMirLicenceUntil = Convert.ToDateTime(dr["EXPIRATION_DATE"]);
+                            valMirLicenceUntil = dr.IsNull("EXPIRATION_DATE") ? DateTime.MinValue : Convert.ToDateTime(dr["EXPIRATION_DATE"]);
                             valMirMaximumIdentifiers = Convert.ToInt32(dr["MAXIMUM_IDENTIFIERS"]);
                             // Defaults to CompanyData, so a missing or unrecognised CurrentAppType
                             // setting is treated as CompanyData when checking whether the edition
@@ -191,7 +191,7 @@ namespace Monitoring
                             break;
                         case "mdph_lic":
                             valMDPHLicence = true;
-                            valMDPHLicenceUntil = Convert.ToDateTime(dr["EXPIRATION_DATE"]);
+                            valMDPHLicenceUntil = dr.IsNull("EXPIRATION_DATE") ? DateTime.MinValue : Convert.ToDateTime(dr["EXPIRATION_DATE"]);
                             valMDPHMaximumIdentifiers = Convert.ToInt32(dr["MAXIMUM_IDENTIFIERS"]);
                             // Quick DPH import is enabled for keys starting with "DAZK" or for
                             // licences of 1000 identifiers or more. For example, 999 identifiers
@@ -218,7 +218,7 @@ namespace Monitoring
                             // Initialize. A second call therefore keeps earlier true values even
                             // when no matching row remains.
                             valMZPLicence = true;
-                            valMZPLicenceUntil = Convert.ToDateTime(dr["EXPIRATION_DATE"]);
+                            valMZPLicenceUntil = dr.IsNull("EXPIRATION_DATE") ? DateTime.MinValue : Convert.ToDateTime(dr["EXPIRATION_DATE"]);
                             valMZPMaximumIdentifiers = Convert.ToInt32(dr["MAXIMUM_IDENTIFIERS"]);
                             if (MZPLicenceChanged != null)
                             {

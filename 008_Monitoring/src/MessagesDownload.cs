@@ -49,7 +49,7 @@ namespace Monitoring
             try
             {
                 XmlWebServiceMessage INFO = new XmlWebServiceMessage(Communications.PostRequestWebService(Communications.Server_syleLin + "MessagesForUser.asmx/GetMessages", "UserName=" + Registration.UserName + "&HASH=" + syleLinServer.HASH + "&LastHashString=" + LastHashString, true));
-                if (INFO.MessageType == System.Net.HttpStatusCode.OK)
+                if (INFO.MessageType == XmlWebServiceMessage.MessageTypeEnum.OK)
                 {
                     System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                     doc.LoadXml(INFO.Message);

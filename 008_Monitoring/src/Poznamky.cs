@@ -62,10 +62,10 @@ public class Poznamky
     {
         // Empty categories are written as null and become empty lists again on Load. They stay
         // null in memory until then.
-        if (notes.CEN.Count == 0) notes.CEN = null;
-        if (notes.MIR.Count == 0) notes.MIR = null;
-        if (notes.MNP.Count == 0) notes.MNP = null;
-        if (notes.MZP.Count == 0) notes.MZP = null;
+        if (notes.CEN?.Count == 0) notes.CEN = null;
+        if (notes.MIR?.Count == 0) notes.MIR = null;
+        if (notes.MNP?.Count == 0) notes.MNP = null;
+        if (notes.MZP?.Count == 0) notes.MZP = null;
         string jsonString = JsonHelper.JsonSerializer<Notes>(notes);
         using (StreamWriter streamWriter = new StreamWriter(new FileStream(Poznamky.iniPath, FileMode.Truncate, FileAccess.ReadWrite)))
         {
@@ -229,7 +229,7 @@ public class Col
                 return Type.GetType("System.String");
         }
     }
-    public System.Data.OleDb.OleDbParameter GetOleDbParameter()
+    public OleDbParameter GetOleDbParameter()
     {
         System.Data.OleDb.OleDbType OleDbTypeOut = System.Data.OleDb.OleDbType.VarChar;
         // An unknown code keeps VarChar with size 0.
@@ -251,7 +251,7 @@ public class Col
                 OleDbTypeOut = System.Data.OleDb.OleDbType.Date;
                 break;
         }
-        System.Data.OleDb.OleDbParameter prm = new System.Data.OleDb.OleDbParameter(this.NAME, OleDbTypeOut, size, this.NAME);
+        OleDbParameter prm = new OleDbParameter(this.NAME, OleDbTypeOut, size, this.NAME);
         return prm;
     }
     /// <summary>

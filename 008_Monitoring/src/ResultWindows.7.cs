@@ -1,44 +1,11 @@
 using Communication;
 using Common;
 using CommonDataTable;
-using ICSharpCode.SharpZipLib.Zip;
 using log4net;
 using MdbDatabase;
-using Monitoring.BeforeDownload;
 using Monitoring.BeforeRun;
-using Monitoring.Cooperation;
-using Monitoring.DataTableView;
-using Monitoring.Database;
-using Monitoring.DatoveSchranky;
-using Monitoring.DatoveSchranky.Forms;
-using Monitoring.EventsUpdate;
-using Monitoring.Forms;
-using Monitoring.FromModule;
-using Monitoring.Help;
-using Monitoring.Logging;
 using Monitoring.Properties;
-using Monitoring.Registr;
-using Monitoring.ServerHelp;
 using Monitoring.SoftwareUpdate;
-using Monitoring.ToModule;
-using MonitoringModules;
-using MonitoringModules.Converts;
-using MonitoringModules.CoreLib;
-using MonitoringModules.CoreLib.ExtendedServer;
-using MonitoringModules.CoreLib.MainStructures;
-using MonitoringModules.CoreLib.MinisterstvoVnitra;
-using MonitoringModules.CoreLib.Owner;
-using MonitoringModules.CoreLib.PrintLib;
-using MonitoringModules.CoreLib.SdiLib;
-using MonitoringModules.CoreLib.Settings;
-using MonitoringModules.CreditLimit.Gui;
-using MonitoringModules.EDocuments;
-using MonitoringModules.Form_AddEvent;
-using MonitoringModules.Owner.UpdateModuleMonitoring;
-using MonitoringModules.UpdateModuleMonitoring;
-using Newtonsoft.Json;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -48,17 +15,9 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Configuration;
-using GemBox.Spreadsheet;
 using ToolTip = System.Windows.Forms.ToolTip;
 using System.Globalization;
-using MonitoringModules.CoreLib.Exceptions;
-using ADISREGParser.FromADIS_REG;
-using MonitoringModules.CoreLib.Library.SharedStructures.Sdi;
-using MonitoringModules.Memory;
-using YearSelectionList = Monitoring.DatoveSchranky.YearSelectionList;
 using Path = System.IO.Path;
-using Monitoring.RLP.Gui;
-using MonitoringModules.Memory.SharedStructures;
 
 #pragma warning disable 219
 #pragma warning disable 168
@@ -188,21 +147,21 @@ namespace Monitoring
                         if( arg.Equals( "-deleteAllMirData", StringComparison.InvariantCultureIgnoreCase ) )
                         {
                             Registration.ReloadRegistration();
-                            EventsUpdate.EventsUpdate.DeleteAllMirData();
+                            EventsUpdate.DeleteAllMirData();
                             runEventsUpdateAfterStart = true;
                             runEventsUpdateAfterStartModule = Monitoring.Module.ModuleType.IR;
                         }
                         if( arg.Equals( "-deleteMirDataSubjectsServer", StringComparison.InvariantCultureIgnoreCase ) )
                         {
                             Registration.ReloadRegistration();
-                            EventsUpdate.EventsUpdate.DeleteMirDataSubjectsServer( false, "", "" );
+                            EventsUpdate.DeleteMirDataSubjectsServer( false, "", "" );
                             runEventsUpdateAfterStart = true;
                             runEventsUpdateAfterStartModule = Monitoring.Module.ModuleType.IR;
                         }
                         if( arg.Equals( "-deleteMirDataEventsServer", StringComparison.InvariantCultureIgnoreCase ) )
                         {
                             Registration.Initialize();
-                            EventsUpdate.EventsUpdate.DeleteMirDataEventsServer( false, "", "" );
+                            EventsUpdate.DeleteMirDataEventsServer( false, "", "" );
                             runEventsUpdateAfterStart = true;
                             runEventsUpdateAfterStartModule = Monitoring.Module.ModuleType.IR;
                         }
@@ -211,7 +170,7 @@ namespace Monitoring
                             string pathToZip = Path.Combine( ApplicationFolders.CommonApplicationData.ApplicationData, "DATASUBJECTS.zip" );
                             string tempFilePath = Path.Combine( ApplicationFolders.CommonApplicationData.ApplicationData, "Downloading.txt" );
 
-                            EventsUpdate.EventsUpdate.unzipDataFile( pathToZip,
+                            EventsUpdate.unzipDataFile( pathToZip,
                                                                      "DATASUBJECTS",
                                                                      Path.Combine( ApplicationFolders.CommonApplicationData.ApplicationData, "DATASUBJECTS.dat" ) );
 
@@ -231,7 +190,7 @@ namespace Monitoring
                             string pathToZip = Path.Combine( ApplicationFolders.CommonApplicationData.ApplicationDataFull, "DATASUBJECTS.zip" );
                             string tempFilePath = Path.Combine( ApplicationFolders.CommonApplicationData.ApplicationDataFull, "Downloading.txt" );
 
-                            EventsUpdate.EventsUpdate.unzipDataFile( pathToZip,
+                            EventsUpdate.unzipDataFile( pathToZip,
                                                                      "DATASUBJECTS",
                                                                      Path.Combine( ApplicationFolders.CommonApplicationData.ApplicationDataFull, "DATASUBJECTS.dat" ) );
 

@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using System.Data.OleDb;
 using MdbDatabase;
-using MdbDatabase.Entity;
-using MdbDatabase.Collections;
 
 #region CHS SCRIPTS
 

@@ -86,7 +86,9 @@ namespace MdbDatabase
             NotSet = 0,
             DateTime = 3,
             Memo = 4,
-            Boolean = 5
+            Boolean = 5,
+            Text = Varchar, TEXT = Varchar, oleDbText = Varchar, Long = Integer, LONG = Integer, oleDbNumeric = Integer,
+            Date = DateTime, DATE = DateTime, oleDbDateTime = DateTime, MEMO = Memo, oleDbMemo = Memo, YesNo = Boolean
         }
         /// <summary>
         /// Converts intern type to adox type

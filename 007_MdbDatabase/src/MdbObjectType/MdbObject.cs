@@ -805,6 +805,10 @@ namespace MdbObjectType
             this.Index = Index;
         }
 
+        public MdbColumnClass(string Name, MdbDatabase.DataType.Type Type, int Length, Boolean NotNull) : this(Name, Type, Length, false, false) { }
+
+        public MdbColumnClass(string Name, MdbDatabase.DataType.Type Type, Boolean NotNull, Boolean PrimaryKey = false) : this(Name, Type, 0, false, PrimaryKey) { }
+
 
         /// <summary>
         /// Column name

@@ -1,4 +1,3 @@
-using Monitoring.Databases.Modules.Monitoring;
 using System.Data.OleDb;
 
 using System.Data;

@@ -224,10 +224,10 @@ namespace Monitoring.Adapters
             {
                 // The ID is formatted as an int into the SQL text, so only digits and a sign can
                 // appear in it.
-                global::Common.DatabaseResult result = MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleExportDatabaseProfiles WHERE ID = {0}",id), Config.Path, Config.Password);
+                global::DatabaseResult result = MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleExportDatabaseProfiles WHERE ID = {0}",id), Config.Path, Config.Password);
                 // Only an OleDbException result is turned into an exception. Any other state is
                 // passed over without a check.
-                if (result.State == global::Common.DatabaseResult.StateEnum.OleDbException)
+                if (result.State == global::DatabaseResult.StateEnum.OleDbException)
                 {
                     throw result.Exception;
                 }

@@ -1,10 +1,10 @@
+using System.Data.OleDb;
 namespace Monitoring.Adapters
 {
     using Monitoring.Databases.Config;
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Data.OleDb;
 
     /// <summary>
     /// Adapter over the export profile table in the local Access database. It loads every row into

@@ -1,9 +1,9 @@
+using System.Data.OleDb;
 namespace Monitoring.Adapters
 {
     using Monitoring.Databases.Config;
     using System;
     using System.Data;
-    using System.Data.OleDb;
 
     /// <summary>
     /// Adapter over the table that stores, for each profile and identifier, the last exported

@@ -1,7 +1,7 @@
+using System.Data.OleDb;
 namespace Monitoring.Adapters {
     using System;
     using System.Data;
-    using System.Data.OleDb;
 
     /// <summary>
     /// Holds the last exported record per identifier for a profile in memory; changes stay in Table
@@ -14,8 +14,8 @@ namespace Monitoring.Adapters {
         int LastID = 0;
 
         public MIRModuleExportDatabaseUctySledIdentDPHAdapter() {
-            Monitoring.Databases.GeneratedInfo.MdbObjectType.MdbTableClass TableMdbTableClass = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportDatabaseUctySledIdentDPH;
-            Connection = Monitoring.Databases.GeneratedInfo.OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
+            MdbObjectType.MdbTableClass TableMdbTableClass = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportDatabaseUctySledIdentDPH;
+            Connection = OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
             // Column order here fixes the DataTable columns that the parameter source names below
             // refer to.
             Adapter = new OleDbDataAdapter("SELECT ID, PROFILE_ID, IDENTIFIKATOR, LASTID FROM MIRModuleExportDatabaseUctySledIdentDPH", Connection);

@@ -1,9 +1,8 @@
+using System.Data.OleDb;
 namespace Monitoring.Adapters {
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Data.OleDb;
-    using Monitoring.Databases.GeneratedInfo;
 
     /// <summary>
     /// Keeps the case states selected per profile; rows are only inserted or deleted, since no

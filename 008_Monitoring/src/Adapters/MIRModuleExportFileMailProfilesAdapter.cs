@@ -1,8 +1,8 @@
+using System.Data.OleDb;
 namespace Monitoring.Adapters {
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Data.OleDb;
     using Common;
 
     /// <summary>
@@ -20,9 +20,9 @@ namespace Monitoring.Adapters {
         List<int> deleted = new List<int>();
 
         public MIRModuleExportFileMailProfilesAdapter() {
-            Monitoring.Databases.GeneratedInfo.MdbObjectType.MdbTableClass TableMdbTableClass = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailProfiles;
+            MdbObjectType.MdbTableClass TableMdbTableClass = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailProfiles;
 
-            Connection = Monitoring.Databases.GeneratedInfo.OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
+            Connection = OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
             // The SELECT, INSERT and UPDATE column lists must stay in the same order, because each
             // parameter list below is bound by position.
             Adapter = new OleDbDataAdapter("SELECT ID, NAME, TYPE, EXPORT_WHEN, NEXT_EXPORT, LAST_EXPORT, LAST_ID, SKUPINA, UZIVATEL, EXPORT_PERSON_CHANGE, FORMAT, FILEPATH, EXPORT_WHICH_EVENTS, EMAIL_FROM, EMAIL_TO, EMAIL_SUBJECT, EMAIL_ATT_VSE, EMAIL_ATT_PRIRUSTKY, EMAIL_MESSAGESTART, EMAIL_DONTSENDBODY, EMAIL_DONTSENDIFNOEVENTS, EMAIL_SMTP, EMAIL_SMTP_ADDRESS, EMAIL_SMTP_PORT, EMAIL_SMTP_SSL, EMAIL_SMTP_USERNAME, EMAIL_SMTP_PASSWORD FROM MIRModuleExportFileMailProfiles", Connection);
@@ -139,7 +139,7 @@ namespace Monitoring.Adapters {
             Adapter.Update(Table);
             foreach (int i in deleted) {
                 // The ID is an int, so formatting it into the SQL is limited to digits and a sign.
-                DatabaseResult result = Common.MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleExportFileMailProfiles WHERE ID = {0}", i), Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
+                DatabaseResult result = MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleExportFileMailProfiles WHERE ID = {0}", i), Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
                 if (result.State == DatabaseResult.StateEnum.Error) {
                     // Throws on the first failed DELETE; IDs already processed stay deleted, and
                     // because the list is never cleared, a later Update repeats every queued

@@ -18,7 +18,7 @@ namespace Monitoring.Adapters {
         public MIRModuleExportFileMailProfilesDPHAdapter()
         {
 
-            MdbDatabase.MdbFramework.MdbObjectType.MdbTableClass table = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailProfilesDPH;
+            MdbObjectType.MdbTableClass table = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailProfilesDPH;
             Connection = OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
             Adapter = new OleDbDataAdapter(@"SELECT ID, NAME, TYPE, EXPORT_WHEN, NEXT_EXPORT, LAST_EXPORT, LAST_ID, SKUPINA, UZIVATEL, FORMAT, FILEPATH, EXPORT_WHICH_EVENTS, EMAIL_FROM, EMAIL_TO, EMAIL_SUBJECT, EMAIL_ATT_VSE, EMAIL_ATT_PRIRUSTKY, EMAIL_MESSAGESTART, EMAIL_DONTSENDBODY, EMAIL_DONTSENDIFNOEVENTS, EMAIL_SMTP, EMAIL_SMTP_ADDRESS, EMAIL_SMTP_PORT, EMAIL_SMTP_SSL, EMAIL_SMTP_USERNAME, EMAIL_SMTP_PASSWORD FROM MIRModuleExportFileMailProfilesDPH", Connection);
             Adapter.InsertCommand = new OleDbCommand();
@@ -126,8 +126,8 @@ namespace Monitoring.Adapters {
             //mazani z DB
             foreach (int id in deleted) //radky odebrane z tabulky adapter nesmaze, proto se delete statement provede takto
             {
-                MdbDatabase.Manager.DatabaseResult result = MdbDatabase.Manager.MdbClient.ExecuteNonQuery($"DELETE FROM MIRModuleExportFileMailProfilesDPH WHERE ID = {id}", Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
-                if (result.State == MdbDatabase.Manager.DatabaseResult.StateEnum.ERROR)
+                DatabaseResult result = MdbClient.ExecuteNonQuery($"DELETE FROM MIRModuleExportFileMailProfilesDPH WHERE ID = {id}", Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
+                if (result.State == DatabaseResult.StateEnum.ERROR)
                     throw result.Exception;
             }
 

@@ -15,7 +15,7 @@ namespace Monitoring.Adapters {
         public MIRModuleExportFileMailSledIdentAdapter()
         {
 
-            MdbDatabase.MdbFramework.MdbObjectType.MdbTableClass table = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailSledIdent;
+            MdbObjectType.MdbTableClass table = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailSledIdent;
             Connection = OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
             Adapter = new OleDbDataAdapter(@"SELECT ID, PROFILE_ID, IDENTIFIKATOR, LASTID FROM MIRModuleExportFileMailSledIdent", Connection);
             Adapter.InsertCommand = new OleDbCommand();

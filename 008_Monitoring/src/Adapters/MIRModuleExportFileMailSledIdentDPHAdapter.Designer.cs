@@ -15,7 +15,7 @@ namespace Monitoring.Adapters {
         public MIRModuleExportFileMailSledIdentDPHAdapter()
         {
 
-            MdbDatabase.MdbFramework.MdbObjectType.MdbTableClass table = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailSledIdentDPH;
+            MdbObjectType.MdbTableClass table = Monitoring.Databases.Config.TablesDefinition.MIRModuleExportFileMailSledIdentDPH;
             Connection = OledbConnectionClass.Connect(Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
             Adapter = new OleDbDataAdapter(@"SELECT ID, PROFILE_ID, IDENTIFIKATOR, LASTID FROM MIRModuleExportFileMailSledIdentDPH", Connection);
             Adapter.InsertCommand = new OleDbCommand();

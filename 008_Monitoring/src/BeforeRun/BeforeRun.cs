@@ -1,9 +1,7 @@
 using MdbDatabase;
 using MdbObjectType;
-using Monitoring.BeforeRun.Checker;
 using Monitoring.DatabasesIR;
 using Monitoring.Databases.Config;
-using MonitoringDatabase;
 using System;
 using System.Configuration;
 using System.Data.Odbc;
@@ -119,9 +117,7 @@ namespace Monitoring.BeforeRun
                 // stays open after preparation. These calls only run when every earlier step
                 // succeeded.
                 AdodbConnections.CloseAllConnections();
-                // Uses the fully qualified name because another type elsewhere may share the short
-                // name OledbConnectionClass.
-                Monitoring.Databases.OledbConnectionClass.CloseAllConnections();
+                OledbConnectionClass.CloseAllConnections();
 
                 return true;
             }
@@ -682,7 +678,7 @@ namespace Monitoring.BeforeRun
                 SSDB.AddOrAlterTable(Databases.SledovaneSubjekty.TablesDefinition.Uzivatele);
                 // The default user has ID 1, and the default groups below refer to this ID through
                 // ID_UZIVATEL.
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO Uzivatele (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO Uzivatele (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
             }
 
             if (!SSDB.CheckTable(Databases.SledovaneSubjekty.TablesDefinition.Skupiny))
@@ -691,8 +687,8 @@ namespace Monitoring.BeforeRun
                 // time the table is altered.
                 SSDB.AddOrAlterTable(Databases.SledovaneSubjekty.TablesDefinition.Skupiny);
                 // Two default groups, suppliers and customers, belong to user 1.
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO Skupiny (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO Skupiny (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO Skupiny (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO Skupiny (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
             }
         }
 
@@ -944,9 +940,9 @@ namespace Monitoring.BeforeRun
             // the user with ID 1 together with its two groups.
             if (NewTableG)
             {
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO SkupinyDPH (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path, Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Password);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO SkupinyDPH (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path, Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Password);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO UzivateleDPH (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path, Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO SkupinyDPH (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path, Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO SkupinyDPH (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path, Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO UzivateleDPH (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path, Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Password);
             }
         }
 
@@ -1009,13 +1005,13 @@ namespace Monitoring.BeforeRun
             if (!SubjektyDatabase.CheckTable(Databases.SledovaneSubjektyZP.TablesDefinition.UzivateleZP))
             {
                 SubjektyDatabase.AddOrAlterTable(Databases.SledovaneSubjektyZP.TablesDefinition.UzivateleZP);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO UzivateleZP (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path, Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO UzivateleZP (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path, Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Password);
             }
             if (!SubjektyDatabase.CheckTable(Databases.SledovaneSubjektyZP.TablesDefinition.SkupinyZP))
             {
                 SubjektyDatabase.AddOrAlterTable(Databases.SledovaneSubjektyZP.TablesDefinition.SkupinyZP);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO SkupinyZP (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path, Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Password);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO SkupinyZP (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path, Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO SkupinyZP (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path, Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO SkupinyZP (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path, Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Password);
             }
         }
 
@@ -1104,9 +1100,9 @@ namespace Monitoring.BeforeRun
             // on its own stays empty.
             if (NewTableG)
             {
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO SkupinyCentral (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path, Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Password);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO SkupinyCentral (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path, Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Password);
-                MdbDatabase.MdbClient.ExecuteNonQuery("INSERT INTO UzivateleCentral (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path, Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO SkupinyCentral (ID_UZIVATEL, NAZEV) VALUES('1', 'Dodavatelé')", Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path, Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO SkupinyCentral (ID_UZIVATEL, NAZEV) VALUES('1', 'Odběratelé')", Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path, Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Password);
+                MdbClient.ExecuteNonQuery("INSERT INTO UzivateleCentral (ID, NAZEV) VALUES('1', 'Uživatel 1')", Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path, Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Password);
             }
         }
 

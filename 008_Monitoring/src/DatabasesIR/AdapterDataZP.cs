@@ -34,7 +34,7 @@ namespace Monitoring.DatabasesIR
 
         private void prepareInsertCommand()
         {
-            Adapter.InsertCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.InsertCommand = new OleDbCommand();
 
             Adapter.InsertCommand.CommandTimeout = 30;
             Adapter.InsertCommand.CommandType = System.Data.CommandType.Text;
@@ -57,7 +57,7 @@ namespace Monitoring.DatabasesIR
 
         private void prepareUpdateCommand()
         {
-            Adapter.UpdateCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.UpdateCommand = new OleDbCommand();
 
             Adapter.UpdateCommand.CommandTimeout = 30;
             Adapter.UpdateCommand.CommandType = System.Data.CommandType.Text;

@@ -6,17 +6,17 @@ namespace Monitoring.DatabasesIR
     /// </summary>
     class AdapterFilters
     {
-        System.Data.OleDb.OleDbDataAdapter Adapter = null;
+        OleDbDataAdapter Adapter = null;
         public AdapterFilters()
         {
-            Adapter = new System.Data.OleDb.OleDbDataAdapter();
+            Adapter = new OleDbDataAdapter();
             prepareInsertCommand();
             prepareUpdateCommand();
         }
 
         private void prepareInsertCommand()
         {
-            Adapter.InsertCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.InsertCommand = new OleDbCommand();
 
             Adapter.InsertCommand.CommandTimeout = 30;
             Adapter.InsertCommand.CommandType = System.Data.CommandType.Text;
@@ -29,7 +29,7 @@ namespace Monitoring.DatabasesIR
 
         private void prepareUpdateCommand()
         {
-            Adapter.UpdateCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.UpdateCommand = new OleDbCommand();
 
             Adapter.UpdateCommand.CommandTimeout = 30;
             Adapter.UpdateCommand.CommandType = System.Data.CommandType.Text;

@@ -1,5 +1,4 @@
 using Common;
-using MonitoringDPH;
 using System;
 using System.Data;
 using System.Data.OleDb;
@@ -14,7 +13,7 @@ namespace Monitoring.DatabasesIR
     /// </summary>
     class AdapterUctyDPH
     {
-        private System.Data.OleDb.OleDbDataAdapter Adapter = null;
+        private OleDbDataAdapter Adapter = null;
 
         public CommonDataTable.DataTableIndexed Table = null;
 
@@ -34,7 +33,7 @@ namespace Monitoring.DatabasesIR
             MyConnection = OledbConnectionClass.Connect(Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, Monitoring.Databases.VysledkyDPH.VysledkyDPH.Password);
             // The column order of this SELECT fixes the column indexes that CompareRows reads by
             // position. Reordering or adding columns here changes which fields are compared.
-            Adapter = new System.Data.OleDb.OleDbDataAdapter("SELECT ID, ID_COMPANY, DIC, UCET, PREDCISLI, CISLO, KODBANKY, DATUMZVEREJNENI, DATUMZVEREJNENIUKONCENI, CELKOVY_STAV, CELKOVY_STAV_TEXT, MONITOROVANY, HISTORIE, HISTORIE_OD, HISTORIE_DO, IBAN, DOWNLOAD_FROM, ID_SKUPINY FROM UctyDPH", MyConnection);
+            Adapter = new OleDbDataAdapter("SELECT ID, ID_COMPANY, DIC, UCET, PREDCISLI, CISLO, KODBANKY, DATUMZVEREJNENI, DATUMZVEREJNENIUKONCENI, CELKOVY_STAV, CELKOVY_STAV_TEXT, MONITOROVANY, HISTORIE, HISTORIE_OD, HISTORIE_DO, IBAN, DOWNLOAD_FROM, ID_SKUPINY FROM UctyDPH", MyConnection);
             Table = new CommonDataTable.DataTableIndexed();
             this.Adapter.Fill(this.Table);
             Table.TableName = "UctyDPH";
@@ -81,7 +80,7 @@ namespace Monitoring.DatabasesIR
 		/// </summary>
 		private void prepareInsertCommand()
 		{
-            this.Adapter.InsertCommand = new System.Data.OleDb.OleDbCommand();
+            this.Adapter.InsertCommand = new OleDbCommand();
             this.Adapter.InsertCommand.CommandTimeout = 30;
             this.Adapter.InsertCommand.CommandType = System.Data.CommandType.Text;
             this.Adapter.InsertCommand.Connection = this.Adapter.SelectCommand.Connection;
@@ -99,7 +98,7 @@ namespace Monitoring.DatabasesIR
         }
 		private void prepareUpdateCommand()
 		{
-			this.Adapter.UpdateCommand = new System.Data.OleDb.OleDbCommand();
+			this.Adapter.UpdateCommand = new OleDbCommand();
 			this.Adapter.UpdateCommand.CommandTimeout = 30;
 			this.Adapter.UpdateCommand.CommandType = System.Data.CommandType.Text;
 			this.Adapter.UpdateCommand.Connection = this.Adapter.SelectCommand.Connection;
@@ -119,7 +118,7 @@ namespace Monitoring.DatabasesIR
 		}
 		private void prepareDeleteCommand()
 		{
-			this.Adapter.DeleteCommand = new System.Data.OleDb.OleDbCommand();
+			this.Adapter.DeleteCommand = new OleDbCommand();
 			this.Adapter.DeleteCommand.CommandTimeout = 30;
 			this.Adapter.DeleteCommand.CommandType = System.Data.CommandType.Text;
 			this.Adapter.DeleteCommand.Connection = this.Adapter.SelectCommand.Connection;
@@ -130,7 +129,7 @@ namespace Monitoring.DatabasesIR
 			for (int j = 0; j < param.Length; j++)
 			{
 				i++;
-				this.Adapter.DeleteCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("p" + i, System.Data.OleDb.OleDbType.VarWChar, 100, param[j]));
+				this.Adapter.DeleteCommand.Parameters.Add(new OleDbParameter("p" + i, System.Data.OleDb.OleDbType.VarWChar, 100, param[j]));
 			}
 		}
 		/// <summary>

@@ -9,16 +9,16 @@ namespace Monitoring.DatabasesIR
     /// </summary>
     class AdapterVysledky
     {
-        System.Data.OleDb.OleDbDataAdapter Adapter = null;
+        OleDbDataAdapter Adapter = null;
         System.Data.DataTable Table = null;
         System.Data.DataTable TableOfID = null;
         public AdapterVysledky()
         {
-            System.Data.OleDb.OleDbDataAdapter AdapterOfID = new System.Data.OleDb.OleDbDataAdapter("SELECT UserEventID, ID FROM Vysledky", OledbConnectionClass.Connect(Databases.Vysledky.Vysledky.Path, Databases.Vysledky.Vysledky.Password));
+            OleDbDataAdapter AdapterOfID = new OleDbDataAdapter("SELECT UserEventID, ID FROM Vysledky", OledbConnectionClass.Connect(Databases.Vysledky.Vysledky.Path, Databases.Vysledky.Vysledky.Password));
             TableOfID = new System.Data.DataTable();
             AdapterOfID.Fill(TableOfID);
 
-            Adapter = new System.Data.OleDb.OleDbDataAdapter("SELECT UserEventID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, CS, VEDLDOKUMENT FROM Vysledky", OledbConnectionClass.Connect(Databases.Vysledky.Vysledky.Path, Databases.Vysledky.Vysledky.Password));
+            Adapter = new OleDbDataAdapter("SELECT UserEventID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, CS, VEDLDOKUMENT FROM Vysledky", OledbConnectionClass.Connect(Databases.Vysledky.Vysledky.Path, Databases.Vysledky.Vysledky.Password));
             Table = new System.Data.DataTable();
             Adapter.Fill(Table);
             Table.TableName = "Vysledky";
@@ -31,7 +31,7 @@ namespace Monitoring.DatabasesIR
 
         private void prepareInsertCommand()
         {
-            Adapter.InsertCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.InsertCommand = new OleDbCommand();
 
             Adapter.InsertCommand.CommandTimeout = 30;
             Adapter.InsertCommand.CommandType = System.Data.CommandType.Text;

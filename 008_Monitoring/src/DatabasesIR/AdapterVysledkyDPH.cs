@@ -8,14 +8,14 @@ namespace Monitoring.DatabasesIR
     /// </summary>
     class AdapterVysledkyDPH
     {
-        System.Data.OleDb.OleDbDataAdapter Adapter = null;
+        OleDbDataAdapter Adapter = null;
         CommonDataTable.DataTableIndexed Table = null;
         int LastID = 0;
-        System.Data.OleDb.OleDbConnection MyConnection = null;
+        OleDbConnection MyConnection = null;
         public AdapterVysledkyDPH()
         {
             MyConnection = OledbConnectionClass.Connect(Databases.VysledkyDPH.VysledkyDPH.Path, Databases.VysledkyDPH.VysledkyDPH.Password);
-            Adapter = new System.Data.OleDb.OleDbDataAdapter("SELECT ID, ID_COMPANY, TYP_REGISTRACE, DATUM_UCINNOSTI, DATUM_ZRUSENI, DIC, STAV, CAS, ID_SKUPINY FROM VysledkyDPH ORDER BY ID ASC", MyConnection);
+            Adapter = new OleDbDataAdapter("SELECT ID, ID_COMPANY, TYP_REGISTRACE, DATUM_UCINNOSTI, DATUM_ZRUSENI, DIC, STAV, CAS, ID_SKUPINY FROM VysledkyDPH ORDER BY ID ASC", MyConnection);
             Table = new CommonDataTable.DataTableIndexed();
             Adapter.Fill(Table);
             Table.TableName = "VysledkyDPH";
@@ -35,7 +35,7 @@ namespace Monitoring.DatabasesIR
 
         private void prepareInsertCommand()
         {
-            Adapter.InsertCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.InsertCommand = new OleDbCommand();
 
             Adapter.InsertCommand.CommandTimeout = 30;
             Adapter.InsertCommand.CommandType = System.Data.CommandType.Text;
@@ -57,7 +57,7 @@ namespace Monitoring.DatabasesIR
 
         private void prepareUpdateCommand()
         {
-            Adapter.UpdateCommand = new System.Data.OleDb.OleDbCommand();
+            Adapter.UpdateCommand = new OleDbCommand();
 
             Adapter.UpdateCommand.CommandTimeout = 30;
             Adapter.UpdateCommand.CommandType = System.Data.CommandType.Text;

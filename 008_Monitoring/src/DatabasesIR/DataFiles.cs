@@ -17,7 +17,7 @@ namespace Monitoring.DatabasesIR
             if (GetDataFiles().Length == 0) return null;
             // The index is padded to three digits, for example 7 becomes DATAFILE007.dat.
             string Filename = string.Format("DATAFILE{0}.dat", Common.CompleteString.Complete(GetLatestFileIndex().ToString(), "0", 3));
-            return Path.Combine(Monitoring.ApplicationFolders.CommonApplicationData.ApplicationData, Filename);   
+            return Path.Combine(ApplicationFolders.CommonApplicationData.ApplicationData, Filename);   
         }
 
         public static FileInfo[] GetDataFiles()

@@ -2,7 +2,6 @@ using System;
 
 
 
-using Monitoring.Queries;
 
 namespace Monitoring.ImportOfSubjects
 {

@@ -5,7 +5,6 @@ using Monitoring.WinForms.MonitoredSubjectsForms.Export;
 using System.Data;
 using System.Windows.Forms;
 using System.IO;
-using Monitoring.Queries;
 
 namespace Monitoring.ImportOfSubjects
 {

@@ -1,7 +1,6 @@
 using Common;
 using log4net;
 using Monitoring.SoftwareUpdate;
-using Newtonsoft.Json;
 using System;
 using System.IO;
 using System.Threading;

@@ -2,8 +2,7 @@ using MdbDatabase;
 
 
 using System.Data.OleDb;
-using static Monitoring.Support.HelpFunctions;
-using static Monitoring.Support.MdbObjectType;
+using MdbObjectType;
 
 namespace Monitoring.Databases.Config
 {

@@ -32,7 +32,7 @@ namespace Monitoring.Databases.DataSubjekty
         /// <summary>
         /// Both paths are resolved once, when the class is first used.
         /// </summary>
-        private static string PathValue = Monitoring.DatabasePath.GetPath(Monitoring.DatabasePath.PathType.Subjekty);
-        private static string PathFullValue = Monitoring.DatabasePath.GetPath(Monitoring.DatabasePath.PathType.SubjektyFull);
+        private static string PathValue = Monitoring.Databases.DatabasePath.GetPath(Monitoring.Databases.DatabasePath.PathType.Subjekty);
+        private static string PathFullValue = Monitoring.Databases.DatabasePath.GetPath(Monitoring.Databases.DatabasePath.PathType.SubjektyFull);
     }
 }

@@ -1,7 +1,6 @@
 using MdbDatabase;
 
-using static Monitoring.Support.HelpFunctions;
-using static Monitoring.Support.MdbObjectType;
+using MdbObjectType;
 
 namespace Monitoring.Databases.DataUdalosti
 {

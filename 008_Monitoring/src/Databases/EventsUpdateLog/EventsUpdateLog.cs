@@ -1,8 +1,7 @@
 using MdbDatabase;
 using System;
 using System.Data.OleDb;
-using static Monitoring.Support.HelpFunctions;
-using static Monitoring.Support.MdbObjectType;
+using MdbObjectType;
 
 namespace Monitoring.Databases.EventsUpdateLog
 {

@@ -61,6 +61,6 @@ namespace Monitoring.Databases.Filtry
             return new MdbObjectType.MdbDatabaseClass(Filtry.Path, Filtry.Username, Filtry.Password, false);
         }
 
-        private static string PathValue = Monitoring.DatabasePath.GetPath(Monitoring.DatabasePath.PathType.Filtry);
+        private static string PathValue = Monitoring.Databases.DatabasePath.GetPath(Monitoring.Databases.DatabasePath.PathType.Filtry);
     }
 }

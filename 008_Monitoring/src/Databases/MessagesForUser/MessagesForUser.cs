@@ -20,7 +20,7 @@ namespace Monitoring.Databases.MessagesForUser
             return new MdbObjectType.MdbDatabaseClass(MessagesForUser.Path, MessagesForUser.Username, MessagesForUser.Password, false);
         }
 
-        private static string PathValue = Monitoring.DatabasePath.GetPath(Monitoring.DatabasePath.PathType.MessagesForUser);
+        private static string PathValue = Monitoring.Databases.DatabasePath.GetPath(Monitoring.Databases.DatabasePath.PathType.MessagesForUser);
     }
 
     /// <summary> Seznam tabulek </summary>
@@ -36,12 +36,12 @@ namespace Monitoring.Databases.MessagesForUser
 
                 _table.Columns.Add(new MdbColumnClass("ID", DataType.Type.Integer, 0, true, true));
                 // HASHSTRING, SUBJECT and READFLAG are not indexed, unlike the other columns.
-                _table.Columns.Add(new MdbColumnClass("HASHSTRING", DataType.Type.Long, 0, false, false));
-                _table.Columns.Add(new MdbColumnClass("SENT", DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("HASHSTRING", DataType.Type.Memo, 0, false, false));
+                _table.Columns.Add(new MdbColumnClass("SENT", DataType.Type.DateTime, 0, false, true));
                 // FROM is a reserved word in SQL, so queries against this column may need it
                 // quoted.
-                _table.Columns.Add(new MdbColumnClass("FROM", DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("SUBJECT", DataType.Type.Long, 0, false, false));
+                _table.Columns.Add(new MdbColumnClass("FROM", DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("SUBJECT", DataType.Type.Memo, 0, false, false));
                 _table.Columns.Add(new MdbColumnClass("READFLAG", DataType.Type.Integer, 0, false, false));
 
                 return _table;

@@ -50,7 +50,7 @@ namespace Monitoring.Databases.SledovaneSubjektyCentral
 
                 // Extra columns are appended after the fixed ones, so the positions of the fixed
                 // columns never change. An empty list yields only the fixed columns.
-                foreach (Poznamky.Col c in Poznamky.notes.CEN)
+                foreach (Col c in Poznamky.notes.CEN)
                 {
                     MdbObjectType.MdbColumnClass column = new MdbObjectType.MdbColumnClass();
                     column.Name = c.NAME;

@@ -16,7 +16,7 @@ namespace Monitoring.Databases.SledovaneSubjektyDPH
             return new MdbObjectType.MdbDatabaseClass(SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Username, SledovaneSubjektyDBDPH.Password, false);
         }
 
-        private static string PathValue = Monitoring.DatabasePath.GetPath(Monitoring.DatabasePath.PathType.SledovaneSubjektyDPH);
+        private static string PathValue = Monitoring.Databases.DatabasePath.GetPath(Monitoring.Databases.DatabasePath.PathType.SledovaneSubjektyDPH);
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ namespace Monitoring.Databases.SledovaneSubjektyDPH
                 _table.Columns.Add(new MdbColumnClass("FINISH_HASH", MdbDatabase.DataType.Type.Text, 100, false, true));
 
                 // Note columns for this list come from the MNP set.
-                foreach (Col item in Monitoring.Poznamky.notes.MNP)
+                foreach (Col item in Poznamky.notes.MNP)
                 {
                     MdbColumnClass column = new MdbColumnClass();
                     column.Name = item.NAME;

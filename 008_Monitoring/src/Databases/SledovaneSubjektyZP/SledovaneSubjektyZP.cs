@@ -17,7 +17,7 @@ namespace Monitoring.Databases.SledovaneSubjektyZP
             return new MdbObjectType.MdbDatabaseClass(SledovaneSubjektyDBZP.Path, SledovaneSubjektyDBZP.Username, SledovaneSubjektyDBZP.Password, false);
         }
 
-        private static string PathValue = Monitoring.DatabasePath.GetPath(Monitoring.DatabasePath.PathType.SledovaneSubjektyZP);
+        private static string PathValue = Monitoring.Databases.DatabasePath.GetPath(Monitoring.Databases.DatabasePath.PathType.SledovaneSubjektyZP);
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ namespace Monitoring.Databases.SledovaneSubjektyZP
                 
                 // Note columns for this list come from the MZP set, separate from the MIR and MNP
                 // sets.
-                foreach (Col item in Monitoring.Poznamky.notes.MZP)
+                foreach (Col item in Poznamky.notes.MZP)
                 {
                     MdbColumnClass column = new MdbColumnClass();
                     column.Name = item.NAME;
