@@ -1,5 +1,4 @@
 using System;
-using Monitoring.WinForms.ConfigForms;
 
 namespace Monitoring.Framework.Controls
 {
@@ -47,10 +46,10 @@ namespace Monitoring.Framework.Controls
             /// Získá strukturu
             /// </summary>
             /// <returns></returns>
-            public Monitoring.MdbObjectType.MdbDatabaseClass GetThisDatabase()
+            public MdbObjectType.MdbDatabaseClass GetThisDatabase()
             {
                 // The last argument passes false to MdbDatabaseClass.
-                return new Monitoring.MdbObjectType.MdbDatabaseClass(
+                return new MdbObjectType.MdbDatabaseClass(
                     Path,
                     Username,
                     Password,
@@ -69,18 +68,18 @@ namespace Monitoring.Framework.Controls
         /// </summary>
         public class MdbDataViewTempDataBaseTB
         {
-            public Monitoring.MdbObjectType.MdbTableClass Temp
+            public MdbObjectType.MdbTableClass Temp
             {
                 get
                 {
                     // Each read builds a new table definition, so changes made to a returned
                     // instance are not kept.
-                    Monitoring.MdbObjectType.MdbTableClass xTable = new Monitoring.MdbObjectType.MdbTableClass();
+                    MdbObjectType.MdbTableClass xTable = new MdbObjectType.MdbTableClass();
                     xTable.Name = "Temp";
 
                     // ID is an integer marked by both flags, which ROWIDENTIFIER leaves unset.
-                    xTable.Columns.Add(new Monitoring.MdbObjectType.MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, true, true));
-                    xTable.Columns.Add(new Monitoring.MdbObjectType.MdbColumnClass("ROWIDENTIFIER", MdbDatabase.DataType.Type.Integer, 0, false, false));
+                    xTable.Columns.Add(new MdbObjectType.MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, true, true));
+                    xTable.Columns.Add(new MdbObjectType.MdbColumnClass("ROWIDENTIFIER", MdbDatabase.DataType.Type.Integer, 0, false, false));
 
                     return xTable;
                 }
