@@ -3,23 +3,12 @@ using System.IO;
 using System.Text;
 using MdbDatabase;
 using System.Windows.Forms;
-using Monitoring.Databases.Generated;
-using Monitoring.Databases.Generated.Views;
 using System.Data;
-using Microsoft.Office.Interop.Excel;
 using log4net;
-using ReferenceMonitoring;
-using Newtonsoft.Json.Linq;
 using System.Net.Mail;
 using Communication;
-using Monitoring.Services.Base;
 using MonitoringModules;
-using Monitoring.API;
 using static Monitoring.EventsUpdate;
-using MS.Win32;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
-using Monitoring.Modules.ImportMonitoringCsvOL;
 
 namespace Monitoring {
     public partial class EventsUpdate {
@@ -87,7 +76,7 @@ namespace Monitoring {
                 }
 
                 Program.Logger.Info($"Start CommandSkupiny: {CommandSkupiny}");
-                MdbDatabase.DatabaseResult Result = MonitoringMdbClient.Execute(CommandSkupiny, MonitoringDatabase.Vysledky);
+                DatabaseResult Result = MonitoringMdbClient.Execute(CommandSkupiny, MonitoringDatabase.Vysledky);
                 Program.Logger.Info($"End CommandSkupiny: {CommandSkupiny}");
 
                 // On failure, SkupinyTableModul3CSV keeps whatever it held before. A warning is

@@ -82,7 +82,7 @@ namespace Monitoring
             // There is one joined text per configured note column, kept in the same order as MIR,
             // so notes[i] matches MIR[i] when written.
             var notes = new List<Common.StringBuilder>();
-            for (int i = 0; i < Monitoring.Poznamky.notes.MIR.Count; i++)
+            for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
               notes.Add(new Common.StringBuilder(", "));
 
             // Skupiny stays null if no branch or group assigned it, and then this loop throws.
@@ -119,10 +119,10 @@ namespace Monitoring
                 }
               }
 
-              for (int i = 0; i < Monitoring.Poznamky.notes.MIR.Count; i++)
+              for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
               {
-                if (Row2[Monitoring.Poznamky.notes.MIR[i].NAME] != System.DBNull.Value && Row2[Monitoring.Poznamky.notes.MIR[i].NAME].ToString().Length > 0)
-                  notes[i].AddString(Row2[Monitoring.Poznamky.notes.MIR[i].NAME].ToString());
+                if (Row2[Poznamky.notes.MIR[i].NAME] != System.DBNull.Value && Row2[Poznamky.notes.MIR[i].NAME].ToString().Length > 0)
+                  notes[i].AddString(Row2[Poznamky.notes.MIR[i].NAME].ToString());
               }
             }
 
@@ -155,9 +155,9 @@ namespace Monitoring
             writer.WriteElementString(Monitoring.Databases.Vysledky.Columns.UPADEK, Row[Monitoring.Databases.Vysledky.Columns.UPADEK].ToString().Replace(";", ","));
             writer.WriteElementString("POZNAMKA", poznamka.BuildString());
             writer.WriteElementString("USERSYS", usersys.BuildString());
-            for (int i = 0; i < Monitoring.Poznamky.notes.MIR.Count; i++)
+            for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
             {
-              writer.WriteElementString(Monitoring.Poznamky.notes.MIR[i].GetXmlTag(), notes[i].BuildString());
+              writer.WriteElementString(Poznamky.notes.MIR[i].GetXmlTag(), notes[i].BuildString());
             }
 
             if (AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithAccountSystem)
@@ -303,7 +303,7 @@ namespace Monitoring
                 }
 
                 var notes = new List<Common.StringBuilder>();
-                for (int i = 0; i < Monitoring.Poznamky.notes.MIR.Count; i++)
+                for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
                   notes.Add(new Common.StringBuilder(", "));
 
                 foreach (System.Data.DataRow Row2 in Skupiny)
@@ -336,10 +336,10 @@ namespace Monitoring
                     }
                   }
 
-                  for (int i = 0; i < Monitoring.Poznamky.notes.MIR.Count; i++)
+                  for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
                   {
-                    if (Row2[Monitoring.Poznamky.notes.MIR[i].NAME] != System.DBNull.Value && Row2[Monitoring.Poznamky.notes.MIR[i].NAME].ToString().Length > 0)
-                      notes[i].AddString(Row2[Monitoring.Poznamky.notes.MIR[i].NAME].ToString());
+                    if (Row2[Poznamky.notes.MIR[i].NAME] != System.DBNull.Value && Row2[Poznamky.notes.MIR[i].NAME].ToString().Length > 0)
+                      notes[i].AddString(Row2[Poznamky.notes.MIR[i].NAME].ToString());
                   }
                 }
 
@@ -360,9 +360,9 @@ namespace Monitoring
                   w.Write("<p><strong>Skupina: </strong>" + System.Net.WebUtility.HtmlEncode(skupina.BuildString()) + "</p>");
                 }
 
-                for (int i = 0; i < Monitoring.Poznamky.notes.MIR.Count; i++)
+                for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
                 {
-                  w.Write("<p><strong>" + Monitoring.Poznamky.notes.MIR[i].TEXT_NAME + ": </strong>" + System.Net.WebUtility.HtmlEncode(notes[i].BuildString()) + "</p>");
+                  w.Write("<p><strong>" + Poznamky.notes.MIR[i].TEXT_NAME + ": </strong>" + System.Net.WebUtility.HtmlEncode(notes[i].BuildString()) + "</p>");
                 }
 
                 // The collected texts are reset per case block, not per row, so they describe the

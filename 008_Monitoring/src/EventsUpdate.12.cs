@@ -4,14 +4,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using Communication;
-using Excel;
 using log4net;
 using MdbDatabase;
-using Monitoring.Databases.Events;
 using Monitoring.Databases.SledovaneSubjekty;
 using Monitoring.Databases.SledovaneSubjektyDPH;
-using PdfSharp.Pdf.IO;
-using ProvozniStavInfo;
 
 namespace Monitoring
 {

@@ -13,14 +13,9 @@ using System.Windows.Forms;
 using Common;
 using Communication;
 using Monitoring.Adapters;
-using Monitoring.Databases.Export;
-using Monitoring.Databases.FS;
-using Monitoring.Databases.MIR;
 using Monitoring.Databases.SledovaneSubjekty;
-using Monitoring.Databases.Stahovani;
-using Monitoring.WinForms.Modules;
-using Newtonsoft.Json;
 using ADISREGParser;
+using Monitoring.WinForms.Modules;
 
 
 

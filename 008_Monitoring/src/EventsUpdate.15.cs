@@ -1,12 +1,6 @@
 using Common;
 using CommonDataTable;
 using Monitoring.Adapters;
-using Monitoring.Modules;
-using Monitoring.ModulesWinForms;
-using Monitoring.WinForms;
-using Monitoring.WinForms.Class;
-using Monitoring.WinForms.Dialogs;
-using Monitoring.WinForms.Modules;
 using MonitoringModules;
 using System;
 using System.Collections;
@@ -16,6 +10,7 @@ using System.Data.Odbc;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.IO;
+using Monitoring.WinForms.Modules;
 
 namespace Monitoring
 {

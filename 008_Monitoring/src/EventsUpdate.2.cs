@@ -1,6 +1,5 @@
 using Communication;
 using CommonDataTable;
-using Excel;
 using ICSharpCode.SharpZipLib.Zip;
 using Monitoring.Databases.DataSubjekty;
 using Monitoring.Databases.SledovaneSubjekty;
@@ -9,33 +8,15 @@ using Monitoring.Databases.SledovaneSubjektyZP;
 using Monitoring.Databases.VysledkyDPH;
 using Monitoring.Databases.VysledkyZP;
 using Monitoring.DatabasesIR;
-using Monitoring.DatabasesIR.Precteno;
-using Monitoring.DatabasesIR.StatusLog;
-using Monitoring.DatabasesIR.VerifiedChanges;
-using Monitoring.Module;
 using Monitoring.SoftwareUpdate;
-using Monitoring.WinForms;
-using Monitoring.WinForms.DataForms;
-using Monitoring.WinForms.DataForms.VerifiedChangeStatusOnlyReadForms;
-using Monitoring.WinForms.MainForm;
-using Monitoring.WinForms.MonitoredSubjectsForms.Export;
-using Monitoring.WinForms.SettingsForms;
-using Monitoring.WinForms.SettingsForms.ModuleSettings;
-using Monitoring.WinForms.SFormsForm;
-using Monitoring.WinForms.StatusesForms.Changes;
-using Monitoring.WinForms.StatusesForms.Changes.ChangesUserChanges;
-using Monitoring.WinForms.SummaryForms;
-using Monitoring.WinForms.Tasks;
-using Monitoring.WinForms.TasksForms;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using PdfSharp;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using Monitoring.WinForms.MonitoredSubjectsForms.Export;
+using static Monitoring.Module;
 
 namespace Monitoring
 {
@@ -621,16 +602,16 @@ namespace Monitoring
             Monitoring.WinForms.MonitoredSubjectsForms.Export.ExportSubjects exportSubjects;
 
             exportSubjects = new ExportSubjects(ModuleType.DASHBOARD);
-            exportSubjects.SaveCSV(fileNameGLOBAL, computeDisableScheduled: true);
+            exportSubjects.SaveCSV(fileNameGLOBAL, Async: false);
 
             exportSubjects = new ExportSubjects(ModuleType.IR);
-            exportSubjects.SaveCSV(fileNameMIR, computeDisableScheduled: true);
+            exportSubjects.SaveCSV(fileNameMIR, Async: false);
 
             exportSubjects = new ExportSubjects(ModuleType.DPH);
-            exportSubjects.SaveCSV(fileNameMNP, computeDisableScheduled: true);
+            exportSubjects.SaveCSV(fileNameMNP, Async: false);
 
             exportSubjects = new ExportSubjects(ModuleType.ZP);
-            exportSubjects.SaveCSV(fileNameMZP, computeDisableScheduled: true);
+            exportSubjects.SaveCSV(fileNameMZP, Async: false);
         }
 
         #endregion
@@ -662,6 +643,19 @@ namespace Monitoring
                 {
                     throw lastUpdate.Exception;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Time of the last logged insolvency (MIR) update; with none logged, now minus 8 days, as
+        /// for ZP.
+        /// </summary>
+        public static DateTime LastUpdateMIR
+        {
+            get
+            {
+                object last = EventsUpdateLog.LastDate("EventsUpdateLog");
+                return last == null || last == DBNull.Value ? DateTime.Now.AddDays(-8) : Convert.ToDateTime(last);
             }
         }
 
@@ -732,44 +726,6 @@ namespace Monitoring
             Program.Logger.Error(problemText);
         }
 
-        #endregion
-
-        #region PrvateEnumAndTypes
-
-        private enum ModuleProblemModuleNameEnum
-        {
-            ModuleImportFileMIR,
-            ModuleImportFileDPH,
-            ModuleImportFileZP,
-            ModuleImportDatabaseMIR,
-            ModuleImportDatabaseDPH,
-            ModuleImportDatabaseZP,
-            ModuleExportEmailFileMIR,
-            ModuleExportEmailFileDPH,
-            ModuleExportEmailFileZP,
-            ModuleExportDatabaseMIR,
-            ModuleExportDatabaseDPH,
-            ModuleExportDatabaseUctyDPH,
-            ModuleExportDatabaseZP,
-        }
-
-        private enum ModuleProblemEnum
-        {
-            FolderNotFound,
-            FileNotFound,
-            IdentifierColumnNotFound,
-            NoDataInFoundFile,
-            FileHaveNoData,
-            UpdateDatabase,
-            OpenDatabase,
-        }
-
-        private enum ModuleProblemSeverityEnum
-        {
-            Info,
-            Warning,
-            Error,
-        }
         #endregion
 
         #region HandyMethods

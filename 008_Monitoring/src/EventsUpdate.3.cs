@@ -1,14 +1,8 @@
-using ADISDPHParser;
 using ADISREGParser;
 using CommonDataTable;
-using CommonDatabase;
 using Monitoring.DatabasesIR;
-using CommonDatabase.DatabasesIR.ADISDatabaseClasses;
 using Communication;
-using DBMonitoring;
-using DBUpdater.Indexes;
 using MdbDatabase;
-using MonitoringModules.Modules;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +12,7 @@ using System.Net.Mail;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Windows.Forms;
+using static Monitoring.DBMonitoring;
 using VysledkyDPH = Monitoring.Databases.VysledkyDPH;
 
 namespace Monitoring

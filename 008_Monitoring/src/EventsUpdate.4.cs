@@ -20,16 +20,13 @@ using System.Windows.Forms;
 using System.Data.SqlClient;
 using log4net;
 using Monitoring.Adapters;
-using Monitoring.WinForms.Modules;
 
-using Newtonsoft.Json;
-using PdfSharp.Pdf.IO;
 using System.Xml.Serialization;
 using System.Xml;
 using System.Security.Policy;
 
 using Common;
-using Excel;
+using Monitoring.WinForms.Modules;
 
 namespace Monitoring
 {
@@ -140,7 +137,7 @@ namespace Monitoring
         public static bool CheckDphDataDelete()
         {
             bool success = false;
-            string result = Communications.PostRequestWebService(Communications.Server_syleLin + "DataService.asmx/GetDataDphDelete", "UserName=" + Registration.UserName + "&HASH=" + syleLinServer.HASH, true);
+            XmlDocument result = Communications.PostRequestWebService(Communications.Server_syleLin + "DataService.asmx/GetDataDphDelete", "UserName=" + Registration.UserName + "&HASH=" + syleLinServer.HASH, true);
             XmlWebServiceMessage wsmRes = new XmlWebServiceMessage(result);
             if (wsmRes.State == XmlWebServiceMessage.StateEnum.OK)
             {
@@ -432,12 +429,12 @@ namespace Monitoring
                             switch (Convert.ToInt32(importDatabaseProfileRow["PRIPOJENI_TYP_SPOJENI"]))
                             {
                                 case (int)ConnectionTypeEnum.OleDb:
-                                    dbConnection = ConnectToDatabase.createConnectionOleDb<OleDbConnection>(new OleDbConnection(), importDatabaseProfileRow);
+                                    dbConnection = ConnectToDatabase.createConnectionOleDb(new OleDbConnection(), importDatabaseProfileRow);
                                     dbCommand = new OleDbCommand();
                                     dbAdapter = new OleDbDataAdapter();
                                     break;
                                 case (int)ConnectionTypeEnum.Odbc:
-                                    dbConnection = ConnectToDatabase.createConnectionOdbc<OdbcConnection>(new OdbcConnection(), importDatabaseProfileRow);
+                                    dbConnection = ConnectToDatabase.createConnectionOdbc(new OdbcConnection(), importDatabaseProfileRow);
                                     dbCommand = new OdbcCommand();
                                     dbAdapter = new OdbcDataAdapter();
                                     break;

@@ -7,28 +7,16 @@ using Common;
 using Monitoring;
 using System.Threading;
 using System.Windows.Forms;
-using Monitoring.Connections;
 using System.Management;
 using System.Security.Cryptography;
-using Newtonsoft.Json;
 using System.Net.Mail;
 using System.IO;
-using Newtonsoft.Json.Linq;
 using System.Reflection;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Linq;
-using ADIS_Parser;
 using log4net.Appender;
 using ADISREGParser;
-using Monitoring.Extends;
-using Monitoring.Modules.XmlParsers.TablesXmlParsers;
-using Monitoring.DataTable;
 using MonitoringModules;
 using Communication;
-using Communication.Notifications;
-using Communication.Notifications.Enums;
-using Monitoring.Constants;
-using MonitoringDatabase.Constants;
 using System.Xml;
 
 namespace Monitoring
@@ -68,12 +56,12 @@ namespace Monitoring
                         // out entirely.
                         commandMDB = "SELECT TBLA1.DIC FROM" +
                                         " (SELECT TBL2.* FROM" +
-                                        " (SELECT MAX(ID) AS ID FROM SledovaneSubjektyDPH" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Core.Module.ModuleType.DPH) + " GROUP BY DIC) AS TBL1" +
+                                        " (SELECT MAX(ID) AS ID FROM SledovaneSubjektyDPH" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Module.ModuleType.DPH) + " GROUP BY DIC) AS TBL1" +
                                         "  INNER JOIN SledovaneSubjektyDPH AS TBL2" +
                                         "  ON TBL1.ID = TBL2.ID) AS TBLA1" +
                                         "  LEFT JOIN MIRModuleExportFileMailSledIdentDPH AS TBL2" +
                                         "  ON (TBLA1.DIC = TBL2.IDENTIFIKATOR AND TBL2.PROFILE_ID = " + rowProfile["ID"] + ") WHERE TBL2.ID IS NULL";
-                        DatabaseResult dbResultCommand = MonitoringMdbClient.Execute(commandMDB, MonitoringDatabase.MonitoringDatabase.SledovaneSubjektyDPH);
+                        DatabaseResult dbResultCommand = MonitoringMdbClient.Execute(commandMDB, MonitoringDatabase.SledovaneSubjektyDPH);
                         if (dbResultCommand.State == DatabaseResult.StateEnum.Ok)
                         {
                             System.Data.DataTable dbResultCommandTable = (System.Data.DataTable)dbResultCommand.Result;
@@ -94,7 +82,7 @@ namespace Monitoring
                                 // roughly 10 seconds in, a warning is raised, but polling goes on.
                                 while (dbResultMdbInsert == null || (dbResultMdbInsert != null && dbResultMdbInsert.State == DatabaseResult.StateEnum.Ok && Convert.ToInt32(dbResultMdbInsert.Result) < sledIdentAdapter.Table.Rows.Count))
                                 {
-                                    dbResultMdbInsert = DatabaseCommunicator.MonitoringDatabase.DBMonitoring.SledovaneSubjektyDPH.ExecuteScalar("SELECT COUNT(*) AS POCET FROM MIRModuleExportFileMailSledIdentDPH");
+                                    dbResultMdbInsert = DBMonitoring.SledovaneSubjektyDPH.ExecuteScalar("SELECT COUNT(*) AS POCET FROM MIRModuleExportFileMailSledIdentDPH");
                                     Thread.Sleep(200);
                                     repeat++;
                                     if (repeat.Equals(50))
@@ -138,7 +126,7 @@ namespace Monitoring
 
                                 using (FileStream fs = new FileStream(path, FileMode.Create))
                                 {
-                                    XmlTextWriter xmlDoc = new XmlTextWriter(fs, Core.AppSettings.Encoding);
+                                    XmlTextWriter xmlDoc = new XmlTextWriter(fs, AppSettings.Encoding);
                                     xmlDoc.WriteStartDocument();
                                     int exitRepeat = 0;
 
@@ -172,7 +160,7 @@ namespace Monitoring
                                                             " FROM (SELECT TBL1.DIC, TBL1.POZNAMKA, TBL1.USERSYS" + Poznamky.notes.MNP.GetDbSelectQuery("TBL1.", ", ") + ", TBL2.ID AS ID_SKUPINY, TBL2.NAZEV, TBL2.ID_UZIVATEL, TBL1.LAST_UPDATE" +
                                                             " FROM SledovaneSubjektyDPH AS TBL1" +
                                                             " INNER JOIN SkupinyDPH AS TBL2" +
-                                                            " ON TBL1.SKUPINA = TBL2.ID" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Core.Module.ModuleType.DPH) + ") AS TBL1 INNER JOIN UzivateleDPH AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID) AS TBL2 ON (TBL1.DIC_JOIN = TBL2.DIC AND TBL1.ID_SKUPINY = TBL2.ID_SKUPINY)" +
+                                                            " ON TBL1.SKUPINA = TBL2.ID" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Module.ModuleType.DPH) + ") AS TBL1 INNER JOIN UzivateleDPH AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID) AS TBL2 ON (TBL1.DIC_JOIN = TBL2.DIC AND TBL1.ID_SKUPINY = TBL2.ID_SKUPINY)" +
                                                             " ORDER BY TBL1.MYID";
                                         }
                                         else
@@ -192,13 +180,13 @@ namespace Monitoring
                                                     " (SELECT TBL1.DIC,TBL1.POZNAMKA, TBL1.USERSYS" + Poznamky.notes.MNP.GetDbSelectQuery("TBL1.", ", ") + ", TBL2.ID AS ID_SKUPINY, TBL2.NAZEV, TBL2.ID_UZIVATEL, TBL1.LAST_UPDATE" +
                                                     " FROM SledovaneSubjektyDPH AS TBL1" +
                                                     " INNER JOIN SkupinyDPH AS TBL2" +
-                                                    " ON TBL1.SKUPINA = TBL2.ID" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Core.Module.ModuleType.DPH) + ") AS TBL1 INNER JOIN UzivateleDPH AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID) AS TBL2 ON (TBL1.DIC_JOIN = TBL2.DIC) AND TBL1.ID_SKUPINY = TBL2.ID_SKUPINY) AS TBLA1" +
+                                                    " ON TBL1.SKUPINA = TBL2.ID" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Module.ModuleType.DPH) + ") AS TBL1 INNER JOIN UzivateleDPH AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID) AS TBL2 ON (TBL1.DIC_JOIN = TBL2.DIC) AND TBL1.ID_SKUPINY = TBL2.ID_SKUPINY) AS TBLA1" +
                                                     " INNER JOIN MIRModuleExportFileMailSledIdentDPH AS TBL2" +
                                                     " ON ((TBLA1.DIC_JOIN = TBL2.IDENTIFIKATOR) AND TBLA1.MYID > TBL2.LASTID AND TBL2.PROFILE_ID = " + rowProfile["ID"] + ")" +
                                                     " ORDER BY TBLA1.MYID";
                                         }
 
-                                        DatabaseResult dbResultMdb = MonitoringMdbClient.Execute(aaa, MonitoringDatabase.MonitoringDatabase.VysledkyDPH);
+                                        DatabaseResult dbResultMdb = MonitoringMdbClient.Execute(aaa, MonitoringDatabase.VysledkyDPH);
                                         if (dbResultMdb.State == DatabaseResult.StateEnum.Ok)
                                         {
                                             
@@ -242,7 +230,7 @@ namespace Monitoring
                                                             xmlDoc.WriteElementString(item.GetXmlTag(), itemRow[item.NAME].ToString());
                                                         }
 
-                                                        if (Core.AppSettings.AccountSystem == Core.AppSettings.AccountSystemEnum.WithAccountSystem)
+                                                        if (AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithAccountSystem)
                                                             xmlDoc.WriteElementString("SEZNAM_SKUPINA", itemRow["UZIVATEL"].ToString().Replace(";", ",") + " (" + itemRow["SKUPINA"].ToString().Replace(";", ",") + ")");
                                                         else
                                                             xmlDoc.WriteElementString("SKUPINA", itemRow["SKUPINA"].ToString().Replace(";", ","));
@@ -349,8 +337,8 @@ namespace Monitoring
                             MailMessage msgMailOut = new MailMessage(emailFrom, rowProfile["EMAIL_TO"].ToString());
                             // Both temporary file names carry the time down to the millisecond, so
                             // exports run close together do not share a file.
-                            string filePath = Core.ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportVse" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
-                            string filePath1 = Core.ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportPrirustky" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
+                            string filePath = ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportVse" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
+                            string filePath1 = ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportPrirustky" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
                             if (File.Exists(filePath1)) File.Delete(filePath1);
                             string messageOut = "";
                             if (rowProfile["EMAIL_SUBJECT"] != DBNull.Value)
@@ -385,12 +373,12 @@ namespace Monitoring
                                 " (SELECT TBL1.DIC,TBL1.POZNAMKA, TBL1.USERSYS" + Poznamky.notes.MNP.GetDbSelectQuery("TBL1.", ", ") + ", TBL2.ID AS ID_SKUPINY, TBL2.NAZEV, TBL2.ID_UZIVATEL, TBL1.LAST_UPDATE" +
                                 " FROM SledovaneSubjektyDPH AS TBL1" +
                                 " INNER JOIN SkupinyDPH AS TBL2" +
-                                " ON TBL1.SKUPINA = TBL2.ID" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Core.Module.ModuleType.DPH) + ") AS TBL1 INNER JOIN UzivateleDPH AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID) AS TBL2 ON (TBL1.DIC_JOIN = TBL2.DIC) AND TBL1.ID_SKUPINY = TBL2.ID_SKUPINY) AS TBLA1" +
+                                " ON TBL1.SKUPINA = TBL2.ID" + CreateGroupWhere(rowProfile["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(rowProfile["UZIVATEL"]) : -1, rowProfile["SKUPINA"] != DBNull.Value ? Convert.ToInt32(rowProfile["SKUPINA"]) : -1, Module.ModuleType.DPH) + ") AS TBL1 INNER JOIN UzivateleDPH AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID) AS TBL2 ON (TBL1.DIC_JOIN = TBL2.DIC) AND TBL1.ID_SKUPINY = TBL2.ID_SKUPINY) AS TBLA1" +
                                 " INNER JOIN MIRModuleExportFileMailSledIdentDPH AS TBL2" +
                                 " ON ((TBLA1.DIC_JOIN = TBL2.IDENTIFIKATOR) AND TBLA1.MYID > TBL2.LASTID AND TBL2.PROFILE_ID = " + rowProfile["ID"] + ")" +
                                 " ORDER BY TBLA1.MYID";
 
-                                DatabaseResult dbResultMdbmail = MonitoringMdbClient.Execute(commandMDBmail, MonitoringDatabase.MonitoringDatabase.VysledkyDPH);
+                                DatabaseResult dbResultMdbmail = MonitoringMdbClient.Execute(commandMDBmail, MonitoringDatabase.VysledkyDPH);
                                 if (dbResultMdbmail.State == DatabaseResult.StateEnum.Ok)
                                 {
                                     bool firstFetch = true;
@@ -464,11 +452,11 @@ namespace Monitoring
                                                 {
                                                     messageOut = messageOut + "<p><strong>Systém uživatele: </strong>" + System.Net.WebUtility.HtmlEncode(itemRow["SYSTEM"].ToString()) + "</p>";
                                                 }
-                                                if (itemRow["UZIVATEL"] != DBNull.Value && itemRow["SKUPINA"] != DBNull.Value && Core.AppSettings.AccountSystem == Core.AppSettings.AccountSystemEnum.WithAccountSystem)
+                                                if (itemRow["UZIVATEL"] != DBNull.Value && itemRow["SKUPINA"] != DBNull.Value && AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithAccountSystem)
                                                 {
                                                     messageOut = messageOut + "<p><strong>Seznam (Skupina): </strong>" + System.Net.WebUtility.HtmlEncode(itemRow["UZIVATEL"].ToString()) + " (" + System.Net.WebUtility.HtmlEncode(itemRow["SKUPINA"].ToString()) + ")</p>";
                                                 }
-                                                if (itemRow["SKUPINA"] != DBNull.Value && Core.AppSettings.AccountSystem == Core.AppSettings.AccountSystemEnum.WithOutAccountSystem)
+                                                if (itemRow["SKUPINA"] != DBNull.Value && AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithOutAccountSystem)
                                                 {
                                                     messageOut = messageOut + "<p><strong>Skupina: </strong>" + System.Net.WebUtility.HtmlEncode(itemRow["SKUPINA"].ToString()) + "</p>";
                                                 }
@@ -526,8 +514,8 @@ namespace Monitoring
                                     msgMailOut.IsBodyHtml = true;
                                     // Replaces the Encoding.Default values set when the message
                                     // was created, just before sending.
-                                    msgMailOut.SubjectEncoding = Core.AppSettings.Encoding;
-                                    msgMailOut.BodyEncoding = Core.AppSettings.Encoding;
+                                    msgMailOut.SubjectEncoding = AppSettings.Encoding;
+                                    msgMailOut.BodyEncoding = AppSettings.Encoding;
                                     long fileSize = 0;
                                     if (rowProfile["EMAIL_ATT_VSE"] != DBNull.Value && Convert.ToInt32(rowProfile["EMAIL_ATT_VSE"]) == 1)
                                     {
@@ -614,8 +602,8 @@ namespace Monitoring
                                         msgMailOut.Subject = "Export do emailu Monitoring nespolehlivých plátců DPH";
                                     msgMailOut.BodyEncoding = Encoding.Default;
                                     msgMailOut.SubjectEncoding = Encoding.Default;
-                                    filePath = Core.ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportVse" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
-                                    filePath1 = Core.ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportPrirustky" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
+                                    filePath = ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportVse" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
+                                    filePath1 = ApplicationFolders.CommonApplicationData.TemporaryFolder + "\\ExportPrirustky" + CompleteString(DateTime.Now.Day.ToString(), 2) + CompleteString(DateTime.Now.Month.ToString(), 2) + CompleteString(DateTime.Now.Year.ToString(), 2) + CompleteString(DateTime.Now.Hour.ToString(), 2) + CompleteString(DateTime.Now.Minute.ToString(), 2) + CompleteString(DateTime.Now.Second.ToString(), 2) + CompleteString(DateTime.Now.Millisecond.ToString(), 3) + ".csv";
                                     messageOut = "";
                                     if (rowProfile["EMAIL_MESSAGESTART"] != DBNull.Value && rowProfile["EMAIL_MESSAGESTART"].ToString().Length > 0)
                                     {
@@ -639,7 +627,7 @@ namespace Monitoring
                         // therefore starts after everything present now, including rows that were
                         // skipped because a query failed. When the table is empty, MAX returns
                         // DBNull and nothing is changed.
-                        DatabaseResult dbResult = MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM SubjektyDPH", MonitoringDatabase.MonitoringDatabase.VysledkyDPH);
+                        DatabaseResult dbResult = MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM SubjektyDPH", MonitoringDatabase.VysledkyDPH);
                         if (dbResult.State.Equals(DatabaseResult.StateEnum.Ok))
                         {
                             if (dbResult.Result != DBNull.Value)

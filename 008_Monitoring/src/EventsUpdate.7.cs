@@ -9,22 +9,16 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Windows.Forms;
 using System.Threading;
-using Newtonsoft.Json;
 using Common;
 using MdbDatabase;
 using CommonDataTable;
-using Monitoring.Databases.AdministratorIR;
-using MonitoringModules.DatabasesIR;
-using MonitoringModules.DatabasesIR.Adapters;
 using Monitoring.DatabasesIR;
-using MonitoringModules.DatabasesIR.Adapters.MonitoringModule1234;
 using Monitoring;
 using Monitoring.Adapters;
 using System.Reflection;
 using System.Data.Odbc;
 using System.Data.SqlClient;
 using Monitoring.WinForms.Modules;
-using Excel = Microsoft.Office.Interop.Excel;
 #endregion
 
 namespace Monitoring
@@ -141,10 +135,10 @@ namespace Monitoring
                             {
                                 #region Připojení přes oledb
                                 case 0:     //přes oledb
-                                    con = ConnectToDatabase.createConnectionOleDb(new System.Data.OleDb.OleDbConnection(), row);
-                                    insertCommand = new System.Data.OleDb.OleDbCommand();
-                                    deleteCommand = new System.Data.OleDb.OleDbCommand();
-                                    adapter = new System.Data.OleDb.OleDbDataAdapter();
+                                    con = ConnectToDatabase.createConnectionOleDb(new OleDbConnection(), row);
+                                    insertCommand = new OleDbCommand();
+                                    deleteCommand = new OleDbCommand();
+                                    adapter = new OleDbDataAdapter();
                                     break;
                                 #endregion
                                 #region Připojení přes odbc                                
@@ -428,8 +422,8 @@ namespace Monitoring
                                             switch (Convert.ToInt32(row["PRIPOJENI_TYP_SPOJENI"]))
                                             {
                                                 case 0:     //přes oledb
-                                                    insertCommand = new System.Data.OleDb.OleDbCommand();
-                                                    deleteCommand = new System.Data.OleDb.OleDbCommand();
+                                                    insertCommand = new OleDbCommand();
+                                                    deleteCommand = new OleDbCommand();
 
                                                     break;
                                                 case 1:    //přes odbc
@@ -690,7 +684,7 @@ namespace Monitoring
 
             // Stops the cycle with an exception, so the export modules and the finish report do
             // not run.
-            if (drUpdateUrlResults.State != MdbDatabase.DatabaseResult.StateEnum.CorrectData)
+            if (drUpdateUrlResults.State != DatabaseResult.StateEnum.CorrectData)
                 throw new System.Exception(string.Format("Nelze aktualizovat URL ve výsledcích: {0}", drUpdateUrlResults.Exception.Message));
             #endregion
 

@@ -3,9 +3,6 @@ using Monitoring.Databases.SledovaneSubjekty;
 using Monitoring.Databases.Vysledky;
 using Monitoring.DatabasesIR;
 using MonitoringModules;
-using MonitoringModules.IAdinsolvency;
-using MonitoringModules.SyleLinServer;
-using MonitoringModules.IOVM;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -351,16 +348,17 @@ public partial class EventsUpdate
 					EventsUpdate.PercentFinishedSet = (double)num * num1;
 					string innerText = childNode.ChildNodes[0].InnerText;
 					WebResponse webResponse = Communications.PostRequestResponse(string.Concat(Communications.Server_syleLin, "DataFiles.asmx/GetFile"), string.Concat("UserName=", Registration.UserName, "&HASH=", syleLinServer.HASH, "&File=", innerText), true);
-					// The FULLDATA\ prefix, 9 characters, is kept in the request but dropped from
-					// the local file name.
+					// The FULLDATA\ prefix, 9 characters, is kept in the request; the file goes without it
+					// into the full data folder, where the full subject database lives.
+					string folder = innerText.StartsWith("FULLDATA\\", StringComparison.CurrentCultureIgnoreCase) ? ApplicationFolders.CommonApplicationData.ApplicationDataFull : ApplicationFolders.CommonApplicationData.ApplicationData;
 					innerText = (!innerText.StartsWith("FULLDATA\\", StringComparison.CurrentCultureIgnoreCase) ? innerText : innerText.Substring(9));
 					long contentLength = webResponse.ContentLength;
 					long num2 = 0L;
-					string str1 = string.Format("{0}\\{1}.zip", ApplicationFolders.CommonApplicationData.ApplicationData, innerText);
+					string str1 = string.Format("{0}\\{1}.zip", folder, innerText);
 					// The server-supplied name could carry ".." or a rooted path. Both target
 					// paths are resolved and have to stay under the data folder, or the file is
 					// refused.
-					if (!EventsUpdate.IsInsideFolder(ApplicationFolders.CommonApplicationData.ApplicationData, str1) || !EventsUpdate.IsInsideFolder(ApplicationFolders.CommonApplicationData.ApplicationData, string.Format("{0}\\{1}.dat", ApplicationFolders.CommonApplicationData.ApplicationData, innerText)))
+					if (!EventsUpdate.IsInsideFolder(folder, str1) || !EventsUpdate.IsInsideFolder(folder, string.Format("{0}\\{1}.dat", folder, innerText)))
 					{
 						webResponse.Close();
 						throw new Exception(string.Concat("Neplatný název souboru: ", innerText));
@@ -401,7 +399,7 @@ public partial class EventsUpdate
 					}
 					try
 					{
-						EventsUpdate.unzipDataFile(str1, innerText, string.Format("{0}\\{1}.dat", ApplicationFolders.CommonApplicationData.ApplicationData, innerText));
+						EventsUpdate.unzipDataFile(str1, innerText, string.Format("{0}\\{1}.dat", folder, innerText));
 						File.Delete(str1);
 					}
 					catch (IOException ex1)
@@ -438,6 +436,48 @@ public partial class EventsUpdate
 				throw new Exception(xmlWebServiceMessage.Message);
 			}
 			File.Delete(string.Concat(ApplicationFolders.CommonApplicationData.ApplicationData, "\\Downloading.txt"));
+		}
+
+		/// <summary>
+		/// Downloads the insolvency subject database DATASUBJECTS.dat that the server lists for
+		/// this user.
+		/// </summary>
+		private static void UpdateInsolvencyDatabase()
+		{
+			EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.UpdatingInsolvencySubjectDatabase_MIR;
+			EventsUpdate.DownloadDataFiles("GetSubjectsInfo");
+		}
+
+		/// <summary>
+		/// The same for the full subject database (FULLDATA\DATASUBJECTS into ApplicationDataFull),
+		/// which the editions other than CompanyData use.
+		/// </summary>
+		private static void UpdateInsolvencyDatabaseFullXML()
+		{
+			EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.UpdatingInsolvencySubjectDatabase_MIR;
+			EventsUpdate.DownloadDataFiles("GetSubjectsFullInfo");
+		}
+
+		/// <summary>
+		/// Reads a page of events sent by GetInsolvencyEvents: a root element with one element per
+		/// event, whose child elements are the event's columns (ID, ROWID, SPISZNACKA ... VEDLDOKUMENT).
+		/// Columns an event does not hold stay empty.
+		/// </summary>
+		private static DataTable ParseMyPaidEventsToDataTable(string Xml)
+		{
+			DataTable table = new DataTable("DATA");
+			foreach (string column in new[] { "ID", "ROWID", "SPISZNACKA", "TYP", "TYPTEXT", "IDDOKUMENT", "CAS", "ODDIL", "PORADIVODDILU", "DRUHROLEVRIZENI", "DATUMPRAVNIMOCI", "DRUHSTAVRIZENI", "IDOSOBYPUVODCE", "POZNAMKA", "VEDLDOKUMENT" })
+				table.Columns.Add(column);
+			XmlDocument xmlDocument = new XmlDocument();
+			xmlDocument.LoadXml(Xml);
+			foreach (XmlNode node in xmlDocument.DocumentElement.ChildNodes)
+			{
+				DataRow row = table.NewRow();
+				foreach (XmlNode value in node.ChildNodes)
+					if (table.Columns.Contains(value.Name)) row[value.Name] = value.InnerText;
+				table.Rows.Add(row);
+			}
+			return table;
 		}
 
 		private static bool IsInsideFolder(string folder, string path)

@@ -1,11 +1,11 @@
 #region "Imports"
 using Communication;
 using Monitoring.Adapters;
-using Monitoring.WinForms.Modules;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using Monitoring.WinForms.Modules;
 #endregion
 namespace Monitoring
 {
@@ -329,9 +329,9 @@ namespace Monitoring
                             switch (Convert.ToInt32(Row["PRIPOJENI_TYP_SPOJENI"]))
                             {
                                 case 0:
-                                    connection = ConnectToDatabase.createConnectionOleDb(new System.Data.OleDb.OleDbConnection(), Row);
-                                    command = new System.Data.OleDb.OleDbCommand();
-                                    dataAdapter = new System.Data.OleDb.OleDbDataAdapter();
+                                    connection = ConnectToDatabase.createConnectionOleDb(new OleDbConnection(), Row);
+                                    command = new OleDbCommand();
+                                    dataAdapter = new OleDbDataAdapter();
                                     break;
                                 case 1:
                                     connection = ConnectToDatabase.createConnectionOdbc(new System.Data.Odbc.OdbcConnection(), Row);

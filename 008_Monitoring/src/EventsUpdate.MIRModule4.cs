@@ -1,9 +1,6 @@
 using Common;
 using MdbDatabase;
-using Monitoring.Databases.Monitoring;
 using Monitoring.Databases.SledovaneSubjekty;
-using Monitoring.WinForms.Entity;
-using Monitoring.WinForms.Modules;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,6 +8,7 @@ using System.Data.OleDb;
 using System.Data.Odbc;
 using System.Data.SqlClient;
 using System.Linq;
+using Monitoring.WinForms.Modules;
 
 namespace Monitoring
 {

@@ -4,10 +4,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using MdbDatabase;
 using Monitoring;
 using Monitoring.Adapters;
-using Monitoring.Adapters.DataSets;
-using MonitoringDatabase;
 using MonitoringModules;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -17,6 +14,7 @@ using System.Net.Mail;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using static Monitoring.Module;
 using StringBuilder = Common.StringBuilder;
 
 namespace Monitoring

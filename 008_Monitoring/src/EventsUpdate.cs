@@ -1,15 +1,8 @@
 using Common;
 using Communication;
-using Excel;
-using Newtonsoft.Json;
 using Monitoring.Adapters;
 using Monitoring.Databases;
-using Monitoring.WinForms.Modules;
-using Monitoring.Modules.ModulesDPH;
 using MonitoringModules;
-using Monitoring.Databases.ZPTB;
-using Monitoring.Databases.ISIN;
-using Monitoring.Databases.ISIR;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,11 +18,9 @@ using System.Windows.Forms;
 using System.Xml;
 using MdbDatabase;
 using ICSharpCode.SharpZipLib.Zip;
-using PdfSharp.Pdf.Content.Objects;
-using Parser;
 using ADISREGParser;
 using System.Web.UI;
-using Monitoring.Modules.ModulesDPH.DPHExportDatabaseSpColSe;
+using Monitoring.WinForms.Modules;
 
 namespace Monitoring
 {
@@ -111,11 +102,11 @@ namespace Monitoring
               switch (Convert.ToInt32(row["PRIPOJENI_TYP_SPOJENI"]))
               {
                 case 0:
-                  idbConnection = ConnectToDatabase.createConnectionOleDb((IDbConnection) new OleDbConnection(), row);
+                  idbConnection = ConnectToDatabase.createConnectionOleDb(new OleDbConnection(), row);
                   logPathWrite = "oledb";
                   break;
                 case 1:
-                  idbConnection = ConnectToDatabase.createConnectionOdbc((IDbConnection) new OdbcConnection(), row);
+                  idbConnection = ConnectToDatabase.createConnectionOdbc(new OdbcConnection(), row);
                   logPathWrite = "odbc";
                   break;
                 case 2:

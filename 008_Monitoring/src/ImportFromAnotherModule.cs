@@ -28,7 +28,7 @@ namespace Monitoring
 		/// The window may be null. In that case limit warnings are stored in Warning instead of
 		/// being shown.
 		/// </summary>
-		public ImportFromAnotherModule(System.Windows.Forms.Form window)
+		public ImportFromAnotherModule(System.Windows.Forms.Form window = null)
 		{
 			Window = window;
 		}

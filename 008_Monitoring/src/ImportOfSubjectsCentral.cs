@@ -6,11 +6,9 @@ using System.Data.OleDb;
 using System.Text;
 using System.Windows.Forms;
 using Monitoring;
-using Monitoring.Communication;
 using Monitoring.Databases.SledovaneSubjektyCentral;
-using MdbCommon.Database;
 using Common;
-using Excel;
+using ExcelDataReader;
 
 namespace Monitoring
 {

@@ -7,13 +7,13 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-using Excel;
 
-using Poznamky;
 
 using Common;
 
 using Monitoring.Databases.SledovaneSubjektyDPH;
+using ExcelDataReader;
+using static Poznamky;
 
 namespace Monitoring
 {
@@ -568,9 +568,9 @@ namespace Monitoring
                         IExcelDataReader xlsExcelReader = null;
                         // XLS needs the binary reader and XLSX the OpenXml reader.
                         if (ft == FileTypeEnum.XLS)
-                            xlsExcelReader = Excel.ExcelReaderFactory.CreateBinaryReader(FS);
+                            xlsExcelReader = ExcelReaderFactory.CreateBinaryReader(FS);
                         else if (ft == FileTypeEnum.XLSX)
-                            xlsExcelReader = Excel.ExcelReaderFactory.CreateOpenXmlReader(FS);
+                            xlsExcelReader = ExcelReaderFactory.CreateOpenXmlReader(FS);
 
                         Count = xlsExcelReader.ResultsCount;
 
@@ -610,9 +610,9 @@ namespace Monitoring
                     {
                         IExcelDataReader xlsExcelReader = null;
                         if (ft == FileTypeEnum.XLS)
-                            xlsExcelReader = Excel.ExcelReaderFactory.CreateBinaryReader(FS);
+                            xlsExcelReader = ExcelReaderFactory.CreateBinaryReader(FS);
                         else if (ft == FileTypeEnum.XLSX)
-                            xlsExcelReader = Excel.ExcelReaderFactory.CreateOpenXmlReader(FS);
+                            xlsExcelReader = ExcelReaderFactory.CreateOpenXmlReader(FS);
 
                         // AsDataSet reads every sheet into memory, even though only one sheet is
                         // kept.

@@ -5,9 +5,8 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using System.Data;
-using LibXmlLib.Logger;
-using Settings;
 using Common;
+using ExcelDataReader;
 
 namespace Monitoring
 {
@@ -76,7 +75,7 @@ namespace Monitoring
         {
             public System.Data.DataTable DT = null;
 
-            private System.Data.OleDb.OleDbDataAdapter DA = null;
+            private OleDbDataAdapter DA = null;
 
             private int MaxID = 0;
             
@@ -90,10 +89,10 @@ namespace Monitoring
 
             public ImportAdapterClass()
             {
-                DA = new System.Data.OleDb.OleDbDataAdapter();
+                DA = new OleDbDataAdapter();
 
                 // GET
-                System.Data.OleDb.OleDbCommand SelectCmd = new System.Data.OleDb.OleDbCommand();
+                OleDbCommand SelectCmd = new OleDbCommand();
                 // FullDataExtended selects no UNIQUEID column. Rows there are matched by the
                 // compare flags configured per group instead of by group and IC.
                 if (AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
@@ -104,7 +103,7 @@ namespace Monitoring
                 SelectCmd.Connection = OledbConnectionClass.Connect(Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
 
                 // INSERT
-                System.Data.OleDb.OleDbCommand InsertCmd = new System.Data.OleDb.OleDbCommand();
+                OleDbCommand InsertCmd = new OleDbCommand();
                 // Every inserted row is written with AKTUALIZOVANO_ZE_SOUBORU = '1'. Together with
                 // MarkImportedFromFile, which resets the flag to 0 for a group, this lets
                 // ClearNotImported delete only the rows the current file did not touch.
@@ -128,7 +127,7 @@ namespace Monitoring
                     InsertCmd.Parameters.Add(notes.GetOleDbParameter());
                 
                 // UPDATE
-                System.Data.OleDb.OleDbCommand UpdateCmd = new System.Data.OleDb.OleDbCommand();
+                OleDbCommand UpdateCmd = new OleDbCommand();
                 // Updated rows also get the flag set back to '1', so a subject present in the file
                 // survives ClearNotImported.
                 UpdateCmd.CommandText = "UPDATE SledovaneSubjekty SET AKTUALIZOVANO_ZE_SOUBORU = '1', IC = ?, NAZEV = ?, ADRESA = ?, USERSYS = ?, POZNAMKA = ?, SKUPINA = ?, RC = ?, JMENO = ?, PRIJMENI = ?, DATUMNAROZENI = ?" + Poznamky.notes.MIR.GetDbUpdateQuery("", ", ") + " WHERE ID = ?";
@@ -152,7 +151,7 @@ namespace Monitoring
                 UpdateCmd.Parameters.Add("ID", System.Data.OleDb.OleDbType.Integer, 0, "ID");
 
                 // DELETE
-                System.Data.OleDb.OleDbCommand DeleteCmd = new System.Data.OleDb.OleDbCommand();
+                OleDbCommand DeleteCmd = new OleDbCommand();
                 DeleteCmd.CommandText = "DELETE FROM SledovaneSubjekty WHERE ID = ?";
                 DeleteCmd.CommandType = System.Data.CommandType.Text;
                 DeleteCmd.Connection = OledbConnectionClass.Connect(Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
@@ -192,7 +191,7 @@ namespace Monitoring
                 DatabaseResult r = MdbClient.Execute(sql, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
                 if (r.State == DatabaseResult.StateEnum.OK)
                 {
-                    this.compareTables = r.Result;
+                    this.compareTables = (DataTable)r.Result;
                 }
                 else
                 {
@@ -1303,15 +1302,15 @@ namespace Monitoring
                 {
                     using (FileStream fs = new FileStream(this.XlsSettings.Path, FileMode.Open, FileAccess.Read))
                     {
-                        Excel.IExcelDataReader ie = null;
+                        IExcelDataReader ie = null;
 
                         if (ft == FileTypeEnum.XLS)
                         {
-                            ie = Excel.ExcelReaderFactory.CreateBinaryReader(fs);
+                            ie = ExcelReaderFactory.CreateBinaryReader(fs);
                         }
                         else if (ft == FileTypeEnum.XLSX)
                         {
-                            ie = Excel.ExcelReaderFactory.CreateOpenXmlReader(fs);
+                            ie = ExcelReaderFactory.CreateOpenXmlReader(fs);
                         }
                         count = ie.ResultsCount;
                         ie.Close();
@@ -1344,15 +1343,15 @@ namespace Monitoring
                 {
                     using (FileStream fs = new FileStream(CopiedFile, FileMode.Open, FileAccess.Read))
                     {
-                        Excel.IExcelDataReader ie = null;
+                        IExcelDataReader ie = null;
 
                         if (ft == FileTypeEnum.XLS)
                         {
-                            ie = Excel.ExcelReaderFactory.CreateBinaryReader(fs);
+                            ie = ExcelReaderFactory.CreateBinaryReader(fs);
                         }
                         else if (ft == FileTypeEnum.XLSX)
                         {
-                            ie = Excel.ExcelReaderFactory.CreateOpenXmlReader(fs);
+                            ie = ExcelReaderFactory.CreateOpenXmlReader(fs);
                         }
 
                         XlsData = ie.AsDataSet();

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Excel;
 using System.Data.OleDb;
 using System.Data;
 using Common;
 using Monitoring.Databases.SledovaneSubjektyZP;
-using Monitoring.Databases.DM;
+using ExcelDataReader;
 
 namespace Monitoring
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Diagnostics;
-using Monitoring.Databases.Subjekty;
-using Monitoring.Databases.SubjektyDPH;
-using Monitoring.Databases.SubjektyDPH.DataSetSubjektyDPHTableAdapters;
 using Monitoring.DatabasesIR;
 using Common;
 using System.Net.Mail;
@@ -24,7 +21,6 @@ using Monitoring.Databases.VysledkyDPH;
 using Monitoring.Databases.SledovaneSubjektyDPH;
 using CommonDataTable;
 using Communication;
-using Monitoring.DatabasesIR.UCETDataSetTableAdapters;
 
 namespace Monitoring
 {
@@ -559,7 +555,7 @@ namespace Monitoring
                     // the loop after one attempt.
                     if (companyTable.Rows.Count == 0 && HTML)
                     {
-                        ServerResponse connectionState = Communication.Internet.CheckServerConnection("http://adisreg.mfcr.cz/adistc/DphReg?ZPRAC=FDPHI1&poc_dic=1", null);
+                        ServerResponse connectionState = Communication.Internet.CheckServerConnection((System.Configuration.ConfigurationManager.AppSettings["AdisRegURL"] ?? "http://adisreg.mfcr.cz") + "/adistc/DphReg?ZPRAC=FDPHI1&poc_dic=1", null);
                         if (connectionState.StatusCode != System.Net.HttpStatusCode.OK)
                         {
                             if (pokus == 3)

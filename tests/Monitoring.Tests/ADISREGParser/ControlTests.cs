@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Monitoring.Tests.ADISREGParser
 {
+    [Collection("AdisRegister")]
     public class ControlTests : IClassFixture<AdisRegister>
     {
         readonly AdisRegister register;

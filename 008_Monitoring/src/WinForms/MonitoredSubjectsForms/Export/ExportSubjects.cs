@@ -1,5 +1,4 @@
 using Communication;
-using Monitoring.ADISRegParser;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,7 +8,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using Monitoring.WinForms.DPHForms;
 
 namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
 {
@@ -171,19 +169,19 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
 
             if (cnt.State == DatabaseResult.StateEnum.Finished)
             {
-                if (cnt.Result.Rows[0]["POCET"] != DBNull.Value)
+                if (((DataTable)cnt.Result).Rows[0]["POCET"] != DBNull.Value)
                 {
-                    MaxRows = Convert.ToInt32(cnt.Result.Rows[0]["POCET"]);
+                    MaxRows = Convert.ToInt32(((DataTable)cnt.Result).Rows[0]["POCET"]);
                 }
                 else
                 {
                     MaxRows = 0;
                 }
-                if (cnt.Result.Rows[0]["MIN_ID"] != DBNull.Value)
+                if (((DataTable)cnt.Result).Rows[0]["MIN_ID"] != DBNull.Value)
                 {
                     // One is subtracted because each page asks for ID > MinID. For example, with
                     // MIN_ID 5 the first query asks for ID > 4, so subject 5 is included.
-                    MinID = Convert.ToInt32(cnt.Result.Rows[0]["MIN_ID"]) - 1;
+                    MinID = Convert.ToInt32(((DataTable)cnt.Result).Rows[0]["MIN_ID"]) - 1;
                 }
                 else
                 {
@@ -243,7 +241,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
 
                         if (read.State == DatabaseResult.StateEnum.Finished)
                         {
-                            using (DataTable dt = read.Result)
+                            using (DataTable dt = (DataTable)read.Result)
                             {
 
                                 // If 1, write header
@@ -348,19 +346,19 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
 
             if (cnt.State == DatabaseResult.StateEnum.Finished)
             {
-                if (cnt.Result.Rows[0]["POCET"] != DBNull.Value)
+                if (((DataTable)cnt.Result).Rows[0]["POCET"] != DBNull.Value)
                 {
-                    MaxRows = Convert.ToInt32(cnt.Result.Rows[0]["POCET"]);
+                    MaxRows = Convert.ToInt32(((DataTable)cnt.Result).Rows[0]["POCET"]);
                 }
                 else
                 {
                     MaxRows = 0;
                 }
-                if (cnt.Result.Rows[0]["MIN_ID"] != DBNull.Value)
+                if (((DataTable)cnt.Result).Rows[0]["MIN_ID"] != DBNull.Value)
                 {
                     // As in the CSV export, one is subtracted so that the first query's ID > MinID
                     // includes the smallest ID.
-                    MinID = Convert.ToInt32(cnt.Result.Rows[0]["MIN_ID"]) - 1;
+                    MinID = Convert.ToInt32(((DataTable)cnt.Result).Rows[0]["MIN_ID"]) - 1;
                 }
                 else
                 {
@@ -412,7 +410,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
 
                     if (read.State == DatabaseResult.StateEnum.Finished)
                     {
-                        using (DataTable dt = read.Result)
+                        using (DataTable dt = (DataTable)read.Result)
                         {
                             foreach (DataRow dr in dt.Rows)
                             {
