@@ -35,6 +35,7 @@ namespace JetStandIn
             Concatenation(t);
             Functions(t);
             Top(t);
+            JoinSubquery(t);
             if (t[0].Is("SELECT")) SelectInto(t);
             if (t[0].Is("UPDATE") || t[0].Is("DELETE")) JoinedChange(t);
             if (t[0].Is("ALTER")) ColumnTypes(t);
@@ -200,6 +201,21 @@ namespace JetStandIn
                 int end = Find(t, i + 1, "UNION");
                 if (end < 0) { end = i; while (end < t.Count && !(t[end].Is(")") && Open(t, end) < i)) end++; }
                 t.InsertRange(end, new[] { new T(K.Word, "LIMIT"), new T(K.Num, n) });
+            }
+        }
+
+        /// <summary>
+        /// (SELECT * FROM a AS x JOIN b AS y ON …) with no alias of its own, which Jet lets the outer
+        /// query read as x.column, becomes the bare join (a AS x JOIN b AS y ON …).
+        /// </summary>
+        private static void JoinSubquery(List<T> t)
+        {
+            for (int i = 0; i + 4 < t.Count; i++)
+            {
+                if (!t[i].Is("(") || !t[i + 1].Is("SELECT") || !t[i + 2].Is("*") || !t[i + 3].Is("FROM")) continue;
+                int close = Close(t, i);
+                bool alias = close + 1 < t.Count && (t[close + 1].Is("AS") || t[close + 1].Kind == K.Word && !IsKeyword(t[close + 1]));
+                if (!alias && Find(t, i + 4, "JOIN") >= 0 && Find(t, i + 4, "WHERE", "GROUP", "ORDER", "UNION") < 0) t.RemoveRange(i + 1, 3);
             }
         }
 
