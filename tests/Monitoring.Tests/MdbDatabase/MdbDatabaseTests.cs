@@ -18,9 +18,15 @@ namespace Monitoring.Tests.MdbDatabase
 
         public void Dispose()
         {
-            OledbConnectionClass.CloseAllConnections();
-            AdodbConnections.CloseAllConnections();
+            foreach (string path in Directory.GetFiles(folder)) Close(path);
             Directory.Delete(folder, true);
+        }
+
+        /// <summary>Closes only this test's files: other test classes use the same caches at the same time.</summary>
+        private static void Close(string path)
+        {
+            OledbConnectionClass.Close(path);
+            AdodbConnections.Close(path);
         }
 
         private string Create(string name, params MdbTableClass[] tables)
@@ -127,7 +133,7 @@ namespace Monitoring.Tests.MdbDatabase
             Assert.Equal("Beta", Scalar("SELECT NAZEV FROM Subjekty", source));
 
             MdbDatabaseManager.LinkTable(new MdbDatabaseClass(source, "", ""), "Subjekty", new MdbDatabaseClass(target, "", ""));
-            OledbConnectionClass.CloseAllConnections();
+            Close(source);
             File.Delete(source);
             Assert.False(new MdbDatabaseClass(target, "", "").ContainsTable("Subjekty"));
         }
@@ -191,8 +197,7 @@ namespace Monitoring.Tests.MdbDatabase
             MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (NAZEV) VALUES ('a')", path, "");
             Assert.ThrowsAny<Exception>(() => MdbDatabaseManager.Compact(path));
 
-            OledbConnectionClass.CloseAllConnections();
-            AdodbConnections.CloseAllConnections();
+            Close(path);
             MdbDatabaseManager.Compact(path);
             Assert.Equal("a", Scalar("SELECT NAZEV FROM Subjekty", path));
             Assert.Single(Directory.GetFiles(folder));
