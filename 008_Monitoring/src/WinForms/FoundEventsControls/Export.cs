@@ -1,8 +1,5 @@
 using System.Windows.Forms;
-using Monitoring.GlobalVariables;
 using Common;
-using Monitoring.Databases.Series;
-using Monitoring.Databases.Common;
 
 namespace Monitoring.WinForms.FoundEventsControls
 {

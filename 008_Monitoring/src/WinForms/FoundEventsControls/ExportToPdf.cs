@@ -1,7 +1,5 @@
-using Monitoring.Databases.Common;
-using Monitoring.GlobalVariables;
-using Monitoring.WinForms.Dialogs;
 using PdfSharp.Drawing;
+using PdfSharp.Fonts;
 using PdfSharp.Pdf;
 using System;
 using System.Drawing;
@@ -30,6 +28,7 @@ namespace Monitoring.WinForms.FoundEventsControls
             public void GeneratePdf_Events(string Path)
             {
                 this.Path = Path;
+                if (GlobalFontSettings.FallbackFontResolver == null) GlobalFontSettings.FallbackFontResolver = new SystemFontResolver();
                 PdfDocument document = new PdfDocument();
                 // Unicode encoding lets the Czech diacritics in the title and footer render in the
                 // PDF.
@@ -37,19 +36,19 @@ namespace Monitoring.WinForms.FoundEventsControls
                 document.Info.Title = "Monitoring insolvenčního rejstříku";
                 PdfPage page = document.AddPage();
                 XGraphics gfx = XGraphics.FromPdfPage(page);
-                XFont font = new XFont("Calibri", 11, XFontStyle.Regular, options);
+                XFont font = new XFont("Calibri", 11, XFontStyleEx.Regular, options);
 
                 // Measures the managed heap before and after the query and shows the difference in
                 // kilobytes, so a message box appears on every export.
                 long memory1 = GC.GetTotalMemory(false);
-                var DataTable = Databases.MdbClient.Execute("SELECT * FROM Temp", view1.TempDB.Database.Path, view1.TempDB.Database.Password);
+                var DataTable = MdbClient.Execute("SELECT * FROM Temp", view1.TempDB.Database.Path, view1.TempDB.Database.Password);
                 long memory2 = GC.GetTotalMemory(false);
                 MessageBox.Show(((memory2 - memory1)/1000).ToString() + "kB");
 
                 // The footer rule sits 42 points above the bottom edge, just above the footer text
                 // box that starts 40 points up.
-                gfx.DrawLine(new XPen(XColor.FromKnownColor(KnownColor.DimGray)), new XPoint(20, page.Height - 42), new XPoint(page.Width - 20, page.Height - 42));
-                gfx.DrawRectangle(new XPen(XColor.FromKnownColor(KnownColor.Black)), new XSolidBrush(XColor.FromArgb(255, 255, 255, 255)), new XRect(20, 20, page.Width - 40, 200));
+                gfx.DrawLine(new XPen(XColor.FromKnownColor(XKnownColor.DimGray)), new XPoint(20, page.Height - 42), new XPoint(page.Width - 20, page.Height - 42));
+                gfx.DrawRectangle(new XPen(XColor.FromKnownColor(XKnownColor.Black)), new XSolidBrush(XColor.FromArgb(255, 255, 255, 255)), new XRect(20, 20, page.Width - 40, 200));
                 gfx.DrawString("Tento dokument byl vygenerován softwarovou aplikací Monitoring insolvenčního rejstříku.", font, XBrushes.Black, new XRect(20, page.Height - 40, page.Width - 40, 20), XStringFormats.BottomCenter);
                 document.Save(this.Path);
 

@@ -6,7 +6,7 @@ namespace Monitoring.WinForms.FoundEventsControls
 {
     class FilterEventTypeClass : IDisposable
     {
-        System.Data.OleDb.OleDbDataAdapter DA = null;
+        OleDbDataAdapter DA = null;
         int MyGroupValue = 0;
         System.Data.DataTable MyDataTableValue = null;
         /// <summary>
@@ -15,12 +15,12 @@ namespace Monitoring.WinForms.FoundEventsControls
         /// </summary>
         public FilterEventTypeClass(int GroupID)
         {
-            DA = new System.Data.OleDb.OleDbDataAdapter();
-            System.Data.OleDb.OleDbCommand Command = new System.Data.OleDb.OleDbCommand();
+            DA = new OleDbDataAdapter();
+            OleDbCommand Command = new OleDbCommand();
             // The group ID is an int, so formatting it into the SQL yields only a number.
             Command.CommandText = string.Format("SELECT ID, TYP, ZOBRAZOVAT, SKUPINA FROM Filtry WHERE SKUPINA = {0}", GroupID);
             Command.CommandType = System.Data.CommandType.Text;
-            Command.Connection = Common.OledbConnectionClass.Connect(Monitoring.Databases.Filtry.Filtry.Path, Monitoring.Databases.Filtry.Filtry.Password);
+            Command.Connection = OledbConnectionClass.Connect(Monitoring.Databases.Filtry.Filtry.Path, Monitoring.Databases.Filtry.Filtry.Password);
 
             IsNew = false;
             MyGroupValue = GroupID;
