@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
@@ -42,6 +44,24 @@ namespace Monitoring.Tests.EventsUpdateTests
 
             Assert.Equal("12345678", Scalar("SELECT IC FROM Subjekty", Monitoring.Databases.DataSubjekty.Subjekty.Path));
             Assert.Equal("8001011234", Scalar("SELECT RC FROM Subjekty", Monitoring.Databases.DataSubjekty.Subjekty.PathFull));
+        }
+
+        [Fact]
+        public void TheUnzipSwitchExtractsTheSubjectsAtStart()
+        {
+            string root = Path.Combine(data.Folder, "switch"), folder = Path.Combine(root, "Data"), zip = Path.Combine(folder, "DATASUBJECTS.zip");
+            Zip(zip, "DATASUBJECTS", NewDatabase(Path.Combine(data.Folder, "zip", "switch", "DATASUBJECTS.dat"), Monitoring.Databases.DataSubjekty.TablesDefinition.Subjekty,
+                "INSERT INTO Subjekty (SPISZNACKA, IC) VALUES ('INS 3/2024', '11223344')"));
+            File.WriteAllText(Path.Combine(folder, "Downloading.txt"), "");
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Monitoring.exe");
+            File.WriteAllText(exe + ".config", "<configuration><appSettings><add key=\"DataPath\" value=\"" + root + "\" /></appSettings></configuration>");
+            Process program = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" -unzipDataSubjects") { UseShellExecute = false });
+            try
+            {
+                for (int i = 0; i < 600 && (File.Exists(zip) || File.Exists(Path.Combine(folder, "Downloading.txt"))); i++) Thread.Sleep(100);
+            }
+            finally { if (!program.HasExited) program.Kill(); File.Delete(exe + ".config"); }
+            Assert.Equal("11223344", Scalar("SELECT IC FROM Subjekty", Path.Combine(folder, "DATASUBJECTS.dat")));
         }
     }
 }

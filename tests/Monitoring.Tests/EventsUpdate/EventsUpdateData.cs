@@ -69,7 +69,11 @@ namespace Monitoring.Tests.EventsUpdateTests
         /// <summary>Zips a database file for the server's files/ folder as the entry name.dat.</summary>
         public static void ServerZip(MonitoringData data, string zipName, string name, string databaseFile)
         {
-            string zip = Path.Combine(data.ServerData, "files", zipName);
+            Zip(Path.Combine(data.ServerData, "files", zipName), name, databaseFile);
+        }
+
+        public static void Zip(string zip, string name, string databaseFile)
+        {
             Directory.CreateDirectory(Path.GetDirectoryName(zip));
             using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
                 archive.CreateEntryFromFile(databaseFile, name + ".dat");
