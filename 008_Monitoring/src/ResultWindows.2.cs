@@ -4,9 +4,9 @@ using log4net;
 using System.Xml.Serialization;
 
 using Communication;
+using static Monitoring.EventsUpdate;
 using System.Management;
 using System.Drawing;
-using EventsUpdate;
 using MdbDatabase;
 using System.Net.NetworkInformation;
 

@@ -12,10 +12,7 @@ using Communication;
 
 using Monitoring.Databases.Vysledky;
 using Monitoring.Databases.DataSubjekty;
-using Monitoring.Databases.Hlidani;
-using Monitoring.Databases.InsolCentral;
 using Monitoring.Databases.VysledkyDPH;
-using Monitoring.Databases.InsolCentralDPH;
 using Monitoring.Databases.SledovaneSubjektyDPH;
 using Monitoring.Databases.VysledkyZP;
 using Monitoring.SoftwareUpdate;

@@ -1,15 +1,11 @@
 using Common;
 using CommonDataTable;
-using Excel;
 using log4net;
 using Microsoft.Win32;
 using Monitoring.Framework;
 using Monitoring.Framework.Controls;
 using Monitoring.WinForms;
 using MonitoringModules;
-using Newtonsoft.Json;
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.IO;
 using System;
 using System.Diagnostics;
 using System.Drawing;
@@ -357,10 +353,6 @@ namespace Monitoring
 		}
 		#endregion
 
-		/// <summary>
-		/// Starts a day in the past so the first activation-key error can show its message at once.
-		/// </summary>
-		DateTime lastHashErrorMessageBox = DateTime.Now.AddDays(-1);
 
 		private void timer2_Tick(object sender, EventArgs e)
 		{

@@ -8,14 +8,8 @@ using System.Windows.Forms;
 using Common;
 using Communication;
 using log4net.Layout;
-using Monitoring.Framework.Extensions;
-using Newtonsoft.Json;
-using Communication.DataLog;
 using Monitoring.SoftwareUpdate;
 using Monitoring.WinForms;
-using Monitoring.WinForms.MonitoredSubjectsForms.DPH_SUBJECTS;
-using Monitoring.SqlSchemaExports;
-using Communication.MojeRentevikClasses;
 
 namespace Monitoring
 {

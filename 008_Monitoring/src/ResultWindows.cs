@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Common;
 using Monitoring.SoftwareUpdate;
 using Monitoring.WinForms;
-using MonitoringModules.Module;
 using static Monitoring.EventsUpdate;
 using static Monitoring.syleLinServer;
 
@@ -116,7 +115,7 @@ namespace Monitoring
         private ToolStripMenuItem toolStripMenuItem15;
         private Panel panel35;
         private MainWindowZP mainWindowZP1;
-        private MonitoringTabView.MOPMainTabView mopMainTabView1;
+        private WinForms.MonitoringTabView.MOPMainTabView mopMainTabView1;
         private Panel panel36;
         private Panel panel37;
         private Panel panel38;
