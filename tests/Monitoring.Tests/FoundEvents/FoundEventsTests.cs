@@ -6,7 +6,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Monitoring.Tests.Main;
 using Xunit;
+using DPH = Monitoring.WinForms.FoundEventsControlsDPH;
 using IR = Monitoring.WinForms.FoundEventsControls;
+using ZP = Monitoring.WinForms.FoundEventsControlsZP;
 
 namespace Monitoring.Tests.FoundEvents
 {
@@ -54,6 +56,90 @@ namespace Monitoring.Tests.FoundEvents
         }
 
         [Fact]
+        public void ZpResultsAreListedAndExportedAllOrSelected()
+        {
+            Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
+            foreach (var (id, nazev, status) in new[] { (1, "Alfa", "DEBTOR"), (2, "Beta", "NOTDEBTOR"), (3, "Gama", "DEBTOR"), (4, "Delta", "DEBTOR") })
+                Execute(string.Format("INSERT INTO VysledkyZP (ID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES ({0}, '{0}{0}', '{1}', 'Praha', {0}00, 'VZP', '{2}', 0)", id, nazev, status), MonitoringDatabase.VysledkyZP);
+            using (var host = new Form())
+            {
+                MdbDataView view = Grid(host, "SELECT ID, IC, NAZEV, ADRESA, DLUH, TYP FROM VysledkyZP WHERE STATUS <> 'NOTDEBTOR' AND PRECTENO = 0 ORDER BY ID DESC",
+                    (Databases.VysledkyZP.VysledkyZP.GetThisDatabase(), "VysledkyZP"));
+                Assert.Equal(new[] { "Delta", "Gama", "Alfa" }, view.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["NAZEV"].Value));
+
+                var export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false);
+                Assert.Equal(new[] { "\"ID\";\"IČ\";\"Název subjektu\";\"Adresa\";\"Dluh - v Kč\";\"Zdravotní pojišťovny\"", "\"4\";\"44\";\"Delta\";\"Praha\";\"400\";\"VZP\"" },
+                    Export(export, export.SaveCSV, "zp.csv").Take(2));
+
+                view.ClearSelection();
+                view.Rows[1].Selected = true;
+                export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false) { ExportSelected = true };
+                Assert.Equal(new[] { "Gama" }, Export(export, export.SaveCSV, "zp1.csv").Skip(1).Select(l => l.Split(';')[2].Trim('"')));
+
+                view.Rows[2].Selected = true;
+                export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false) { ExportSelected = true };
+                string xml = string.Join("\n", Export(export, export.SaveXML, "zp2.xml"));
+                Assert.Contains("<platci_ZP>", xml);
+                Assert.Equal(new[] { "Gama", "Alfa" }, xml.Split('\n').Where(l => l.Contains("<Název_subjektu>")).Select(l => l.Split('>')[1].Split('<')[0]));
+            }
+        }
+
+        [Fact]
+        public void IrEventsAreExportedWithTheNoteColumnsOfTheSettings()
+        {
+            string notes = Path.Combine(ApplicationFolders.CommonApplicationData.UserData, "NotesSettings.ini");
+            string before = File.ReadAllText(notes);
+            File.WriteAllText(notes, "{\"CEN\":null,\"MIR\":[{\"DATATYPE\":\"1\",\"NAME\":\"NOTE_0\",\"TEXT_NAME\":\"Obchodník\"}],\"MNP\":null,\"MZP\":null}");
+            try
+            {
+                Assert.True(BeforeRun.BeforeRun.CheckAll(), BeforeRun.BeforeRun.Ex?.ToString());
+                Execute("DELETE FROM Vysledky", MonitoringDatabase.Vysledky);
+                Execute("DELETE FROM Subjekty", MonitoringDatabase.DataSubjekty);
+                Execute("DELETE FROM SledovaneSubjekty", MonitoringDatabase.SledovaneSubjekty);
+                Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (1, 'INS 11/2024', 'Alfa s.r.o.', '12345678', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
+                Execute("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, USERSYS, POZNAMKA, SKUPINA, NOTE_0) VALUES (1, '12345678', 'Alfa', 'SYS1', 'dodavatel', 1, 'Novák')", MonitoringDatabase.SledovaneSubjekty);
+                for (int i = 1; i <= 3; i++)
+                    Execute(string.Format("INSERT INTO Vysledky (ID, SPISZNACKA, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, DATUMPRAVNIMOCI, VEDLDOKUMENT, PRECTENO) VALUES ({0}, 'INS 11/2024', 'Událost {0}', 'http://doc/{0}', #2024-01-0{0}#, 'A', {0}, 'KONKURS', '', 0, 0)", i), MonitoringDatabase.Vysledky);
+                using (var host = new Form())
+                {
+                    MdbDataView view = Grid(host, "SELECT TBL1.ID, TBL1.SPISZNACKA, TBL2.NAZEVOSOBY, TBL2.IC, TBL1.TYPTEXT AS POPISUDALOSTI, TBL1.IDDOKUMENT AS PDF, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHSTAVRIZENI AS STAV, TBL1.DATUMPRAVNIMOCI, TBL1.VEDLDOKUMENT, TBL3.USERSYS, TBL3.POZNAMKA, TBL3.NOTE_0 " +
+                        "FROM (Vysledky AS TBL1 INNER JOIN Subjekty AS TBL2 ON TBL1.SPISZNACKA = TBL2.SPISZNACKA) INNER JOIN SledovaneSubjekty AS TBL3 ON TBL2.IC = TBL3.IC ORDER BY TBL1.ID",
+                        (Databases.Vysledky.Vysledky.GetThisDatabase(), "Vysledky"), (Databases.DataSubjekty.Subjekty.GetThisDatabase(), "Subjekty"),
+                        (Databases.SledovaneSubjekty.SledovaneSubjektyDB.GetThisDatabase(), "SledovaneSubjekty"));
+                    view.Rows[2].Selected = true;
+                    view.Rows[1].Selected = true;
+                    var export = new IR.ExportData(view, IR.MainMenu.ViewTypeEnum.AllEvents, true) { ExportSelected = true };
+                    string[] lines = Export(export, export.SaveCSV, "ir.csv");
+                    Assert.EndsWith("\"Systém uživatele\";\"Poznámka\";\"Obchodník\"", lines[0]);
+                    Assert.Equal(new[] { "Událost 2", "Událost 3" }, lines.Skip(1).Select(l => l.Split(';')[4].Trim('"')));
+                    Assert.EndsWith("\"SYS1\";\"dodavatel\";\"Novák\"", lines[1]);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(notes, before);
+                Poznamky.Load();
+            }
+        }
+
+        [Fact]
+        public void DphFullTextResultsAreExportedToXml()
+        {
+            Execute("DELETE FROM SubjektyDPH", MonitoringDatabase.VysledkyDPH);
+            Execute("INSERT INTO SubjektyDPH (ID, DIC, NAZEV, CELKOVY_STAV, PLATCE_DPH, NESPOLEHLIVY_PLATCE_TEXT, HISTORIE, PRECTENO) VALUES (1, 'CZ12345678', 'Alfa & syn', 'Je nespolehlivý plátce', 'ANO', 'ANO', 0, 0)", MonitoringDatabase.VysledkyDPH);
+            using (var host = new Form())
+            {
+                MdbDataView view = Grid(host, "SELECT ID, DIC, NAZEV, CELKOVY_STAV, PLATCE_DPH, NESPOLEHLIVY_PLATCE_TEXT, NESPOLEHLIVY_PLATCE_DATUM_ZVEREJNENI, CAS AS LAST_UPDATE FROM SubjektyDPH",
+                    (Databases.VysledkyDPH.VysledkyDPH.GetThisDatabase(), "SubjektyDPH"));
+                var export = new DPH.ExportDataDPH(view, DPH.MainMenu.ViewTypeEnum.AllSujectsDPH, false, true);
+                string xml = string.Join("\n", Export(export, export.SaveXML, "dph.xml"));
+                Assert.Contains("<platci_DPH>", xml);
+                Assert.Contains(">CZ12345678<", xml);
+                Assert.Contains(">Alfa &amp; syn<", xml);
+            }
+        }
+
+        [Fact]
         public void EventsArePrintedToAPdfWithItsFooterFont()
         {
             using (var host = new Form())
@@ -73,6 +159,45 @@ namespace Monitoring.Tests.FoundEvents
                 Assert.Equal("Monitoring insolvenčního rejstříku", pdf.Info.Title);
                 Assert.Contains("Carlito", File.ReadAllText(file));
             }
+        }
+
+        [Fact]
+        public void CaseDetailShowsTheDebtorItsEventTabsAndStatesAndKeepsItsSize()
+        {
+            Execute("DELETE FROM Vysledky", MonitoringDatabase.Vysledky);
+            Execute("DELETE FROM Subjekty", MonitoringDatabase.DataSubjekty);
+            Execute("DELETE FROM SledovaneSubjekty", MonitoringDatabase.SledovaneSubjekty);
+            Execute("DELETE FROM StavRizeni WHERE NAZEV LIKE 'T_%'", MonitoringDatabase.Vysledky);
+            Execute("INSERT INTO StavRizeni (NAZEV, POPIS) VALUES ('T_1', 'Moratorium')", MonitoringDatabase.Vysledky);
+            Execute("INSERT INTO StavRizeni (NAZEV, POPIS) VALUES ('T_2', 'Konkurs')", MonitoringDatabase.Vysledky);
+            Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, ULICE, CISLOPOPISNE, MESTO, PSC, STATE, DRUHROLEVRIZENI) VALUES (1, 'INS 1234/2020', 'Alfa s.r.o.', '12345678', 'Dlouhá', '1', 'Praha', '11000', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
+            Execute("INSERT INTO Skupiny (ID, NAZEV) VALUES (77, 'Obchod')", MonitoringDatabase.SledovaneSubjekty);
+            Execute("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '12345678', 'Alfa', 77)", MonitoringDatabase.SledovaneSubjekty);
+            foreach (var (id, oddil, stav, vd) in new[] { (1, "A", "T_1", 0), (2, "B", "T_2", 0), (3, "B", "T_2", 1), (4, "P", "T_2", 0) })
+                Execute(string.Format("INSERT INTO Vysledky (ID, SPISZNACKA, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, DATUMPRAVNIMOCI, VEDLDOKUMENT) VALUES ({0}, 'INS 1234/2020', 'Událost {0}', 'https://isir.example/doc/{0}', #2020-02-0{0}#, '{1}', {0}, '{2}', '', {3})", id, oddil, stav, vd), MonitoringDatabase.Vysledky);
+
+            string Text(Form f, string name) => f.Controls.Find(name, true).Single().Text;
+            DataGridView GridOf(Form f, string name) => (DataGridView)f.Controls.Find(name, true).Single();
+            var seen = new System.Collections.Generic.List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var detail = Application.OpenForms.OfType<WinForms.FoundSpisZn>().FirstOrDefault();
+                if (detail == null) return;
+                seen.Add(string.Join("|", detail.Width, Text(detail, "_02_STAV"), Text(detail, "_03_NAZEV_SUBJEKTU"), Text(detail, "_04_IC"), Text(detail, "_05_ADRESA"),
+                    Text(detail, "_01"), Text(detail, "_02"), Text(detail, "_05"), GridOf(detail, "_02_RIZENI_PO_UPADKU").Rows[0].Cells[4].Value,
+                    string.Join(",", GridOf(detail, "dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value)), GridOf(detail, "dataGridView2").Rows.Count));
+                detail.Width += 40;
+                detail.Close();
+            };
+            timer.Start();
+            new WinForms.FoundSpisZn(false).ShowSpisZn("INS 1234/2020");
+            new WinForms.FoundSpisZn(false).ShowSpisZn("INS 1234/2020");
+            timer.Stop();
+
+            Assert.Equal("900|Konkurs|Alfa s.r.o.|12345678|Dlouhá, 1, Praha, 11000|Řízení před úpadkem (1)|Řízení po úpadku (2)|Přihlášky pohledávky (1)|https://isir.example/doc/2|Moratorium,Konkurs|1", seen[0]);
+            Assert.StartsWith("940|", seen[1]);
+            Assert.Equal(980, WindowSize.FOUNDSPISZN_WIDTH);
         }
 
         [Fact]

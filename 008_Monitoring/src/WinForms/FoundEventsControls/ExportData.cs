@@ -836,7 +836,7 @@ namespace Monitoring.WinForms.FoundEventsControls
             this.label3.Padding = new System.Windows.Forms.Padding(5, 0, 0, 0);
             this.label3.Size = new System.Drawing.Size(565, 38);
             this.label3.TabIndex = 1;
-            this.label3.Text = "Export výsledků z Monitoringu nespolehlivých plátců DPH";
+            this.label3.Text = "Export výsledků z Monitoringu insolvenčního rejstříku";
             this.label3.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // ExportData

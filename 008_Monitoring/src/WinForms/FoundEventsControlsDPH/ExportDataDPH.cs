@@ -170,12 +170,12 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             {
                 return min;
             }
-            // With a single selected row, the grid index is returned unchanged, without the +1
-            // shift that the multi-row branches apply.
+            // With a single selected row, the grid index plus one is returned, like the
+            // multi-row branches.
             if (mdbDataView1.SelectedRows.Count == 1)
             {
-                min = mdbDataView1.SelectedRows[0].Index;
-                max = mdbDataView1.SelectedRows[0].Index;
+                min = mdbDataView1.SelectedRows[0].Index + 1;
+                max = mdbDataView1.SelectedRows[0].Index + 1;
                 return min;
             }
             // Only the first two selected rows are compared to tell the direction. The bounds
@@ -184,10 +184,10 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index) /* Select top to bot */
             {
                 // Top-to-bottom case: with rows 4 and 5 selected first-to-last, min = 5 and max =
-                // 5 + 2 = 7. The returned min is one above the grid index, consistent with a
+                // 5 + 2 - 1 = 6. The returned min is one above the grid index, consistent with a
                 // 1-based temp ID.
                 min = mdbDataView1.SelectedRows[0].Index + 1;
-                max = min + mdbDataView1.SelectedRows.Count;
+                max = min + mdbDataView1.SelectedRows.Count - 1;
             }
             else
             {
@@ -212,18 +212,18 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             {
                 return max;
             }
-            // With one row selected, this returns the same grid index as the min, so the range is
-            // a single ID.
+            // With one row selected, this returns the same ID as the min, so the range is a
+            // single ID.
             if (mdbDataView1.SelectedRows.Count == 1)
             {
-                min = mdbDataView1.SelectedRows[0].Index;
-                max = mdbDataView1.SelectedRows[0].Index;
+                min = mdbDataView1.SelectedRows[0].Index + 1;
+                max = mdbDataView1.SelectedRows[0].Index + 1;
                 return min;
             }
             if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index) /* Select top to bot */
             {
                 min = mdbDataView1.SelectedRows[0].Index + 1;
-                max = min + mdbDataView1.SelectedRows.Count;
+                max = min + mdbDataView1.SelectedRows.Count - 1;
             }
             else
             {
@@ -255,19 +255,19 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
 
             if (dr_.State == DatabaseResult.StateEnum.Ok)
             {
-                if (dr_.Result.Rows[0]["POCET"] != System.DBNull.Value)
+                if (((DataTable)dr_.Result).Rows[0]["POCET"] != System.DBNull.Value)
                 {
-                    MaxRows = Convert.ToInt32(dr_.Result.Rows[0]["POCET"]);
+                    MaxRows = Convert.ToInt32(((DataTable)dr_.Result).Rows[0]["POCET"]);
                 }
                 else
                 {
                     MaxRows = 0;
                 }
-                if (dr_.Result.Rows[0]["MIN_ID"] != System.DBNull.Value)
+                if (((DataTable)dr_.Result).Rows[0]["MIN_ID"] != System.DBNull.Value)
                 {
                     // The cursor starts one below the smallest ID, so the first "MdbDataViewTempID
                     // > ID" batch includes that row. Example: MIN_ID = 8 gives ID = 7.
-                    ID = Convert.ToInt32(dr_.Result.Rows[0]["MIN_ID"]) - 1;
+                    ID = Convert.ToInt32(((DataTable)dr_.Result).Rows[0]["MIN_ID"]) - 1;
                 }
                 else
                 {
@@ -390,7 +390,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
 
                         if (dr.State == DatabaseResult.StateEnum.Ok)
                         {
-                            DataTable dt = dr.Result;
+                            DataTable dt = (DataTable)dr.Result;
                             using (dt)
                             {
                                 if (max_id.Equals(1))
@@ -496,19 +496,19 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
 
             if (dr_.State == DatabaseResult.StateEnum.Ok)
             {
-                if (dr_.Result.Rows[0]["POCET"] != System.DBNull.Value)
+                if (((DataTable)dr_.Result).Rows[0]["POCET"] != System.DBNull.Value)
                 {
-                    MaxRows = Convert.ToInt32(dr_.Result.Rows[0]["POCET"]);
+                    MaxRows = Convert.ToInt32(((DataTable)dr_.Result).Rows[0]["POCET"]);
                 }
                 else
                 {
                     MaxRows = 0;
                 }
-                if (dr_.Result.Rows[0]["MIN_ID"] != System.DBNull.Value)
+                if (((DataTable)dr_.Result).Rows[0]["MIN_ID"] != System.DBNull.Value)
                 {
                     // Same cursor rule as the CSV export: start one below MIN_ID so the first row
                     // passes the strict ">" filter.
-                    id = Convert.ToInt32(dr_.Result.Rows[0]["MIN_ID"]) - 1;
+                    id = Convert.ToInt32(((DataTable)dr_.Result).Rows[0]["MIN_ID"]) - 1;
                 }
                 else
                 {
@@ -610,7 +610,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
 
                     if (dr.State == DatabaseResult.StateEnum.Ok)
                     {
-                        DataTable dt = dr.Result;
+                        DataTable dt = (DataTable)dr.Result;
                         using (dt)
                         {
                             foreach (DataRow dRow in dt.Rows)

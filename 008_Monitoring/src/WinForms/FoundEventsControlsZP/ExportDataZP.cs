@@ -306,19 +306,19 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             }
             else if (mdbDataView1.SelectedRows.Count == 1)
             {
-                // A single selected row uses its raw index, without the +1 offset used for
-                // multi-row selections.
-                min = mdbDataView1.SelectedRows[0].Index;
-                max = mdbDataView1.SelectedRows[0].Index;
+                // A single selected row maps to its index plus one, like the multi-row
+                // selections.
+                min = mdbDataView1.SelectedRows[0].Index + 1;
+                max = mdbDataView1.SelectedRows[0].Index + 1;
             }
             else
             {
                 if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index)
                 {
                     // Selection is in increasing order. With first index 9 and 3 rows, min is 10
-                    // and max is 13.
+                    // and max is 12.
                     min = mdbDataView1.SelectedRows[0].Index + 1;
-                    max = min + mdbDataView1.SelectedRows.Count;
+                    max = min + mdbDataView1.SelectedRows.Count - 1;
                 }
                 else
                 {
@@ -345,15 +345,15 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             }
             else if (mdbDataView1.SelectedRows.Count == 1)
             {
-                min = mdbDataView1.SelectedRows[0].Index;
-                max = mdbDataView1.SelectedRows[0].Index;
+                min = mdbDataView1.SelectedRows[0].Index + 1;
+                max = mdbDataView1.SelectedRows[0].Index + 1;
             }
             else
             {
                 if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index)
                 {
                     min = mdbDataView1.SelectedRows[0].Index + 1;
-                    max = min + mdbDataView1.SelectedRows.Count;
+                    max = min + mdbDataView1.SelectedRows.Count - 1;
                 }
                 else
                 {
