@@ -46,7 +46,8 @@ namespace Monitoring.Tests.Main
         public void Dispose()
         {
             server.Kill();
-            Directory.Delete(Folder, true);
+            // ProxyIniHandler's watcher writes proxy.config again when it is deleted, so the folder may stay.
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
     }
 
