@@ -42,8 +42,8 @@ namespace Monitoring.Tests.FoundEvents
             return view;
         }
 
-        /// <summary>Runs one export of the dialog and returns the lines of the file it wrote.</summary>
-        string[] Export(Form export, Action<string> save, string name)
+        /// <summary>Runs one export of the dialog and returns the lines of the file it wrote; the dialog counts the rows.</summary>
+        string[] Export(Form export, Action<string> save, string name, int rows)
         {
             string file = Path.Combine(data.Folder, name);
             File.Delete(file);
@@ -51,6 +51,7 @@ namespace Monitoring.Tests.FoundEvents
             export.Show();
             save(file);
             WaitFor(() => export.Controls.OfType<Button>().Single().Text == "Ok");
+            Assert.Contains(export.Controls.OfType<Label>(), l => l.Text == rows + " záznamů");
             export.Close();
             return File.ReadAllLines(file);
         }
@@ -69,23 +70,23 @@ namespace Monitoring.Tests.FoundEvents
 
                 var export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false);
                 Assert.Equal(new[] { "\"ID\";\"IČ\";\"Název subjektu\";\"Adresa\";\"Dluh - v Kč\";\"Zdravotní pojišťovny\"", "\"4\";\"44\";\"Delta\";\"Praha\";\"400\";\"VZP\"" },
-                    Export(export, export.SaveCSV, "zp.csv").Take(2));
+                    Export(export, export.SaveCSV, "zp.csv", 3).Take(2));
 
                 view.ClearSelection();
                 view.Rows[1].Selected = true;
                 export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false) { ExportSelected = true };
-                Assert.Equal(new[] { "Gama" }, Export(export, export.SaveCSV, "zp1.csv").Skip(1).Select(l => l.Split(';')[2].Trim('"')));
+                Assert.Equal(new[] { "Gama" }, Export(export, export.SaveCSV, "zp1.csv", 1).Skip(1).Select(l => l.Split(';')[2].Trim('"')));
 
                 view.Rows[2].Selected = true;
                 export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false) { ExportSelected = true };
-                string xml = string.Join("\n", Export(export, export.SaveXML, "zp2.xml"));
+                string xml = string.Join("\n", Export(export, export.SaveXML, "zp2.xml", 2));
                 Assert.Contains("<platci_ZP>", xml);
                 Assert.Equal(new[] { "Gama", "Alfa" }, xml.Split('\n').Where(l => l.Contains("<Název_subjektu>")).Select(l => l.Split('>')[1].Split('<')[0]));
             }
         }
 
         [Fact]
-        public void IrEventsAreExportedWithTheNoteColumnsOfTheSettings()
+        public void IrEventsOfTheExtendedEditionAreExportedWithTheNoteColumnsOfTheSettings()
         {
             string notes = Path.Combine(ApplicationFolders.CommonApplicationData.UserData, "NotesSettings.ini");
             string before = File.ReadAllText(notes);
@@ -93,6 +94,7 @@ namespace Monitoring.Tests.FoundEvents
             try
             {
                 Assert.True(BeforeRun.BeforeRun.CheckAll(), BeforeRun.BeforeRun.Ex?.ToString());
+                AppSettings.AppType = AppSettings.AppTypeEnum.FullDataExtended;
                 Execute("DELETE FROM Vysledky", MonitoringDatabase.Vysledky);
                 Execute("DELETE FROM Subjekty", MonitoringDatabase.DataSubjekty);
                 Execute("DELETE FROM SledovaneSubjekty", MonitoringDatabase.SledovaneSubjekty);
@@ -102,21 +104,23 @@ namespace Monitoring.Tests.FoundEvents
                     Execute(string.Format("INSERT INTO Vysledky (ID, SPISZNACKA, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, DATUMPRAVNIMOCI, VEDLDOKUMENT, PRECTENO) VALUES ({0}, 'INS 11/2024', 'Událost {0}', 'http://doc/{0}', #2024-01-0{0}#, 'A', {0}, 'KONKURS', '', 0, 0)", i), MonitoringDatabase.Vysledky);
                 using (var host = new Form())
                 {
-                    MdbDataView view = Grid(host, "SELECT TBL1.ID, TBL1.SPISZNACKA, TBL2.NAZEVOSOBY, TBL2.IC, TBL1.TYPTEXT AS POPISUDALOSTI, TBL1.IDDOKUMENT AS PDF, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHSTAVRIZENI AS STAV, TBL1.DATUMPRAVNIMOCI, TBL1.VEDLDOKUMENT, TBL3.USERSYS, TBL3.POZNAMKA, TBL3.NOTE_0 " +
+                    MdbDataView view = Grid(host, "SELECT TBL1.ID, TBL1.SPISZNACKA, TBL2.NAZEVOSOBY, TBL2.IC, TBL2.RC, TBL1.TYPTEXT AS POPISUDALOSTI, TBL1.IDDOKUMENT AS PDF, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHSTAVRIZENI AS STAV, TBL1.DATUMPRAVNIMOCI, TBL1.VEDLDOKUMENT, TBL3.USERSYS, TBL3.POZNAMKA, TBL3.NOTE_0 " +
                         "FROM (Vysledky AS TBL1 INNER JOIN Subjekty AS TBL2 ON TBL1.SPISZNACKA = TBL2.SPISZNACKA) INNER JOIN SledovaneSubjekty AS TBL3 ON TBL2.IC = TBL3.IC ORDER BY TBL1.ID",
                         (Databases.Vysledky.Vysledky.GetThisDatabase(), "Vysledky"), (Databases.DataSubjekty.Subjekty.GetThisDatabase(), "Subjekty"),
                         (Databases.SledovaneSubjekty.SledovaneSubjektyDB.GetThisDatabase(), "SledovaneSubjekty"));
                     view.Rows[2].Selected = true;
                     view.Rows[1].Selected = true;
                     var export = new IR.ExportData(view, IR.MainMenu.ViewTypeEnum.AllEvents, true) { ExportSelected = true };
-                    string[] lines = Export(export, export.SaveCSV, "ir.csv");
+                    string[] lines = Export(export, export.SaveCSV, "ir.csv", 2);
+                    Assert.StartsWith("\"ID\";\"Spisová značka\";\"Název subjektu\";\"IČ\";\"RČ\";", lines[0]);
                     Assert.EndsWith("\"Systém uživatele\";\"Poznámka\";\"Obchodník\"", lines[0]);
-                    Assert.Equal(new[] { "Událost 2", "Událost 3" }, lines.Skip(1).Select(l => l.Split(';')[4].Trim('"')));
+                    Assert.Equal(new[] { "Událost 2", "Událost 3" }, lines.Skip(1).Select(l => l.Split(';')[5].Trim('"')));
                     Assert.EndsWith("\"SYS1\";\"dodavatel\";\"Novák\"", lines[1]);
                 }
             }
             finally
             {
+                AppSettings.AppType = AppSettings.AppTypeEnum.CompanyData;
                 File.WriteAllText(notes, before);
                 Poznamky.Load();
             }
@@ -132,7 +136,7 @@ namespace Monitoring.Tests.FoundEvents
                 MdbDataView view = Grid(host, "SELECT ID, DIC, NAZEV, CELKOVY_STAV, PLATCE_DPH, NESPOLEHLIVY_PLATCE_TEXT, NESPOLEHLIVY_PLATCE_DATUM_ZVEREJNENI, CAS AS LAST_UPDATE FROM SubjektyDPH",
                     (Databases.VysledkyDPH.VysledkyDPH.GetThisDatabase(), "SubjektyDPH"));
                 var export = new DPH.ExportDataDPH(view, DPH.MainMenu.ViewTypeEnum.AllSujectsDPH, false, true);
-                string xml = string.Join("\n", Export(export, export.SaveXML, "dph.xml"));
+                string xml = string.Join("\n", Export(export, export.SaveXML, "dph.xml", 1));
                 Assert.Contains("<platci_DPH>", xml);
                 Assert.Contains(">CZ12345678<", xml);
                 Assert.Contains(">Alfa &amp; syn<", xml);

@@ -444,10 +444,10 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                                     }
                                     sw.WriteLine(Text);
                                     // The paging cursor moves to the last written ID. CurrentRow
-                                    // takes that ID, not a count of rows written, and the progress
-                                    // percentage is derived from it.
+                                    // counts the rows written, and the progress percentage is
+                                    // derived from it.
                                     ID = System.Convert.ToInt32(dRow["MdbDataViewTempID"]);
-                                    CurrentRow = ID;
+                                    CurrentRow++;
                                 }
                                 if (dt.Rows.Count == 0)
                                 {
@@ -629,7 +629,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                                 }
                                 writer.WriteEndElement();
                                 id = System.Convert.ToInt32(dRow["MdbDataViewTempID"]);
-                                CurrentRow = id;
+                                CurrentRow++;
                             }
                             if (dt.Rows.Count == 0)
                             {
@@ -674,9 +674,8 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             {
                 if (MaxRows > 0)
                 {
-                    // Example: CurrentRow = 250 and MaxRows = 1000 give 25%. Because CurrentRow is
-                    // an ID, a selection that starts at a high ID can show more than 100%. The
-                    // multiplication is done in int and can overflow on very large IDs.
+                    // Example: CurrentRow = 250 and MaxRows = 1000 give 25%.
+                    // The multiplication is done in int.
                     label5.Text = (Convert.ToInt32((CurrentRow * 100) / MaxRows).ToString()) + "%";
                 }
                 else

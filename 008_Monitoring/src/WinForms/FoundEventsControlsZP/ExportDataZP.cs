@@ -508,10 +508,8 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
                                     // last written row's ID is the paging cursor; each batch of up
                                     // to 1000 rows resumes right after it.
                                     ID = Convert.ToInt32(dataRow["MdbDataViewTempID"]);
-                                    // The progress counter holds the last ID, not a count of
-                                    // written rows. A selection that starts at ID 500 therefore
-                                    // shows more than 100% early.
-                                    CurrentRow = ID;
+                                    // The progress counter counts the written rows.
+                                    CurrentRow++;
                                 }
                                 if (dt.Rows.Count == 0)
                                 {
@@ -633,7 +631,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
                                 }
                                 writer.WriteEndElement();
                                 ID = Convert.ToInt32(dataRow["MdbDataViewTempID"]);
-                                CurrentRow = ID;
+                                CurrentRow++;
                             }
                             if (dt.Rows.Count == 0)
                             {
