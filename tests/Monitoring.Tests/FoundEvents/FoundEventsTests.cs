@@ -56,6 +56,27 @@ namespace Monitoring.Tests.FoundEvents
             return File.ReadAllLines(file);
         }
 
+        static string Text(Form form, string name) => form.Controls.Find(name, true).Single().Text;
+        static DataGridView GridOf(Form form, string name) => (DataGridView)form.Controls.Find(name, true).Single();
+
+        /// <summary>Opens the case detail as the main window does (modal), reads it once it shows and closes it.</summary>
+        static string Detail(bool fullText, string spisZnacka, Func<Form, string> read)
+        {
+            string seen = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var detail = Application.OpenForms.OfType<WinForms.FoundSpisZn>().FirstOrDefault();
+                if (detail == null) return;
+                timer.Stop();
+                seen = read(detail);
+                detail.Close();
+            };
+            timer.Start();
+            new WinForms.FoundSpisZn(fullText).ShowSpisZn(spisZnacka);
+            return seen;
+        }
+
         [Fact]
         public void ZpResultsAreListedAndExportedAllOrSelected()
         {
@@ -180,28 +201,40 @@ namespace Monitoring.Tests.FoundEvents
             foreach (var (id, oddil, stav, vd) in new[] { (1, "A", "T_1", 0), (2, "B", "T_2", 0), (3, "B", "T_2", 1), (4, "P", "T_2", 0) })
                 Execute(string.Format("INSERT INTO Vysledky (ID, SPISZNACKA, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, DATUMPRAVNIMOCI, VEDLDOKUMENT) VALUES ({0}, 'INS 1234/2020', 'Událost {0}', 'https://isir.example/doc/{0}', #2020-02-0{0}#, '{1}', {0}, '{2}', '', {3})", id, oddil, stav, vd), MonitoringDatabase.Vysledky);
 
-            string Text(Form f, string name) => f.Controls.Find(name, true).Single().Text;
-            DataGridView GridOf(Form f, string name) => (DataGridView)f.Controls.Find(name, true).Single();
-            var seen = new System.Collections.Generic.List<string>();
-            var timer = new System.Windows.Forms.Timer { Interval = 300 };
-            timer.Tick += (s, e) =>
+            Func<Form, string> read = detail =>
             {
-                var detail = Application.OpenForms.OfType<WinForms.FoundSpisZn>().FirstOrDefault();
-                if (detail == null) return;
-                seen.Add(string.Join("|", detail.Width, Text(detail, "_02_STAV"), Text(detail, "_03_NAZEV_SUBJEKTU"), Text(detail, "_04_IC"), Text(detail, "_05_ADRESA"),
+                string seen = string.Join("|", detail.Width, Text(detail, "_02_STAV"), Text(detail, "_03_NAZEV_SUBJEKTU"), Text(detail, "_04_IC"), Text(detail, "_05_ADRESA"),
                     Text(detail, "_01"), Text(detail, "_02"), Text(detail, "_05"), GridOf(detail, "_02_RIZENI_PO_UPADKU").Rows[0].Cells[4].Value,
-                    string.Join(",", GridOf(detail, "dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value)), GridOf(detail, "dataGridView2").Rows.Count));
+                    string.Join(",", GridOf(detail, "dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value)), GridOf(detail, "dataGridView2").Rows.Count);
                 detail.Width += 40;
-                detail.Close();
+                return seen;
             };
-            timer.Start();
-            new WinForms.FoundSpisZn(false).ShowSpisZn("INS 1234/2020");
-            new WinForms.FoundSpisZn(false).ShowSpisZn("INS 1234/2020");
-            timer.Stop();
-
-            Assert.Equal("900|Konkurs|Alfa s.r.o.|12345678|Dlouhá, 1, Praha, 11000|Řízení před úpadkem (1)|Řízení po úpadku (2)|Přihlášky pohledávky (1)|https://isir.example/doc/2|Moratorium,Konkurs|1", seen[0]);
-            Assert.StartsWith("940|", seen[1]);
+            Assert.Equal("900|Konkurs|Alfa s.r.o.|12345678|Dlouhá, 1, Praha, 11000|Řízení před úpadkem (1)|Řízení po úpadku (2)|Přihlášky pohledávky (1)|https://isir.example/doc/2|Moratorium,Konkurs|1",
+                Detail(false, "INS 1234/2020", read));
+            Assert.StartsWith("940|", Detail(false, "INS 1234/2020", read));
             Assert.Equal(980, WindowSize.FOUNDSPISZN_WIDTH);
+        }
+
+        [Fact]
+        public void FullTextDetailCopiesTheCaseFromTheDataFilesWithPublicDocumentLinks()
+        {
+            string file = Path.Combine(ApplicationFolders.CommonApplicationData.ApplicationData, "DATAFILE001.dat");
+            EventsUpdateTests.EventsUpdateData.NewDatabase(file, Databases.DataUdalosti.TablesDefinition.Udalosti,
+                "INSERT INTO DATA (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, VEDLDOKUMENT) VALUES (1, 10, 'INS 5/2024', 1, 'Vyhláška', 'https://isir.justice.cz:8443/isir_ws/doc/Document?idDokument=42', #2024-03-01#, 'A', 1, 'T_1', 0)");
+            try
+            {
+                // linked into the results under the file's name, as the events update links its data files
+                MdbDatabaseManager.LinkTable(new MdbObjectType.MdbDatabaseClass(file), "DATA", Databases.Vysledky.Vysledky.GetThisDatabase(), "DATAFILE001");
+                Execute("DELETE FROM VysledkyFullText", MonitoringDatabase.Vysledky);
+                Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (9, 'INS 5/2024', 'Beta a.s.', '87654321', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
+                Assert.Equal("Řízení před úpadkem (1)|https://isir.justice.cz:8443/isir_public_ws/doc/Document?idDokument=42",
+                    Detail(true, "INS 5/2024", d => Text(d, "_01") + "|" + GridOf(d, "_01_RIZENI_PRED_UPADKEM").Rows[0].Cells[4].Value));
+            }
+            finally
+            {
+                MdbDatabaseManager.UnLinkTable(Databases.Vysledky.Vysledky.GetThisDatabase(), "DATAFILE001");
+                EventsUpdateTests.EventsUpdateData.Restore();
+            }
         }
 
         [Fact]
