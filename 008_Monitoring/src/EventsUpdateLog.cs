@@ -60,6 +60,14 @@ namespace Monitoring
             LastUpdateChangedDPH?.Invoke(DT);
         }
 
+        /// <summary>Tells the window the time of the last update of each module, as at the start.</summary>
+        public static void Initialize()
+        {
+            LastUpdateChanged?.Invoke(LastDateText("EventsUpdateLog"));
+            LastUpdateChangedZP?.Invoke(LastDateText("EventsUpdateLogZP"));
+            LoadLastUpdateTimeDPH();
+        }
+
         /// <summary>Adds a row dated now when Updated; returns the table's last date as the window shows it.</summary>
         private static string Add(string Table, bool Updated)
         {
@@ -68,6 +76,11 @@ namespace Monitoring
                 DatabaseResult result = DBMonitoring.EventsUpdateLog.ExecuteNonQuery("INSERT INTO " + Table + " (DATUM) VALUES (Now())");
                 if (result.State != DatabaseResult.StateEnum.Ok) throw result.Exception;
             }
+            return LastDateText(Table);
+        }
+
+        private static string LastDateText(string Table)
+        {
             try
             {
                 object last = LastDate(Table);

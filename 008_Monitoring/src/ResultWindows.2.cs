@@ -130,12 +130,12 @@ namespace Monitoring
                 mainWindowZP1.label10.Show();
                 // An error icon stays visible only for a module whose last exception is still
                 // stored, so the user can still reach the error after the run.
-                if (EventsUpdate.EventsUpdate.latestMirException == null) pictureBox4.Visible = false;
-                if (EventsUpdate.EventsUpdate.latestDphException == null) pictureBox3.Visible = false;
-                if (EventsUpdate.EventsUpdate.latestZpException == null) pictureBox11.Visible = false;
+                if (EventsUpdate.latestMirException == null) pictureBox4.Visible = false;
+                if (EventsUpdate.latestDphException == null) pictureBox3.Visible = false;
+                if (EventsUpdate.latestZpException == null) pictureBox11.Visible = false;
                 // The common error panel is hidden only when no common errors were collected
                 // during the run.
-                if (EventsUpdate.EventsUpdate.CommonErrors.Count == 0)
+                if (EventsUpdate.CommonErrors.Count == 0)
                 {
                     panel25.Hide();
                 }
@@ -150,7 +150,7 @@ namespace Monitoring
                 // The panel switches to orange only when at least one common error exists. With an
                 // empty list this branch changes nothing here, and the switch below still sets a
                 // fallback text.
-                if (EventsUpdate.EventsUpdate.CommonErrors.Count > 0)
+                if (EventsUpdate.CommonErrors.Count > 0)
                 {
                     panel25.BackgroundImage = Properties.Resources.mainwindow_updatepanel_orange;
                     pictureBox9.Visible = true;
@@ -163,7 +163,7 @@ namespace Monitoring
             {
                 // The panel is styled as an error only if an exception object is actually stored.
                 // Otherwise only the generic text below is shown.
-                if (EventsUpdate.EventsUpdate.latestMirException != null)
+                if (EventsUpdate.latestMirException != null)
                 {
                     panel5.BackgroundImage = Properties.Resources.mainwindow_updatepanel_orange;
                     panel9.Hide();
@@ -175,9 +175,9 @@ namespace Monitoring
                 // On a DPH error, the last update time is reloaded and any quick-import state
                 // indicator is hidden before the panel turns orange.
                 EventsUpdateLog.LoadLastUpdateTimeDPH();
-                if (EventsUpdate.EventsUpdate.DPH_QuickImport)
+                if (EventsUpdate.DPH_QuickImport)
                     mainWindowDPH1.QuickImportDPHState.Visible = false;
-                if (EventsUpdate.EventsUpdate.latestDphException != null)
+                if (EventsUpdate.latestDphException != null)
                 {
                     panel14.BackgroundImage = Properties.Resources.mainwindow_updatepanel_orange;
                     panel20.Hide();
@@ -186,7 +186,7 @@ namespace Monitoring
             }
             else if (e == EventsUpdateStateEnum.ErrorZP)
             {
-                if (EventsUpdate.EventsUpdate.latestZpException != null)
+                if (EventsUpdate.latestZpException != null)
                 {
                     panel36.BackgroundImage = Properties.Resources.mainwindow_updatepanel_orange;
                     panel42.Hide();
@@ -240,7 +240,7 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.Started_MIR:
-                    if (EventsUpdate.EventsUpdate.CommonErrors.Count == 0)
+                    if (EventsUpdate.CommonErrors.Count == 0)
                     {
                         panel25.Hide();
                     }
@@ -257,7 +257,7 @@ namespace Monitoring
 
                 case EventsUpdateStateEnum.ImportingFromCentralToIRFinished:
                     label3.Text = "Import z globálního adresáře do insolvenčního rejstříku";
-                    label1.Text = EventsUpdate.EventsUpdate.StateText;
+                    label1.Text = EventsUpdate.StateText;
                     break;
 
                 case EventsUpdateStateEnum.Modul1_MIR:
@@ -324,30 +324,30 @@ namespace Monitoring
                 case EventsUpdateStateEnum.Stopped_MIR:
                     // A stopped or finished module keeps its panel visible while an exception is
                     // stored, so the error stays readable.
-                    if (EventsUpdate.EventsUpdate.latestMirException == null) panel5.Hide();
+                    if (EventsUpdate.latestMirException == null) panel5.Hide();
                     label3.Text = "Aktualizace Monitoringu insolvenčního rejstříku";
                     label1.Text = "Aktualizace byla zastavena";
                     mainWindowDashboard1.SetMirNextUpdate("Zastaveno");
                     break;
 
                 case EventsUpdateStateEnum.Finished_MIR:
-                    if (EventsUpdate.EventsUpdate.latestMirException == null) panel5.Hide();
+                    if (EventsUpdate.latestMirException == null) panel5.Hide();
                     label3.Text = "Aktualizace Monitoringu insolvenčního rejstříku";
                     label1.Text = "Aktualizace insolvenčních řízení byla dokončena";
                     mainWindowDashboard1.SetMirNextUpdate("Dokončeno");
                     break;
 
                 case EventsUpdateStateEnum.Started_DPH:
-                    if (EventsUpdate.EventsUpdate.CommonErrors.Count == 0)
+                    if (EventsUpdate.CommonErrors.Count == 0)
                     {
                         panel25.Hide();
                     }
-                    if (EventsUpdate.EventsUpdate.DPH_QuickImport)
+                    if (EventsUpdate.DPH_QuickImport)
                         mainWindowDPH1.QuickImportDPHStateText.Text =
                             string.Format("Dávková kontrola '{0}' byla zahájena.", QuickImportDphFileName);
                     // When DPH starts, the MIR panel is closed unless MIR left an exception
                     // behind.
-                    if (EventsUpdate.EventsUpdate.latestMirException == null) panel5.Hide();
+                    if (EventsUpdate.latestMirException == null) panel5.Hide();
                     panel14.Show();
                     label6.Text = "Aktualizace Monitoringu nespolehlivých plátců DPH";
                     label4.Text = "Aktualizace byla zahájena";
@@ -374,7 +374,7 @@ namespace Monitoring
 
                 case EventsUpdateStateEnum.ImportingFromCentralToDPHFinished:
                     label6.Text = "Import z globálního adresáře do modulu nespolehlivých plátců DPH";
-                    label4.Text = EventsUpdate.EventsUpdate.StateText;
+                    label4.Text = EventsUpdate.StateText;
                     break;
 
                 case EventsUpdateStateEnum.Modul1_DPH:
@@ -413,7 +413,7 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.Stopped_DPH:
-                    if (EventsUpdate.EventsUpdate.latestDphException == null) panel14.Hide();
+                    if (EventsUpdate.latestDphException == null) panel14.Hide();
                     label6.Text = "Aktualizace Monitoringu nespolehlivých plátců DPH";
                     label4.Text = "Aktualizace byla zastavena";
                     mainWindowDashboard1.SetMdphNextUpdate("Zastaveno");
@@ -423,13 +423,13 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.Finished_DPH:
-                    if (EventsUpdate.EventsUpdate.DPH_QuickImport)
+                    if (EventsUpdate.DPH_QuickImport)
                     {
                         mainWindowDPH1.QuickImportDPHStateText.Text =
                             string.Format("Dávková kontrola '{0}' byla dokončena.", QuickImportDphFileName);
                         mainWindowDPH1.IndividualImportShowResults.Visible = true;
                     }
-                    if (EventsUpdate.EventsUpdate.latestDphException == null) panel14.Hide();
+                    if (EventsUpdate.latestDphException == null) panel14.Hide();
                     label6.Text = "Aktualizace Monitoringu nespolehlivých plátců DPH";
                     label4.Text = "Aktualizace nespolehlivých plátců DPH";
                     mainWindowDashboard1.SetMdphNextUpdate("Dokončeno");
@@ -444,7 +444,7 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.Started_ZP:
-                    if (EventsUpdate.EventsUpdate.CommonErrors.Count == 0)
+                    if (EventsUpdate.CommonErrors.Count == 0)
                     {
                         panel25.Hide();
                     }
@@ -461,7 +461,7 @@ namespace Monitoring
 
                 case EventsUpdateStateEnum.ImportingFromCentralToZPFinished:
                     label12.Text = "Import z globálního adresáře do modulu dlužníků ZP";
-                    label10.Text = EventsUpdate.EventsUpdate.StateText;
+                    label10.Text = EventsUpdate.StateText;
                     break;
 
                 case EventsUpdateStateEnum.Modul1_ZP:
@@ -500,14 +500,14 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.Stopped_ZP:
-                    if (EventsUpdate.EventsUpdate.latestZpException == null) panel36.Hide();
+                    if (EventsUpdate.latestZpException == null) panel36.Hide();
                     label12.Text = "Aktualizace Monitoringu dlužníků zdravotních pojišťoven";
                     label10.Text = "Aktualizace byla zastavena";
                     mainWindowDashboard1.SetMzpNextUpdate("Zastaveno");
                     break;
 
                 case EventsUpdateStateEnum.Finished_ZP:
-                    if (EventsUpdate.EventsUpdate.latestZpException == null) panel36.Hide();
+                    if (EventsUpdate.latestZpException == null) panel36.Hide();
                     label12.Text = "Aktualizace Monitoringu dlužníků zdravotních pojišťoven";
                     label10.Text = "Aktualizace insolvenčních řízení byla dokončena";
                     mainWindowDashboard1.SetMzpNextUpdate("Dokončeno");
@@ -516,19 +516,19 @@ namespace Monitoring
 
                 case EventsUpdateStateEnum.Finished:
                     // When the whole run ends, only panels with a stored exception stay open.
-                    if (EventsUpdate.EventsUpdate.latestMirException == null) panel5.Hide();
-                    if (EventsUpdate.EventsUpdate.latestDphException == null) panel14.Hide();
-                    if (EventsUpdate.EventsUpdate.latestZpException == null) panel36.Hide();
+                    if (EventsUpdate.latestMirException == null) panel5.Hide();
+                    if (EventsUpdate.latestDphException == null) panel14.Hide();
+                    if (EventsUpdate.latestZpException == null) panel36.Hide();
                     break;
 
                 case EventsUpdateStateEnum.ErrorMIR:
-                    if (EventsUpdate.EventsUpdate.latestMirException != null)
+                    if (EventsUpdate.latestMirException != null)
                     {
                         // Only the exception message reaches the label. The format string has only
                         // {0}, so the type argument is not used in the output.
                         label1.Text = string.Format("{0}",
-                            EventsUpdate.EventsUpdate.latestMirException.Message,
-                            EventsUpdate.EventsUpdate.latestMirException.GetType().ToString());
+                            EventsUpdate.latestMirException.Message,
+                            EventsUpdate.latestMirException.GetType().ToString());
                         linkLabel1.Visible = true;
                     }
                     else
@@ -539,11 +539,11 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.ErrorDPH:
-                    if (EventsUpdate.EventsUpdate.latestDphException != null)
+                    if (EventsUpdate.latestDphException != null)
                     {
                         label4.Text = string.Format("{0}",
-                            EventsUpdate.EventsUpdate.latestDphException.Message,
-                            EventsUpdate.EventsUpdate.latestDphException.GetType().ToString());
+                            EventsUpdate.latestDphException.Message,
+                            EventsUpdate.latestDphException.GetType().ToString());
                         linkLabel2.Visible = true;
                     }
                     else
@@ -557,11 +557,11 @@ namespace Monitoring
                     break;
 
                 case EventsUpdateStateEnum.ErrorZP:
-                    if (EventsUpdate.EventsUpdate.latestZpException != null)
+                    if (EventsUpdate.latestZpException != null)
                     {
                         label10.Text = string.Format("{0}",
-                            EventsUpdate.EventsUpdate.latestZpException.Message,
-                            EventsUpdate.EventsUpdate.latestZpException.GetType().ToString());
+                            EventsUpdate.latestZpException.Message,
+                            EventsUpdate.latestZpException.GetType().ToString());
                         linkLabel4.Visible = true;
                     }
                     else
@@ -574,13 +574,13 @@ namespace Monitoring
                 case EventsUpdateStateEnum.ErrorCommon:
                     // One common error shows its own message. Several errors show a summary that
                     // points to the detail link. An empty list falls back to the generic text.
-                    if (EventsUpdate.EventsUpdate.CommonErrors.Count == 1)
+                    if (EventsUpdate.CommonErrors.Count == 1)
                     {
-                        label7.Text = EventsUpdate.EventsUpdate.CommonErrors[0].Exception.Message +
+                        label7.Text = EventsUpdate.CommonErrors[0].Exception.Message +
                                       "\nVíce informací zobrazíte kliknutím na odkaz 'Zobrazit detailní zprávu o chybě' (viz níže).";
                         linkLabel3.Visible = true;
                     }
-                    else if (EventsUpdate.EventsUpdate.CommonErrors.Count > 1)
+                    else if (EventsUpdate.CommonErrors.Count > 1)
                     {
                         label7.Text =
                             "V aktualizace se vyskytly chyby. Více informací zobrazíte kliknutím na odkaz 'Zobrazit detailní zprávu o chybě' (viz níže).";
@@ -614,19 +614,19 @@ namespace Monitoring
         {
             if (e > -1)
             {
-                if (EventsUpdate.EventsUpdate.IsMirRunning)
+                if (EventsUpdate.IsMirRunning)
                 {
                     label2.Text = String.Format("Dokončeno: {0:0.00}%", e);
                     // Update() repaints the label at once, so progress shows even while the UI
                     // thread is busy.
                     label2.Update();
                 }
-                else if (EventsUpdate.EventsUpdate.IsDphRunning)
+                else if (EventsUpdate.IsDphRunning)
                 {
                     label5.Text = String.Format("Dokončeno: {0:0.00}%", e);
                     label5.Update();
 
-                    if (EventsUpdate.EventsUpdate.DPH_QuickImport)
+                    if (EventsUpdate.DPH_QuickImport)
                         mainWindowDPH1.QuickImportDPHStateText.Text =
                             string.Format("Dávková kontrola '{0}', dokončeno: {1:0.00}%.",
                                 QuickImportDphFileName, e);

@@ -238,7 +238,7 @@ namespace Monitoring
                 mir.TemporaryFilesFolder = ApplicationFolders.CommonApplicationData.TemporaryFolder;
                 // Registers the table under its definition name so the SQL below can refer to it
                 // as `Vysledky`.
-                mir.ExternalTables.Add(Vysledky.GetThisDatabase(), TablesDefinition.Vysledky.Name);
+                mir.ExternalTables.Add(Vysledky.GetThisDatabase(), Databases.Vysledky.TablesDefinition.Vysledky.Name);
 
                 if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
                 {
@@ -261,7 +261,7 @@ namespace Monitoring
                 // StavRizeni is registered from the Vysledky database so the LEFT JOIN can supply
                 // the proceeding-state description and UPADEK. Rows with no matching state still
                 // appear, with nulls in those columns.
-                mir.ExternalTables.Add(Vysledky.GetThisDatabase(), TablesDefinition.StavRizeni.Name);
+                mir.ExternalTables.Add(Vysledky.GetThisDatabase(), Databases.Vysledky.TablesDefinition.StavRizeni.Name);
 
                 mir.DataLoaded += new MdbDataView.DataLoadedEventHandler(this.DataLoaded);
                 
