@@ -55,7 +55,7 @@ namespace Monitoring.Databases.SledovaneSubjekty
                     {
                         case 0: column.Type = DataType.Type.Integer; break;
                         case 1: column.Type = DataType.Type.Text; break;
-                        case 2: column.Type = DataType.Type.Long; break;
+                        case 2: column.Type = DataType.Type.Memo; break;
                         case 3: column.Type = DataType.Type.DateTime; break;
                         default: column.Type = DataType.Type.Text; break;
                     }
@@ -101,7 +101,7 @@ namespace Monitoring.Databases.SledovaneSubjekty
 
                 _table.Columns.Add(new MdbColumnClass("ID", DataType.Type.Integer, 0, true, true));
                 _table.Columns.Add(new MdbColumnClass("ID_UZIVATEL", DataType.Type.Integer, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", DataType.Type.Memo, 0, false, true));
 
                 // The COMPARE_ columns are integer flags, one for each subject field.
                 _table.Columns.Add(new MdbColumnClass("COMPARE_NAZEV", DataType.Type.Integer, 0, false, true));
@@ -123,7 +123,7 @@ namespace Monitoring.Databases.SledovaneSubjekty
                 _table.Name = "Uzivatele";
 
                 _table.Columns.Add(new MdbColumnClass("ID", DataType.Type.Integer, 0, true, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", DataType.Type.Memo, 0, false, true));
 
                 return _table;
             }

@@ -37,10 +37,10 @@ namespace Monitoring.Databases.SledovaneSubjektyDPH
                 // DIC and DIC_ORIGINAL are kept side by side, each up to 20 characters.
                 _table.Columns.Add(new MdbColumnClass("DIC", MdbDatabase.DataType.Type.Text, 20, false, true));
                 _table.Columns.Add(new MdbColumnClass("DIC_ORIGINAL", MdbDatabase.DataType.Type.Text, 20, false, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("ADRESA", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("POZNAMKA", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("USERSYS", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("ADRESA", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("POZNAMKA", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("USERSYS", MdbDatabase.DataType.Type.Memo, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("SKUPINA", MdbDatabase.DataType.Type.Integer, 0, false, true));
                 // LAST_UPDATE and LAST_UPDATE_HTML hold two separate update times for each
                 // subject.
@@ -61,7 +61,7 @@ namespace Monitoring.Databases.SledovaneSubjektyDPH
                     {
                         case 0: column.Type = MdbDatabase.DataType.Type.Integer; break;
                         case 1: column.Type = MdbDatabase.DataType.Type.Text; break;
-                        case 2: column.Type = MdbDatabase.DataType.Type.Long; break;
+                        case 2: column.Type = MdbDatabase.DataType.Type.Memo; break;
                         case 3: column.Type = MdbDatabase.DataType.Type.DateTime; break;
                         default: column.Type = MdbDatabase.DataType.Type.Text; break;
                     }
@@ -87,7 +87,7 @@ namespace Monitoring.Databases.SledovaneSubjektyDPH
 
                 _table.Columns.Add(new MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, true, true));
                 _table.Columns.Add(new MdbColumnClass("ID_UZIVATEL", MdbDatabase.DataType.Type.Integer, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Memo, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("SEND_SMS", MdbDatabase.DataType.Type.Integer, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("KONTROLOVAT_UCTY", MdbDatabase.DataType.Type.Integer, 0, false, true));
 
@@ -103,7 +103,7 @@ namespace Monitoring.Databases.SledovaneSubjektyDPH
                 _table.Name = "UzivateleDPH";
 
                 _table.Columns.Add(new MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, true, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Memo, 0, false, true));
 
                 return _table;
             }

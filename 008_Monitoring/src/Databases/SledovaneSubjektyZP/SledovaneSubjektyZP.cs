@@ -36,15 +36,15 @@ namespace Monitoring.Databases.SledovaneSubjektyZP
                 // ID is not auto-incremented here, so the caller supplies its value.
                 _table.Columns.Add(new MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("IC", MdbDatabase.DataType.Type.Text, 10, false, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("ADRESA", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("POZNAMKA", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("USERSYS", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("ADRESA", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("POZNAMKA", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("USERSYS", MdbDatabase.DataType.Type.Memo, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("SKUPINA", MdbDatabase.DataType.Type.Integer, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("RC", MdbDatabase.DataType.Type.Text, 10, false, true));
-                _table.Columns.Add(new MdbColumnClass("JMENO", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("PRIJMENI", MdbDatabase.DataType.Type.Long, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("DATUMNAROZENI", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("JMENO", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("PRIJMENI", MdbDatabase.DataType.Type.Memo, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("DATUMNAROZENI", MdbDatabase.DataType.Type.Memo, 0, false, true));
                 
                 // Note columns for this list come from the MZP set, separate from the MIR and MNP
                 // sets.
@@ -58,7 +58,7 @@ namespace Monitoring.Databases.SledovaneSubjektyZP
                     {
                         case 0: column.Type = MdbDatabase.DataType.Type.Integer; break;
                         case 1: column.Type = MdbDatabase.DataType.Type.Text; break;
-                        case 2: column.Type = MdbDatabase.DataType.Type.Long; break;
+                        case 2: column.Type = MdbDatabase.DataType.Type.Memo; break;
                         case 3: column.Type = MdbDatabase.DataType.Type.DateTime; break;
                         default: column.Type = MdbDatabase.DataType.Type.Text; break;
                     }
@@ -85,7 +85,7 @@ namespace Monitoring.Databases.SledovaneSubjektyZP
 
                 _table.Columns.Add(new MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, true, true));
                 _table.Columns.Add(new MdbColumnClass("ID_UZIVATEL", MdbDatabase.DataType.Type.Integer, 0, false, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Memo, 0, false, true));
 
                 _table.Columns.Add(new MdbColumnClass("COMPARE_NAZEV", MdbDatabase.DataType.Type.Integer, 0, false, true));
                 _table.Columns.Add(new MdbColumnClass("COMPARE_JMENO", MdbDatabase.DataType.Type.Integer, 0, false, true));
@@ -106,7 +106,7 @@ namespace Monitoring.Databases.SledovaneSubjektyZP
                 _table.Name = "UzivateleZP";
 
                 _table.Columns.Add(new MdbColumnClass("ID", MdbDatabase.DataType.Type.Integer, 0, true, true));
-                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Long, 0, false, true));
+                _table.Columns.Add(new MdbColumnClass("NAZEV", MdbDatabase.DataType.Type.Memo, 0, false, true));
 
                 return _table;
             }

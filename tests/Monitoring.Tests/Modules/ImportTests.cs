@@ -1,0 +1,49 @@
+using System.IO;
+using Monitoring.Tests.Main;
+using Xunit;
+using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
+using static Monitoring.Tests.Modules.ModulesData;
+
+namespace Monitoring.Tests.Modules
+{
+    public class ImportTests : ModulesTest
+    {
+        public ImportTests(MonitoringData data) : base(data) { }
+
+        [Fact]
+        public void SubjectsAreImportedFromCsvAndThoseMissingRemoved()
+        {
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '45000000', 'Stará', 1)");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (2, '27999998', 'Jiná skupina', 2)");
+            string csv = Csv(data, "ir.csv", "IC;NAZEV;ADRESA;SYSTEM;POZNAMKA", "25596641;Alfa;Praha;A1;p", "123456789;Špatné;;;");
+            Config("INSERT INTO MIRModuleImportFileProfiles (ID, NAZEV, SOUBOR, STRUKTURA_CSV, SMAZ_NEIMPORTOVANE) VALUES (1, 'p', '{0}', '0;1;2;3;4;1;false;[]', 1)", csv);
+
+            Run("Modul1_Start");
+
+            Assert.Equal("25596641 Alfa Praha 1;27999998 Jiná skupina  2", Query("SELECT IC, NAZEV, ADRESA, SKUPINA FROM SledovaneSubjekty ORDER BY IC", SledovaneSubjektyPath));
+        }
+    
+        [Fact]
+        public void VatPayersAreImportedFromCsvWithTheirAccounts()
+        {
+            string csv = Csv(data, "dph.csv", "DIC;NAZEV;ADRESA;UCET", "CZ25596641;Alfa;Praha;19-2000145399/0800", "CZ25596641;Alfa;Praha;CZ6508000000192000145399", "CZ12A;Špatné;;");
+            Config("INSERT INTO MIRModuleImportFileProfilesDPH (ID, NAZEV, SOUBOR, STRUKTURA_CSV) VALUES (1, 'p', '{0}', '-1;0;1;2;-1;-1;1;-1;-1;-1;-1;3;[];false')", csv);
+
+            Run("Modul1_DPH_Start");
+
+            Assert.Equal("CZ25596641 Alfa 1", Query("SELECT DIC, NAZEV, SKUPINA FROM SledovaneSubjektyDPH", SledovaneSubjektyDPHPath));
+            Assert.Equal("000019-2000145399/0800 CZ6508000000192000145399", Query("SELECT UCET, IBAN FROM UctyDPH", SledovaneSubjektyDPHPath));
+        }
+
+        [Fact]
+        public void DebtorsToWatchAreImportedFromCsv()
+        {
+            string csv = Csv(data, "zp.csv", "25596641;Alfa", "123456789;Špatné");
+            Config("INSERT INTO ZPModuleImportFileProfiles (ID, NAZEV, SOUBOR, STRUKTURA_CSV) VALUES (1, 'p', '{0}', '0;1;-1;-1;-1;2;-1;[];true')", csv);
+
+            Run("Modul1_ZP_Start");
+
+            Assert.Equal("25596641 Alfa 2", Query("SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjektyZP", SledovaneSubjektyZPPath));
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Monitoring.Tests.EventsUpdateTests;
+using Monitoring.Tests.Main;
+using Xunit;
+
+namespace Monitoring.Tests.Modules
+{
+    /// <summary>
+    /// The import and export modules behind their licence check: the licence server refuses, so the
+    /// module licences and their caps are set as a granted licence would set them, and the modules are
+    /// started as the events update starts them, with profile rows that the tests put into Config.mdb.
+    /// </summary>
+    [Collection("Monitoring")]
+    public abstract class ModulesTest : EventsUpdateTest, IDisposable
+    {
+        protected ModulesTest(MonitoringData data) : base(data) { ModulesData.Licence(10); EventsUpdate.CommonErrors.Clear(); }
+        void IDisposable.Dispose() { ModulesData.Licence(0); Dispose(); }
+    }
+
+    static class ModulesData
+    {
+        public static string SledovaneSubjektyPath => Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path;
+
+        public static string SledovaneSubjektyDPHPath => Monitoring.Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path;
+        public static string SledovaneSubjektyZPPath => Monitoring.Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path;
+
+        /// <summary>Starts a module as the events update does; the problems it reports fail the test.</summary>
+        public static void Run(string module)
+        {
+            EventsUpdateData.Call(module);
+            Assert.True(EventsUpdate.CommonErrors.Count == 0, string.Join("; ", EventsUpdate.CommonErrors.Select(e => e.Exception.ToString())));
+        }
+
+        public static void Licence(int maximum)
+        {
+            foreach (FieldInfo field in typeof(Licences).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                if (field.Name.StartsWith("val") && field.FieldType == typeof(int) && field.Name.Contains("Maximum")) field.SetValue(null, maximum);
+        }
+
+        public static void Config(string sql, params object[] args)
+        {
+            DatabaseResult result = MdbClient.ExecuteNonQuery(string.Format(sql, args), Monitoring.Databases.Config.Config.Path, "");
+            if (result.State != DatabaseResult.StateEnum.Ok) throw result.Exception;
+        }
+
+        public static string Csv(MonitoringData data, string name, params string[] lines)
+        {
+            string path = Path.Combine(data.Folder, name);
+            File.WriteAllText(path, string.Join("\r\n", lines), new UTF8Encoding(false));
+            return path;
+        }
+    }
+}
