@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
@@ -45,5 +48,20 @@ namespace Monitoring.Tests.Modules
 
             Assert.Equal("25596641 Alfa 2", Query("SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjektyZP", SledovaneSubjektyZPPath));
         }
+    
+        [Fact]
+        public void SubjectsAreReadFromXlsx()
+        {
+            var import = new ImportOfSubjectsIR();
+            import.Xls.XlsSettings.Path = Path.Combine(Path.GetDirectoryName(SourceFile()), "subjects.xlsx");
+            import.Xls.ReloadFile(0, FileTypeEnum.XLSX);
+            foreach (DataRow row in import.Xls.GetDataTable().Rows)
+                import.ImportAdapter.AddOrUpdate(row["IC"].ToString(), row["NAZEV"].ToString(), row["ADRESA"].ToString(), "", "", "", "", "", "", "1", true, new List<string>());
+            import.ImportAdapter.Update();
+
+            Assert.Equal("25596641 Alfa Praha;45000000 Beta Brno", Query("SELECT IC, NAZEV, ADRESA FROM SledovaneSubjekty ORDER BY IC", SledovaneSubjektyPath));
+        }
+
+        static string SourceFile([CallerFilePath] string path = "") => path;
     }
 }

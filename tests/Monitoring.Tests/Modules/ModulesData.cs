@@ -6,6 +6,7 @@ using System.Text;
 using Monitoring.Tests.EventsUpdateTests;
 using Monitoring.Tests.Main;
 using Xunit;
+using static Monitoring.Tests.Modules.ModulesData;
 
 namespace Monitoring.Tests.Modules
 {
@@ -18,7 +19,16 @@ namespace Monitoring.Tests.Modules
     public abstract class ModulesTest : EventsUpdateTest, IDisposable
     {
         protected ModulesTest(MonitoringData data) : base(data) { ModulesData.Licence(10); EventsUpdate.CommonErrors.Clear(); }
-        void IDisposable.Dispose() { ModulesData.Licence(0); Dispose(); }
+        void IDisposable.Dispose()
+        {
+            ModulesData.Licence(0);
+            foreach (string table in new[] { "SledovaneSubjekty", "SledovaneSubjektyDPH", "UctyDPH", "SledovaneSubjektyZP", "SledovaneSubjektyCentral", "UctyCentral" })
+                foreach (string path in new[] { SledovaneSubjektyPath, SledovaneSubjektyDPHPath, SledovaneSubjektyZPPath, SledovaneSubjektyCentralPath })
+                    MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
+            foreach (PropertyInfo table in typeof(Monitoring.Databases.Config.TablesDefinition).GetProperties())
+                if (table.Name.Contains("Module")) MdbClient.ExecuteNonQuery("DELETE FROM " + table.Name, Monitoring.Databases.Config.Config.Path, "");
+            Dispose();
+        }
     }
 
     static class ModulesData
@@ -26,6 +36,7 @@ namespace Monitoring.Tests.Modules
         public static string SledovaneSubjektyPath => Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path;
 
         public static string SledovaneSubjektyDPHPath => Monitoring.Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.Path;
+        public static string SledovaneSubjektyCentralPath => Monitoring.Databases.SledovaneSubjektyCentral.SledovaneSubjektyDBCentral.Path;
         public static string SledovaneSubjektyZPPath => Monitoring.Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.Path;
 
         /// <summary>Starts a module as the events update does; the problems it reports fail the test.</summary>
