@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Data.Odbc;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -18,16 +20,17 @@ namespace Monitoring.Tests.Modules
     [Collection("Monitoring")]
     public abstract class ModulesTest : EventsUpdateTest, IDisposable
     {
-        protected ModulesTest(MonitoringData data) : base(data) { ModulesData.Licence(10); EventsUpdate.CommonErrors.Clear(); }
-        void IDisposable.Dispose()
+        protected ModulesTest(MonitoringData data) : base(data) { Clear(); Licence(10); EventsUpdate.CommonErrors.Clear(); }
+        void IDisposable.Dispose() { Clear(); Licence(0); Dispose(); }
+
+        /// <summary>Empties the watched subjects and the module profiles.</summary>
+        static void Clear()
         {
-            ModulesData.Licence(0);
             foreach (string table in new[] { "SledovaneSubjekty", "SledovaneSubjektyDPH", "UctyDPH", "SledovaneSubjektyZP", "SledovaneSubjektyCentral", "UctyCentral" })
                 foreach (string path in new[] { SledovaneSubjektyPath, SledovaneSubjektyDPHPath, SledovaneSubjektyZPPath, SledovaneSubjektyCentralPath })
                     MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
             foreach (PropertyInfo table in typeof(Monitoring.Databases.Config.TablesDefinition).GetProperties())
                 if (table.Name.Contains("Module")) MdbClient.ExecuteNonQuery("DELETE FROM " + table.Name, Monitoring.Databases.Config.Config.Path, "");
-            Dispose();
         }
     }
 
@@ -44,6 +47,26 @@ namespace Monitoring.Tests.Modules
         {
             EventsUpdateData.Call(module);
             Assert.True(EventsUpdate.CommonErrors.Count == 0, string.Join("; ", EventsUpdate.CommonErrors.Select(e => e.Exception.ToString())));
+        }
+
+        /// <summary>PostgreSQL over ODBC, as .ci/run sets it up, by the driver name the program writes.</summary>
+        public const string OdbcProfile = "PRIPOJENI_TYP_SPOJENI, PRIPOJENI_TYP_SERVERU, PRIPOJENI_ADRESA, PRIPOJENI_DATABAZE, PRIPOJENI_UZIV_JMENO, PRIPOJENI_HESLO";
+        public const string OdbcProfileValues = "1, 5, '127.0.0.1', 'monitoring', 'monitoring', 'monitoring'";
+
+        /// <summary>Runs the statements in the other database; the rows of the last, as Query gives them.</summary>
+        public static string Odbc(params string[] sql)
+        {
+            using (var connection = new OdbcConnection("Driver={PostgreSQL};Server=127.0.0.1;Port=5432;Database=monitoring;Uid=monitoring;Pwd=monitoring"))
+            {
+                connection.Open();
+                var table = new DataTable();
+                foreach (string statement in sql)
+                {
+                    table = new DataTable();
+                    new OdbcDataAdapter(statement, connection).Fill(table);
+                }
+                return string.Join(";", table.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray)));
+            }
         }
 
         public static void Licence(int maximum)
