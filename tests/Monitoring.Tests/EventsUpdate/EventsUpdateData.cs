@@ -36,11 +36,12 @@ namespace Monitoring.Tests.EventsUpdateTests
         }
 
         /// <summary>
-        /// Leaves the shared data folder as the start-up checks made it: no data files, fresh subject
-        /// databases, no registered user.
+        /// Leaves the shared data folder as the start-up checks made it (no data files, fresh subject
+        /// databases, no registered user) and the vendor's authorisation refused again.
         /// </summary>
         public static void Restore()
         {
+            syleLinServer.AuthorizedUntil = DateTime.MinValue;
             OledbConnectionClass.CloseAllConnections();
             foreach (string folder in new[] { ApplicationFolders.CommonApplicationData.ApplicationData, ApplicationFolders.CommonApplicationData.ApplicationDataFull })
                 foreach (string file in Directory.GetFiles(folder).Where(f => !f.EndsWith(".compact")))
