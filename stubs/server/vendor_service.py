@@ -13,7 +13,7 @@ from xml.sax.saxutils import escape
 
 from server import route
 
-REFUSED = ["userinfo.asmx/getregistrationinfo", "userinfo.asmx/getlicenceinfo", "activate.asmx/activatetrial",
+REFUSED = ["userinfo.asmx/getregistrationinfo", "userinfo.asmx/registeruser", "userinfo.asmx/getlicenceinfo", "activate.asmx/activatetrial",
            "authorize.asmx/authorize", "licver.asmx/verifymirkey", "licver.asmx/verifymirmodulekey",
            "licver.asmx/verifydphkey", "licver.asmx/verifydphmodulekey", "licver.asmx/verifyzpkey",
            "licver.asmx/verifyzpmodulekey", "licver.asmx/verifyresetkey"]
@@ -46,8 +46,18 @@ def refuse(req, data):
     return envelope("Fail", 403, "The licence server refuses this request.")
 
 
+def refuse_key(req, data):
+    # a key's verification result, as the key dialogs read it (/results/verification)
+    return envelope("Fail", 403, "<results><verification>NotVerified</verification></results>")
+
+
+def refuse_trial(req, data):
+    # the trial's error code after a 6-character prefix, as the dashboard reads it
+    return envelope("Fail", 403, "ERROR:AlreadyActivatedTrial")
+
+
 for suffix in REFUSED:
-    route("/" + suffix)(refuse)
+    route("/" + suffix)(refuse_key if suffix.startswith("licver") else refuse_trial if "trial" in suffix else refuse)
 
 
 @route("/messagesforuser.asmx/getmessages")

@@ -197,6 +197,19 @@ namespace Common {
     public class Hardware {
         public static class MotherBoard {
             /// <summary>
+            /// The Win32_BaseBoard objects. Mono has no WMI (NotImplementedException): then no board
+            /// is found and each part reads "Unknown".
+            /// </summary>
+            private static List<ManagementObject> BaseBoards() {
+                List<ManagementObject> boards = new List<ManagementObject>();
+                try {
+                    foreach (ManagementObject obj in new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard").Get())
+                        boards.Add(obj);
+                }
+                catch (NotImplementedException) { }
+                return boards;
+            }
+            /// <summary>
             /// ComputerIdentification
             /// </summary>
             public static string ComputerIdentification {
@@ -212,8 +225,7 @@ namespace Common {
             public static string BoardMaker {
                 get {
                     // Get computer motherboard maker name
-                    ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
-                    foreach (ManagementObject obj in query.Get()) {
+                    foreach (ManagementObject obj in BaseBoards()) {
                         // A missing property makes ToString throw. The error is swallowed and the
                         // next board is tried; "Unknown" is returned when none has a value.
                         try {
@@ -230,8 +242,7 @@ namespace Common {
             public static string BoardSerialNumber {
                 get {
                     // Get computer motherboard serial number
-                    ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
-                    foreach (ManagementObject obj in query.Get()) {
+                    foreach (ManagementObject obj in BaseBoards()) {
                         try {
                             return obj.GetPropertyValue("SerialNumber").ToString();
                         }
@@ -246,8 +257,7 @@ namespace Common {
             public static string BoardProductID {
                 get {
                     // Get computer motherboard product id
-                    ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
-                    foreach (ManagementObject obj in query.Get()) {
+                    foreach (ManagementObject obj in BaseBoards()) {
                         try {
                             return obj.GetPropertyValue("Product").ToString();
                         }

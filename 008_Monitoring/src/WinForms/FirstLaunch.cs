@@ -30,9 +30,10 @@ namespace Monitoring.WinForms
           _1.Font = new Font(_1.Font, FontStyle.Bold);
           _1_Text.Font = new Font(_1.Font, FontStyle.Bold);
           // Brings the wizard in front of other windows on first start. SetForegroundWindow takes
-          // the handle truncated to an int.
+          // the handle truncated to an int; Mono has no User32, where BringToFront does it alone.
           this.BringToFront();
-          SetForegroundWindow(this.Handle.ToInt32());
+          try { SetForegroundWindow(this.Handle.ToInt32()); }
+          catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException) { }
       }
 
       /// <summary>
@@ -86,6 +87,7 @@ namespace Monitoring.WinForms
               step2.activationKey161.VerifyKey += new ActivationKey16.VerifyKeyDelegate(activationKey161_VerifyKey);
               Licences.MirLicenceChanged += new Licences.MirLicenceChangedDelegate(Licences_LicenceChanged);
               Licences.MDPHLicenceChanged += new Licences.MDPHLicenceChangedDelegate(Licences_LicenceChanged);
+              Licences.MZPLicenceChanged += new Licences.MZPLicenceChangedDelegate(Licences_LicenceChanged);
               panel8.Controls.Add(step2);
               resetTextBold();
               _2.Font = new Font(_1.Font, FontStyle.Bold);
@@ -178,12 +180,18 @@ namespace Monitoring.WinForms
           }
       }
 
+      private void activationKey161_VerifyKey(string KEY)
+      {
+          VerifyKey(KEY, this);
+      }
+
       /// <summary>
       /// Verifies an activation key with the server. The first letter selects the endpoint: "R" is
       /// a reset key sent without credentials, "D" is the VAT module, "Z" is the health-insurer
       /// module, and any other key is treated as an insolvency-register key. KEY must not be null.
+      /// The account dialog (AccountInformation) verifies its keys here too.
       /// </summary>
-      private void activationKey161_VerifyKey(string KEY)
+      internal static void VerifyKey(string KEY, IWin32Window owner)
       {
           XmlWebServiceMessage m = null;
           if (KEY.StartsWith("R"))
@@ -241,11 +249,11 @@ namespace Monitoring.WinForms
 
                       if (ok)
                       {
-                          MessageBox.Show(this, "Aplikace provedla stažení licence ze serveru syleLin.", "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                          MessageBox.Show(owner, "Aplikace provedla stažení licence ze serveru syleLin.", "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Information);
                       }
                       else
                       {
-                          MessageBox.Show(this, "Nepodařilo se stáhnout licenci ze serveru syleLin", "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                          MessageBox.Show(owner, "Nepodařilo se stáhnout licenci ze serveru syleLin", "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Error);
                       }
 
                       break;
@@ -262,7 +270,7 @@ namespace Monitoring.WinForms
               {
                   RegUser ru = new RegUser();
                   ru.LicenceCode = KEY;
-                  ru.ShowDialog(this);
+                  ru.ShowDialog(owner);
               }
 
               // Licences are refreshed after every successful verification, including after a
@@ -307,12 +315,12 @@ namespace Monitoring.WinForms
                       break;
               }
 
-              MessageBox.Show(this, message, "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+              MessageBox.Show(owner, message, "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
           }
           else
           {
-              MessageBox.Show(this, "Nelze ověřit aktivační klíč.", "Monitoring", MessageBoxButtons.OK);
+              MessageBox.Show(owner, "Nelze ověřit aktivační klíč.", "Monitoring", MessageBoxButtons.OK);
           }
       }
 
