@@ -1,14 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Net.Http;
 using System.Web;
 using Ares;
+using Common;
 
 namespace Monitoring
 {
     public class AresClient : IDisposable
     {
+        // Root of the ARES REST service (app.config key AresURL).
+        public static string BaseUrl = ConfigurationManager.AppSettings["AresURL"] ?? "https://ares.gov.cz/ekonomicke-subjekty-v-be/rest";
+
         private HttpClient HttpClient;
         private AresServiceClient ServiceClient;
 
@@ -16,7 +21,7 @@ namespace Monitoring
         {
             HttpClient = new HttpClient();
             ServiceClient = new AresServiceClient(HttpClient);
-            ServiceClient.BaseUrl = "https://ares.gov.cz/ekonomicke-subjekty-v-be/rest";
+            ServiceClient.BaseUrl = BaseUrl;
         }
 
         public Dictionary<string, string> GetCodebooks(string source, string codebook)

@@ -51,7 +51,10 @@ class Handler(BaseHTTPRequestHandler):
         body = self.rfile.read(length) if length else b""
         req = Request(method, parts.path, parse_qs(parts.query), self.headers, body)
         for m, suffix, handler in ROUTES:
-            if (m is None or m == method) and parts.path.lower().endswith(suffix):
+            path = parts.path.lower()
+            if suffix.endswith("/"):
+                path = path.rsplit("/", 1)[0] + "/"
+            if (m is None or m == method) and path.endswith(suffix):
                 status, ctype, payload, *headers = handler(req, self.data)
                 break
         else:

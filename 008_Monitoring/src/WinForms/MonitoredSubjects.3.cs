@@ -1,8 +1,4 @@
 using Common;
-using Monitoring.Databases.Registry;
-using Monitoring.Rizeni;
-using Monitoring.Resources.ResourceLanguageManager;
-using MonitoringModules;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;

@@ -6,20 +6,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Monitoring;
 using Monitoring.Adapters;
-using Monitoring.DataSets.MIRModule;
-using Monitoring.DataSets.ZPModule;
-using MonitoringModules;
-using Monitoring.DataSets.DPHModule;
-using Monitoring.DBDataSetTableAdapters;
-using Monitoring.DBDPH_DataSetTableAdapters;
-using Monitoring.DBZP_DataSetTableAdapters;
-using Monitoring.Databases.DPHModule;
-using Monitoring.Databases.MIRModule;
 using Monitoring.Databases.SledovaneSubjekty;
 using Monitoring.Databases.SledovaneSubjektyCentral;
 using Monitoring.Databases.SledovaneSubjektyDPH;
 using Monitoring.Databases.SledovaneSubjektyZP;
-using Monitoring.DatabasesService;
 using Monitoring.WinForms.MonitoredSubjectsForms;
 
 namespace Monitoring.WinForms
@@ -445,9 +435,9 @@ namespace Monitoring.WinForms
                             // item 0 of comboBox1 has no group row behind it.
                             var sql = "SELECT * FROM SKUPINY WHERE ID = " + Convert.ToInt32(this.Groups.Rows[monitoredSubjectMIR1.comboBox1.SelectedIndex - 1].ItemArray[0]);
 
-                            DBCommon.DatabaseResult result = MdbClient.Execute(sql, SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
+                            DatabaseResult result = MdbClient.Execute(sql, SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
 
-                            if (result.State == DBCommon.DatabaseResult.StateEnum.OK)
+                            if (result.State == DatabaseResult.StateEnum.OK)
                             {
                                 // Rows[0] assumes the group row still exists. An empty result
                                 // would throw here and leave resetingCompare set.
@@ -681,14 +671,14 @@ namespace Monitoring.WinForms
         {
             // The highest IDs are read first to seed the counters for new rows. The dashboard
             // subjects use DBMonitoring rather than MdbClient.
-            DBCommon.DatabaseResult resDBMIR = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjekty", SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
-            DBCommon.DatabaseResult resDBDPH = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjektyDPH", SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
-            DBCommon.DatabaseResult resDBDPHUcty = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM UctyDPH", SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
-            DBCommon.DatabaseResult resDBZP = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjektyZP", SledovaneSubjektyDBZP.Path, SledovaneSubjektyDBZP.Password);
-            DBCommon.DatabaseResult resVyvoj = DBMonitoring.SledovaneSubjektyCentral.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjektyCentral");
-            DBCommon.DatabaseResult resVyvojUcty = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM UctyCentral", SledovaneSubjektyDBCentral.Path, SledovaneSubjektyDBCentral.Password);
+            DatabaseResult resDBMIR = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjekty", SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
+            DatabaseResult resDBDPH = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjektyDPH", SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
+            DatabaseResult resDBDPHUcty = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM UctyDPH", SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
+            DatabaseResult resDBZP = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjektyZP", SledovaneSubjektyDBZP.Path, SledovaneSubjektyDBZP.Password);
+            DatabaseResult resVyvoj = DBMonitoring.SledovaneSubjektyCentral.ExecuteScalar("SELECT Max(ID) AS ID FROM SledovaneSubjektyCentral");
+            DatabaseResult resVyvojUcty = MdbClient.ExecuteScalar("SELECT Max(ID) AS ID FROM UctyCentral", SledovaneSubjektyDBCentral.Path, SledovaneSubjektyDBCentral.Password);
 
-            if (resDBMIR.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resDBMIR.State == DatabaseResult.StateEnum.OK)
             {
                 // On an empty table Max(ID) is null or DBNull, and the counter keeps its previous
                 // value.
@@ -700,7 +690,7 @@ namespace Monitoring.WinForms
                 throw resDBMIR.Exception;
             }
 
-            if (resDBDPH.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resDBDPH.State == DatabaseResult.StateEnum.OK)
             {
                 if (resDBDPH.Result != DBNull.Value && resDBDPH.Result != null)
                     CounterDPH = Convert.ToInt32(resDBDPH.Result);
@@ -710,7 +700,7 @@ namespace Monitoring.WinForms
                 throw resDBDPH.Exception;
             }
 
-            if (resDBDPHUcty.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resDBDPHUcty.State == DatabaseResult.StateEnum.OK)
             {
                 if (resDBDPHUcty.Result != DBNull.Value && resDBDPHUcty.Result != null)
                     CounterDPHUcty = Convert.ToInt32(resDBDPHUcty.Result);
@@ -720,7 +710,7 @@ namespace Monitoring.WinForms
                 throw resDBDPHUcty.Exception;
             }
 
-            if (resDBZP.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resDBZP.State == DatabaseResult.StateEnum.OK)
             {
                 if (resDBZP.Result != DBNull.Value && resDBZP.Result != null)
                     CounterZP = Convert.ToInt32(resDBZP.Result);
@@ -730,7 +720,7 @@ namespace Monitoring.WinForms
                 throw resDBZP.Exception;
             }
 
-            if (resVyvoj.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resVyvoj.State == DatabaseResult.StateEnum.OK)
             {
                 if (resVyvoj.Result != DBNull.Value && resVyvoj.Result != null)
                     CounterCentral = Convert.ToInt32(resVyvoj.Result);
@@ -740,7 +730,7 @@ namespace Monitoring.WinForms
                 throw resVyvoj.Exception;
             }
 
-            if (resVyvojUcty.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resVyvojUcty.State == DatabaseResult.StateEnum.OK)
             {
                 if (resVyvojUcty.Result != DBNull.Value && resVyvojUcty.Result != null)
                     CounterCentralUcty = Convert.ToInt32(resVyvojUcty.Result);
@@ -757,9 +747,9 @@ namespace Monitoring.WinForms
                          "LEFT JOIN Skupiny AS TBL2 ON TBL1.SKUPINA = TBL2.ID) AS TBL1 " +
                          "LEFT JOIN UZIVATELE AS TBL2 ON TBL1.SEZNAM = TBL2.ID ORDER BY TBL1.NAZEV";
 
-            DBCommon.DatabaseResult resMIR = MdbClient.Execute(sqlMIR, SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
+            DatabaseResult resMIR = MdbClient.Execute(sqlMIR, SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
 
-            if (resMIR.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resMIR.State == DatabaseResult.StateEnum.OK)
             {
                 TableOfSubjectsMIR = ((DataTable)resMIR.Result).Copy();
 
@@ -779,9 +769,9 @@ namespace Monitoring.WinForms
                          "LEFT JOIN SkupinyDPH AS TBL2 ON TBL1.SKUPINA = TBL2.ID) AS TBL1 " +
                          "LEFT JOIN UZIVATELEDPH AS TBL2 ON TBL1.SEZNAM = TBL2.ID ORDER BY TBL1.NAZEV";
 
-            DBCommon.DatabaseResult resDPH = MdbClient.Execute(sqlDPH, SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
+            DatabaseResult resDPH = MdbClient.Execute(sqlDPH, SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
 
-            if (resDPH.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resDPH.State == DatabaseResult.StateEnum.OK)
             {
                 TableOfSubjectsDPH = ((DataTable)resDPH.Result).Copy();
 
@@ -798,9 +788,9 @@ namespace Monitoring.WinForms
             // STATE.
             var sqlDPHUcty = "SELECT *, 'UNCHANGED' AS STATEUCTY FROM UctyDPH";
 
-            DBCommon.DatabaseResult resDPHUcty = MdbClient.Execute(sqlDPHUcty, SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
+            DatabaseResult resDPHUcty = MdbClient.Execute(sqlDPHUcty, SledovaneSubjektyDBDPH.Path, SledovaneSubjektyDBDPH.Password);
 
-            if (resDPHUcty.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resDPHUcty.State == DatabaseResult.StateEnum.OK)
             {
                 TableOfSubjectsDPHUcty = ((DataTable)resDPHUcty.Result).Copy();
 
@@ -818,9 +808,9 @@ namespace Monitoring.WinForms
                         "LEFT JOIN SkupinyZP AS TBL2 ON TBL1.SKUPINA = TBL2.ID) AS TBL1 " +
                         "LEFT JOIN UZIVATELEZP AS TBL2 ON TBL1.SEZNAM = TBL2.ID ORDER BY TBL1.NAZEV";
 
-            DBCommon.DatabaseResult resZP = MdbClient.Execute(sqlZP, SledovaneSubjektyDBZP.Path, SledovaneSubjektyDBZP.Password);
+            DatabaseResult resZP = MdbClient.Execute(sqlZP, SledovaneSubjektyDBZP.Path, SledovaneSubjektyDBZP.Password);
 
-            if (resZP.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resZP.State == DatabaseResult.StateEnum.OK)
             {
                 TableOfSubjectsZP = ((DataTable)resZP.Result).Copy();
 
@@ -838,9 +828,9 @@ namespace Monitoring.WinForms
                            "LEFT JOIN SkupinyCentral AS TBL2 ON TBL1.SKUPINA = TBL2.ID) AS TBL1 " +
                            "LEFT JOIN UZIVATELECentral AS TBL2 ON TBL1.SEZNAM = TBL2.ID ORDER BY TBL1.NAZEV";
 
-            DBCommon.DatabaseResult resCentral = MdbClient.Execute(sqlVyvoj, SledovaneSubjektyDBCentral.Path, SledovaneSubjektyDBCentral.Password);
+            DatabaseResult resCentral = MdbClient.Execute(sqlVyvoj, SledovaneSubjektyDBCentral.Path, SledovaneSubjektyDBCentral.Password);
 
-            if (resCentral.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resCentral.State == DatabaseResult.StateEnum.OK)
             {
                 TableOfSubjectsCentral = ((DataTable)resCentral.Result).Copy();
 
@@ -855,9 +845,9 @@ namespace Monitoring.WinForms
 
             var sqlVyvojUcty = "SELECT *, 'UNCHANGED' AS STATEUCTY FROM UctyCentral";
 
-            DBCommon.DatabaseResult resCentralUcty = MdbClient.Execute(sqlVyvojUcty, SledovaneSubjektyDBCentral.Path, SledovaneSubjektyDBCentral.Password);
+            DatabaseResult resCentralUcty = MdbClient.Execute(sqlVyvojUcty, SledovaneSubjektyDBCentral.Path, SledovaneSubjektyDBCentral.Password);
 
-            if (resCentralUcty.State == DBCommon.DatabaseResult.StateEnum.OK)
+            if (resCentralUcty.State == DatabaseResult.StateEnum.OK)
             {
                 TableOfSubjectsCentralUcty = ((DataTable)resCentralUcty.Result).Copy();
 

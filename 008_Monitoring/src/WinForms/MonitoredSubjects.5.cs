@@ -1,7 +1,6 @@
 using Common;
 using Communication;
 using MdbDatabase;
-using Monitoring.WinForms.Entity;
 using System;
 using System.Data;
 using System.Text.RegularExpressions;
@@ -373,12 +372,12 @@ namespace Monitoring.WinForms
                 {
                     if (grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value != null)
                     {
-                        // The value length decides which check applies. In PublicData and
+                        // The value length decides which check applies. In CompanyData and
                         // FullDataExtended, a 1 to 7 character value goes through ValidateIC and
                         // longer values are left as typed. In FullData, a value longer than 8
                         // characters goes through ValidateRC and a 1 to 7 character value goes
                         // through ValidateIC. Exactly 8 characters is left unchanged.
-                        if (AppSettings.AppType == AppSettings.AppTypeEnum.PublicData
+                        if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData
                             || AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
                         {
                             if (grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString().Length > 0

@@ -2,32 +2,19 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using MdbDatabase;
-using AlmeLor;
-using Excel;
 using System.Reflection;
 using Monitoring;
-using AlmeLor.Controls;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using System.Xml.Xsl;
 using Newtonsoft.Json;
-using MonitoredSubjectsXml;
-using Monitoring.ADISRIZ;
 using System.Data.SqlClient;
 using Monitoring.Adapters;
-using Monitoring.WinForms.MonitoredSubjectsForms.ImportDataSet;
 using Monitoring.WinForms.MonitoredSubjectsForms.ImportZP;
 using Monitoring.WinForms.MonitoredSubjectsForms.Import;
 using Monitoring.WinForms.MonitoredSubjectsForms.ImportDPH;
 using Monitoring.WinForms.MonitoredSubjectsForms.ImportCentral;
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.Annotations;
-using PdfSharp.Pdf.Content;
-using PdfSharp.Pdf.Content.Objects;
-using Monitoring.WinForms.Properties;
 using System.Xml.Serialization;
-using MSXML = Monitoring.RzpModuleExportFile.ADIS;
-using ADISRIZ = Monitoring.ADISRIZ;
 
 namespace Monitoring.WinForms
 {

@@ -11,32 +11,17 @@ using DatabaseValue = System.Data.DataRow;
 
 using Common;
 
-using DBDataset = Monitoring.Databases.SledovaneSubjekty.DataSetSledovaneSubjekty;
-using DBDatasetTableAdapters = Monitoring.Databases.SledovaneSubjekty.DataSetSledovaneSubjektyTableAdapters;
 
-using OrganizationsDataset = Monitoring.Others.DataSetOrganizations;
-using OrganizationsDatasetTableAdapters = Monitoring.Others.DataSetOrganizationsTableAdapters;
 
-using DBDatasetDPH = Monitoring.Databases.SledovaneSubjektyDPH.DataSetSledovaneSubjektyDPH;
-using DBDatasetTableAdaptersDPH = Monitoring.Databases.SledovaneSubjektyDPH.DataSetSledovaneSubjektyDPHTableAdapters;
 
-using DBDatasetDPHUcty = Monitoring.Databases.SledovaneSubjektyDPH.DataSetSledovaneSubjektyDPHUcty;
-using DBDatasetTableAdaptersDPHUcty = Monitoring.Databases.SledovaneSubjektyDPH.DataSetSledovaneSubjektyDPHUctyTableAdapters;
 
-using MainDataset = Monitoring.Databases.MonitoringData.DataSetMonitoring;
-using MainDatasetTableAdapters = Monitoring.Databases.MonitoringData.DataSetMonitoringTableAdapters;
 
-using ZPModuleMailDatabaseDataset = Monitoring.Databases.ZPModuleMailDatabase.DataSetZPModuleMailDatabase;
-using ZPModuleMailDatabaseDatasetTableAdapters = Monitoring.Databases.ZPModuleMailDatabase.DataSetZPModuleMailDatabaseTableAdapters;
 
-using Dataset = Monitoring.Databases.MonitoringMailMIRModule.DataSetMonitoringMailMIRModule;
-using DatasetTableAdapters = Monitoring.Databases.MonitoringMailMIRModule.DataSetMonitoringMailMIRModuleTableAdapters;
 
 using Monitoring.Adapters;
 
 using Settings = Monitoring.Properties.Settings;
 
-using MonitoringCommunicationDLL;
 
 using MdbDatabase;
 
@@ -120,7 +105,7 @@ namespace Monitoring.WinForms
                                 // MAKES MORE SPECIFIC DELETING
                                 // first we want to load row from SledovaneSubjekty and check which values of it are set for compare, so we can know what will be compared (NAZEVOSOBY/JMENO/PRIJMENI/IC/RC/DATUMNAROZENI)
                                 String compareSQL = "SELECT * FROM SKUPINY WHERE ID = " + Subject["SKUPINA"]?.ToString();
-                                DatabaseResult DatabaseGroups = MdbDatabase.MdbClient.Execute(compareSQL, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
+                                DatabaseResult DatabaseGroups = MdbClient.Execute(compareSQL, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
                                 if (DatabaseGroups.State == DatabaseResult.StateEnum.OK)
                                 {
                                     // Only the first row of the group result is read. The
@@ -146,7 +131,7 @@ namespace Monitoring.WinForms
                                     if (builder.BuildString().Length > 0)
                                     {
                                         // now load rows from FullData which will be deleted from MIRModuleExportFileMailSledIdent (subject is have to have same A) SPZ and B) IC/RC)
-                                        TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                        TemporaryTable = MonitoringMdbClient.Execute(
                                             String.Format(
                                                     "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.IC, TBL2.RC FROM MIRModuleExportFileMailSledIdent AS TBL1 INNER JOIN SUBJEKTYFULL AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE " + builder.BuildString() + ") AS TBL1 INNER JOIN MIRModuleExportFileMailProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                                     "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {0} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {0} AND TBL2.SKUPINA = {1})",
@@ -176,7 +161,7 @@ namespace Monitoring.WinForms
 
                                         // STEP 2: DELETE FROM SYNC DATABASE
                                         // now load rows from FullData which will be deleted from MIRModuleExportDatabaseSledIdent (subject is have to have same A) SPZ and B) IC/RC)
-                                        TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                        TemporaryTable = MonitoringMdbClient.Execute(
                                             String.Format(
                                                 "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.IC, TBL2.RC FROM MIRModuleExportDatabaseSledIdent AS TBL1 INNER JOIN SUBJEKTYFULL AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE " + builder.BuildString() + ") AS TBL1 INNER JOIN MIRModuleExportDatabaseProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                                 "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {0} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {0} AND TBL2.SKUPINA = {1})",
@@ -207,7 +192,7 @@ namespace Monitoring.WinForms
                                 // SUBJEKTYFULL and matches the value against either IC or RC.
                                 // PrivateData matches RC.
                                 if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
-                                    TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                    TemporaryTable = MonitoringMdbClient.Execute(
                                         String.Format(
                                             "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.IC FROM MIRModuleExportFileMailSledIdent AS TBL1 INNER JOIN SUBJEKTY AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE TBL2.IC = '{0}') AS TBL1 INNER JOIN MIRModuleExportFileMailProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                             "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -216,7 +201,7 @@ namespace Monitoring.WinForms
                                         MonitoringDatabase.SledovaneSubjekty
                                     );
                                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
-                                    TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                    TemporaryTable = MonitoringMdbClient.Execute(
                                         String.Format(
                                             "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.IC, TBL2.RC FROM MIRModuleExportFileMailSledIdent AS TBL1 INNER JOIN SUBJEKTYFULL AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE TBL2.IC = '{0}' OR TBL2.RC = '{0}') AS TBL1 INNER JOIN MIRModuleExportFileMailProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                             "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -225,7 +210,7 @@ namespace Monitoring.WinForms
                                         MonitoringDatabase.SledovaneSubjekty
                                     );
                                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
-                                    TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                    TemporaryTable = MonitoringMdbClient.Execute(
                                         String.Format(
                                             "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.RC FROM MIRModuleExportFileMailSledIdent AS TBL1 INNER JOIN SUBJEKTYFULL AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE TBL2.RC = '{0}') AS TBL1 INNER JOIN MIRModuleExportFileMailProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                             "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -252,7 +237,7 @@ namespace Monitoring.WinForms
                                 // This repeats the app-type choice for the database export tables.
                                 // The same IC value and profile filter are used.
                                 if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
-                                    TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                    TemporaryTable = MonitoringMdbClient.Execute(
                                         String.Format(
                                             "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.IC FROM MIRModuleExportDatabaseSledIdent AS TBL1 INNER JOIN SUBJEKTY AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE TBL2.IC = '{0}') AS TBL1 INNER JOIN MIRModuleExportDatabaseProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                             "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -261,7 +246,7 @@ namespace Monitoring.WinForms
                                         MonitoringDatabase.SledovaneSubjekty
                                     );
                                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
-                                    TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                    TemporaryTable = MonitoringMdbClient.Execute(
                                         String.Format(
                                             "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.IC, TBL2.RC FROM MIRModuleExportDatabaseSledIdent AS TBL1 INNER JOIN SUBJEKTYFULL AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE TBL2.IC = '{0}' OR TBL2.RC = '{0}') AS TBL1 INNER JOIN MIRModuleExportDatabaseProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                             "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -270,7 +255,7 @@ namespace Monitoring.WinForms
                                         MonitoringDatabase.SledovaneSubjekty
                                     );
                                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
-                                    TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                                    TemporaryTable = MonitoringMdbClient.Execute(
                                         String.Format(
                                             "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT TBL1.*, TBL2.RC FROM MIRModuleExportDatabaseSledIdent AS TBL1 INNER JOIN SUBJEKTYFULL AS TBL2 ON TBL1.IDENTIFIKATOR = TBL2.SPISZNACKA WHERE TBL2.RC = '{0}') AS TBL1 INNER JOIN MIRModuleExportDatabaseProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                             "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -302,7 +287,7 @@ namespace Monitoring.WinForms
                             // In DPH, export rows are keyed by the subject's DIC rather than IC.
                             // The subject is cleared from the file/mail export, the database
                             // export and the account export, each with its own adapter.
-                            TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                            TemporaryTable = MonitoringMdbClient.Execute(
                                     String.Format(
                                         "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT * FROM MIRModuleExportFileMailSledIdentDPH WHERE IDENTIFIKATOR = '{0}') AS TBL1 INNER JOIN MIRModuleExportFileMailProfilesDPH AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                         "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -325,7 +310,7 @@ namespace Monitoring.WinForms
                                 }
                             }
 
-                            TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                            TemporaryTable = MonitoringMdbClient.Execute(
                                     String.Format(
                                         "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT * FROM MIRModuleExportDatabaseSledIdentDPH WHERE IDENTIFIKATOR = '{0}') AS TBL1 INNER JOIN MIRModuleExportDatabaseProfilesDPH AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                         "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -350,7 +335,7 @@ namespace Monitoring.WinForms
 
                             // The account export table is filtered through the same database
                             // export profiles as the database export step above.
-                            TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                            TemporaryTable = MonitoringMdbClient.Execute(
                                     String.Format(
                                         "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT * FROM MIRModuleExportDatabaseUctySledIdentDPH WHERE IDENTIFIKATOR = '{0}') AS TBL1 INNER JOIN MIRModuleExportDatabaseProfilesDPH AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                         "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -379,7 +364,7 @@ namespace Monitoring.WinForms
 
                             // In ZP, export rows are keyed directly by IC in IDENTIFIKATOR, with
                             // no join to a subject table.
-                            TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                            TemporaryTable = MonitoringMdbClient.Execute(
                                     String.Format(
                                         "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT * FROM ZPModuleExportFileMailSledIdent WHERE IDENTIFIKATOR = '{0}') AS TBL1 INNER JOIN ZPModuleExportFileMailProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                         "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",
@@ -402,7 +387,7 @@ namespace Monitoring.WinForms
                                 }
                             }
 
-                            TemporaryTable = MdbDatabase.MdbDatabase.MonitoringMdbClient.Execute(
+                            TemporaryTable = MonitoringMdbClient.Execute(
                                     String.Format(
                                         "SELECT TBL1.*, TBL2.SKUPINA, TBL2.UZIVATEL FROM (SELECT * FROM ZPModuleExportDatabaseSledIdent WHERE IDENTIFIKATOR = '{0}') AS TBL1 INNER JOIN ZPModuleExportDatabaseProfiles AS TBL2 ON TBL1.PROFILE_ID = TBL2.ID " +
                                         "WHERE (CInt(TBL2.UZIVATEL) = -1 AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = -1) OR (CInt(TBL2.UZIVATEL) = {1} AND TBL2.SKUPINA = {2})",

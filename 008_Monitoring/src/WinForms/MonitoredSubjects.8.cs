@@ -5,20 +5,9 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Common;
-using Monitoring.Controllers;
-using MonitoringModules.Utility;
-using MonitoringModules.Utility.Notifications;
 using Monitoring.WinForms.MonitoredSubjectsForms;
-using Monitoring.Databases.Monitoring;
 using Monitoring.Databases.SledovaneSubjekty;
-using Monitoring.DataSets.Monitoring;
 using System.Net.Http;
-using Monitoring.WinForms.ApplicationLogs;
-using MonitoringModules.Utility.API;
-using Monitoring.WinForms.MonitoredSubjectControls;
-using MonitoringModules.Controller;
-using Monitoring.Models.Monitoring;
-using Monitoring.Helpers;
 
 namespace Monitoring.WinForms
 {

@@ -5,10 +5,6 @@ using System.Data;
 using System.Data.Odbc;
 using Monitoring.Adapters;
 using Monitoring.WinForms.MonitoringTabView;
-using Monitoring.Query;
-using Base;
-using Monitoring.Delegates;
-using Monitoring.Services;
 
 namespace Monitoring.WinForms
 {

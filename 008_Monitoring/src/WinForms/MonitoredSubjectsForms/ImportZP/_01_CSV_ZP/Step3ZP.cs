@@ -210,9 +210,8 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.ImportZP._01_CSV_ZP
             i_Note = comboBox5.SelectedIndex - 1;
             foreach (DataRow r in this.MyAdapter.Csv.Table.Rows)
             {
-                this.dataGridView1.Rows.Add();
-                int newRowId =
-                    this.dataGridView1.Rows.GetLastRow(DataGridViewElementStates.None);
+                // Rows.Add gives the new row's index (Mono's GetLastRow(None) matches no row).
+                int newRowId = this.dataGridView1.Rows.Add();
                 if (i_IC > -1)
                 {
                     dataGridView1.Rows[newRowId].Cells[0].Value = r[i_IC];
