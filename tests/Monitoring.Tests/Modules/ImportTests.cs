@@ -62,6 +62,28 @@ namespace Monitoring.Tests.Modules
             Assert.Equal("25596641 Alfa Praha;45000000 Beta Brno", Query("SELECT IC, NAZEV, ADRESA FROM SledovaneSubjekty ORDER BY IC", SledovaneSubjektyPath));
         }
 
+        [Fact]
+        public void CentralSubjectsAreCopiedToTheModules()
+        {
+            DBMonitoring.SledovaneSubjektyCentral.ExecuteNonQuery("INSERT INTO SledovaneSubjektyCentral (ID, IC, DIC, NAZEV, SKUPINA) VALUES (1, '25596641', 'CZ25596641', 'Alfa', 1)");
+            DBMonitoring.SledovaneSubjektyCentral.ExecuteNonQuery("INSERT INTO UctyCentral (ID_SUBJEKTU, UCET) VALUES (1, '000019-2000145399/0800')");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO ImportFromCentralGroups (SKUPINA) VALUES ('1')");
+            DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO ImportFromCentralGroupsDPH (SKUPINA) VALUES ('1')");
+            DBMonitoring.SledovaneSubjektyZP.ExecuteNonQuery("INSERT INTO ImportFromCentralGroupsZP (SKUPINA) VALUES ('1')");
+            AppSettings.AutomaticImportFromCentralToMir = AppSettings.AutomaticImportFromCentralToMdph = AppSettings.AutomaticImportFromCentralToMzp = true;
+            try
+            {
+                Run("RunImportFromCentralToMir");
+                Run("RunImportFromCentralToMdph");
+                Run("RunImportFromCentralToMzp");
+            }
+            finally { AppSettings.AutomaticImportFromCentralToMir = AppSettings.AutomaticImportFromCentralToMdph = AppSettings.AutomaticImportFromCentralToMzp = false; }
+
+            Assert.Equal("25596641 Alfa Dodavatelé", Query("SELECT IC, TBL1.NAZEV, TBL2.NAZEV FROM SledovaneSubjekty AS TBL1 INNER JOIN Skupiny AS TBL2 ON TBL1.SKUPINA = TBL2.ID", SledovaneSubjektyPath));
+            Assert.Equal("CZ25596641 Alfa Dodavatelé 000019-2000145399/0800", Query("SELECT DIC, TBL1.NAZEV, TBL2.NAZEV, UCET FROM (SledovaneSubjektyDPH AS TBL1 INNER JOIN SkupinyDPH AS TBL2 ON TBL1.SKUPINA = TBL2.ID) INNER JOIN UctyDPH AS TBL3 ON TBL3.ID_SUBJEKTU = TBL1.ID", SledovaneSubjektyDPHPath));
+            Assert.Equal("25596641 Alfa Dodavatelé", Query("SELECT IC, TBL1.NAZEV, TBL2.NAZEV FROM SledovaneSubjektyZP AS TBL1 INNER JOIN SkupinyZP AS TBL2 ON TBL1.SKUPINA = TBL2.ID", SledovaneSubjektyZPPath));
+        }
+
         static string SourceFile([CallerFilePath] string path = "") => path;
     }
 }

@@ -26,7 +26,7 @@ namespace Monitoring.Tests.Modules
         /// <summary>Empties the watched subjects and the module profiles.</summary>
         static void Clear()
         {
-            foreach (string table in new[] { "SledovaneSubjekty", "SledovaneSubjektyDPH", "UctyDPH", "SledovaneSubjektyZP", "SledovaneSubjektyCentral", "UctyCentral" })
+            foreach (string table in new[] { "SledovaneSubjekty", "SledovaneSubjektyDPH", "UctyDPH", "SledovaneSubjektyZP", "SledovaneSubjektyCentral", "UctyCentral", "ImportFromCentralGroups", "ImportFromCentralGroupsDPH", "ImportFromCentralGroupsZP" })
                 foreach (string path in new[] { SledovaneSubjektyPath, SledovaneSubjektyDPHPath, SledovaneSubjektyZPPath, SledovaneSubjektyCentralPath })
                     MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
             foreach (PropertyInfo table in typeof(Monitoring.Databases.Config.TablesDefinition).GetProperties())
