@@ -1,0 +1,59 @@
+using System.IO;
+using System.Linq;
+using Monitoring.Tests.Main;
+using Xunit;
+using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
+using static Monitoring.Tests.Modules.ModulesData;
+
+namespace Monitoring.Tests.Modules
+{
+    /// <summary>Module 3: the found events exported to XML and CSV files and by e-mail.</summary>
+    public class ExportTests : ModulesTest
+    {
+        public ExportTests(MonitoringData data) : base(data) { }
+
+        /// <summary>Two file profiles of the module's table, XML and CSV, into a folder of their own.</summary>
+        string FileProfiles(string table)
+        {
+            string folder = Path.Combine(data.Folder, table);
+            Directory.CreateDirectory(folder);
+            Config("INSERT INTO " + table + " (ID, NAME, TYPE, FORMAT, FILEPATH, EXPORT_WHEN, EXPORT_WHICH_EVENTS) VALUES (1, 'x', 0, 'XML', '{0}', 60, 0)", Path.Combine(folder, "export.xml"));
+            Config("INSERT INTO " + table + " (ID, NAME, TYPE, FORMAT, FILEPATH, EXPORT_WHEN, EXPORT_WHICH_EVENTS) VALUES (2, 'c', 0, 'CSV', '{0}', 60, 0)", Path.Combine(folder, "export.csv"));
+            return folder;
+        }
+
+        /// <summary>The texts of the XML and the CSV file that the export wrote.</summary>
+        static string[] Files(string folder)
+        {
+            return Directory.GetFiles(folder).OrderBy(Path.GetExtension).Select(f => File.ReadAllText(f, AppSettings.Encoding)).ToArray();
+        }
+
+        [Fact]
+        public void DebtorEventsAreExportedToXmlAndCsv()
+        {
+            DBMonitoring.SledovaneSubjektyZP.ExecuteNonQuery("INSERT INTO SledovaneSubjektyZP (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO VysledkyZP (ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, STATUS_TEXT, PRECTENO) VALUES (7, '25596641', 'Alfa a.s.', 'Praha', 1000, 'VZP', 'ACTIVE', 'dlužník', 0)", Monitoring.Databases.VysledkyZP.VysledkyZP.Path, "");
+            string folder = FileProfiles("ZPModuleExportFileMailProfiles");
+
+            Run("Modul3_ZP_Start");
+
+            string[] files = Files(folder);
+            Assert.Contains("1;25596641;Alfa a.s.;Praha;1000;VZP;dlužník;;;Dodavatelé", files[0]);
+            Assert.Contains("<ZAZNAM><ID>1</ID><IC>25596641</IC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY><ADRESA>Praha</ADRESA><DLUH>1000</DLUH>", files[1]);
+        }
+
+        [Fact]
+        public void VatPayerEventsAreExportedToXmlAndCsv()
+        {
+            DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA) VALUES (1, 'CZ25596641', 'CZ25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO SubjektyDPH (DIC, DIC_ORIGINAL, DIC_JOIN, NAZEV, NESPOLEHLIVY_PLATCE, HISTORIE, PRECTENO, ID_SKUPINY, CAS) VALUES ('CZ25596641', 'CZ25596641', 'CZ25596641', 'Alfa a.s.', 'ANO', 0, 0, 1, #2024-03-05 10:00:00#)", Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, "");
+            string folder = FileProfiles("MIRModuleExportFileMailProfilesDPH");
+
+            Run("Modul3_DPH_Start");
+
+            string[] files = Files(folder);
+            Assert.Contains("1;CZ25596641;Alfa a.s.;", files[0]);
+            Assert.Contains("<ZAZNAM><ID>1</ID><DIC>CZ25596641</DIC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
+        }
+    }
+}
