@@ -55,5 +55,22 @@ namespace Monitoring.Tests.Modules
             Assert.Contains("1;CZ25596641;Alfa a.s.;", files[0]);
             Assert.Contains("<ZAZNAM><ID>1</ID><DIC>CZ25596641</DIC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
         }
+    
+        [Fact]
+        public void InsolvencyEventsAreExportedToXmlAndCsv()
+        {
+            string results = Monitoring.Databases.Vysledky.Vysledky.Path;
+            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, IC, NAZEVOSOBY, DRUHROLEVRIZENI, STATE) VALUES ('INS 1/2024', '25596641', 'Alfa a.s.', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.Path, "");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 1/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '25596641')", results, "");
+            MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) VALUES (1, 1)", results, "");
+            string folder = FileProfiles("MIRModuleExportFileMailProfiles");
+
+            Run("Modul3_Start");
+
+            string[] files = Files(folder);
+            Assert.Contains("1;INS 1/2024;25596641;Alfa a.s.;5;Vyhláška;", files[0]);
+            Assert.Contains("<ZAZNAM><ID>1</ID><SPIS_ZNACKA>INS 1/2024</SPIS_ZNACKA><IC>25596641</IC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
+        }
     }
 }

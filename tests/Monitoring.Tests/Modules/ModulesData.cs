@@ -29,6 +29,9 @@ namespace Monitoring.Tests.Modules
             foreach (string table in new[] { "SledovaneSubjekty", "SledovaneSubjektyDPH", "UctyDPH", "SledovaneSubjektyZP", "SledovaneSubjektyCentral", "UctyCentral", "ImportFromCentralGroups", "ImportFromCentralGroupsDPH", "ImportFromCentralGroupsZP" })
                 foreach (string path in new[] { SledovaneSubjektyPath, SledovaneSubjektyDPHPath, SledovaneSubjektyZPPath, SledovaneSubjektyCentralPath })
                     MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
+            foreach (string table in new[] { "Vysledky", "VysledkySkupiny", "SubjektyDPH", "UctyDPH", "VysledkyZP" })
+                foreach (string path in new[] { Monitoring.Databases.Vysledky.Vysledky.Path, Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, Monitoring.Databases.VysledkyZP.VysledkyZP.Path })
+                    MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
             foreach (PropertyInfo table in typeof(Monitoring.Databases.Config.TablesDefinition).GetProperties())
                 if (table.Name.Contains("Module")) MdbClient.ExecuteNonQuery("DELETE FROM " + table.Name, Monitoring.Databases.Config.Config.Path, "");
         }
