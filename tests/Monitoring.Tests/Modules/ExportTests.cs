@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Monitoring.Tests.Main;
@@ -56,14 +57,20 @@ namespace Monitoring.Tests.Modules
             Assert.Contains("<ZAZNAM><ID>1</ID><DIC>CZ25596641</DIC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
         }
     
-        [Fact]
-        public void InsolvencyEventsAreExportedToXmlAndCsv()
+        /// <summary>An event of the insolvency register found for Alfa, watched in the first group.</summary>
+        static void InsolvencyEvent()
         {
             string results = Monitoring.Databases.Vysledky.Vysledky.Path;
             MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, IC, NAZEVOSOBY, DRUHROLEVRIZENI, STATE) VALUES ('INS 1/2024', '25596641', 'Alfa a.s.', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.Path, "");
             DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
             MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 1/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '25596641')", results, "");
             MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) VALUES (1, 1)", results, "");
+        }
+
+        [Fact]
+        public void InsolvencyEventsAreExportedToXmlAndCsv()
+        {
+            InsolvencyEvent();
             string folder = FileProfiles("MIRModuleExportFileMailProfiles");
 
             Run("Modul3_Start");
@@ -71,6 +78,24 @@ namespace Monitoring.Tests.Modules
             string[] files = Files(folder);
             Assert.Contains("1;INS 1/2024;25596641;Alfa a.s.;5;Vyhláška;", files[0]);
             Assert.Contains("<ZAZNAM><ID>1</ID><SPIS_ZNACKA>INS 1/2024</SPIS_ZNACKA><IC>25596641</IC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
+        }
+    
+        [Fact]
+        public void InsolvencyEventsAreSentByEmail()
+        {
+            InsolvencyEvent();
+            string maildir = Path.Combine(data.Folder, "mail");
+            using (Process smtp = Smtp(maildir, out int port))
+            {
+                Config("INSERT INTO MIRModuleExportFileMailProfiles (ID, NAME, TYPE, EXPORT_WHEN, EXPORT_WHICH_EVENTS, EMAIL_FROM, EMAIL_TO, EMAIL_SUBJECT, EMAIL_SMTP, EMAIL_SMTP_ADDRESS, EMAIL_SMTP_PORT) " +
+                    "VALUES (1, 'm', 1, 60, 0, 'monitoring@example.com', 'uzivatel@example.com', 'Nové události', 1, '127.0.0.1', {0})", port);
+                try { Run("Modul3_Start"); }
+                finally { smtp.Kill(); }
+            }
+
+            string[] mail = File.ReadAllText(Directory.GetFiles(Path.Combine(maildir, "new")).Single()).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None);
+            Assert.Contains("To: uzivatel@example.com", mail[0]);
+            Assert.Contains("Alfa a.s., I&#268;: 25596641, Spis. zna&#269;ka: INS 1/2024", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(mail[1])));
         }
     }
 }

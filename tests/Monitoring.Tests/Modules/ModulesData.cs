@@ -1,7 +1,10 @@
 using System;
 using System.Data;
 using System.Data.Odbc;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -70,6 +73,23 @@ namespace Monitoring.Tests.Modules
                 }
                 return string.Join(";", table.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray)));
             }
+        }
+
+        /// <summary>
+        /// Debian's aiosmtpd on 127.0.0.1 at a free port, keeping each message it gets as a file in
+        /// the maildir.
+        /// </summary>
+        public static Process Smtp(string maildir, out int port)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Process smtp = Process.Start(new ProcessStartInfo("/usr/bin/python3", string.Format("-m aiosmtpd -n -l 127.0.0.1:{0} -c aiosmtpd.handlers.Mailbox \"{1}\"", port, maildir)) { UseShellExecute = false });
+            for (int i = 0; i < 100; i++)
+                try { new TcpClient("127.0.0.1", port).Close(); break; }
+                catch (SocketException) { System.Threading.Thread.Sleep(100); }
+            return smtp;
         }
 
         public static void Licence(int maximum)
