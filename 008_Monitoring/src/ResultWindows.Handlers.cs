@@ -313,7 +313,7 @@ namespace Monitoring
 
         private void nastaveníMonitorovanýchSubjektůToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            using (MonitoredSubjectsSettings frm = new MonitoredSubjectsSettings()) frm.ShowDialog(this);
+            using (WinForms.MonitoredSubjectsSettings frm = new WinForms.MonitoredSubjectsSettings()) frm.ShowDialog(this);
         }
 
         private void nastaveníAktualizaceToolStripMenuItem_Click(object sender, EventArgs e)

@@ -40,12 +40,10 @@ namespace Monitoring.WinForms
             top.Controls.AddRange(new Control[] { caption, label3, label6, label7, label11, label10, label5 });
 
             buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 48, Padding = new Padding(8, 4, 0, 0) };
-            RunEventsUpdateContainer = new Panel { AutoSize = true };
-            RunEventsUpdate = new MonitoringButton { Value = "Spustit aktualizaci" };
-            RunEventsUpdateContainer.Controls.Add(RunEventsUpdate);
-            ImportIdentifiersContainer = new Panel { AutoSize = true };
-            ImportIdentifiers = new MonitoringButton { Value = "Import identifikátorů" };
-            ImportIdentifiersContainer.Controls.Add(ImportIdentifiers);
+            RunEventsUpdate = new MonitoringButton { Value = "Spustit aktualizaci", BackColor = Color.White };
+            RunEventsUpdateContainer = Container(RunEventsUpdate);
+            ImportIdentifiers = new MonitoringButton { Value = "Import identifikátorů", BackColor = Color.White };
+            ImportIdentifiersContainer = Container(ImportIdentifiers);
             ShowFoundEvents = new Button { Text = "Zobrazit nalezené výsledky", AutoSize = true, Height = 36 };
             buttons.Controls.AddRange(new Control[] { RunEventsUpdateContainer, ImportIdentifiersContainer, ShowFoundEvents });
 
@@ -61,6 +59,15 @@ namespace Monitoring.WinForms
             Controls.Add(search);
             Controls.Add(buttons);
             Controls.Add(top);
+        }
+
+        /// <summary>A panel that keeps the size of its button, which grows with its text and extensions.</summary>
+        private static Panel Container(MonitoringButton button)
+        {
+            Panel container = new Panel { Size = button.Size };
+            container.Controls.Add(button);
+            button.SizeChanged += (s, e) => container.Size = button.Size;
+            return container;
         }
     }
 }

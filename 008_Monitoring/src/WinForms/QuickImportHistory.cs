@@ -18,8 +18,8 @@ namespace Monitoring.WinForms
             History = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, RowHeadersVisible = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, BackgroundColor = Color.White };
             Controls.Add(History);
             History.BringToFront();
+            History.DataBindingComplete += (s, e) => History.Columns["HASH"].Visible = false;
             History.DataSource = Query(MonitoringDatabase.EventsUpdateLog, "SELECT DATUM AS [Datum], FINISHED AS [Dokončeno], HASH FROM EventsUpdateLogDPH WHERE HASH <> '' ORDER BY DATUM DESC");
-            History.Columns["HASH"].Visible = false;
             History.CellDoubleClick += (s, e) =>
             {
                 if (e.RowIndex < 0) return;

@@ -25,6 +25,10 @@ namespace Monitoring.WinForms
             Controls.Add(Content);
             Controls.Add(Messages);
             Content.BringToFront();
+            Messages.DataBindingComplete += (s, e) =>
+            {
+                foreach (string hidden in new[] { "ID", "HASHSTRING", "READFLAG" }) Messages.Columns[hidden].Visible = false;
+            };
             Messages.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) ReadMessage(e.RowIndex); };
             LoadMessages();
         }
@@ -32,9 +36,6 @@ namespace Monitoring.WinForms
         private void LoadMessages()
         {
             Messages.DataSource = Query(MonitoringDatabase.MessagesForUser, "SELECT ID, [SENT] AS [Odesláno], [FROM] AS [Od], [SUBJECT] AS [Předmět], HASHSTRING, READFLAG FROM Messages ORDER BY ID DESC");
-            Messages.Columns["ID"].Visible = false;
-            Messages.Columns["HASHSTRING"].Visible = false;
-            Messages.Columns["READFLAG"].Visible = false;
         }
 
         public void ReadMessage(int row)

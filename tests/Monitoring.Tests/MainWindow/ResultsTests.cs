@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Monitoring.Tests.Main;
+using Xunit;
+
+namespace Monitoring.Tests.MainWindow
+{
+    /// <summary>
+    /// The windows and dialogs that the main window opens, made as it makes them, on the
+    /// collection's data folder.
+    /// </summary>
+    [Collection("Monitoring")]
+    public class ResultsTests
+    {
+        readonly MonitoringData data;
+        public ResultsTests(MonitoringData data) { this.data = data; }
+
+        internal static void Execute(string sql, MonitoringDatabasePattern db) => Assert.Equal(DatabaseResult.StateEnum.Ok, MdbClient.ExecuteNonQuery(sql, db.Path, db.Password).State);
+
+        /// <summary>
+        /// Shows the window and runs its messages until done holds; a timer closes the message boxes
+        /// (modal forms) meanwhile, also those shown while the window loads.
+        /// </summary>
+        internal static void ShowAndWaitFor(Form window, Func<bool> done)
+        {
+            using (var close = new Timer { Interval = 200 })
+            {
+                close.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != window && f.Modal).ToList()) box.Close(); };
+                close.Start();
+                window.Show();
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (!done() && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+            }
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void QuickCheckFromACsvFileMarksTheGroupsSubjectsWithItsHashWithinTheLicenceLimit()
+        {
+            Execute("DELETE FROM SledovaneSubjektyDPH", MonitoringDatabase.SledovaneSubjektyDPH);
+            Execute("DELETE FROM SkupinyDPH", MonitoringDatabase.SledovaneSubjektyDPH);
+            Execute("INSERT INTO SkupinyDPH (ID, ID_UZIVATEL, NAZEV, SEND_SMS, KONTROLOVAT_UCTY) VALUES (5, 0, 'Rychlé prověření', 0, 0)", MonitoringDatabase.SledovaneSubjektyDPH);
+            Execute("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA, HASH) VALUES (1, 'CZ12345678', 'CZ12345678', 'Alfa', 5, '')", MonitoringDatabase.SledovaneSubjektyDPH);
+            string csv = Path.Combine(data.Folder, "dic.csv");
+            File.WriteAllLines(csv, new[] { "DIČ;Název", "CZ12345678;Alfa", "CZ87654321;Beta" });
+
+            using (var dialog = new WinForms.QuickImportDPH(csv))
+            {
+                dialog.FirstRowIsHeader.Checked = true;
+                dialog.Import();
+                Assert.Equal("dic.csv", dialog.FN_NAME);
+                Assert.Equal(5, dialog.GroupID);
+                var subjects = WinForms.MonitoringDialog.Query(MonitoringDatabase.SledovaneSubjektyDPH, "SELECT DIC, HASH FROM SledovaneSubjektyDPH WHERE SKUPINA = ?", 5);
+                // the known subject carries the check's hash; the new one waits for a licence (limit 0)
+                Assert.Equal(dialog.Hash, subjects.Rows.Cast<System.Data.DataRow>().Single(r => (string)r["DIC"] == "CZ12345678")["HASH"]);
+                Assert.Equal(1, subjects.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void ResultsWindowListsTheModulesResultsAndItsFullTextNarrowsThem()
+        {
+            Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
+            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (1, 1, '12345678', 'Alfa a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
+            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (2, 2, '87654321', 'Beta s.r.o.', 'Brno', 10, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
+            using (var results = new WinForms.FoundEventsZP(null))
+            {
+                ShowAndWaitFor(results, () => results.mdbDataView1.Rows.Count == 2);
+                results.ActivateFullText("brno");
+                results.ReloadFullText();
+                Assert.Equal("Beta s.r.o.", results.mdbDataView1.Rows.Cast<DataGridViewRow>().Single().Cells["NAZEV"].Value);
+                results.Close();
+                Assert.False(results.IsDisposed);
+                Assert.True(results.AlreadyShown);
+            }
+        }
+    }
+}
