@@ -83,6 +83,8 @@ namespace AutoUpdater {
         }
 
         void RunUpToDate() {
+            // The constructor starts this thread before its caller can subscribe to the events.
+            SpinWait.SpinUntil(() => ProcessedPercentEvent != null && ErrorEvent != null, 5000);
             try {
                 Percent = 0;
 
