@@ -1,3 +1,4 @@
+using System.Linq;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
@@ -24,6 +25,28 @@ namespace Monitoring.Tests.Modules
             Assert.Equal("25596641 Alfa 1", Query("SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjekty", SledovaneSubjektyPath));
             Assert.Equal("CZ25596641 Alfa 1", Query("SELECT DIC, NAZEV, SKUPINA FROM SledovaneSubjektyDPH", SledovaneSubjektyDPHPath));
             Assert.Equal("000019-2000145399/0800", Query("SELECT UCET FROM UctyDPH", SledovaneSubjektyDPHPath));
+        }
+    
+        /// <summary>Runs an export module with one profile into a new table of the other database; the table's rows.</summary>
+        static string Export(string module, string profiles, string table, string columns, params string[] mapping)
+        {
+            Odbc("DROP TABLE IF EXISTS " + table, "CREATE TABLE " + table + " (" + columns + ")");
+            Config("INSERT INTO " + profiles + " (ID, NAME, EXPORT_WHEN, " + OdbcProfile + ", DOTAZ_TABULKA, " + string.Join(", ", mapping.Select(m => "DOTAZ_SLOUPEC_" + m.Split('=')[0])) + ") " +
+                "VALUES (1, 'e', 60, " + OdbcProfileValues + ", '" + table + "', " + string.Join(", ", mapping.Select(m => "'" + m.Split('=')[1] + "'")) + ")");
+            Run(module);
+            return Odbc("SELECT * FROM " + table);
+        }
+
+        [Fact]
+        public void FoundEventsAreExportedToAnotherDatabase()
+        {
+            InsolvencyEvent();
+            DebtorEvent();
+            VatPayerEvent();
+
+            Assert.Equal("1 INS 1/2024 25596641 Vyhláška", Export("Modul4_Start", "MIRModuleExportDatabaseProfiles", "udalosti", "id int, spis varchar(20), ic varchar(10), popis varchar(100)", "ID=id", "SPIS_ZNACKA=spis", "IC=ic", "POPIS_UDALOSTI=popis"));
+            Assert.Equal("1 25596641 Alfa a.s. 1000", Export("Modul4_ZP_Start", "ZPModuleExportDatabaseProfiles", "dluznici", "id int, ic varchar(10), nazev varchar(100), dluh varchar(20)", "ID=id", "IC=ic", "NAZEV=nazev", "DLUH=dluh"));
+            Assert.Equal("1 CZ25596641 Alfa a.s. ANO", Export("Modul4_DPH_Start", "MIRModuleExportDatabaseProfilesDPH", "platci", "id int, dic varchar(14), nazev varchar(100), nespolehlivy varchar(20)", "ID=id", "DIC=dic", "NAZEV=nazev", "NESPOLEHLIVY_PLATCE=nespolehlivy"));
         }
     }
 }

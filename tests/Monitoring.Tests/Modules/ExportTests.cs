@@ -32,8 +32,7 @@ namespace Monitoring.Tests.Modules
         [Fact]
         public void DebtorEventsAreExportedToXmlAndCsv()
         {
-            DBMonitoring.SledovaneSubjektyZP.ExecuteNonQuery("INSERT INTO SledovaneSubjektyZP (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
-            MdbClient.ExecuteNonQuery("INSERT INTO VysledkyZP (ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, STATUS_TEXT, PRECTENO) VALUES (7, '25596641', 'Alfa a.s.', 'Praha', 1000, 'VZP', 'ACTIVE', 'dlužník', 0)", Monitoring.Databases.VysledkyZP.VysledkyZP.Path, "");
+            DebtorEvent();
             string folder = FileProfiles("ZPModuleExportFileMailProfiles");
 
             Run("Modul3_ZP_Start");
@@ -46,8 +45,7 @@ namespace Monitoring.Tests.Modules
         [Fact]
         public void VatPayerEventsAreExportedToXmlAndCsv()
         {
-            DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA) VALUES (1, 'CZ25596641', 'CZ25596641', 'Alfa', 1)");
-            MdbClient.ExecuteNonQuery("INSERT INTO SubjektyDPH (DIC, DIC_ORIGINAL, DIC_JOIN, NAZEV, NESPOLEHLIVY_PLATCE, HISTORIE, PRECTENO, ID_SKUPINY, CAS) VALUES ('CZ25596641', 'CZ25596641', 'CZ25596641', 'Alfa a.s.', 'ANO', 0, 0, 1, #2024-03-05 10:00:00#)", Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, "");
+            VatPayerEvent();
             string folder = FileProfiles("MIRModuleExportFileMailProfilesDPH");
 
             Run("Modul3_DPH_Start");
@@ -57,16 +55,6 @@ namespace Monitoring.Tests.Modules
             Assert.Contains("<ZAZNAM><ID>1</ID><DIC>CZ25596641</DIC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
         }
     
-        /// <summary>An event of the insolvency register found for Alfa, watched in the first group.</summary>
-        static void InsolvencyEvent()
-        {
-            string results = Monitoring.Databases.Vysledky.Vysledky.Path;
-            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, IC, NAZEVOSOBY, DRUHROLEVRIZENI, STATE) VALUES ('INS 1/2024', '25596641', 'Alfa a.s.', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.Path, "");
-            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
-            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 1/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '25596641')", results, "");
-            MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) VALUES (1, 1)", results, "");
-        }
-
         [Fact]
         public void InsolvencyEventsAreExportedToXmlAndCsv()
         {

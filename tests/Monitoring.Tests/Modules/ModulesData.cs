@@ -55,6 +55,30 @@ namespace Monitoring.Tests.Modules
             Assert.True(EventsUpdate.CommonErrors.Count == 0, string.Join("; ", EventsUpdate.CommonErrors.Select(e => e.Exception.ToString())));
         }
 
+        /// <summary>An event of the insolvency register found for Alfa, watched in the first group.</summary>
+        public static void InsolvencyEvent()
+        {
+            string results = Monitoring.Databases.Vysledky.Vysledky.Path;
+            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, IC, NAZEVOSOBY, DRUHROLEVRIZENI, STATE) VALUES ('INS 1/2024', '25596641', 'Alfa a.s.', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.Path, "");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 1/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '25596641')", results, "");
+            MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) VALUES (1, 1)", results, "");
+        }
+
+        /// <summary>A debt of Alfa, watched in the first group, found in the ZP debtor list.</summary>
+        public static void DebtorEvent()
+        {
+            DBMonitoring.SledovaneSubjektyZP.ExecuteNonQuery("INSERT INTO SledovaneSubjektyZP (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO VysledkyZP (ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, STATUS_TEXT, PRECTENO) VALUES (7, '25596641', 'Alfa a.s.', 'Praha', 1000, 'VZP', 'ACTIVE', 'dlužník', 0)", Monitoring.Databases.VysledkyZP.VysledkyZP.Path, "");
+        }
+
+        /// <summary>Alfa, watched in the first group, found an unreliable VAT payer.</summary>
+        public static void VatPayerEvent()
+        {
+            DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA) VALUES (1, 'CZ25596641', 'CZ25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO SubjektyDPH (DIC, DIC_ORIGINAL, DIC_JOIN, NAZEV, NESPOLEHLIVY_PLATCE, HISTORIE, PRECTENO, ID_SKUPINY, CAS) VALUES ('CZ25596641', 'CZ25596641', 'CZ25596641', 'Alfa a.s.', 'ANO', 0, 0, 1, #2024-03-05 10:00:00#)", Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, "");
+        }
+
         /// <summary>PostgreSQL over ODBC, as .ci/run sets it up, by the driver name the program writes.</summary>
         public const string OdbcProfile = "PRIPOJENI_TYP_SPOJENI, PRIPOJENI_TYP_SERVERU, PRIPOJENI_ADRESA, PRIPOJENI_DATABAZE, PRIPOJENI_UZIV_JMENO, PRIPOJENI_HESLO";
         public const string OdbcProfileValues = "1, 5, '127.0.0.1', 'monitoring', 'monitoring', 'monitoring'";
