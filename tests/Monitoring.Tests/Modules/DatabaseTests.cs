@@ -38,7 +38,7 @@ namespace Monitoring.Tests.Modules
         }
 
         [Fact]
-        public void FoundEventsAreExportedToAnotherDatabase()
+        public void FoundEventsAndAccountsAreExportedToAnotherDatabase()
         {
             InsolvencyEvent();
             DebtorEvent();
@@ -46,7 +46,10 @@ namespace Monitoring.Tests.Modules
 
             Assert.Equal("1 INS 1/2024 25596641 Vyhláška", Export("Modul4_Start", "MIRModuleExportDatabaseProfiles", "udalosti", "id int, spis varchar(20), ic varchar(10), popis varchar(100)", "ID=id", "SPIS_ZNACKA=spis", "IC=ic", "POPIS_UDALOSTI=popis"));
             Assert.Equal("1 25596641 Alfa a.s. 1000", Export("Modul4_ZP_Start", "ZPModuleExportDatabaseProfiles", "dluznici", "id int, ic varchar(10), nazev varchar(100), dluh varchar(20)", "ID=id", "IC=ic", "NAZEV=nazev", "DLUH=dluh"));
+            MdbClient.ExecuteNonQuery("INSERT INTO UctyDPH (ID_COMPANY, DIC, UCET, DATUMZVEREJNENI, MONITOROVANY, HISTORIE, ID_SKUPINY) VALUES (1, 'CZ25596641', '000019-2000145399/0800', #2024-03-01#, 1, 0, 1)", Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, "");
+
             Assert.Equal("1 CZ25596641 Alfa a.s. ANO", Export("Modul4_DPH_Start", "MIRModuleExportDatabaseProfilesDPH", "platci", "id int, dic varchar(14), nazev varchar(100), nespolehlivy varchar(20)", "ID=id", "DIC=dic", "NAZEV=nazev", "NESPOLEHLIVY_PLATCE=nespolehlivy"));
+            Assert.StartsWith("1 CZ25596641 000019-2000145399/0800 ", Export("Modul5_DPH_Start", "MIRModuleExportDatabaseUctyProfilesDPH", "ucty", "id int, dic varchar(14), ucet varchar(30), od timestamp, do_ timestamp", "ID=id", "DIC=dic", "UCET=ucet", "DATUMZVEREJNENI=od", "DATUMZVEREJNENIUKONCENI=do_"));
         }
     }
 }
