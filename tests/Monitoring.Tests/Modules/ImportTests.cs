@@ -42,11 +42,11 @@ namespace Monitoring.Tests.Modules
         public void DebtorsToWatchAreImportedFromCsv()
         {
             string csv = Csv(data, "zp.csv", "25596641;Alfa", "123456789;Špatné");
-            Config("INSERT INTO ZPModuleImportFileProfiles (ID, NAZEV, SOUBOR, STRUKTURA_CSV) VALUES (1, 'p', '{0}', '0;1;-1;-1;-1;2;-1;[];true')", csv);
+            Config("INSERT INTO ZPModuleImportFileProfiles (ID, NAZEV, SOUBOR, STRUKTURA_CSV) VALUES (1, 'p', '{0}', '0;1;-1;-1;-1;1;-1;[];true')", csv);
 
             Run("Modul1_ZP_Start");
 
-            Assert.Equal("25596641 Alfa 2", Query("SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjektyZP", SledovaneSubjektyZPPath));
+            Assert.Equal("25596641 Alfa 1", Query("SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjektyZP", SledovaneSubjektyZPPath));
         }
     
         [Fact]

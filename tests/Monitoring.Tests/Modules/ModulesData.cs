@@ -26,12 +26,20 @@ namespace Monitoring.Tests.Modules
         protected ModulesTest(MonitoringData data) : base(data) { Clear(); Licence(10); EventsUpdate.CommonErrors.Clear(); }
         void IDisposable.Dispose() { Clear(); Licence(0); Dispose(); }
 
-        /// <summary>Empties the watched subjects and the module profiles.</summary>
+        /// <summary>
+        /// Empties the watched subjects, the results and the module profiles; each module keeps only
+        /// its first list and group, Dodavatelé.
+        /// </summary>
         static void Clear()
         {
-            foreach (string table in new[] { "SledovaneSubjekty", "SledovaneSubjektyDPH", "UctyDPH", "SledovaneSubjektyZP", "SledovaneSubjektyCentral", "UctyCentral", "ImportFromCentralGroups", "ImportFromCentralGroupsDPH", "ImportFromCentralGroupsZP" })
-                foreach (string path in new[] { SledovaneSubjektyPath, SledovaneSubjektyDPHPath, SledovaneSubjektyZPPath, SledovaneSubjektyCentralPath })
-                    MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
+            foreach (string suffix in new[] { "", "DPH", "ZP", "Central" })
+            {
+                string path = new[] { SledovaneSubjektyPath, SledovaneSubjektyDPHPath, SledovaneSubjektyZPPath, SledovaneSubjektyCentralPath }[suffix.Length == 0 ? 0 : suffix == "DPH" ? 1 : suffix == "ZP" ? 2 : 3];
+                foreach (string table in new[] { "SledovaneSubjekty", "Ucty", "ImportFromCentralGroups", "Skupiny", "Uzivatele" })
+                    MdbClient.ExecuteNonQuery("DELETE FROM " + table + suffix, path, "");
+                MdbClient.ExecuteNonQuery("INSERT INTO Uzivatele" + suffix + " (ID, NAZEV) VALUES (1, 'Uživatel 1')", path, "");
+                MdbClient.ExecuteNonQuery("INSERT INTO Skupiny" + suffix + " (ID, ID_UZIVATEL, NAZEV) VALUES (1, 1, 'Dodavatelé')", path, "");
+            }
             foreach (string table in new[] { "Vysledky", "VysledkySkupiny", "SubjektyDPH", "UctyDPH", "VysledkyZP" })
                 foreach (string path in new[] { Monitoring.Databases.Vysledky.Vysledky.Path, Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path, Monitoring.Databases.VysledkyZP.VysledkyZP.Path })
                     MdbClient.ExecuteNonQuery("DELETE FROM " + table, path, "");
