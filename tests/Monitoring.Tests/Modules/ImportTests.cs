@@ -84,6 +84,26 @@ namespace Monitoring.Tests.Modules
             Assert.Equal("25596641 Alfa Dodavatelé", Query("SELECT IC, TBL1.NAZEV, TBL2.NAZEV FROM SledovaneSubjektyZP AS TBL1 INNER JOIN SkupinyZP AS TBL2 ON TBL1.SKUPINA = TBL2.ID", SledovaneSubjektyZPPath));
         }
 
+        [Fact]
+        public void RepairLeavesOneVatPayerPerGroupWithItsAccounts()
+        {
+            foreach (int id in new[] { 1, 2 })
+            {
+                DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA) VALUES (" + id + ", 'CZ25596641', 'CZ25596641', 'Alfa', 1)");
+                DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO UctyDPH (ID_SUBJEKTU, UCET) VALUES (" + id + ", '000019-2000145399/0800')");
+            }
+            VatPayerEvent();
+            string message = null;
+            MonitoredSubjectsTests.SubjectsWindow.WhenMessage(text => message = text);
+
+            Monitoring.ImportOfSubjects.RepairSubjects.Run();
+
+            Assert.Equal("Oprava databáze subjektů proběhla úspěšně.", message);
+            Assert.Equal("CZ25596641 Alfa 1", Query("SELECT DIC, NAZEV, SKUPINA FROM SledovaneSubjektyDPH", SledovaneSubjektyDPHPath));
+            Assert.Equal("000019-2000145399/0800", Query("SELECT UCET FROM UctyDPH", SledovaneSubjektyDPHPath));
+            Assert.Equal("", Query("SELECT DIC FROM SubjektyDPH", Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path));
+        }
+
         static string SourceFile([CallerFilePath] string path = "") => path;
     }
 }
