@@ -167,7 +167,11 @@ namespace JetStandIn
                     case "CDATE": t.RemoveAt(i); break;
                     case "NOW": t[i] = new T(K.Word, "strftime"); t.Insert(i + 2, new T(K.Word, "'%Y-%m-%d %H:%M:%S', 'now', 'localtime'")); break;
                     case "DATE": if (close == i + 2) { t[i] = new T(K.Word, "date"); t.Insert(i + 2, new T(K.Word, "'now', 'localtime'")); } break;
-                    case "LEN": t[i] = new T(K.Word, "length"); break;
+                    case "LEN":
+                        t[i] = new T(K.Word, "length");
+                        // Jet compares Len(…) with a quoted number as numbers; SQLite would rank any number below any text.
+                        if (close + 2 < t.Count && t[close + 1].Kind == K.Sym && t[close + 2].Kind == K.Str && t[close + 2].Text.Length > 0 && t[close + 2].Text.All(char.IsDigit)) t[close + 2] = new T(K.Num, t[close + 2].Text);
+                        break;
                     case "UCASE": t[i] = new T(K.Word, "upper"); break;
                     case "LCASE": t[i] = new T(K.Word, "lower"); break;
                     case "MID": t[i] = new T(K.Word, "substr"); break;

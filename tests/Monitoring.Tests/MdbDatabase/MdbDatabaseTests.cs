@@ -113,6 +113,7 @@ namespace Monitoring.Tests.MdbDatabase
             Assert.Equal(1, MdbClient.ExecuteNonQuery("DELETE Vysledky.* FROM Vysledky INNER JOIN Subjekty ON Vysledky.NAZEV = Subjekty.NAZEV", results, "").Result);
             Assert.Equal(DatabaseResult.StateEnum.Ok, MdbClient.ExecuteNonQuery("SELECT ID, First(NAZEV) AS NAZEV INTO Kopie FROM Vysledky GROUP BY ID", results, "").State);
             Assert.Equal("b", Scalar("SELECT TOP 1 NAZEV FROM Kopie", results));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Kopie WHERE Len(NAZEV) > '0'", results)));
         }
 
         [Fact]
