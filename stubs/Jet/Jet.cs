@@ -22,6 +22,31 @@ namespace JetStandIn
         }
     }
 
+    /// <summary>Jet's First(): the value of the group's first row as read.</summary>
+    [SqliteFunction(Name = "JETFIRST", Arguments = 1, FuncType = FunctionType.Aggregate)]
+    public class JetFirst : SqliteFunction
+    {
+        public override void Step(object[] args, int stepNumber, ref object contextData)
+        {
+            if (contextData == null) contextData = new[] { args[0] };
+        }
+
+        public override object Final(object contextData)
+        {
+            return contextData == null ? DBNull.Value : ((object[])contextData)[0];
+        }
+    }
+
+    /// <summary>Jet's Last(): the value of the group's last row as read.</summary>
+    [SqliteFunction(Name = "JETLAST", Arguments = 1, FuncType = FunctionType.Aggregate)]
+    public class JetLast : JetFirst
+    {
+        public override void Step(object[] args, int stepNumber, ref object contextData)
+        {
+            contextData = new[] { args[0] };
+        }
+    }
+
     /// <summary>A linked table: a local name for a table of another file.</summary>
     internal class JetLink
     {
@@ -47,6 +72,8 @@ namespace JetStandIn
         static Jet()
         {
             SqliteFunction.RegisterFunction(typeof(JetTextCollation));
+            SqliteFunction.RegisterFunction(typeof(JetFirst));
+            SqliteFunction.RegisterFunction(typeof(JetLast));
         }
 
         internal static Dictionary<string, string> ParseConnectionString(string s)

@@ -175,8 +175,8 @@ namespace JetStandIn
                     case "UCASE": t[i] = new T(K.Word, "upper"); break;
                     case "LCASE": t[i] = new T(K.Word, "lower"); break;
                     case "MID": t[i] = new T(K.Word, "substr"); break;
-                    case "FIRST": t[i] = new T(K.Word, "min"); break;
-                    case "LAST": t[i] = new T(K.Word, "max"); break;
+                    case "FIRST": t[i] = new T(K.Word, "JETFIRST"); break;
+                    case "LAST": t[i] = new T(K.Word, "JETLAST"); break;
                     case "LEFT":
                         t[i] = new T(K.Word, "substr");
                         t.Insert(comma, new T(K.Sym, ", 1"));

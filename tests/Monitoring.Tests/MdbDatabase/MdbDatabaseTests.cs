@@ -114,6 +114,8 @@ namespace Monitoring.Tests.MdbDatabase
             Assert.Equal(DatabaseResult.StateEnum.Ok, MdbClient.ExecuteNonQuery("SELECT ID, First(NAZEV) AS NAZEV INTO Kopie FROM Vysledky GROUP BY ID", results, "").State);
             Assert.Equal("b", Scalar("SELECT TOP 1 NAZEV FROM Kopie", results));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Kopie WHERE Len(NAZEV) > '0'", results)));
+            MdbClient.ExecuteNonQuery("INSERT INTO Kopie (ID, NAZEV) VALUES (7, 'z'), (7, 'a')", results, "");
+            Assert.Equal("a", Scalar("SELECT Last(NAZEV) FROM Kopie WHERE ID = 7 GROUP BY ID", results));
         }
 
         [Fact]
