@@ -1,5 +1,4 @@
 using log4net;
-using Monitoring.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

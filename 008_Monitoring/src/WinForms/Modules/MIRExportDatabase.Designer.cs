@@ -1,5 +1,4 @@
 using Common;
-using MonitoringModules;
 
 namespace Monitoring.WinForms.Modules
 {

@@ -1,8 +1,6 @@
 using Common;
 using Monitoring.Adapters;
 using Monitoring.Databases.Config;
-using MonitoringModules;
-using PasswordExpiry;
 using System;
 using System.Data;
 using System.Data.Odbc;
@@ -575,7 +573,7 @@ namespace Monitoring.WinForms.Modules
                 if (double.TryParse(CurrentProfileRow["PRIPOJENI_TYP_SERVERU"].ToString(), out xSelId))
                 {
                     // An out-of-range value is reset to the first server type (stored as 1).
-                    if (exportDatabaseGUI1.comboBox1.Items.Count > (int)xSelId)
+                    if (exportDatabaseGUI1.comboBox1.Items.Count >= (int)xSelId)
                     {
                         exportDatabaseGUI1.comboBox1.SelectedIndex = (int)xSelId - 1;
                     }

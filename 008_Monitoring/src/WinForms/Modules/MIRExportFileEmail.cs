@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Monitoring.Databases.Config;
 using Monitoring.Databases.SledovaneSubjekty;
 using Monitoring.Adapters;
-using Monitoring.WinForms.ChangePassword;
 using System.Xml;
 
 namespace Monitoring.WinForms.Modules
@@ -334,6 +333,8 @@ namespace Monitoring.WinForms.Modules
             this.exportBaseSettings1.reset();
             this.exportFileGUI1.reset();
             this.exportEmailGUI1.reset();
+            this.exportFilterEvents1.dataGridView1.Rows.Clear();
+            this.exportFilterEvents1.dataGridView2.Rows.Clear();
 
             this.radioButton1.Checked = false;
             this.radioButton1.BackColor = Color.Transparent;

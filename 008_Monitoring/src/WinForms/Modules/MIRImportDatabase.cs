@@ -1,7 +1,5 @@
-using ADIS.Integration.Classes;
 using Common;
 using Monitoring.Adapters;
-using Monitoring.Others;
 using Monitoring.WinForms.MonitoredSubjectsForms;
 using System;
 using System.Collections.Generic;
@@ -519,7 +517,7 @@ namespace Monitoring.WinForms.Modules
             }
             else if (double.TryParse(CurrentProfileRow["PRIPOJENI_TYP_SERVERU"].ToString(), out double b))
             {
-                if (importDatabaseGUI1.comboBox1.Items.Count > (int)b)
+                if (importDatabaseGUI1.comboBox1.Items.Count >= (int)b)
                 {
                     importDatabaseGUI1.comboBox1.SelectedIndex = (int)b - 1;
                 }
@@ -927,8 +925,8 @@ namespace Monitoring.WinForms.Modules
                 switch (Convert.ToInt32(CurrentProfileRow["PRIPOJENI_TYP_SPOJENI"]))
                 {
                     case 0:
-                        con = ConnectToDatabase.createConnectionOleDb(new System.Data.OleDb.OleDbConnection(), CurrentProfileRow);
-                        cmd = new System.Data.OleDb.OleDbCommand();
+                        con = ConnectToDatabase.createConnectionOleDb(new OleDbConnection(), CurrentProfileRow);
+                        cmd = new OleDbCommand();
                         break;
                     case 1:
                         con = ConnectToDatabase.createConnectionOdbc(new System.Data.Odbc.OdbcConnection(), CurrentProfileRow);

@@ -11,8 +11,6 @@ using Monitoring.Adapters;
 using Monitoring.Databases.Config;
 using Monitoring.Databases.SledovaneSubjektyZP;
 using Monitoring.WinForms.MonitoredSubjectsForms;
-using ADB;
-using ADBCommon;
 using Monitoring.WinForms.ModulesDPH;
 
 namespace Monitoring.WinForms.Modules
@@ -221,6 +219,8 @@ namespace Monitoring.WinForms.Modules
 			exportDatabaseGUI1.textBox13.TextChanged += exportTextBox13_TextChanged;
 			exportDatabaseGUI1.textBox15.TextChanged += exportTextBox15_TextChanged;
 			exportDatabaseGUI1.textBox16.TextChanged += exportTextBox16_TextChanged;
+			exportDatabaseGUI1.textBox20.TextChanged += exportTextBox20_TextChanged;
+			exportDatabaseGUI1.textBox21.TextChanged += exportTextBox21_TextChanged;
 			exportDatabaseGUI1.richTextBox1.TextChanged += exportRichTextBox1_TextChanged;
 			exportDatabaseGUI1.richTextBox3.TextChanged += exportRichTextBox3_TextChanged;
 			exportDatabaseGUI1.comboBox1.SelectedIndexChanged += comboBox1_SelectedIndexChanged;
@@ -1368,7 +1368,7 @@ namespace Monitoring.WinForms.Modules
 				exportDatabaseGUI1.comboBox2.SelectedIndex = 0;
 				CurrentProfileRow["PRIPOJENI_TYP_SPOJENI"] = 0;
 			}
-			else if (double.TryParse(CurrentProfileRow["PRIPOJENI_TYP_SPOJENI"].ToString(), out double result) && exportDatabaseGUI1.comboBox2.Items.Count > (int)result)
+			else if (double.TryParse(CurrentProfileRow["PRIPOJENI_TYP_SPOJENI"].ToString(), out double result) && exportDatabaseGUI1.comboBox2.Items.Count >= (int)result)
 			{
 				exportDatabaseGUI1.comboBox2.SelectedIndex = (int)result;
 			}
@@ -1382,7 +1382,7 @@ namespace Monitoring.WinForms.Modules
 			}
 			else if (double.TryParse(CurrentProfileRow["PRIPOJENI_TYP_SERVERU"].ToString(), out double result))
 			{
-				if (exportDatabaseGUI1.comboBox1.Items.Count > (int)result)
+				if (exportDatabaseGUI1.comboBox1.Items.Count >= (int)result)
 				{
 					exportDatabaseGUI1.comboBox1.SelectedIndex = (int)result - 1;
 				}
@@ -1857,7 +1857,7 @@ namespace Monitoring.WinForms.Modules
 
 		private void ShowCommand(object sender, EventArgs e)
 		{
-			MessageBox.Show(ConnectToDatabase.createCommandExportZP(CurrentProfileRow, addFromTo: true), "Monitoring obchodních partnerů", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+			MessageBox.Show(ConnectToDatabase.createCommandExportZP(CurrentProfileRow, insert: true), "Monitoring obchodních partnerů", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 		}
 
 		/// <summary>
@@ -1932,7 +1932,7 @@ namespace Monitoring.WinForms.Modules
 				{
 					dbCommand.Connection = dbConnection;
 					dbCommand.Transaction = null;
-					dbCommand.CommandText = ConnectToDatabase.createCommandExportZP(CurrentProfileRow, addFromTo: false);
+					dbCommand.CommandText = ConnectToDatabase.createCommandExportZP(CurrentProfileRow, insert: false);
 					if (!dbCommand.CommandText.Equals(""))
 					{
 						dbCommand.ExecuteScalar();
@@ -2008,7 +2008,7 @@ namespace Monitoring.WinForms.Modules
 			Common.XmlWebServiceMessage xmlWebServiceMessage = new Common.XmlWebServiceMessage(Communications.PostRequestWebService(Communications.Server_syleLin + "licver.asmx/VerifyZPModuleKey", $"KEY={KEY}&USERNAME={Registration.UserName}&HASH={Registration.PassWord}", false));
 			if (xmlWebServiceMessage.State == Common.XmlWebServiceMessage.StateEnum.OK)
 			{
-				Registration.DownloadLicences(load_default: true);
+				Registration.DownloadLicences(showWindow: true);
 				MessageBox.Show("aktivační klíč byl úspěšně aktivován.", "Monitoring", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			else
@@ -2510,6 +2510,7 @@ namespace Monitoring.WinForms.Modules
             StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             Text = "Monitoring dlužníků zdravotních pojišťoven - Modul automatický export výsledků";
             Load += new System.EventHandler(ZPExport_Load);
+            FormClosing += new System.Windows.Forms.FormClosingEventHandler(DPHExport_FormClosing);
             panel1.ResumeLayout(false);
             panel12.ResumeLayout(false);
             panel2.ResumeLayout(false);

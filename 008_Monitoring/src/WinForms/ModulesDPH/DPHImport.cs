@@ -5,11 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Monitoring.Adapters;
-using Monitoring.Adapters.CommonDataTable;
 using Monitoring.WinForms;
 using Monitoring.WinForms.Modules;
-using Monitoring.Databases.DatabaseResult;
-using Monitoring.Databases.CommonDataTable;
 using Monitoring.Databases.SledovaneSubjektyDPH;
 using Monitoring.WinForms.MonitoredSubjectsForms;
 
@@ -1259,7 +1256,7 @@ namespace Monitoring.WinForms.ModulesDPH
             }
             else if (double.TryParse(CurrentProfileRow["PRIPOJENI_TYP_SERVERU"].ToString(), out Vysledek))
             {
-                if (importDatabaseGUI1.comboBox1.Items.Count > (int)Vysledek)
+                if (importDatabaseGUI1.comboBox1.Items.Count >= (int)Vysledek)
                 {
                     importDatabaseGUI1.comboBox1.SelectedIndex = (int)Vysledek - 1;
                 }
@@ -1679,8 +1676,8 @@ namespace Monitoring.WinForms.ModulesDPH
                 switch (Convert.ToInt32(CurrentProfileRow["PRIPOJENI_TYP_SPOJENI"]))
                 {
                     case 0:
-                        dbc = ConnectToDatabase.createConnectionOleDb(new System.Data.OleDb.OleDbConnection(), CurrentProfileRow);
-                        dbcmd = new System.Data.OleDb.OleDbCommand();
+                        dbc = ConnectToDatabase.createConnectionOleDb(new OleDbConnection(), CurrentProfileRow);
+                        dbcmd = new OleDbCommand();
                         break;
                     case 1:
                         dbc = ConnectToDatabase.createConnectionOdbc(new System.Data.Odbc.OdbcConnection(), CurrentProfileRow);

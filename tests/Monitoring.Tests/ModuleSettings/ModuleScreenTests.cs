@@ -1,0 +1,148 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Monitoring.Tests.Main;
+using Monitoring.WinForms.Modules;
+using Monitoring.WinForms.ModulesDPH;
+using Xunit;
+
+namespace Monitoring.Tests.ModuleSettings
+{
+    /// <summary>
+    /// The module screens as ModuleSettings opens them. The module licences are refused, so the
+    /// screens show their profiles disabled; the tests drive the controls behind that check.
+    /// </summary>
+    [Collection("Monitoring")]
+    public class ModuleScreenTests
+    {
+        public ModuleScreenTests(MonitoringData data) { }
+
+        /// <summary>The control a generic screen binds to a column of its profile row.</summary>
+        static Control Bound(Form screen, string column)
+        {
+            foreach (object kind in Ui.Get<IList>(screen, "Kinds"))
+                foreach (object field in Ui.Get<IList>(kind, "Fields"))
+                    if (Ui.Get<string>(field, "Column") == column)
+                        return Ui.Get<Control>(field, "Control");
+            throw new ArgumentException(column);
+        }
+
+        static T Gui<T>(Form screen, string gui, string control) => Ui.Get<T>(Ui.Get<object>(screen, gui), control);
+
+        /// <summary>screen, its profile table and name column, the edited control and its column.</summary>
+        public static IEnumerable<object[]> Screens()
+        {
+            yield return new object[] { (Func<Form>)(() => new MIRExportDatabase()), "MIRModuleExportDatabaseProfiles", "NAME", (Func<Form, Control>)(f => Gui<Control>(f, "exportDatabaseGUI1", "textBox6")), "DOTAZ_TABULKA" };
+            yield return new object[] { (Func<Form>)(() => new MIRExportFileEmail()), "MIRModuleExportFileMailProfiles", "NAME", (Func<Form, Control>)(f => Gui<Control>(f, "exportFileGUI1", "TextBox17")), "FILEPATH" };
+            yield return new object[] { (Func<Form>)(() => new MIRImportDatabase()), "MIRModuleImportDatabaseProfiles", "NAZEV", (Func<Form, Control>)(f => Gui<Control>(f, "importDatabaseGUI1", "textBox6")), "DOTAZ_TABULKA" };
+            yield return new object[] { (Func<Form>)(() => new ZPExport()), "ZPModuleExportFileMailProfiles", "NAME", (Func<Form, Control>)(f => Gui<Control>(f, "exportFileGUI1", "TextBox17")), "FILEPATH" };
+            yield return new object[] { (Func<Form>)(() => new DPHImport()), "MIRModuleImportFileProfilesDPH", "NAZEV", (Func<Form, Control>)(f => Gui<Control>(f, "importFileGUI1", "textBox1")), "SOUBOR" };
+            yield return new object[] { (Func<Form>)(() => new MIRImportFile()), "MIRModuleImportFileProfiles", "NAZEV", (Func<Form, Control>)(f => Bound(f, "SOUBOR")), "SOUBOR" };
+            yield return new object[] { (Func<Form>)(() => new ZPImport()), "ZPModuleImportFileProfiles", "NAZEV", (Func<Form, Control>)(f => Bound(f, "SOUBOR")), "SOUBOR" };
+            yield return new object[] { (Func<Form>)(() => new DPHExport()), "MIRModuleExportFileMailProfilesDPH", "NAME", (Func<Form, Control>)(f => Bound(f, "FILEPATH")), "FILEPATH" };
+        }
+
+        static object Stored(string table, string nameColumn, string name, string column) =>
+            MdbClient.ExecuteScalar(string.Format("SELECT {0} FROM {1} WHERE {2} = '{3}'", column, table, nameColumn, name), Databases.Config.Config.Path, Databases.Config.Config.Password).Result;
+
+        /// <summary>Uložit, confirming a save of a profile that its screen finds incomplete.</summary>
+        static void Save(Form screen) => Ui.Answer(DialogResult.Yes, () => Ui.Call(screen, "button2_Click"));
+
+        [Theory]
+        [MemberData(nameof(Screens))]
+        public void AProfileIsAddedEditedSavedShownAgainAndDeleted(Func<Form> open, string table, string nameColumn, Func<Form, Control> edited, string column)
+        {
+            string name = "Profil " + table, value = "/tmp/" + table + ".csv";
+            using (Form screen = open())
+            {
+                Assert.False(Ui.Get<Profiles>(screen, "profiles1").Enabled);
+                AddProfile(screen, name);
+                edited(screen).Text = value;
+                Save(screen);
+            }
+            Assert.Equal(value, Stored(table, nameColumn, name, column));
+
+            using (Form screen = open())
+            {
+                Profiles profiles = Select(screen, name);
+                Assert.Equal(value, edited(screen).Text);
+                Assert.Contains("Opravdu chcete smazat profil", Ui.Answer(DialogResult.Yes, () => profiles.button4_Click(null, null))[0]);
+                Assert.DoesNotContain(name, profiles.listBox1.Items.Cast<string>());
+                Save(screen);
+            }
+            Assert.Null(Stored(table, nameColumn, name, column));
+        }
+
+        internal static Profiles AddProfile(Form screen, string name)
+        {
+            Profiles profiles = Ui.Get<Profiles>(screen, "profiles1");
+            profiles.button1_Click(null, null);
+            profiles.textBox1.Text = name;
+            profiles.button5_Click(null, null);
+            return profiles;
+        }
+
+        static Profiles Select(Form screen, string name)
+        {
+            Profiles profiles = Ui.Get<Profiles>(screen, "profiles1");
+            profiles.listBox1.SelectedIndex = profiles.listBox1.Items.IndexOf(name);
+            return profiles;
+        }
+
+        [Fact]
+        public void EmailSettingsOfAnExportProfileAreKept()
+        {
+            using (Form screen = new MIRExportFileEmail())
+            {
+                AddProfile(screen, "Email");
+                Ui.Get<RadioButton>(screen, "radioButton2").Checked = true;
+                ExportEmailGUI email = Ui.Get<ExportEmailGUI>(screen, "exportEmailGUI1");
+                email.SMTP_Server.SelectedIndex = 1;
+                email.EmailFrom.Text = "monitoring@firma.example";
+                email.EmailTo.Text = "ucetni@firma.example";
+                email.EmailSubject.Text = "Nové události";
+                email.EmailAttPrirustky.Checked = true;
+                email.SMTP_Custom_ServerAddress.Text = "localhost";
+                email.SMTP_Custom_ServerPort.Text = "2525";
+                email.SMTP_Custom_UserName.Text = "monitoring";
+                email.SMTP_Custom_Password.Text = "heslo";
+                Save(screen);
+            }
+            using (Form screen = new MIRExportFileEmail())
+            {
+                Select(screen, "Email");
+                ExportEmailGUI email = Ui.Get<ExportEmailGUI>(screen, "exportEmailGUI1");
+                Assert.True(Ui.Get<RadioButton>(screen, "radioButton2").Checked);
+                Assert.Equal(1, email.SMTP_Server.SelectedIndex);
+                Assert.Equal(new[] { "monitoring@firma.example", "ucetni@firma.example", "Nové události", "localhost", "2525", "monitoring", "heslo" },
+                    new[] { email.EmailFrom.Text, email.EmailTo.Text, email.EmailSubject.Text, email.SMTP_Custom_ServerAddress.Text, email.SMTP_Custom_ServerPort.Text,
+                        email.SMTP_Custom_UserName.Text, email.SMTP_Custom_Password.Text });
+                Assert.True(email.EmailAttPrirustky.Checked);
+                Assert.False(email.EmailAttVse.Checked);
+            }
+        }
+
+        [Fact]
+        public void ModuleSwitchesAreStoredInTheSettingsAndShownAgain()
+        {
+            using (WinForms.ModuleSettings settings = new WinForms.ModuleSettings())
+            {
+                Ui.Get<CheckBox>(settings, "checkBox1").Checked = true;
+                Ui.Get<CheckBox>(settings, "checkBox8").Checked = true;
+                Assert.True(Ui.Get<Panel>(settings, "panel8").Enabled);
+            }
+            Assert.Equal("1", Settings.GetValue("MIR_Module1"));
+            Assert.Equal("1", Settings.GetValue("ZP_ModuleImport"));
+            using (WinForms.ModuleSettings settings = new WinForms.ModuleSettings())
+            {
+                Assert.True(Ui.Get<CheckBox>(settings, "checkBox8").Checked);
+                Assert.True(Ui.Get<Panel>(settings, "panel32").Enabled);
+                Assert.False(Ui.Get<Panel>(settings, "panel26").Enabled);
+                Ui.Get<CheckBox>(settings, "checkBox1").Checked = false;
+            }
+            Assert.Equal("0", Settings.GetValue("MIR_Module1"));
+        }
+    }
+}
