@@ -71,50 +71,21 @@ namespace Monitoring.WinForms
     }
 
     /// <summary>A small dialog of password fields with a confirming button and Storno.</summary>
-    public abstract class PasswordForm : Form
+    public abstract class PasswordForm : ModuleDialog
     {
-        internal Button button1;
-        internal Button button2;
         private readonly TableLayoutPanel table;
 
         protected PasswordForm(string title, string confirm)
+            : base(title, confirm, new Size(400, 150))
         {
-            this.button1 = new Button();
-            this.button2 = new Button();
             this.table = new TableLayoutPanel();
-            Panel panel1 = new Panel();
-            this.SuspendLayout();
             this.table.ColumnCount = 2;
             this.table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 150F));
             this.table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             this.table.Dock = DockStyle.Fill;
-            panel1.Dock = DockStyle.Bottom;
-            panel1.Height = 36;
-            panel1.Padding = new Padding(0, 6, 0, 0);
-            this.button1.Dock = DockStyle.Right;
-            this.button1.Text = confirm;
-            this.button1.Width = 120;
-            this.button1.Click += new EventHandler(this.button1_Click);
-            this.button2.DialogResult = DialogResult.Cancel;
-            this.button2.Dock = DockStyle.Right;
-            this.button2.Text = "Storno";
-            this.button2.Width = 100;
-            panel1.Controls.Add(this.button1);
-            panel1.Controls.Add(this.button2);
             this.Controls.Add(this.table);
-            this.Controls.Add(panel1);
-            this.AcceptButton = this.button1;
-            this.CancelButton = this.button2;
-            this.ClientSize = new Size(400, 150);
-            this.Font = new Font("Arial", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(238)));
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.Padding = new Padding(10);
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Monitoring obchodních partnerů - " + title;
-            this.ResumeLayout(false);
+            this.Controls.SetChildIndex(this.table, 0);
+            this.button1.Click += new EventHandler(this.button1_Click);
         }
 
         protected TextBox AddPassword(string caption)
@@ -134,6 +105,46 @@ namespace Monitoring.WinForms
                 DialogResult = DialogResult.Yes;
                 Close();
             }
+        }
+    }
+
+    /// <summary>A dialog of the module screens: its content above a confirming button and Storno.</summary>
+    public class ModuleDialog : Form
+    {
+        internal Button button1;
+        internal Button button2;
+
+        public ModuleDialog(string title, string confirm, Size size)
+        {
+            this.button1 = new Button();
+            this.button2 = new Button();
+            Panel panel1 = new Panel();
+            this.SuspendLayout();
+            panel1.Dock = DockStyle.Bottom;
+            panel1.Height = 40;
+            panel1.Padding = new Padding(0, 8, 0, 0);
+            this.button1.Dock = DockStyle.Right;
+            this.button1.Text = confirm;
+            this.button1.Width = 120;
+            this.button2.DialogResult = DialogResult.Cancel;
+            this.button2.Dock = DockStyle.Right;
+            this.button2.Text = "Storno";
+            this.button2.Width = 100;
+            panel1.Controls.Add(this.button1);
+            panel1.Controls.Add(this.button2);
+            this.Controls.Add(panel1);
+            this.AcceptButton = this.button1;
+            this.CancelButton = this.button2;
+            this.ClientSize = size;
+            this.Font = new Font("Arial", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(238)));
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Padding = new Padding(10);
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterParent;
+            this.Text = "Monitoring obchodních partnerů - " + title;
+            this.ResumeLayout(false);
         }
     }
 }

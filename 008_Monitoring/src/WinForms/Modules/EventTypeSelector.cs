@@ -72,50 +72,21 @@ namespace Monitoring.WinForms.Modules
         }
     }
 
-    /// <summary>A list of items to tick, with OK and Storno.</summary>
-    public class ModuleItemSelector : Form
+    /// <summary>A list of items to tick, with Přidat and Storno.</summary>
+    public class ModuleItemSelector : ModuleDialog
     {
         internal CheckedListBox checkedListBox1;
-        internal Button button1;
-        internal Button button2;
 
         public ModuleItemSelector(string title)
+            : base(title, "Přidat", new Size(460, 420))
         {
             this.checkedListBox1 = new CheckedListBox();
-            this.button1 = new Button();
-            this.button2 = new Button();
-            Panel panel1 = new Panel();
-            this.SuspendLayout();
             this.checkedListBox1.CheckOnClick = true;
             this.checkedListBox1.Dock = DockStyle.Fill;
             this.checkedListBox1.IntegralHeight = false;
-            panel1.Dock = DockStyle.Bottom;
-            panel1.Height = 40;
-            panel1.Padding = new Padding(0, 8, 0, 0);
             this.button1.DialogResult = DialogResult.OK;
-            this.button1.Dock = DockStyle.Right;
-            this.button1.Text = "Přidat";
-            this.button1.Width = 100;
-            this.button2.DialogResult = DialogResult.Cancel;
-            this.button2.Dock = DockStyle.Right;
-            this.button2.Text = "Storno";
-            this.button2.Width = 100;
-            panel1.Controls.Add(this.button1);
-            panel1.Controls.Add(this.button2);
             this.Controls.Add(this.checkedListBox1);
-            this.Controls.Add(panel1);
-            this.AcceptButton = this.button1;
-            this.CancelButton = this.button2;
-            this.ClientSize = new Size(460, 420);
-            this.Font = new Font("Arial", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(238)));
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.Padding = new Padding(10);
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Monitoring obchodních partnerů - " + title;
-            this.ResumeLayout(false);
+            this.Controls.SetChildIndex(this.checkedListBox1, 0);
         }
     }
 }
