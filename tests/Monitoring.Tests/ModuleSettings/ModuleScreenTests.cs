@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Monitoring.Tests.Main;
@@ -143,6 +144,76 @@ namespace Monitoring.Tests.ModuleSettings
                 Ui.Get<CheckBox>(settings, "checkBox1").Checked = false;
             }
             Assert.Equal("0", Settings.GetValue("MIR_Module1"));
+        }
+
+        [Fact]
+        public void ImportFromFileMapsTheColumnsOfTheFilesHeaderAsTheImportReadsThem()
+        {
+            string csv = Path.Combine(Path.GetTempPath(), "odberatele" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, "Firma;ICO;Ulice\nAlfa;12345678;Dlouhá 1\n");
+            // the first group of the list, as the screen orders them
+            object groupId = ((System.Data.DataTable)MdbClient.Execute("SELECT ID, NAZEV FROM SKUPINY ORDER BY NAZEV", Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password).Result).Rows[0]["ID"];
+            try
+            {
+                using (Form screen = new MIRImportFile())
+                {
+                    AddProfile(screen, "Odběratelé");
+                    Bound(screen, "SOUBOR").Text = csv;
+                    ComboBox ic = (ComboBox)Ui.Get<Control>(Slot(screen, "Sloupec IČ:"), "Control");
+                    Assert.Equal(new[] { "Nevybráno", "Firma", "ICO", "Ulice" }, ic.Items.Cast<string>());
+                    ic.SelectedIndex = 2;
+                    ((ComboBox)Ui.Get<Control>(Slot(screen, "Sloupec název:"), "Control")).SelectedIndex = 1;
+                    ((ComboBox)Ui.Get<Control>(Slot(screen, "Importovat do skupiny:"), "Control")).SelectedIndex = 0;
+                    Save(screen);
+                }
+                Assert.Equal("1;0;-1;-1;-1;" + groupId + ";False;[-1,-1,-1]", Stored("MIRModuleImportFileProfiles", "NAZEV", "Odběratelé", "STRUKTURA_CSV"));
+                using (Form screen = new MIRImportFile())
+                {
+                    Select(screen, "Odběratelé");
+                    Assert.Equal("ICO", ((ComboBox)Ui.Get<Control>(Slot(screen, "Sloupec IČ:"), "Control")).SelectedItem);
+                    Assert.Equal(0, ((ComboBox)Ui.Get<Control>(Slot(screen, "Importovat do skupiny:"), "Control")).SelectedIndex);
+                }
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        }
+
+        /// <summary>The field of a generic screen with the given caption.</summary>
+        static object Slot(Form screen, string caption)
+        {
+            foreach (object kind in Ui.Get<IList>(screen, "Kinds"))
+                foreach (object field in Ui.Get<IList>(kind, "Fields"))
+                    if (Ui.Get<string>(field, "Caption") == caption)
+                        return field;
+            throw new ArgumentException(caption);
+        }
+
+        [Fact]
+        public void CaseStateFiltersBelongToTheirProfile()
+        {
+            using (Form screen = new MIRExportFileEmail())
+            {
+                AddProfile(screen, "Jen úpadky");
+                ExportFilterEvents filters = Ui.Get<ExportFilterEvents>(screen, "exportFilterEvents1");
+                Ui.Answer(DialogResult.OK, () => Ui.Call(screen, "addCaseStateClick"), dialog =>
+                {
+                    CaseStateSelector selector = (CaseStateSelector)dialog;
+                    selector.checkedListBox1.SetItemChecked(selector.checkedListBox1.Items.IndexOf("V úpadku"), true);
+                    selector.button1.PerformClick();
+                });
+                Assert.Equal("ÚPADEK", filters.dataGridView2.Rows[0].Cells[0].Value);
+                AddProfile(screen, "Vše");
+                Assert.Equal(0, filters.dataGridView2.Rows.Count);
+                Save(screen);
+            }
+            using (Form screen = new MIRExportFileEmail())
+            {
+                Select(screen, "Jen úpadky");
+                ExportFilterEvents filters = Ui.Get<ExportFilterEvents>(screen, "exportFilterEvents1");
+                Assert.Equal(new object[] { "ÚPADEK", "V úpadku" }, new[] { filters.dataGridView2.Rows[0].Cells[0].Value, filters.dataGridView2.Rows[0].Cells[1].Value });
+            }
         }
     }
 }
