@@ -400,15 +400,16 @@ namespace Monitoring.WinForms.Modules
             Action<object> load = v =>
             {
                 string[] parts = v.ToString().Split(';');
-                for (int i = 0, slot = 0; i < parts.Length && slot < mapped; i++)
+                for (int i = 0; i < parts.Length && i < mapped + 2; i++)
                 {
                     int column;
+                    ComboBox slot = slots[i < columns.Length ? i : Math.Max(0, i - 2)];
                     if (i == columns.Length)
                         group.Load(parts[i]);
                     else if (i == columns.Length + 1)
                         firstRow.Checked = parts[i].ToLower() == "true";
-                    else if (int.TryParse(parts[i], out column) && column + 1 < slots[slot++].Items.Count)
-                        slots[slot - 1].SelectedIndex = column + 1;
+                    else if (int.TryParse(parts[i], out column) && column + 1 < slot.Items.Count)
+                        slot.SelectedIndex = column + 1;
                 }
                 if (parts[parts.Length - 1].StartsWith("["))
                 {

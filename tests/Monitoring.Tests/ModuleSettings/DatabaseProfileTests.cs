@@ -22,7 +22,7 @@ namespace Monitoring.Tests.ModuleSettings
             using (OdbcConnection connection = new OdbcConnection("Driver={PostgreSQL};Server=127.0.0.1;Port=5432;Database=" + Database + ";Uid=" + Database + ";Pwd=" + Database))
             {
                 connection.Open();
-                new OdbcCommand("CREATE TABLE IF NOT EXISTS partneri (ic varchar(20), nazev varchar(100), spis varchar(50), id int)", connection).ExecuteNonQuery();
+                new OdbcCommand("CREATE TABLE IF NOT EXISTS moduly_partneri (ic varchar(20), nazev varchar(100), spis varchar(50), id int)", connection).ExecuteNonQuery();
             }
         }
 
@@ -47,13 +47,13 @@ namespace Monitoring.Tests.ModuleSettings
                 ModuleScreenTests.AddProfile(screen, "Do PostgreSQL");
                 ExportDatabaseGUI gui = Ui.Get<ExportDatabaseGUI>(screen, "exportDatabaseGUI1");
                 Connect(gui.comboBox2, gui.comboBox1, gui.textBox1, gui.textBox3, gui.textBox2, gui.textBox4);
-                gui.textBox6.Text = "partneri";
+                gui.textBox6.Text = "moduly_partneri";
                 gui.textBox12.Text = "id";
                 gui.textBox5.Text = "spis";
                 gui.textBox8.Text = "ic";
 
                 Assert.Equal("Úspěšně připojeno k databázi.", CheckConnection(screen));
-                Assert.Equal("INSERT INTO partneri (id, spis, ic) VALUES ('%id%', '%spis%', '%ic%')", Ui.Answer(DialogResult.OK, () => Ui.Call(screen, "ShowCommand"))[0]);
+                Assert.Equal("INSERT INTO moduly_partneri (id, spis, ic) VALUES ('%id%', '%spis%', '%ic%')", Ui.Answer(DialogResult.OK, () => Ui.Call(screen, "ShowCommand"))[0]);
                 gui.textBox6.Text = "chybi";
                 Assert.StartsWith("Spojení navázáno, ale nepodařilo se provést dotaz na databázi.", CheckConnection(screen));
                 gui.textBox1.Text = "nikde.invalid";
@@ -69,7 +69,7 @@ namespace Monitoring.Tests.ModuleSettings
                 ModuleScreenTests.AddProfile(screen, "Z PostgreSQL");
                 ImportDatabaseGUI gui = Ui.Get<ImportDatabaseGUI>(screen, "importDatabaseGUI1");
                 Connect(gui.comboBox4, gui.comboBox1, gui.textBox1, gui.textBox3, gui.textBox2, gui.textBox4);
-                gui.textBox6.Text = "partneri";
+                gui.textBox6.Text = "moduly_partneri";
                 gui.textBox8.Text = "ic";
                 gui.textBox10.Text = "nazev";
                 Assert.Equal("Úspěšně připojeno k databázi.", CheckConnection(screen));
