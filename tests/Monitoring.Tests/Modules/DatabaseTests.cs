@@ -27,6 +27,17 @@ namespace Monitoring.Tests.Modules
             Assert.Equal("000019-2000145399/0800", Query("SELECT UCET FROM UctyDPH", SledovaneSubjektyDPHPath));
         }
     
+        [Fact]
+        public void ConnectionAndQueryFailuresAreReported()
+        {
+            Config("INSERT INTO MIRModuleImportDatabaseProfiles (ID, NAZEV, SKUPINA, " + OdbcProfile + ", DOTAZ_TABULKA, DOTAZ_SLOUPEC_IC) VALUES (1, 'p', 1, " + OdbcProfileValues.Replace("'127.0.0.1', 'monitoring'", "'127.0.0.1', 'neni'") + ", 'partneri', 'ico')");
+            Config("INSERT INTO MIRModuleImportDatabaseProfiles (ID, NAZEV, SKUPINA, " + OdbcProfile + ", DOTAZ_TABULKA, DOTAZ_SLOUPEC_IC) VALUES (2, 'p', 1, " + OdbcProfileValues + ", 'neni', 'ico')");
+
+            Call("Modul2_Start");
+
+            Assert.Equal(new[] { "ConnectionProblem", "ConnectionCommandProblem" }, EventsUpdate.CommonErrors.Select(e => e.Exception.Message.Split(',')[2].Replace(" Problem: ", "")));
+        }
+
         /// <summary>Runs an export module with one profile into a new table of the other database; the table's rows.</summary>
         static string Export(string module, string profiles, string table, string columns, params string[] mapping)
         {

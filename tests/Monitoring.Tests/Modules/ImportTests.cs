@@ -14,16 +14,23 @@ namespace Monitoring.Tests.Modules
         public ImportTests(MonitoringData data) : base(data) { }
 
         [Fact]
-        public void SubjectsAreImportedFromCsvAndThoseMissingRemoved()
+        public void SubjectsAreImportedFromCsvAndThoseMissingRemovedWithTheirResults()
         {
             DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '45000000', 'Stará', 1)");
             DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (2, '27999998', 'Jiná skupina', 2)");
             string csv = Csv(data, "ir.csv", "IC;NAZEV;ADRESA;SYSTEM;POZNAMKA", "25596641;Alfa;Praha;A1;p", "123456789;Špatné;;;");
-            Config("INSERT INTO MIRModuleImportFileProfiles (ID, NAZEV, SOUBOR, STRUKTURA_CSV, SMAZ_NEIMPORTOVANE) VALUES (1, 'p', '{0}', '0;1;2;3;4;1;false;[]', 1)", csv);
+            Config("INSERT INTO MIRModuleImportFileProfiles (ID, NAZEV, SOUBOR, STRUKTURA_CSV, SMAZ_NEIMPORTOVANE, SMAZ_NEIMPORTOVANE_VYSLEDKY) VALUES (1, 'p', '{0}', '0;1;2;3;4;1;false;[]', 1, 1)", csv);
+            string results = Monitoring.Databases.Vysledky.Vysledky.Path;
+            foreach (string ic in new[] { "45000000", "25596641" })
+            {
+                MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (ROWID, SPISZNACKA, IDENTIFIKATOR) VALUES (1, 'INS 1/2024', '" + ic + "')", results, "");
+                MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) SELECT MAX(MYID), 1 FROM Vysledky", results, "");
+            }
 
             Run("Modul1_Start");
 
             Assert.Equal("25596641 Alfa Praha 1;27999998 Jiná skupina  2", Query("SELECT IC, NAZEV, ADRESA, SKUPINA FROM SledovaneSubjekty ORDER BY IC", SledovaneSubjektyPath));
+            Assert.Equal("25596641", Query("SELECT IDENTIFIKATOR FROM Vysledky", results));
         }
     
         [Fact]
