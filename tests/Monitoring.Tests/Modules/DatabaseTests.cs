@@ -62,5 +62,18 @@ namespace Monitoring.Tests.Modules
             Assert.Equal("1 CZ25596641 Alfa a.s. ANO", Export("Modul4_DPH_Start", "MIRModuleExportDatabaseProfilesDPH", "platci", "id int, dic varchar(14), nazev varchar(100), nespolehlivy varchar(20)", "ID=id", "DIC=dic", "NAZEV=nazev", "NESPOLEHLIVY_PLATCE=nespolehlivy"));
             Assert.StartsWith("1 CZ25596641 000019-2000145399/0800 ", Export("Modul5_DPH_Start", "MIRModuleExportDatabaseUctyProfilesDPH", "ucty", "id int, dic varchar(14), ucet varchar(30), od timestamp, do_ timestamp", "ID=id", "DIC=dic", "UCET=ucet", "DATUMZVEREJNENI=od", "DATUMZVEREJNENIUKONCENI=do_"));
         }
+    
+        [Fact]
+        public void ANextExportSendsOnlyTheEventsFoundSince()
+        {
+            DebtorEvent();
+            Export("Modul4_ZP_Start", "ZPModuleExportDatabaseProfiles", "dluznici", "id int, ic varchar(10)", "ID=id", "IC=ic");
+            MdbClient.ExecuteNonQuery("INSERT INTO VysledkyZP (ROWID, IC, TYP, STATUS) VALUES (8, '25596641', 'OZP', 'ACTIVE')", Monitoring.Databases.VysledkyZP.VysledkyZP.Path, "");
+            Config("UPDATE ZPModuleExportDatabaseProfiles SET NEXT_EXPORT = NULL");
+
+            Run("Modul4_ZP_Start");
+
+            Assert.Equal("1 25596641;2 25596641", Odbc("SELECT * FROM dluznici ORDER BY id"));
+        }
     }
 }
