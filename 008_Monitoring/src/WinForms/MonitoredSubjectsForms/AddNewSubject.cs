@@ -33,13 +33,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
         public AddNewSubject(int groupIndex, int userIndex)
         {
             this.groupIndex = groupIndex;
-            this.Text = "Monitoring obchodních partnerů - Přidat subjekt";
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.MaximizeBox = this.MinimizeBox = false;
-            this.ShowInTaskbar = false;
-            this.BackColor = Color.White;
-            this.ClientSize = new Size(480, 200);
+            ModuleLists.Dialog(this, "Přidat subjekt", 480, 200);
 
             comboBoxUser = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
             comboBoxGroup = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };

@@ -16,13 +16,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
 
         public ImportFromGroupSettings(Module.ModuleType module, List<int> activatedGroups)
         {
-            this.Text = "Monitoring obchodních partnerů - Skupiny k převzetí";
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.MaximizeBox = this.MinimizeBox = false;
-            this.ShowInTaskbar = false;
-            this.BackColor = Color.White;
-            this.ClientSize = new Size(360, 340);
+            ModuleLists.Dialog(this, "Skupiny k převzetí", 360, 340);
 
             this.Controls.Add(new Label { Text = "Subjekty vybraných skupin se převezmou do modulu:", Location = new Point(12, 10), Size = new Size(340, 18) });
             checkedListBox1 = new CheckedListBox { Location = new Point(12, 32), Size = new Size(336, 250), CheckOnClick = true };

@@ -28,13 +28,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
         protected ImportWizardBase(Module.ModuleType module)
         {
             this.module = module;
-            this.Text = "Monitoring obchodních partnerů - Import subjektů ze souboru";
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.MaximizeBox = this.MinimizeBox = false;
-            this.ShowInTaskbar = false;
-            this.BackColor = Color.White;
-            this.ClientSize = new Size(640, 480);
+            ModuleLists.Dialog(this, "Import subjektů ze souboru", 640, 480);
 
             for (int i = 0; i < pages.Length; i++)
             {
@@ -73,11 +67,20 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
             if (comboBoxGroup.Items.Count > 0) comboBoxGroup.SelectedIndex = 0;
         }
 
+        protected readonly ColumnMapping mapping = new ColumnMapping();
+
+        /// <summary>Csv třídy ImportOfSubjects* modulu.</summary>
+        protected abstract object Csv { get; }
+
         /// <summary>Nastaví čtení souboru a načte jeho ukázku (názvy sloupců).</summary>
-        protected abstract void LoadFile(string path, char splitter, bool header);
+        protected virtual void LoadFile(string path, char splitter, bool header)
+        {
+            ReadFile(Csv, path, splitter, header);
+            mapping.Reload(((dynamic)Csv).Table.Columns);
+        }
 
         /// <summary>Krok s přiřazením sloupců souboru k údajům subjektu.</summary>
-        protected abstract Control MappingStep { get; }
+        protected virtual Control MappingStep { get { return mapping; } }
 
         /// <summary>Importuje soubor do skupiny; vrací počty přidaných, aktualizovaných, chybných a odmítnutých (limit licence).</summary>
         protected abstract int[] Import(string group);
@@ -117,6 +120,16 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
                     + (counts[3] > 0 ? string.Format("\nNepřidáno kvůli maximálnímu počtu identifikátorů licence: {0}", counts[3]) : "");
                 ShowPage(2);
             }
+        }
+
+        /// <summary>Nastaví čtení souboru CSV třídy ImportOfSubjects* (její Csv) a načte jeho ukázku.</summary>
+        protected static void ReadFile(dynamic csv, string path, char splitter, bool header)
+        {
+            csv.CsvSettings.Path = path;
+            csv.CsvSettings.UseSplitter = true;
+            csv.CsvSettings.Splitter = splitter;
+            csv.CsvSettings.IsFirstRowColumnName = header;
+            csv.ReloadFile(0);
         }
 
         /// <summary>Započte výsledek AddOrUpdate (1 přidán, 0 aktualizován, -1 neplatný).</summary>

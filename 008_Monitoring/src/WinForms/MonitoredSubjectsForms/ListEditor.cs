@@ -18,13 +18,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
         protected ListEditor(Module.ModuleType module, string title)
         {
             this.module = module;
-            this.Text = "Monitoring obchodních partnerů - " + title;
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.MaximizeBox = this.MinimizeBox = false;
-            this.ShowInTaskbar = false;
-            this.BackColor = Color.White;
-            this.ClientSize = new Size(420, 330);
+            ModuleLists.Dialog(this, title, 420, 330);
 
             listBox1 = new ListBox { Location = new Point(12, 12), Size = new Size(270, 270) };
             listBox1.SelectedIndexChanged += (sender, e) => textBox1.Text = listBox1.SelectedIndex >= 0 ? listBox1.Text : "";
@@ -75,9 +69,31 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
             foreach (DataRow row in items.Rows) listBox1.Items.Add(row["NAZEV"].ToString());
         }
 
+        /// <summary>Tabulka položek modulu.</summary>
+        protected abstract string Table { get; }
+
+        /// <summary>Dotaz na počet záznamů, které na položce závisejí (pak ji nelze smazat).</summary>
+        protected abstract string DependentCount(int id);
+
+        protected abstract string DependentMessage { get; }
+
         protected abstract DataTable LoadItems();
         protected abstract void Add(string name);
-        protected abstract void Rename(int id, string name);
-        protected abstract void Delete(int id);
+
+        private void Rename(int id, string name)
+        {
+            ModuleLists.NonQuery(module, "UPDATE " + Table + " SET NAZEV = ? WHERE ID = ?", name, id);
+        }
+
+        private void Delete(int id)
+        {
+            DatabaseResult count = ModuleLists.Database(module).ExecuteScalar(DependentCount(id));
+            if (count.State == DatabaseResult.StateEnum.Ok && Convert.ToInt32(count.Result) > 0)
+            {
+                MessageBox.Show(this, DependentMessage, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            ModuleLists.NonQuery(module, "DELETE FROM " + Table + " WHERE ID = ?", id);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Data;
 using System.Data.OleDb;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Monitoring.WinForms.MonitoredSubjectsForms
@@ -53,6 +54,18 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
             return Query(module, "SELECT * FROM SKUPINY" + Suffix(module) + where + " ORDER BY NAZEV");
         }
     
+        /// <summary>Vzhled dialogů okna Monitorované subjekty.</summary>
+        public static void Dialog(Form form, string title, int width, int height)
+        {
+            form.Text = "Monitoring obchodních partnerů - " + title;
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.MaximizeBox = form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.BackColor = Color.White;
+            form.ClientSize = new Size(width, height);
+        }
+
         /// <summary>Příkaz s hodnotami předanými jako parametry (?).</summary>
         public static void NonQuery(Module.ModuleType module, string sql, params object[] values)
         {

@@ -1,6 +1,4 @@
-using System;
 using System.Data;
-using System.Windows.Forms;
 
 namespace Monitoring.WinForms.MonitoredSubjectsForms
 {
@@ -16,7 +14,14 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
             this.listId = listId;
         }
 
-        private string Table { get { return "SKUPINY" + ModuleLists.Suffix(module); } }
+        protected override string Table { get { return "SKUPINY" + ModuleLists.Suffix(module); } }
+
+        protected override string DependentCount(int id)
+        {
+            return "SELECT COUNT(*) FROM SledovaneSubjekty" + ModuleLists.Suffix(module) + " WHERE SKUPINA = " + id;
+        }
+
+        protected override string DependentMessage { get { return "Skupina obsahuje monitorované subjekty. Nejprve je smažte nebo přesuňte."; } }
 
         protected override DataTable LoadItems()
         {
@@ -26,22 +31,6 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
         protected override void Add(string name)
         {
             ModuleLists.NonQuery(module, "INSERT INTO " + Table + " (ID_UZIVATEL, NAZEV) VALUES (?, ?)", listId, name);
-        }
-
-        protected override void Rename(int id, string name)
-        {
-            ModuleLists.NonQuery(module, "UPDATE " + Table + " SET NAZEV = ? WHERE ID = ?", name, id);
-        }
-
-        protected override void Delete(int id)
-        {
-            DatabaseResult count = ModuleLists.Database(module).ExecuteScalar("SELECT COUNT(*) FROM SledovaneSubjekty" + ModuleLists.Suffix(module) + " WHERE SKUPINA = " + id);
-            if (count.State == DatabaseResult.StateEnum.Ok && Convert.ToInt32(count.Result) > 0)
-            {
-                MessageBox.Show(this, "Skupina obsahuje monitorované subjekty. Nejprve je smažte nebo přesuňte.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-            ModuleLists.NonQuery(module, "DELETE FROM " + Table + " WHERE ID = ?", id);
         }
     }
 }

@@ -11,11 +11,11 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Import
     public class ImportWizard : ImportWizardBase
     {
         private readonly ImportOfSubjectsIR adapter = new ImportOfSubjectsIR();
-        private readonly ColumnMapping mapping = new ColumnMapping();
         private readonly List<int> fields = new List<int>();
 
         public ImportWizard() : base(Module.ModuleType.IR)
         {
+            adapter.FileType = FileTypeEnum.CSV;
             fields.Add(mapping.AddField(AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData ? "RČ:" : "IČ:", MonitoringLists.COLUMN_IC_VALUES));
             fields.Add(mapping.AddField("Název:", MonitoringLists.COLUMN_NAZEV_VALUES));
             fields.Add(mapping.AddField("Adresa:", MonitoringLists.COLUMN_ADRESA_VALUES));
@@ -26,18 +26,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Import
             foreach (Col column in Poznamky.notes.MIR) fields.Add(mapping.AddField(column.TEXT_NAME + ":"));
         }
 
-        protected override Control MappingStep { get { return mapping; } }
-
-        protected override void LoadFile(string path, char splitter, bool header)
-        {
-            adapter.FileType = FileTypeEnum.CSV;
-            adapter.Csv.CsvSettings.Path = path;
-            adapter.Csv.CsvSettings.UseSplitter = true;
-            adapter.Csv.CsvSettings.Splitter = splitter;
-            adapter.Csv.CsvSettings.IsFirstRowColumnName = header;
-            adapter.Csv.ReloadFile(0);
-            mapping.Reload(adapter.Csv.Table.Columns);
-        }
+        protected override object Csv { get { return adapter.Csv; } }
 
         protected override int[] Import(string group)
         {

@@ -11,10 +11,10 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.ImportDPH
     public class ImportWizardDPH : ImportWizardBase
     {
         private readonly ImportOfSubjectsDPH adapter = new ImportOfSubjectsDPH();
-        private readonly ColumnMapping mapping = new ColumnMapping();
 
         public ImportWizardDPH() : base(Module.ModuleType.DPH)
         {
+            adapter.FileType = FileTypeEnumDPH.CSV;
             AddAccountFields(mapping);
             foreach (Col column in Poznamky.notes.MNP) mapping.AddField(column.TEXT_NAME + ":");
         }
@@ -34,22 +34,9 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.ImportDPH
             mapping.AddField("Bankovní účet:", MonitoringLists.COLUMN_UCET_VALUES);
         }
 
-        protected override Control MappingStep { get { return mapping; } }
-
-        protected override void LoadFile(string path, char splitter, bool header)
+        /// <summary>Sloupce souboru k údajům z AddAccountFields (Csv třídy ImportOfSubjectsDPH nebo ImportOfSubjectsCentral).</summary>
+        internal static void AssignAccountFields(dynamic csv, ColumnMapping mapping)
         {
-            adapter.FileType = FileTypeEnumDPH.CSV;
-            adapter.Csv.CsvSettings.Path = path;
-            adapter.Csv.CsvSettings.UseSplitter = true;
-            adapter.Csv.CsvSettings.Splitter = splitter;
-            adapter.Csv.CsvSettings.IsFirstRowColumnName = header;
-            adapter.Csv.ReloadFile(0);
-            mapping.Reload(adapter.Csv.Table.Columns);
-        }
-
-        protected override int[] Import(string group)
-        {
-            ImportOfSubjectsDPH.CsvClass csv = adapter.Csv;
             csv.Column_1_IC = mapping[0];
             csv.Column_6_DIC = mapping[1];
             csv.Column_2_NAZEV = mapping[2];
@@ -60,6 +47,14 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.ImportDPH
             csv.Column_8_CISLO = mapping[7];
             csv.Column_9_KODBANKY = mapping[8];
             csv.Column_10_UCET = mapping[9];
+        }
+
+        protected override object Csv { get { return adapter.Csv; } }
+
+        protected override int[] Import(string group)
+        {
+            ImportOfSubjectsDPH.CsvClass csv = adapter.Csv;
+            AssignAccountFields(csv, mapping);
             csv.notesMapping = new List<int>();
             for (int i = 0; i < Poznamky.notes.MNP.Count; i++) csv.notesMapping.Add(mapping[10 + i]);
 

@@ -20,14 +20,12 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.ImportZP
 
         protected override Control MappingStep { get { return step3; } }
 
+        protected override object Csv { get { return adapter.Csv; } }
+
         protected override void LoadFile(string path, char splitter, bool header)
         {
             adapter.FileTypeZP = FileTypeEnumZP.CSV;
-            adapter.Csv.CsvSettings.Path = path;
-            adapter.Csv.CsvSettings.UseSplitter = true;
-            adapter.Csv.CsvSettings.Splitter = splitter;
-            adapter.Csv.CsvSettings.IsFirstRowColumnName = header;
-            adapter.Csv.ReloadFile(0);
+            ReadFile(adapter.Csv, path, splitter, header);
             adapter.Csv.Columns = adapter.Csv.Table.Columns.Cast<DataColumn>().ToArray();
             step3.Active = true;
             step3.Reload();
