@@ -20,6 +20,7 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
         public static void Prepare(MonitoringData data, int maximumIdentifiers = 100)
         {
             Licence(true, maximumIdentifiers);
+            Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
             AppSettings.AppType = AppSettings.AppTypeEnum.CompanyData;
             AppSettings.AccountSystem = AppSettings.AccountSystemEnum.WithOutAccountSystem;
             foreach (string suffix in new[] { "", "DPH", "ZP" })

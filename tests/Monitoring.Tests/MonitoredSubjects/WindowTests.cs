@@ -264,5 +264,45 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
             Import(Module.ModuleType.ZP, "ImportWizardZP", csv);
             Assert.Equal("00001234 Brno 1;12345678 Praha 1", Query(DBMonitoring.SledovaneSubjektyZP, "SELECT IC, ADRESA, SKUPINA FROM SledovaneSubjektyZP ORDER BY IC"));
         }
+
+        /// <summary>The export button: the file named in the save dialog, then the export window until it is done.</summary>
+        static void Export(MonitoredSubjects window, MonitoredSubjectBase panel, string file)
+        {
+            SaveFileDialog save = Field<SaveFileDialog>(window, "saveFileDialog1");
+            WhenShown("DialogForm", form =>
+            {
+                Field<ComboBox>(save, "fileNameComboBox").Text = file;
+                Field<Button>(save, "openSaveButton").PerformClick();
+            });
+            WhenShown("ExportSubjects", form =>
+            {
+                Button done = All(form).OfType<Button>().First();
+                for (int i = 0; i < 200 && done.Text != "Ok"; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                done.PerformClick();
+            });
+            panel.ExportSubjects.PerformClick();
+        }
+
+        [Fact]
+        public void ExportsSubjectsToCsvAndXml()
+        {
+            Prepare(data);
+            Sql(DBMonitoring.SledovaneSubjektyDPH,
+                "INSERT INTO SkupinyDPH (ID, ID_UZIVATEL, NAZEV) VALUES (1, 1, 'Plátci')",
+                "INSERT INTO SledovaneSubjektyDPH (ID, IC, DIC, NAZEV, ADRESA, SKUPINA) VALUES (1, '11223344', 'CZ11223344', 'Gama', 'Praha', 1)",
+                "INSERT INTO UctyDPH (ID, ID_SUBJEKTU, UCET, PREDCISLI, CISLO, KODBANKY) VALUES (1, 1, '19-123457/0100', '000019', '0000123457', '0100')");
+            string csv = Path.Combine(data.Folder, "subjekty.csv"), xml = Path.Combine(data.Folder, "subjekty.xml");
+            using (MonitoredSubjects window = Open(Module.ModuleType.DPH))
+            {
+                var dph = Field<MonitoredSubjectDPH>(window, "monitoredSubjectDPH1");
+                Export(window, dph, csv);
+                Export(window, dph, xml);
+                window.Close();
+            }
+            string text = File.ReadAllText(csv, AppSettings.Encoding);
+            Assert.Contains("CZ11223344", text);
+            Assert.Contains("19-123457/0100", text);
+            Assert.Contains("Gama", File.ReadAllText(xml));
+        }
     }
 }
