@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -162,7 +163,8 @@ namespace Monitoring.WinForms
     /// <summary>
     /// Tabulka, v níž klávesa Delete maže vybrané řádky s událostmi UserDeletingRow a UserDeletedRow,
     /// na nichž stojí mazání subjektů a účtů (Mono je při Delete nevyvolává a UserDeletedRow hlásí
-    /// jen pro zrušený nový řádek, bez buněk).
+    /// jen pro zrušený nový řádek, bez buněk), a CellEndEdit nového řádku přijde, až je řádek přidán
+    /// (Mono ho přidá až po CellEndEdit, Windows při prvním znaku).
     /// </summary>
     internal class SubjectGrid : DataGridView
     {
@@ -183,6 +185,12 @@ namespace Monitoring.WinForms
 
         protected override void OnUserDeletedRow(DataGridViewRowEventArgs e)
         {
+        }
+
+        protected override void OnCellEndEdit(DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex >= 0 && Rows[e.RowIndex].IsNewRow) BeginInvoke(new Action(() => base.OnCellEndEdit(e)));
+            else base.OnCellEndEdit(e);
         }
     }
 }

@@ -137,6 +137,7 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
             grid.BeginEdit(true);
             grid.EditingControl.Text = value;
             grid.EndEdit();
+            Application.DoEvents();
         }
 
         /// <summary>The Delete key on the selected rows.</summary>

@@ -61,7 +61,7 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
         }
 
         [Fact]
-        public void AddsThroughTheDialogEditsAndDeletesOnSave()
+        public void AddsThroughTheDialogAndTheGridEditsAndDeletesOnSave()
         {
             using (MonitoredSubjects window = OpenWithASubject())
             {
@@ -75,13 +75,15 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
                 });
                 ir.AddNewSubject.PerformClick();
                 Assert.Equal("00004321 Beta;12345678 Alfa", Rows(ir.dataGridView1, "IC", "NAZEV"));
+                ir.comboBox1.SelectedIndex = 1;
+                Type(ir.dataGridView1, ir.dataGridView1.Rows[ir.dataGridView1.NewRowIndex], "IC", "555");
                 Type(ir.dataGridView1, Row(ir.dataGridView1, "IC", "12345678"), "NAZEV", "Alfa a.s.");
                 ir.button2.PerformClick();
-                Assert.Equal("00004321 Beta 1;12345678 Alfa a.s. 1", Query(DBMonitoring.SledovaneSubjekty, "SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjekty ORDER BY IC"));
+                Assert.Equal("00000555  1;00004321 Beta 1;12345678 Alfa a.s. 1", Query(DBMonitoring.SledovaneSubjekty, "SELECT IC, NAZEV, SKUPINA FROM SledovaneSubjekty ORDER BY IC"));
 
                 Delete(ir.dataGridView1, Row(ir.dataGridView1, "IC", "00004321"));
                 ir.button2.PerformClick();
-                Assert.Equal("12345678", Query(DBMonitoring.SledovaneSubjekty, "SELECT IC FROM SledovaneSubjekty ORDER BY IC"));
+                Assert.Equal("00000555;12345678", Query(DBMonitoring.SledovaneSubjekty, "SELECT IC FROM SledovaneSubjekty ORDER BY IC"));
                 window.Close();
             }
         }
