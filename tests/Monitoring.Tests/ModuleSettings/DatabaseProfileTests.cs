@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Monitoring.Tests.Main;
 using Monitoring.WinForms;
 using Monitoring.WinForms.Modules;
+using Monitoring.WinForms.ModulesDPH;
 using Xunit;
 
 namespace Monitoring.Tests.ModuleSettings
@@ -110,6 +111,24 @@ namespace Monitoring.Tests.ModuleSettings
                     ((PasswordChecker)dialog).button1.PerformClick();
                 }));
                 Assert.Equal("Zamknout", gui.button2.Text);
+            }
+        }
+
+        [Fact]
+        public void ImportProfileOfAGenericScreenConnectsWithItsOwnFields()
+        {
+            using (ZPImport screen = new ZPImport())
+            {
+                ((ProfilesDPH)Ui.Get<Profiles>(screen, "profiles1")).comboBox2.SelectedIndex = 1;
+                ModuleScreenTests.AddProfile(screen, "Dlužníci z PostgreSQL");
+                Connect((ComboBox)ModuleScreenTests.Bound(screen, "PRIPOJENI_TYP_SPOJENI"), (ComboBox)ModuleScreenTests.Bound(screen, "PRIPOJENI_TYP_SERVERU"),
+                    (TextBox)ModuleScreenTests.Bound(screen, "PRIPOJENI_ADRESA"), (TextBox)ModuleScreenTests.Bound(screen, "PRIPOJENI_DATABAZE"),
+                    (TextBox)ModuleScreenTests.Bound(screen, "PRIPOJENI_UZIV_JMENO"), (TextBox)ModuleScreenTests.Bound(screen, "PRIPOJENI_HESLO"));
+                ModuleScreenTests.Bound(screen, "DOTAZ_TABULKA").Text = "moduly_partneri";
+                ModuleScreenTests.Bound(screen, "DOTAZ_SLOUPEC_IC").Text = "ic";
+                Assert.Equal("Úspěšně připojeno k databázi.", CheckConnection(screen));
+                ModuleScreenTests.Bound(screen, "DOTAZ_SLOUPEC_IC").Text = "chybi";
+                Assert.StartsWith("Spojení navázáno, ale nepodařilo se provést dotaz na databázi.", CheckConnection(screen));
             }
         }
     }

@@ -21,7 +21,7 @@ namespace Monitoring.Tests.ModuleSettings
         public ModuleScreenTests(MonitoringData data) { }
 
         /// <summary>The control a generic screen binds to a column of its profile row.</summary>
-        static Control Bound(Form screen, string column)
+        internal static Control Bound(Form screen, string column)
         {
             foreach (object kind in Ui.Get<IList>(screen, "Kinds"))
                 foreach (object field in Ui.Get<IList>(kind, "Fields"))

@@ -484,7 +484,7 @@ namespace Monitoring.WinForms.Modules
                     Button unlock = new Button(), password = new Button(), test = new Button(), command = new Button();
                     unlock.Click += (sender, e) => UnlockSetting();
                     password.Click += (sender, e) => ChangePassword();
-                    test.Click += (sender, e) => CheckConnection();
+                    test.Click += CheckConnection;
                     command.Click += (sender, e) => MessageBox.Show(kind.Command(row, true), "Monitoring obchodních partnerů", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     Panel bar = ModuleLayout.Buttons(unlock, password, test, command);
                     table.RowCount++;
@@ -537,7 +537,7 @@ namespace Monitoring.WinForms.Modules
         /// Opens the connection the profile describes and runs its statement once, reporting as
         /// the other module screens do.
         /// </summary>
-        private void CheckConnection()
+        private void CheckConnection(object sender, EventArgs e)
         {
             try
             {
