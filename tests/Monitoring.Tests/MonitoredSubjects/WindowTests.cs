@@ -306,5 +306,26 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
             Assert.Contains("19-123457/0100", text);
             Assert.Contains("Gama", File.ReadAllText(xml));
         }
+
+        [Fact]
+        public void DeletingASubjectDropsItsIdentifierFromTheExportProfiles()
+        {
+            Prepare(data);
+            Sql(DBMonitoring.Config, "DELETE FROM ZPModuleExportFileMailSledIdent", "DELETE FROM ZPModuleExportFileMailProfiles",
+                "INSERT INTO ZPModuleExportFileMailProfiles (ID, NAME, SKUPINA, UZIVATEL) VALUES (1, 'Export', -1, '-1')",
+                "INSERT INTO ZPModuleExportFileMailSledIdent (ID, PROFILE_ID, IDENTIFIKATOR, LASTID) VALUES (1, 1, '27074358', 0)",
+                "INSERT INTO ZPModuleExportFileMailSledIdent (ID, PROFILE_ID, IDENTIFIKATOR, LASTID) VALUES (2, 1, '44332211', 0)");
+            Sql(DBMonitoring.SledovaneSubjektyZP, "INSERT INTO SkupinyZP (ID, ID_UZIVATEL, NAZEV) VALUES (1, 1, 'Dlužníci')",
+                "INSERT INTO SledovaneSubjektyZP (ID, IC, NAZEV, SKUPINA) VALUES (1, '27074358', 'Alfa', 1)");
+            using (MonitoredSubjects window = Open(Module.ModuleType.ZP))
+            {
+                var zp = Field<MonitoredSubjectZP>(window, "monitoredSubjectZP1");
+                Delete(zp.dataGridView1, Row(zp.dataGridView1, "IC", "27074358"));
+                zp.button2.PerformClick();
+                window.Close();
+            }
+            Assert.Equal("", Query(DBMonitoring.SledovaneSubjektyZP, "SELECT IC FROM SledovaneSubjektyZP"));
+            Assert.Equal("44332211", Query(DBMonitoring.Config, "SELECT IDENTIFIKATOR FROM ZPModuleExportFileMailSledIdent"));
+        }
     }
 }
