@@ -194,5 +194,22 @@ namespace Monitoring.Tests.ModuleSettings
                 Assert.Equal(new object[] { "ÚPADEK", "V úpadku" }, new[] { filters.dataGridView2.Rows[0].Cells[0].Value, filters.dataGridView2.Rows[0].Cells[1].Value });
             }
         }
+
+        /// <summary>The module's activation key goes to the licence server, which refuses it.</summary>
+        static List<string> Activate(Form screen, string key) =>
+            Ui.Answer(DialogResult.OK, () => Ui.Call(screen, "activationKey161_VerifyKey", key));
+
+        [Fact]
+        public void ModuleKeysAreRefusedByTheLicenceServerWithTheProgramsMessage()
+        {
+            using (Form screen = new MIRExportDatabase())
+            {
+                Assert.Equal(new[] { "aktivační klíč není aktivačním klíčem pro tento modul" }, Activate(screen, "ZME1ABCDEFGHIJKL"));
+                Assert.Equal(new[] { "Chyba serveru. Aktivační klíč nelze ověřit." }, Activate(screen, "MSEPABCDEFGHIJKL"));
+                Assert.False(Licences.MirModuleExportDatabase);
+            }
+            using (Form screen = new ZPImport())
+                Assert.Equal(new[] { "Chyba serveru. Aktivační klíč nelze ověřit." }, Activate(screen, "ZMI1ABCDEFGHIJKL"));
+        }
     }
 }

@@ -24,19 +24,19 @@ namespace Monitoring.Tests.ModuleSettings
             throw new MissingFieldException(owner.GetType().Name, field);
         }
 
-        /// <summary>Calls a handler of the window as its control would (sender and EventArgs).</summary>
-        public static void Call(object owner, string handler)
+        /// <summary>Calls a method of the window: a handler as its control would (sender and EventArgs), or with the given arguments.</summary>
+        public static void Call(object owner, string method, params object[] args)
         {
             for (Type t = owner.GetType(); t != null; t = t.BaseType)
             {
-                MethodInfo m = t.GetMethod(handler, Members, null, new[] { typeof(object), typeof(EventArgs) }, null);
+                MethodInfo m = t.GetMethod(method, Members | BindingFlags.DeclaredOnly);
                 if (m != null)
                 {
-                    m.Invoke(owner, new object[] { null, EventArgs.Empty });
+                    m.Invoke(owner, args.Length > 0 ? args : new object[] { null, EventArgs.Empty });
                     return;
                 }
             }
-            throw new MissingMethodException(owner.GetType().Name, handler);
+            throw new MissingMethodException(owner.GetType().Name, method);
         }
 
         /// <summary>

@@ -1339,7 +1339,7 @@ namespace Monitoring.WinForms.Modules
                         xdoc.LoadXml(xres.Message);
                         // A status not listed below leaves errMsg empty, so an empty warning is
                         // shown.
-                        string f = xdoc.SelectSingleNode(@"/results/verfication").InnerText;
+                        string f = xdoc.SelectSingleNode(@"/results/verification").InnerText;
                         string errMsg = "";
                         switch (f)
                         {

@@ -1040,9 +1040,9 @@ namespace Monitoring.WinForms.Modules
                 {
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.LoadXml(msg.Message);
-                    // The reply carries a "verfication" element under "results". A value that is
+                    // The reply carries a "verification" element under "results". A value that is
                     // not listed here leaves messageText empty, so an empty warning is shown.
-                    String verification = xmlDocument.SelectSingleNode("/results/verfication").InnerText;
+                    String verification = xmlDocument.SelectSingleNode("/results/verification").InnerText;
                     String messageText = "";
                     switch (verification)
                     {

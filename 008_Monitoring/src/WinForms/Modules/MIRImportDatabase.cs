@@ -1037,7 +1037,7 @@ namespace Monitoring.WinForms.Modules
                     string Message = "";
                     // A verification code not listed here leaves Message empty, and an empty
                     // warning is shown.
-                    switch (Result.SelectSingleNode("/results/verfication").InnerText)
+                    switch (Result.SelectSingleNode("/results/verification").InnerText)
                     {
                         case "NoLongerValid":
                             Message = "Platnost aktivačního klíče již vypršela. Kontaktujte prosím společnost syleLin.";
