@@ -28,11 +28,11 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
         protected ImportWizardBase(Module.ModuleType module)
         {
             this.module = module;
-            ModuleLists.Dialog(this, "Import subjektů ze souboru", 640, 480);
+            ModuleLists.Dialog(this, "Import subjektů ze souboru", 800, 490);
 
             for (int i = 0; i < pages.Length; i++)
             {
-                pages[i] = new Panel { Location = new Point(0, 0), Size = new Size(640, 430), Visible = i == 0 };
+                pages[i] = new Panel { Location = new Point(0, 0), Size = new Size(800, 440), Visible = i == 0 };
                 this.Controls.Add(pages[i]);
             }
             Panel first = pages[0];
@@ -54,9 +54,9 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
             labelResult = new Label { Location = new Point(20, 20), Size = new Size(600, 200) };
             pages[2].Controls.Add(labelResult);
 
-            buttonBack = new Button { Text = "< Zpět", Location = new Point(292, 440), Size = new Size(105, 30), Enabled = false };
-            buttonNext = new Button { Text = "Další >", Location = new Point(402, 440), Size = new Size(105, 30) };
-            Button buttonClose = new Button { Text = "Zavřít", DialogResult = DialogResult.Cancel, Location = new Point(522, 440), Size = new Size(105, 30) };
+            buttonBack = new Button { Text = "< Zpět", Location = new Point(452, 450), Size = new Size(105, 30), Enabled = false };
+            buttonNext = new Button { Text = "Další >", Location = new Point(562, 450), Size = new Size(105, 30) };
+            Button buttonClose = new Button { Text = "Zavřít", DialogResult = DialogResult.Cancel, Location = new Point(682, 450), Size = new Size(105, 30) };
             buttonBack.Click += (sender, e) => ShowPage(page - 1);
             buttonNext.Click += (sender, e) => Next();
             this.Controls.AddRange(new Control[] { buttonBack, buttonNext, buttonClose });
@@ -106,7 +106,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms
                 LoadFile(textBoxFile.Text, textBoxSplitter.Text[0], checkBoxHeader.Checked);
                 if (!pages[1].Controls.Contains(MappingStep))
                 {
-                    MappingStep.Location = new Point(10, 10);
+                    MappingStep.Location = new Point(7, 5);
                     pages[1].Controls.Add(MappingStep);
                 }
                 ShowPage(1);
