@@ -16,6 +16,11 @@ namespace Monitoring.Tests.ADISREGParser
     /// Runs the register stand-in (stubs/server, adis_service.py) on a free port with a temporary data
     /// folder holding two payers, and points the app settings AdisRegURL and AdisRwsURL at it.
     /// </summary>
+    /// <remarks>
+    /// One domain serves the whole collection and is never unloaded: unloading a domain whose
+    /// SQLite connections (the Jet stand-in) were used, or a second such domain, crashes Mono or
+    /// stalls the HTTP requests of the next one.
+    /// </remarks>
     public sealed class AdisRegister : IDisposable
     {
         public readonly string Data = Path.Combine(Path.GetTempPath(), "adis" + Guid.NewGuid().ToString("N"));
@@ -35,20 +40,24 @@ namespace Monitoring.Tests.ADISREGParser
             Directory.CreateDirectory(Data);
             File.WriteAllText(Path.Combine(Data, "adis.json"), Payers, new UTF8Encoding(false));
             server = StandInServer.Start(Data, out int port);
+            string url = "http://127.0.0.1:" + port;
 
             // The program reads the register's URLs from its app.config. Mono reads that file once per
-            // domain and, outside the first domain, loses appSettings once System.Web is used: the
-            // runner's config gets the URLs and a fresh domain runs the tests.
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            // domain and, outside the first domain, loses appSettings once System.Web is used: a copy
+            // of the runner's config gets the URLs and a fresh domain runs the tests.
+            string file = Path.Combine(Data, "adis.config");
+            File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, file);
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = file }, ConfigurationUserLevel.None);
             foreach (string key in new[] { "AdisRegURL", "AdisRwsURL" })
             {
                 config.AppSettings.Settings.Remove(key);
-                config.AppSettings.Settings.Add(key, "http://127.0.0.1:" + port);
+                config.AppSettings.Settings.Add(key, url);
             }
             config.Save();
             domain = AppDomain.CreateDomain("adis", null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config.FilePath });
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
             domain.SetData("DataFolder", Data);
+            domain.SetData("URL", url);
         }
 
         /// <summary>Runs a test in that domain; a failure comes back as its text.</summary>
@@ -77,11 +86,14 @@ namespace Monitoring.Tests.ADISREGParser
 
         public void Dispose()
         {
-            AppDomain.Unload(domain);
             server.Kill();
-            Directory.Delete(Data, true);
+            // The domain's proxy file watcher writes proxy.config again when it is deleted, so the folder may stay.
+            try { Directory.Delete(Data, true); } catch (IOException) { }
         }
     }
+
+    [CollectionDefinition("AdisRegister")]
+    public class AdisRegisterCollection : ICollectionFixture<AdisRegister> { }
 
     /// <summary>The HTTP stand-in for outside servers (stubs/server/server.py).</summary>
     public static class StandInServer

@@ -9,7 +9,7 @@ using Xunit;
 namespace Monitoring.Tests.ADISREGParser
 {
     [Collection("AdisRegister")]
-    public class ControlTests : IClassFixture<AdisRegister>
+    public class ControlTests
     {
         readonly AdisRegister register;
 

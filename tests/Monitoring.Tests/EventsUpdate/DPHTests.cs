@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,7 +15,7 @@ namespace Monitoring.Tests.EventsUpdateTests
     /// stand-in, with the program's databases in that domain's own data folder.
     /// </summary>
     [Collection("AdisRegister")]
-    public class DPHTests : IClassFixture<AdisRegister>
+    public class DPHTests
     {
         readonly AdisRegister register;
         public DPHTests(AdisRegister register) { this.register = register; }
@@ -27,14 +26,12 @@ namespace Monitoring.Tests.EventsUpdateTests
         static void Watch()
         {
             if (ApplicationFolders.CommonApplicationData.Root.EndsWith("BusinessDPH")) return;
-            // The register's URLs are read before System.Web (the SMS list) empties the app settings.
-            string url = ConfigurationManager.AppSettings["AdisRegURL"];
+            // The register's URLs are read before System.Web (the SMS list, the HTML form) empties the app settings.
+            string url = (string)AppDomain.CurrentDomain.GetData("URL");
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(global::ADISREGParser.Control).TypeHandle);
             ApplicationFolders.CommonApplicationData.Root = Path.Combine((string)AppDomain.CurrentDomain.GetData("DataFolder"), "BusinessDPH");
             BeforeRun.BeforeRun.checkFolders();
             if (!BeforeRun.BeforeRun.CheckAll()) throw BeforeRun.BeforeRun.Ex;
-            // Open SQLite handles crash Mono when the domain is unloaded.
-            AppDomain.CurrentDomain.DomainUnload += (sender, e) => { OledbConnectionClass.CloseAllConnections(); AdodbConnections.CloseAllConnections(); };
             Communications.Server_syleLin = global::Communication.Internet.CheckConnectionPage = url + "/monitoringapp/";
             syleLinServer.AuthorizedUntil = DateTime.MaxValue;
             System.Net.ServicePointManager.DefaultConnectionLimit = 50;
