@@ -87,8 +87,7 @@ namespace Monitoring.Tests.ADISREGParser
         public void Dispose()
         {
             server.Kill();
-            // The domain's proxy file watcher writes proxy.config again when it is deleted, so the folder may stay.
-            try { Directory.Delete(Data, true); } catch (IOException) { }
+            Main.MonitoringData.Delete(Data);
         }
     }
 

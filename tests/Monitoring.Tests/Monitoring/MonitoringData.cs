@@ -46,8 +46,18 @@ namespace Monitoring.Tests.Main
         public void Dispose()
         {
             server.Kill();
-            // ProxyIniHandler's watcher writes proxy.config again when it is deleted, so the folder may stay.
-            try { Directory.Delete(Folder, true); } catch (IOException) { }
+            Delete(Folder);
+        }
+
+        /// <summary>
+        /// Deletes a data folder of the program. ProxyIniHandler's watcher writes proxy.config again
+        /// when it is deleted: the folder is moved away first, so the watcher finds no folder to write to.
+        /// </summary>
+        public static void Delete(string folder)
+        {
+            string gone = folder + ".deleted";
+            Directory.Move(folder, gone);
+            Directory.Delete(gone, true);
         }
     }
 
