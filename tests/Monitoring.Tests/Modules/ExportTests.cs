@@ -69,21 +69,26 @@ namespace Monitoring.Tests.Modules
         }
     
         [Fact]
-        public void InsolvencyEventsAreSentByEmail()
+        public void FoundEventsAreSentByEmail()
         {
             InsolvencyEvent();
+            DebtorEvent();
+            VatPayerEvent();
             string maildir = Path.Combine(data.Folder, "mail");
             using (Process smtp = Smtp(maildir, out int port))
             {
-                Config("INSERT INTO MIRModuleExportFileMailProfiles (ID, NAME, TYPE, EXPORT_WHEN, EXPORT_WHICH_EVENTS, EMAIL_FROM, EMAIL_TO, EMAIL_SUBJECT, EMAIL_SMTP, EMAIL_SMTP_ADDRESS, EMAIL_SMTP_PORT) " +
-                    "VALUES (1, 'm', 1, 60, 0, 'monitoring@example.com', 'uzivatel@example.com', 'Nové události', 1, '127.0.0.1', {0})", port);
-                try { Run("Modul3_Start"); }
+                foreach (string table in new[] { "MIRModuleExportFileMailProfiles", "MIRModuleExportFileMailProfilesDPH", "ZPModuleExportFileMailProfiles" })
+                    Config("INSERT INTO " + table + " (ID, NAME, TYPE, EXPORT_WHEN, EXPORT_WHICH_EVENTS, EMAIL_FROM, EMAIL_TO, EMAIL_SUBJECT, EMAIL_SMTP, EMAIL_SMTP_ADDRESS, EMAIL_SMTP_PORT) " +
+                        "VALUES (1, 'm', 1, 60, 0, 'monitoring@example.com', 'uzivatel@example.com', '{1}', 1, '127.0.0.1', {0})", port, table);
+                try { Run("Modul3_Start"); Run("Modul3_DPH_Start"); Run("Modul3_ZP_Start"); }
                 finally { smtp.Kill(); }
             }
 
-            string[] mail = File.ReadAllText(Directory.GetFiles(Path.Combine(maildir, "new")).Single()).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None);
-            Assert.Contains("To: uzivatel@example.com", mail[0]);
-            Assert.Contains("Alfa a.s., I&#268;: 25596641, Spis. zna&#269;ka: INS 1/2024", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(mail[1])));
+            var mails = Directory.GetFiles(Path.Combine(maildir, "new")).Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None))
+                .ToDictionary(m => m[0].Split('\n').Single(l => l.StartsWith("Subject: ")).Substring(9), m => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(m[1])));
+            Assert.Contains("Alfa a.s., I&#268;: 25596641, Spis. zna&#269;ka: INS 1/2024", mails["MIRModuleExportFileMailProfiles"]);
+            Assert.Contains("DIČ: <strong>CZ25596641</strong>, Název: <strong>Alfa a.s.</strong>", mails["MIRModuleExportFileMailProfilesDPH"]);
+            Assert.Contains("IČ: <strong>25596641</strong><br />Název: <strong>Alfa a.s.</strong><br />Dluh: <strong>1000</strong>", mails["ZPModuleExportFileMailProfiles"]);
         }
     }
 }
