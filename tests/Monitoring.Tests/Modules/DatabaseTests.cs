@@ -17,7 +17,8 @@ namespace Monitoring.Tests.Modules
             Odbc("DROP TABLE IF EXISTS partneri", "CREATE TABLE partneri (ico varchar(10), dic varchar(14), jmeno varchar(100), ucet varchar(30))",
                 "INSERT INTO partneri VALUES ('25596641', 'CZ25596641', 'Alfa', '19-2000145399/0800'), ('123456789', 'CZ12A', 'Špatné', '')");
             Config("INSERT INTO MIRModuleImportDatabaseProfiles (ID, NAZEV, SKUPINA, " + OdbcProfile + ", DOTAZ_TABULKA, DOTAZ_SLOUPEC_IC, DOTAZ_SLOUPEC_NAZEV) VALUES (1, 'p', 1, " + OdbcProfileValues + ", 'partneri', 'ico', 'jmeno')");
-            Config("INSERT INTO MIRModuleImportDatabaseProfilesDPH (ID, NAZEV, SKUPINA, " + OdbcProfile + ", DOTAZ_TABULKA, DOTAZ_SLOUPEC_DIC, DOTAZ_SLOUPEC_NAZEV, DOTAZ_SLOUPEC_UCET) VALUES (1, 'p', 1, " + OdbcProfileValues + ", 'partneri', 'dic', 'jmeno', 'ucet')");
+            // The DPH profile gives its own connection string.
+            Config("INSERT INTO MIRModuleImportDatabaseProfilesDPH (ID, NAZEV, SKUPINA, PRIPOJENI_TYP_SPOJENI, PRIPOJENI_VLASTNI, DOTAZ_TABULKA, DOTAZ_SLOUPEC_DIC, DOTAZ_SLOUPEC_NAZEV, DOTAZ_SLOUPEC_UCET) VALUES (1, 'p', 1, 1, '{0}', 'partneri', 'dic', 'jmeno', 'ucet')", OdbcConnectionString);
 
             Run("Modul2_Start");
             Run("Modul2_DPH_Start");

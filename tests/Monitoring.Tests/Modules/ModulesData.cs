@@ -89,12 +89,13 @@ namespace Monitoring.Tests.Modules
 
         /// <summary>PostgreSQL over ODBC, as .ci/run sets it up, by the driver name the program writes.</summary>
         public const string OdbcProfile = "PRIPOJENI_TYP_SPOJENI, PRIPOJENI_TYP_SERVERU, PRIPOJENI_ADRESA, PRIPOJENI_DATABAZE, PRIPOJENI_UZIV_JMENO, PRIPOJENI_HESLO";
+        public const string OdbcConnectionString = "Driver={PostgreSQL};Server=127.0.0.1;Port=5432;Database=monitoring;Uid=monitoring;Pwd=monitoring";
         public const string OdbcProfileValues = "1, 5, '127.0.0.1', 'monitoring', 'monitoring', 'monitoring'";
 
         /// <summary>Runs the statements in the other database; the rows of the last, as Query gives them.</summary>
         public static string Odbc(params string[] sql)
         {
-            using (var connection = new OdbcConnection("Driver={PostgreSQL};Server=127.0.0.1;Port=5432;Database=monitoring;Uid=monitoring;Pwd=monitoring"))
+            using (var connection = new OdbcConnection(OdbcConnectionString))
             {
                 connection.Open();
                 var table = new DataTable();
