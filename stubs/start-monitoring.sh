@@ -1,12 +1,12 @@
 #!/bin/bash
 # Starts Monitoring on this machine: the HTTP stand-in (stubs/server: the vendor's server, which is
-# also the licence server and refuses every licence; the VAT register; the events data) on
+# also the licence server and refuses every licence; the VAT register; ARES; the events data) on
 # 127.0.0.1 with a data folder of its own, Monitoring.exe.config pointed at it (the outside hosts'
 # base URLs and the program's own data folder), then Monitoring.exe under Mono and Xvfb.
 #   stubs/start-monitoring.sh [DATA_DIR]      (build first: dotnet build Monitoring.sln)
 set -euo pipefail
 cd "$(dirname "$0")/.."
-DATA="$(realpath -m "${1:-run-data}")"
+DATA="$(realpath -m "${1:-${TMPDIR:-/tmp}/monitoring-data}")"
 [ $# -gt 0 ] && shift
 PORT="${PORT:-8765}"
 BIN=008_Monitoring/bin/Debug/net48
@@ -20,6 +20,7 @@ set_key Server_syleLin "$URL/monitoringapp/"
 set_key CheckConnectionPage "$URL/monitoringapp/"
 set_key AdisRegURL "$URL"
 set_key AdisRwsURL "$URL"
+set_key AresURL "$URL/ares"
 set_key DataPath "$DATA/BusinessData"
 export MONO_IOMAP=all
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$BIN/Monitoring.exe" "$@"
