@@ -73,12 +73,11 @@ namespace Monitoring
         private void ReloadZPLicence() => ReloadLicence(mainWindowZP1, Licences.MZPLicence, Licences.MZPLicenceUntil);
 
         /// <summary>
-        /// Without a valid licence the module offers neither the update nor the import, and says why.
+        /// The module's panel says when its licence is missing or ended, and the dashboard redraws
+        /// its boards; the update itself stops at its own licence check.
         /// </summary>
         private void ReloadLicence(WinForms.MainWindowModule view, bool licence, DateTime until)
         {
-            view.RunEventsUpdate.Enabled = licence;
-            view.ImportIdentifiers.Enabled = licence;
             if (!licence) view.label3.Text = "Licence modulu nebyla aktivována nebo jí skončila platnost.";
             toolTip1.SetToolTip(view.label3, licence ? "Licence platí do " + until.ToShortDateString() : "");
             mainWindowDashboard1.drawBoards(true);

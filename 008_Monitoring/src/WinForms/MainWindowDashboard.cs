@@ -73,7 +73,7 @@ namespace Monitoring.WinForms
             PictureBox picture = new PictureBox { Image = icon, SizeMode = PictureBoxSizeMode.Zoom, Size = new Size(64, 64), Location = new Point(10, 10) };
             Label title = new Label { Text = name, Font = new Font("Arial", 11.25f, FontStyle.Bold), Location = new Point(80, 10), Size = new Size(210, 64) };
             next = new Label { Text = "Modul není aktivován.", Location = new Point(10, 84), Size = new Size(280, 22) };
-            trial = new MonitoringButton { Value = "Aktivovat zkušební verzi", Location = new Point(10, 110), BackColor = Color.White };
+            trial = new MonitoringButton { Value = "Aktivovat zkušební verzi", Location = new Point(10, 110), BackColor = Color.White, AutoScaleMode = AutoScaleMode.None };
             licence = new Button { Text = "Aktivovat licenci", Location = new Point(10, 152), AutoSize = true };
             detail = new LinkLabel { Text = "Detail modulu", Location = new Point(10, 200), AutoSize = true };
             board.Controls.AddRange(new Control[] { picture, title, next, trial, licence, detail });

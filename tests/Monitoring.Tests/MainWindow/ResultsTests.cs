@@ -80,5 +80,50 @@ namespace Monitoring.Tests.MainWindow
                 Assert.True(results.AlreadyShown);
             }
         }
+
+        [Fact]
+        public void MessagesFromTheVendorAreListedAndAMessageReadIsMarkedRead()
+        {
+            Execute("DELETE FROM Messages", MonitoringDatabase.MessagesForUser);
+            Execute("INSERT INTO Messages (HASHSTRING, [SENT], [FROM], SUBJECT, READFLAG) VALUES ('m7', #2026-01-05 10:00:00#, 'Podpora', 'Nová verze', 0)", MonitoringDatabase.MessagesForUser);
+            File.WriteAllText(Path.Combine(data.ServerData, "messages.json"),
+                "[{\"hash\": \"m7\", \"from\": \"Podpora\", \"subject\": \"Nová verze\", \"sent\": \"2026-01-05 10:00:00\", \"text\": \"Vyšla verze 2.\"}]");
+            // The licence server refuses Authorize; the test begins behind it, as an accepted authorisation.
+            syleLinServer.AuthorizedUntil = DateTime.Now.AddMinutes(5);
+            using (var mails = new WinForms.UserMails())
+            {
+                mails.Show();
+                Assert.Equal("Nová verze", mails.Messages.Rows[0].Cells["Předmět"].Value);
+                mails.ReadMessage(0);
+                Assert.Equal("Vyšla verze 2.", mails.Content.Text.Trim());
+            }
+            syleLinServer.AuthorizedUntil = DateTime.MinValue;
+            Assert.Equal(1, Convert.ToInt32(MdbClient.ExecuteScalar("SELECT READFLAG FROM Messages", MonitoringDatabase.MessagesForUser.Path, "").Result));
+        }
+
+        [Fact]
+        public void NoteColumnsSetInTheDialogAreKeptInTheNotesFile()
+        {
+            var saved = Poznamky.notes.MIR.ToList();
+            try
+            {
+                using (var notes = new WinForms.MonitoredSubjectsForms.MonitoringNotes(Module.ModuleType.IR))
+                {
+                    notes.Columns.Rows.Add("Číslo smlouvy", "Text", "");
+                    notes.Save();
+                }
+                Poznamky.Load();
+                Col col = Poznamky.notes.MIR.Single(c => c.TEXT_NAME == "Číslo smlouvy");
+                Assert.Equal("POZN_CISLOSMLOUVY", col.NAME);
+                Assert.Equal("1", col.DATATYPE);
+            }
+            finally
+            {
+                Poznamky.notes.MIR.Clear();
+                Poznamky.notes.MIR.AddRange(saved);
+                Poznamky.SaveIni();
+                Poznamky.Load();
+            }
+        }
     }
 }

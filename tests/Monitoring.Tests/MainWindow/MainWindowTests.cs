@@ -47,8 +47,8 @@ namespace Monitoring.Tests.MainWindow
                 Assert.False(Find<Panel>(window, "panel46").Visible);
                 Assert.True(window.MainMenuStrip.Items["monitorovanéSubjektyToolStripMenuItem"].Visible);
 
-                // without a licence the module offers no update
-                Assert.False(Find<WinForms.MainWindowZP>(window, "mainWindowZP1").RunEventsUpdate.Enabled);
+                // the refused licence is said on the module's panel
+                Assert.Equal("Licence modulu nebyla aktivována nebo jí skončila platnost.", Find<WinForms.MainWindowZP>(window, "mainWindowZP1").label3.Text);
                 Module.CurrentModule = Module.ModuleType.DASHBOARD;
                 Assert.Equal(0, tabs.ActiveTab);
                 window.Hide();
