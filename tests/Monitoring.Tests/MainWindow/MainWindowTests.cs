@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Monitoring.Tests.Main;
 using Xunit;
@@ -21,24 +22,37 @@ namespace Monitoring.Tests.MainWindow
 
         static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
+        /// <summary>
+        /// Takes the window's handlers off the program's static events; a run has one window for the
+        /// life of the process, the tests' process goes on.
+        /// </summary>
+        static void Unsubscribe(object window)
+        {
+            foreach (Type type in typeof(ResultWindows).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                    if (field.GetValue(null) is Delegate handlers && !field.IsLiteral && !field.IsInitOnly)
+                        field.SetValue(null, handlers.GetInvocationList().Where(d => d.Target != window).Aggregate((Delegate)null, Delegate.Combine));
+        }
+
         [Fact]
         public void StartShowsTheDashboardTheModuleTabsAndTheirUnreadResults()
         {
-            Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
-            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (1, 1, '12345678', 'Dlužník a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
-            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (2, 2, '87654321', 'Přečtený s.r.o.', 'Brno', 10, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
+            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (901, 901, '12345678', 'Dlužník a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
+            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (902, 902, '87654321', 'Přečtený s.r.o.', 'Brno', 10, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
             Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
-            using (ResultWindows window = new ResultWindows(new string[0]))
+            ResultWindows window = new ResultWindows(new string[0]);
+            try
             {
                 MdbDataView zpGrid = Find<WinForms.MainWindowZP>(window, "mainWindowZP1").mdbDataView1;
-                ShowAndWaitFor(window, () => window.Visible && zpGrid.Rows.Count > 0);
+                Func<string[]> names = () => zpGrid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["NAZEV"].Value).ToArray();
+                ShowAndWaitFor(window, () => window.Visible && names().Contains("Dlužník a.s."));
+                Assert.DoesNotContain("Přečtený s.r.o.", names());
 
                 var tabs = Find<WinForms.MonitoringTabView.MOPMainTabView>(window, "mopMainTabView1").tabView1;
                 Assert.Equal(Module.ModuleType.DASHBOARD, Module.CurrentModule);
                 Assert.Equal(0, tabs.ActiveTab);
                 Assert.True(Find<Panel>(window, "panel46").Visible);
                 Assert.False(Find<Panel>(window, "panel35").Visible);
-                Assert.Equal("Dlužník a.s.", zpGrid.Rows.Cast<DataGridViewRow>().Single().Cells["NAZEV"].Value);
 
                 // a tab shows its module's panel alone, and the menu follows the module
                 tabs.SetActiveTab(3);
@@ -51,7 +65,13 @@ namespace Monitoring.Tests.MainWindow
                 Assert.Equal("Licence modulu nebyla aktivována nebo jí skončila platnost.", Find<WinForms.MainWindowZP>(window, "mainWindowZP1").label3.Text);
                 Module.CurrentModule = Module.ModuleType.DASHBOARD;
                 Assert.Equal(0, tabs.ActiveTab);
+            }
+            finally
+            {
                 window.Hide();
+                Unsubscribe(window);
+                window.Dispose();
+                Execute("DELETE FROM VysledkyZP WHERE ID IN (901, 902)", MonitoringDatabase.VysledkyZP);
             }
         }
     }

@@ -43,48 +43,58 @@ namespace Monitoring.Tests.MainWindow
         [Fact]
         public void QuickCheckFromACsvFileMarksTheGroupsSubjectsWithItsHashWithinTheLicenceLimit()
         {
-            Execute("DELETE FROM SledovaneSubjektyDPH", MonitoringDatabase.SledovaneSubjektyDPH);
-            Execute("DELETE FROM SkupinyDPH", MonitoringDatabase.SledovaneSubjektyDPH);
-            Execute("INSERT INTO SkupinyDPH (ID, ID_UZIVATEL, NAZEV, SEND_SMS, KONTROLOVAT_UCTY) VALUES (5, 0, 'Rychlé prověření', 0, 0)", MonitoringDatabase.SledovaneSubjektyDPH);
-            Execute("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA, HASH) VALUES (1, 'CZ12345678', 'CZ12345678', 'Alfa', 5, '')", MonitoringDatabase.SledovaneSubjektyDPH);
+            Execute("INSERT INTO SkupinyDPH (ID, ID_UZIVATEL, NAZEV, SEND_SMS, KONTROLOVAT_UCTY) VALUES (905, 0, 'Rychlé prověření', 0, 0)", MonitoringDatabase.SledovaneSubjektyDPH);
+            Execute("INSERT INTO SledovaneSubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, SKUPINA, HASH) VALUES (905, 'CZ12345678', 'CZ12345678', 'Alfa', 905, '')", MonitoringDatabase.SledovaneSubjektyDPH);
             string csv = Path.Combine(data.Folder, "dic.csv");
             File.WriteAllLines(csv, new[] { "DIČ;Název", "CZ12345678;Alfa", "CZ87654321;Beta" });
-
-            using (var dialog = new WinForms.QuickImportDPH(csv))
+            try
             {
-                dialog.FirstRowIsHeader.Checked = true;
-                dialog.Import();
-                Assert.Equal("dic.csv", dialog.FN_NAME);
-                Assert.Equal(5, dialog.GroupID);
-                var subjects = WinForms.MonitoringDialog.Query(MonitoringDatabase.SledovaneSubjektyDPH, "SELECT DIC, HASH FROM SledovaneSubjektyDPH WHERE SKUPINA = ?", 5);
-                // the known subject carries the check's hash; the new one waits for a licence (limit 0)
-                Assert.Equal(dialog.Hash, subjects.Rows.Cast<System.Data.DataRow>().Single(r => (string)r["DIC"] == "CZ12345678")["HASH"]);
-                Assert.Equal(1, subjects.Rows.Count);
+                using (var dialog = new WinForms.QuickImportDPH(csv))
+                {
+                    dialog.Group.SelectedIndex = dialog.Group.Items.IndexOf("Rychlé prověření");
+                    dialog.FirstRowIsHeader.Checked = true;
+                    dialog.Import();
+                    Assert.Equal("dic.csv", dialog.FN_NAME);
+                    Assert.Equal(905, dialog.GroupID);
+                    var subjects = WinForms.MonitoringDialog.Query(MonitoringDatabase.SledovaneSubjektyDPH, "SELECT DIC, HASH FROM SledovaneSubjektyDPH WHERE SKUPINA = ?", 905);
+                    // the known subject carries the check's hash; the new one waits for a licence (limit 0)
+                    Assert.Equal(dialog.Hash, subjects.Rows.Cast<System.Data.DataRow>().Single()["HASH"]);
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM SledovaneSubjektyDPH WHERE SKUPINA = 905", MonitoringDatabase.SledovaneSubjektyDPH);
+                Execute("DELETE FROM SkupinyDPH WHERE ID = 905", MonitoringDatabase.SledovaneSubjektyDPH);
             }
         }
 
         [Fact]
         public void ResultsWindowListsTheModulesResultsAndItsFullTextNarrowsThem()
         {
-            Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
-            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (1, 1, '12345678', 'Alfa a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
-            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (2, 2, '87654321', 'Beta s.r.o.', 'Brno', 10, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
-            using (var results = new WinForms.FoundEventsZP(null))
+            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (903, 903, '12345678', 'Alfa a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
+            Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (904, 904, '87654321', 'Beta s.r.o.', 'Brno-Líšeň', 10, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
+            try
             {
-                ShowAndWaitFor(results, () => results.mdbDataView1.Rows.Count == 2);
-                results.ActivateFullText("brno");
-                results.ReloadFullText();
-                Assert.Equal("Beta s.r.o.", results.mdbDataView1.Rows.Cast<DataGridViewRow>().Single().Cells["NAZEV"].Value);
-                results.Close();
-                Assert.False(results.IsDisposed);
-                Assert.True(results.AlreadyShown);
+                using (var results = new WinForms.FoundEventsZP(null))
+                {
+                    ShowAndWaitFor(results, () => results.mdbDataView1.Rows.Count >= 2);
+                    results.ActivateFullText("líšeň");
+                    results.ReloadFullText();
+                    Assert.Equal("Beta s.r.o.", results.mdbDataView1.Rows.Cast<DataGridViewRow>().Single().Cells["NAZEV"].Value);
+                    results.Close();
+                    Assert.False(results.IsDisposed);
+                    Assert.True(results.AlreadyShown);
+                }
+            }
+            finally
+            {
+                Execute("DELETE FROM VysledkyZP WHERE ID IN (903, 904)", MonitoringDatabase.VysledkyZP);
             }
         }
 
         [Fact]
         public void MessagesFromTheVendorAreListedAndAMessageReadIsMarkedRead()
         {
-            Execute("DELETE FROM Messages", MonitoringDatabase.MessagesForUser);
             Execute("INSERT INTO Messages (HASHSTRING, [SENT], [FROM], SUBJECT, READFLAG) VALUES ('m7', #2026-01-05 10:00:00#, 'Podpora', 'Nová verze', 0)", MonitoringDatabase.MessagesForUser);
             File.WriteAllText(Path.Combine(data.ServerData, "messages.json"),
                 "[{\"hash\": \"m7\", \"from\": \"Podpora\", \"subject\": \"Nová verze\", \"sent\": \"2026-01-05 10:00:00\", \"text\": \"Vyšla verze 2.\"}]");
@@ -93,12 +103,14 @@ namespace Monitoring.Tests.MainWindow
             using (var mails = new WinForms.UserMails())
             {
                 mails.Show();
-                Assert.Equal("Nová verze", mails.Messages.Rows[0].Cells["Předmět"].Value);
-                mails.ReadMessage(0);
+                int row = mails.Messages.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["HASHSTRING"].Value == "m7").Index;
+                Assert.Equal("Nová verze", mails.Messages.Rows[row].Cells["Předmět"].Value);
+                mails.ReadMessage(row);
                 Assert.Equal("Vyšla verze 2.", mails.Content.Text.Trim());
             }
             syleLinServer.AuthorizedUntil = DateTime.MinValue;
-            Assert.Equal(1, Convert.ToInt32(MdbClient.ExecuteScalar("SELECT READFLAG FROM Messages", MonitoringDatabase.MessagesForUser.Path, "").Result));
+            Assert.Equal(1, Convert.ToInt32(MdbClient.ExecuteScalar("SELECT READFLAG FROM Messages WHERE HASHSTRING = 'm7'", MonitoringDatabase.MessagesForUser.Path, "").Result));
+            Execute("DELETE FROM Messages WHERE HASHSTRING = 'm7'", MonitoringDatabase.MessagesForUser);
         }
 
         [Fact]
