@@ -18,8 +18,7 @@ namespace Monitoring.Tests.ADISREGParser
     /// </summary>
     /// <remarks>
     /// One domain serves the whole collection and is never unloaded: unloading a domain whose
-    /// SQLite connections (the Jet stand-in) were used, or a second such domain, crashes Mono or
-    /// stalls the HTTP requests of the next one.
+    /// SQLite connections (the Jet stand-in) were used can crash Mono.
     /// </remarks>
     public sealed class AdisRegister : IDisposable
     {
@@ -72,6 +71,10 @@ namespace Monitoring.Tests.ADISREGParser
         {
             public string Run(CrossAppDomainDelegate test)
             {
+                // The test's thread runs no message loop. A control that the program creates on it would
+                // install the Windows Forms context there, and Mono's HttpWebRequest, waited on through
+                // BeginGetResponse, posts its continuations to that context: the request hangs until its timeout.
+                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
                 try { test(); return null; }
                 catch (Exception e) { return e.ToString(); }
             }
