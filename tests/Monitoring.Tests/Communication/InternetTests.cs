@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
@@ -75,9 +76,19 @@ namespace Monitoring.Tests.Communication
             Func<string[]> rows = () => (string[])window.Invoke((Func<string[]>)(() =>
                 window.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>()
                     .Select(it => string.Join(" ", it.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray()));
-            Assert.Contains($"OK {url}shown Sent Received", rows());
-            Assert.Contains("Failed Kontrola spojení na server: 127.0.0.1 Sent Failed", rows());
-            // Left open: under Mono a closed window keeps its handle, and the next request's Invoke would wait forever.
+            try
+            {
+                Assert.Contains($"OK {url}shown Sent Received", rows());
+                Assert.Contains("Failed Kontrola spojení na server: 127.0.0.1 Sent Failed", rows());
+            }
+            finally
+            {
+                // Closed, and no longer told of requests: under Mono a closed window keeps its handle (the next
+                // request's Invoke would wait forever), and an open one pumps X events on its own thread while
+                // later tests show their windows, which corrupts Mono's X11 driver and crashes the test host.
+                typeof(CommunicationDebugger).GetField(nameof(CommunicationDebugger.CommunicationDebuggerItemChanged), BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                window.Invoke((Action)window.Close);
+            }
         }
     }
 }
