@@ -13,19 +13,10 @@ Answers come from the data folder: ares.json, a list of subjects in the register
 and ciselniky.json, a list of codebooks {"zdrojCiselniku", "kodCiselniku", "polozkyCiselniku": [...]}.
 """
 import json
-import os
 
-from server import route
+from server import route, load
 
 JSON = "application/json; charset=utf-8"
-
-
-def load(data, name):
-    path = os.path.join(data, name)
-    if not os.path.exists(path):
-        return []
-    with open(path, encoding="utf-8") as f:
-        return json.load(f)
 
 
 def answer(status, obj):
@@ -41,7 +32,7 @@ def page(items, query):
 @route("/ekonomicke-subjekty/", method="GET")
 def subject(req, data):
     ico = req.path.rsplit("/", 1)[1]
-    for s in load(data, "ares.json"):
+    for s in load(data, "ares.json", []):
         if s.get("ico") == ico:
             return answer(200, s)
     return answer(404, {"kod": "NENALEZENO", "popis": "Ekonomický subjekt %s nebyl nalezen." % ico})
@@ -51,13 +42,13 @@ def subject(req, data):
 def search(req, data):
     query = json.loads(req.text() or "{}")
     name = (query.get("obchodniJmeno") or "").lower()
-    found = [s for s in load(data, "ares.json") if name in (s.get("obchodniJmeno") or "").lower()]
+    found = [s for s in load(data, "ares.json", []) if name in (s.get("obchodniJmeno") or "").lower()]
     return answer(200, {"pocetCelkem": len(found), "ekonomickeSubjekty": page(found, query)})
 
 
 @route("/ciselniky-nazevniky/vyhledat", method="POST")
 def codebooks(req, data):
     query = json.loads(req.text() or "{}")
-    found = [c for c in load(data, "ciselniky.json")
+    found = [c for c in load(data, "ciselniky.json", [])
              if c.get("zdrojCiselniku") == query.get("zdrojCiselniku") and c.get("kodCiselniku") == query.get("kodCiselniku")]
     return answer(200, {"pocetCelkem": len(found), "ciselniky": page(found, query)})

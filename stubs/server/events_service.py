@@ -25,15 +25,9 @@ import os
 from urllib.parse import parse_qs
 from xml.sax.saxutils import escape
 
-from server import route
+from server import route, envelope, load
 
 PAGE = 100  # events or debtors per answer
-
-
-def envelope(state, text, message_type=200):
-    body = ('<?xml version="1.0" encoding="utf-8"?><response><state>%s</state>'
-            '<message messageType="%d" messageTextType="text">%s</message></response>' % (state, message_type, escape(text)))
-    return 200, "text/xml; charset=utf-8", body.encode("utf-8")
 
 
 def raw_int(value):
@@ -42,14 +36,6 @@ def raw_int(value):
 
 def form(req):
     return {k: v[0] for k, v in parse_qs(req.text(), keep_blank_values=True).items()}
-
-
-def load(data, name, default):
-    path = os.path.join(data, name)
-    if not os.path.exists(path):
-        return default
-    with open(path, encoding="utf-8") as f:
-        return json.load(f)
 
 
 def save(data, name, value):

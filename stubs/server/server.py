@@ -11,10 +11,12 @@ handler gets (request, data_folder) and returns (status, content_type, body_byte
 import argparse
 import glob
 import importlib.util
+import json
 import os
 import sys
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit, parse_qs
+from xml.sax.saxutils import escape
 
 ROUTES = []  # (method or None, path suffix lower-case, handler)
 
@@ -24,6 +26,22 @@ def route(path_suffix, method=None):
         ROUTES.append((method, path_suffix.lower(), handler))
         return handler
     return register
+
+
+def envelope(state, text, message_type=200):
+    """The vendor's XML reply: a state and one message."""
+    body = ('<?xml version="1.0" encoding="utf-8"?><response><state>%s</state>'
+            '<message messageType="%d" messageTextType="text">%s</message></response>' % (state, message_type, escape(text)))
+    return 200, "text/xml; charset=utf-8", body.encode("utf-8")
+
+
+def load(data, name, default):
+    """A JSON file of the data folder, or default where the test put none."""
+    path = os.path.join(data, name)
+    if not os.path.exists(path):
+        return default
+    with open(path, encoding="utf-8") as f:
+        return json.load(f)
 
 
 class Request:

@@ -6,31 +6,15 @@ the data folder:
     messages.json   [{"hash": "...", "from": "...", "subject": "...", "sent": "2026-01-05 10:00:00", "text": "..."}]
     contacts.json   [{"type": "...", "phone": "...", "email": "..."}]
 """
-import json
-import os
 from urllib.parse import parse_qs
 from xml.sax.saxutils import escape
 
-from server import route
+from server import route, envelope, load
 
 REFUSED = ["userinfo.asmx/getregistrationinfo", "userinfo.asmx/registeruser", "userinfo.asmx/getlicenceinfo", "activate.asmx/activatetrial",
            "authorize.asmx/authorize", "licver.asmx/verifymirkey", "licver.asmx/verifymirmodulekey",
            "licver.asmx/verifydphkey", "licver.asmx/verifydphmodulekey", "licver.asmx/verifyzpkey",
            "licver.asmx/verifyzpmodulekey", "licver.asmx/verifyresetkey"]
-
-
-def envelope(state, message_type, text):
-    body = ('<?xml version="1.0" encoding="utf-8"?><response><state>%s</state>'
-            '<message messageType="%d" messageTextType="text">%s</message></response>' % (state, message_type, escape(text)))
-    return 200, "text/xml; charset=utf-8", body.encode("utf-8")
-
-
-def load(data, name):
-    path = os.path.join(data, name)
-    if not os.path.exists(path):
-        return []
-    with open(path, encoding="utf-8") as f:
-        return json.load(f)
 
 
 def element(name, fields):
@@ -43,17 +27,17 @@ def check(req, data):
 
 
 def refuse(req, data):
-    return envelope("Fail", 403, "The licence server refuses this request.")
+    return envelope("Fail", "The licence server refuses this request.", 403)
 
 
 def refuse_key(req, data):
     # a key's verification result, as the key dialogs read it (/results/verification)
-    return envelope("Fail", 403, "<results><verification>NotVerified</verification></results>")
+    return envelope("Fail", "<results><verification>NotVerified</verification></results>", 403)
 
 
 def refuse_trial(req, data):
     # the trial's error code after a 6-character prefix, as the dashboard reads it
-    return envelope("Fail", 403, "ERROR:AlreadyActivatedTrial")
+    return envelope("Fail", "ERROR:AlreadyActivatedTrial", 403)
 
 
 for suffix in REFUSED:
@@ -62,19 +46,19 @@ for suffix in REFUSED:
 
 @route("/messagesforuser.asmx/getmessages")
 def get_messages(req, data):
-    messages = load(data, "messages.json")
+    messages = load(data, "messages.json", [])
     last = parse_qs(req.text()).get("LastHashString", [""])[0]
     hashes = [m["hash"] for m in messages]
     if last in hashes:
         messages = messages[hashes.index(last) + 1:]
     items = "".join(element("message", [(k, m[k]) for k in ("hash", "from", "subject", "sent")]) for m in messages)
-    return envelope("Success", 200, '<messages count="%d">%s</messages>' % (len(messages), items))
+    return envelope("Success", '<messages count="%d">%s</messages>' % (len(messages), items))
 
 
 @route("/messagesforuser.asmx/getmessagebyhash")
 def get_message_by_hash(req, data):
     wanted = parse_qs(req.text()).get("Message", [""])[0]
-    for m in load(data, "messages.json"):
+    for m in load(data, "messages.json", []):
         if m["hash"] == wanted:
             return 200, "text/xml; charset=utf-8", ("<message>%s</message>" % escape(m["text"])).encode("utf-8")
     return 404, "text/plain", b"no such message"
@@ -82,5 +66,5 @@ def get_message_by_hash(req, data):
 
 @route("/contacts.asmx/getcontacts")
 def get_contacts(req, data):
-    contacts = "".join(element("contact", [(k, c[k]) for k in ("type", "phone", "email")]) for c in load(data, "contacts.json"))
-    return envelope("Success", 200, "<contacts>%s</contacts>" % contacts)
+    contacts = "".join(element("contact", [(k, c[k]) for k in ("type", "phone", "email")]) for c in load(data, "contacts.json", []))
+    return envelope("Success", "<contacts>%s</contacts>" % contacts)
