@@ -22,5 +22,5 @@ set_key AdisRegURL "$URL"
 set_key AdisRwsURL "$URL"
 set_key AresURL "$URL/ares"
 set_key DataPath "$DATA/BusinessData"
-export MONO_IOMAP=all
+export MONO_IOMAP=all LC_ALL=C.UTF-8
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$BIN/Monitoring.exe" "$@"

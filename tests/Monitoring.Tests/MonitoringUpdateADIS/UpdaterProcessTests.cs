@@ -26,6 +26,8 @@ namespace Monitoring.Tests.MonitoringUpdateADIS
                 RedirectStandardInput = true, RedirectStandardOutput = true,
                 StandardOutputEncoding = System.Text.Encoding.UTF8
             };
+            // Mono writes the console in the locale's encoding.
+            info.EnvironmentVariables["LC_ALL"] = "C.UTF-8";
             return Process.Start(info);
         }
 
