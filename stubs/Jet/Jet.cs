@@ -68,12 +68,21 @@ namespace JetStandIn
         /// <summary>Bumped when a link changes or a file is compacted; open connections then re-attach their link sources.</summary>
         internal static int LinkVersion;
         private static readonly Dictionary<string, int> openFiles = new Dictionary<string, int>();
+        private static readonly List<WeakReference> open = new List<WeakReference>();
 
         static Jet()
         {
             SqliteFunction.RegisterFunction(typeof(JetTextCollation));
             SqliteFunction.RegisterFunction(typeof(JetFirst));
             SqliteFunction.RegisterFunction(typeof(JetLast));
+            // The files still open when the domain goes are closed first: left to the finalizers of an
+            // unloading domain, SQLite calls back into its collation and aggregates there.
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) =>
+            {
+                SqliteConnection[] left;
+                lock (openFiles) { left = open.Select(r => r.Target as SqliteConnection).Where(c => c != null).ToArray(); open.Clear(); }
+                foreach (SqliteConnection c in left) c.Dispose();
+            };
         }
 
         internal static Dictionary<string, string> ParseConnectionString(string s)
@@ -116,14 +125,14 @@ namespace JetStandIn
             c.Open();
             // Jet writes each statement without waiting for the disk; so does this, or bulk inserts crawl.
             Exec(c, "PRAGMA synchronous = OFF");
-            lock (openFiles) openFiles[Key(path)] = (openFiles.TryGetValue(Key(path), out int n) ? n : 0) + 1;
+            lock (openFiles) { openFiles[Key(path)] = (openFiles.TryGetValue(Key(path), out int n) ? n : 0) + 1; open.Add(new WeakReference(c)); }
             return c;
         }
 
         internal static void Closed(SqliteConnection c, string path)
         {
             c.Dispose();
-            lock (openFiles) openFiles[Key(path)]--;
+            lock (openFiles) { openFiles[Key(path)]--; open.RemoveAll(r => !r.IsAlive || r.Target == c); }
         }
 
         /// <summary>Jet compacts only a file that nobody holds open.</summary>

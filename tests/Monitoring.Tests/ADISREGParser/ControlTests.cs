@@ -76,7 +76,8 @@ namespace Monitoring.Tests.ADISREGParser
             Assert.Equal("NE", Company(company, "CZ99999999")["NALEZENO"]);
             Assert.Equal("19-123457/0100", control.parserXML.ucty.Rows.Cast<DataRow>().Single()["UCET"]);
 
-            string header = File.ReadAllText(Path.ChangeExtension(control.DataFilePath, ".header"));
+            // The header is stamped with its own clock reading, a millisecond or so after the data file's.
+            string header = File.ReadAllText(Directory.GetFiles((string)AppDomain.CurrentDomain.GetData("DataFolder"), "ADIS_XML_*.header").Max());
             string md5Enc = header.Split('\n').Single(l => l.StartsWith("MD5_ENC=")).Substring(8).Trim();
             Assert.Equal(256, Convert.FromBase64String(md5Enc).Length);
         }
