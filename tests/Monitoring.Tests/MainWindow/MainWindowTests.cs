@@ -24,25 +24,34 @@ namespace Monitoring.Tests.MainWindow
         static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
 
         /// <summary>
-        /// Takes the window's handlers off the program's static events; a run has one window for the
-        /// life of the process, the tests' process goes on.
+        /// The program's static fields as they stand: a run has one window for the life of the process,
+        /// the tests' process goes on, so the test puts back what the window's start changed.
         /// </summary>
-        static void Unsubscribe(object window)
+        static System.Collections.Generic.List<Tuple<FieldInfo, object>> Statics() =>
+            typeof(ResultWindows).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => Tuple.Create(f, f.GetValue(null))).ToList();
+
+        /// <summary>Runs a test on a thread of its own: the window's message queue ends with it.</summary>
+        static void OnItsOwnThread(Action test)
         {
-            foreach (Type type in typeof(ResultWindows).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-                    if (field.GetValue(null) is Delegate handlers && !field.IsLiteral && !field.IsInitOnly)
-                        field.SetValue(null, handlers.GetInvocationList().Where(d => d.Target != window).Aggregate((Delegate)null, Delegate.Combine));
+            Exception failure = null;
+            var thread = new System.Threading.Thread(() => { try { test(); } catch (Exception e) { failure = e; } });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         [Fact]
-        public void StartShowsTheDashboardTheModuleTabsAndTheirUnreadResults()
+        public void StartShowsTheDashboardTheModuleTabsAndTheirUnreadResults() => OnItsOwnThread(() =>
         {
             Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (901, 901, '12345678', 'Dlužník a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
             Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (902, 902, '87654321', 'Přečtený s.r.o.', 'Brno', 10, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
             Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
             SUpdate.NewVersionStatus = SUpdate.NewVersionStateEnum.Started;
             Module.ModuleType module = Module.CurrentModule;
+            var statics = Statics();
             ResultWindows window = new ResultWindows(new string[0]);
             try
             {
@@ -77,11 +86,11 @@ namespace Monitoring.Tests.MainWindow
             finally
             {
                 window.Hide();
-                Unsubscribe(window);
                 window.Dispose();
+                foreach (var field in statics) field.Item1.SetValue(null, field.Item2);
                 Module.CurrentModule = module;
                 Execute("DELETE FROM VysledkyZP WHERE ID IN (901, 902)", MonitoringDatabase.VysledkyZP);
             }
-        }
+        });
     }
 }
