@@ -92,5 +92,38 @@ namespace Monitoring.Tests.MainWindow
                 Execute("DELETE FROM VysledkyZP WHERE ID IN (901, 902)", MonitoringDatabase.VysledkyZP);
             }
         });
+
+        /// <summary>Program.Main as the user starts it, on a thread of its own; the message box it ends with, answered.</summary>
+        static string StartMessage()
+        {
+            string message = null;
+            var statics = Statics();
+            try
+            {
+                OnItsOwnThread(() =>
+                {
+                    MonitoredSubjectsTests.SubjectsWindow.WhenMessage(text => message = text);
+                    // a start that got past its checks ends with its window closed, and the test fails
+                    MonitoredSubjectsTests.SubjectsWindow.WhenShown("ResultWindows", window => window.Close());
+                    typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] });
+                });
+            }
+            finally { foreach (var field in statics) field.Item1.SetValue(null, field.Item2); }
+            return message;
+        }
+
+        [Fact]
+        public void AFolderItCannotWriteInStopsTheStartWithTheProgramsMessage()
+        {
+            string root = ApplicationFolders.CommonApplicationData.Root;
+            ApplicationFolders.CommonApplicationData.Root = "/proc"; // no file can be made there, not even by root
+            try
+            {
+                string message = StartMessage();
+                Assert.StartsWith("Aplikace Monitoring obchodních partnerů nemohla získat oprávnění číst a zapisovat do následujích složek", message);
+                Assert.Contains("/proc", message);
+            }
+            finally { ApplicationFolders.CommonApplicationData.Root = root; }
+        }
     }
 }
