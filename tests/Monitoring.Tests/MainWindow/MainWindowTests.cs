@@ -80,6 +80,14 @@ namespace Monitoring.Tests.MainWindow
 
                 // the refused licence is said on the module's panel
                 Assert.Equal("Licence modulu nebyla aktivována nebo jí skončila platnost.", Find<WinForms.MainWindowZP>(window, "mainWindowZP1").label3.Text);
+
+                // the module's run button starts its update, which stops at the refused licence
+                Control run = Find<WinForms.MainWindowZP>(window, "mainWindowZP1").RunEventsUpdate;
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(run, new object[] { EventArgs.Empty });
+                Assert.True(EventsUpdate.IsRunning);
+                ShowAndWaitFor(window, () => !EventsUpdate.IsRunning);
+                Assert.False(Licences.MZPLicence);
+                Assert.Empty(Directory.GetFiles(ApplicationFolders.CommonApplicationData.ApplicationData, "DATAFILE*.dat"));
                 Module.CurrentModule = Module.ModuleType.DASHBOARD;
                 Assert.Equal(0, tabs.ActiveTab);
             }
