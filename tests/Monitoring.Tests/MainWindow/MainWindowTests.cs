@@ -90,9 +90,27 @@ namespace Monitoring.Tests.MainWindow
                 Assert.Empty(Directory.GetFiles(ApplicationFolders.CommonApplicationData.ApplicationData, "DATAFILE*.dat"));
                 Module.CurrentModule = Module.ModuleType.DASHBOARD;
                 Assert.Equal(0, tabs.ActiveTab);
+
+                // the tray: its menu brings the minimized window back; new events are told in a
+                // balloon, repeated by timer3 until the balloon is clicked, which clears the counts
+                var tray = (NotifyIcon)typeof(ResultWindows).GetField("notifyIcon1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+                window.WindowState = FormWindowState.Minimized;
+                tray.ContextMenuStrip.Items["otevřítHlavníMenuToolStripMenuItem"].PerformClick();
+                Assert.Equal(FormWindowState.Normal, window.WindowState);
+                bool shown = false;
+                tray.BalloonTipShown += (sender, e) => shown = true;
+                EventsUpdate.CountOfFoundEventsZP = 2;
+                var timer3 = (Timer)typeof(ResultWindows).GetField("timer3", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+                typeof(Timer).GetMethod("OnTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(timer3, new object[] { EventArgs.Empty });
+                Assert.True(shown);
+                Assert.True(timer3.Enabled);
+                typeof(NotifyIcon).GetMethod("OnBalloonTipClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tray, new object[] { EventArgs.Empty });
+                Assert.Equal(0, EventsUpdate.CountOfFoundEventsZP);
+                Assert.False(timer3.Enabled);
             }
             finally
             {
+                foreach (Form left in Application.OpenForms.Cast<Form>().Where(f => f != window).ToList()) left.Close(); // the balloon
                 window.Hide();
                 window.Dispose();
                 foreach (var field in statics) field.Item1.SetValue(null, field.Item2);
@@ -117,6 +135,8 @@ namespace Monitoring.Tests.MainWindow
                 });
             }
             finally { foreach (var field in statics) field.Item1.SetValue(null, field.Item2); }
+            // Application.Exit, with which the start ends, leaves the quit in the first window thread's queue
+            Application.DoEvents();
             return message;
         }
 
