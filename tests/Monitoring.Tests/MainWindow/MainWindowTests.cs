@@ -43,6 +43,10 @@ namespace Monitoring.Tests.MainWindow
             if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
+        /// <summary>The items of a menu and of all its submenus.</summary>
+        static System.Collections.Generic.IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) =>
+            items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem menu ? Items(menu.DropDownItems) : Enumerable.Empty<ToolStripItem>()));
+
         [Fact]
         public void StartShowsTheDashboardTheModuleTabsAndTheirUnreadResults() => OnItsOwnThread(() =>
         {
@@ -90,6 +94,25 @@ namespace Monitoring.Tests.MainWindow
                 Assert.Empty(Directory.GetFiles(ApplicationFolders.CommonApplicationData.ApplicationData, "DATAFILE*.dat"));
                 Module.CurrentModule = Module.ModuleType.DASHBOARD;
                 Assert.Equal(0, tabs.ActiveTab);
+
+                // the menus open their dialogs; monitored subjects of an unlicensed module are refused
+                var opened = new System.Collections.Generic.List<string>();
+                using (var close = new Timer { Interval = 100 })
+                {
+                    close.Tick += (sender, e) =>
+                    {
+                        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != window && f.Modal).ToList())
+                        {
+                            opened.Add(dialog.GetType().Name);
+                            dialog.Close();
+                        }
+                    };
+                    close.Start();
+                    foreach (string item in new[] { "oÚčtuToolStripMenuItem", "nastaveníPřipojeníToolStripMenuItem", "diagnostikaPotížíToolStripMenuItem",
+                        "nastaveníExportuToolStripMenuItem", "nastaveníAktualizaceToolStripMenuItem", "toolStripMenuItem1", "zkontrolovatAktualizaceProgramuToolStripMenuItem", "monitorovanéSubjektyToolStripMenuItem" })
+                        MonitoredSubjectsTests.SubjectsWindow.All(window).OfType<ToolStrip>().SelectMany(strip => Items(strip.Items)).First(i => i.Name == item).PerformClick();
+                }
+                Assert.Equal(new[] { "AccountInformation", "NetworkSettings", "Diagnostics", "ExportSettings", "ActualizationSettings", "QuickImportHistory", "NewVersionAvailable", "MessageBoxForm" }, opened);
 
                 // the tray: its menu brings the minimized window back; new events are told in a
                 // balloon, repeated by timer3 until the balloon is clicked, which clears the counts
