@@ -22,5 +22,9 @@ set_key AdisRegURL "$URL"
 set_key AdisRwsURL "$URL"
 set_key AresURL "$URL/ares"
 set_key DataPath "$DATA/BusinessData"
+# The program knows another instance of itself by the process name; under Mono each program's process
+# is named after the runtime's file, so the runtime runs as a copy named Monitoring.
+RUNTIME="$DATA/runtime/Monitoring"
+[ -x "$RUNTIME" ] || { mkdir -p "$DATA/runtime"; cp "$(readlink -f "$(command -v mono)")" "$RUNTIME"; }
 export MONO_IOMAP=all LC_ALL=C.UTF-8
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$BIN/Monitoring.exe" "$@"
+xvfb-run -a -s "-screen 0 1280x1024x24" "$RUNTIME" "$BIN/Monitoring.exe" "$@"

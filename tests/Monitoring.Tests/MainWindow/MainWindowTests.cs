@@ -176,5 +176,31 @@ namespace Monitoring.Tests.MainWindow
             }
             finally { ApplicationFolders.CommonApplicationData.Root = root; }
         }
+
+        [Fact]
+        public void ASecondInstanceSaysTheProgramIsAlreadyRunning()
+        {
+            // The start looks for another process of its own name; the start command runs the runtime
+            // under the program's name. Here the first instance is the ADIS updater (waiting for Enter)
+            // run by a copy of the runtime under the test host's name.
+            string runtime = Path.Combine(data.Folder, "instance", System.Diagnostics.Process.GetCurrentProcess().ProcessName);
+            Directory.CreateDirectory(Path.GetDirectoryName(runtime));
+            File.Copy("/usr/bin/mono-sgen", runtime, true);
+            System.Diagnostics.Process.Start("chmod", "+x \"" + runtime + "\"").WaitForExit();
+            var first = new System.Diagnostics.ProcessStartInfo(runtime, "MonitoringUpdateADIS.exe")
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false,
+                RedirectStandardInput = true, RedirectStandardOutput = true
+            };
+            using (var instance = System.Diagnostics.Process.Start(first))
+            {
+                try
+                {
+                    instance.StandardOutput.ReadLine();
+                    Assert.Equal("Aplikace je již spuštena.", StartMessage());
+                }
+                finally { instance.Kill(); }
+            }
+        }
     }
 }
