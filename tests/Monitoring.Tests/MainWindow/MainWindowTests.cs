@@ -130,6 +130,24 @@ namespace Monitoring.Tests.MainWindow
                 typeof(NotifyIcon).GetMethod("OnBalloonTipClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tray, new object[] { EventArgs.Empty });
                 Assert.Equal(0, EventsUpdate.CountOfFoundEventsZP);
                 Assert.False(timer3.Enabled);
+
+                // a new ADIS module: the balloon's click closes the window and starts the ADIS updater
+                // of the program folder, which swaps in the module and starts the program again
+                string folder = Path.Combine(data.Folder, "program");
+                Directory.CreateDirectory(folder);
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MonitoringUpdateADIS.exe"), Path.Combine(folder, "MonitoringUpdateADIS.exe"), true);
+                File.WriteAllText(Path.Combine(folder, "ADISREGParser.update.dll"), "new");
+                File.WriteAllText(Path.Combine(folder, "monitoring.exe"), "#!/bin/sh\ntouch \"$(dirname \"$0\")/started\"\n");
+                System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(folder, "monitoring.exe") + "\"").WaitForExit();
+                Files.ExecutionDirectory = folder;
+                typeof(ResultWindows).GetMethod("EventsUpdate_UpdateAdisNeededFce", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
+                string restart = null;
+                MonitoredSubjectsTests.SubjectsWindow.WhenMessage(text => restart = text);
+                typeof(NotifyIcon).GetMethod("OnBalloonTipClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tray, new object[] { EventArgs.Empty });
+                Assert.StartsWith("Aplikace Monitoring obchodních partnerů vyžaduje aktualizaci ADIS modulu.", restart);
+                for (int i = 0; i < 100 && !File.Exists(Path.Combine(folder, "started")); i++) System.Threading.Thread.Sleep(100);
+                Assert.Equal("new", File.ReadAllText(Path.Combine(folder, "ADISREGParser.dll")));
+                Assert.True(File.Exists(Path.Combine(folder, "started")));
             }
             finally
             {
