@@ -111,8 +111,18 @@ namespace Monitoring.Tests.MainWindow
                     foreach (string item in new[] { "oÚčtuToolStripMenuItem", "nastaveníPřipojeníToolStripMenuItem", "diagnostikaPotížíToolStripMenuItem",
                         "nastaveníExportuToolStripMenuItem", "nastaveníAktualizaceToolStripMenuItem", "toolStripMenuItem1", "zkontrolovatAktualizaceProgramuToolStripMenuItem", "monitorovanéSubjektyToolStripMenuItem" })
                         MonitoredSubjectsTests.SubjectsWindow.All(window).OfType<ToolStrip>().SelectMany(strip => Items(strip.Items)).First(i => i.Name == item).PerformClick();
+
+                    // a CSV file dropped on the DPH panel opens the quick check, once a licence allows it
+                    string csv = Path.Combine(data.Folder, "drop.csv");
+                    File.WriteAllLines(csv, new[] { "DIČ;Název", "CZ12345678;Alfa" });
+                    Control dph = Find<WinForms.MainWindowDPH>(window, "mainWindowDPH1");
+                    MethodInfo drop = typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic);
+                    Func<DragEventArgs> dropped = () => new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { csv }), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
+                    drop.Invoke(dph, new object[] { dropped() });
+                    AppSettings.QuickImportDphEnabled = true;
+                    drop.Invoke(dph, new object[] { dropped() });
                 }
-                Assert.Equal(new[] { "AccountInformation", "NetworkSettings", "Diagnostics", "ExportSettings", "ActualizationSettings", "QuickImportHistory", "NewVersionAvailable", "MessageBoxForm" }, opened);
+                Assert.Equal(new[] { "AccountInformation", "NetworkSettings", "Diagnostics", "ExportSettings", "ActualizationSettings", "QuickImportHistory", "NewVersionAvailable", "MessageBoxForm", "QuickImportDPH" }, opened);
 
                 // the tray: its menu brings the minimized window back; new events are told in a
                 // balloon, repeated by timer3 until the balloon is clicked, which clears the counts
