@@ -32,14 +32,19 @@ namespace Monitoring.Tests.MainWindow
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => Tuple.Create(f, f.GetValue(null))).ToList();
 
-        /// <summary>Runs a test on a thread of its own: the window's message queue ends with it.</summary>
+        /// <summary>
+        /// Runs a test on a thread of its own, whose message queue ends with the window, and puts back the
+        /// program's static fields after it.
+        /// </summary>
         static void OnItsOwnThread(Action test)
         {
+            var statics = Statics();
             Exception failure = null;
             var thread = new System.Threading.Thread(() => { try { test(); } catch (Exception e) { failure = e; } });
             thread.SetApartmentState(System.Threading.ApartmentState.STA);
             thread.Start();
             thread.Join();
+            foreach (var field in statics) field.Item1.SetValue(null, field.Item2);
             if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
@@ -48,14 +53,18 @@ namespace Monitoring.Tests.MainWindow
             items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem menu ? Items(menu.DropDownItems) : Enumerable.Empty<ToolStripItem>()));
 
         [Fact]
-        public void StartShowsTheDashboardTheModuleTabsAndTheirUnreadResults() => OnItsOwnThread(() =>
+        public void StartShowsTheDashboardTheModuleTabsAndTheirUnreadResults()
+        {
+            Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
+            SUpdate.NewVersionStatus = SUpdate.NewVersionStateEnum.Started;
+            OnItsOwnThread(Start);
+        }
+
+        void Start()
         {
             Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (901, 901, '12345678', 'Dlužník a.s.', 'Praha', 1500, 'VZP', 'DEBTOR', 0)", MonitoringDatabase.VysledkyZP);
             Execute("INSERT INTO VysledkyZP (ID, ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES (902, 902, '87654321', 'Přečtený s.r.o.', 'Brno', 10, 'VZP', 'DEBTOR', 1)", MonitoringDatabase.VysledkyZP);
-            Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
-            SUpdate.NewVersionStatus = SUpdate.NewVersionStateEnum.Started;
             Module.ModuleType module = Module.CurrentModule;
-            var statics = Statics();
             ResultWindows window = new ResultWindows(new string[0]);
             try
             {
@@ -164,28 +173,22 @@ namespace Monitoring.Tests.MainWindow
                 foreach (Form left in Application.OpenForms.Cast<Form>().Where(f => f != window).ToList()) left.Close(); // the balloon
                 window.Hide();
                 window.Dispose();
-                foreach (var field in statics) field.Item1.SetValue(null, field.Item2);
                 Module.CurrentModule = module;
                 Execute("DELETE FROM VysledkyZP WHERE ID IN (901, 902)", MonitoringDatabase.VysledkyZP);
             }
-        });
+        }
 
         /// <summary>Program.Main as the user starts it, on a thread of its own; the message box it ends with, answered.</summary>
         static string StartMessage()
         {
             string message = null;
-            var statics = Statics();
-            try
+            OnItsOwnThread(() =>
             {
-                OnItsOwnThread(() =>
-                {
-                    MonitoredSubjectsTests.SubjectsWindow.WhenMessage(text => message = text);
-                    // a start that got past its checks ends with its window closed, and the test fails
-                    MonitoredSubjectsTests.SubjectsWindow.WhenShown("ResultWindows", window => window.Close());
-                    typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] });
-                });
-            }
-            finally { foreach (var field in statics) field.Item1.SetValue(null, field.Item2); }
+                MonitoredSubjectsTests.SubjectsWindow.WhenMessage(text => message = text);
+                // a start that got past its checks ends with its window closed, and the test fails
+                MonitoredSubjectsTests.SubjectsWindow.WhenShown("ResultWindows", window => window.Close());
+                typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] });
+            });
             // Application.Exit, with which the start ends, leaves the quit in the first window thread's queue
             Application.DoEvents();
             return message;
