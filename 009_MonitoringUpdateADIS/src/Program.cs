@@ -40,7 +40,7 @@ namespace MonitoringUpdateADIS
                     Console.Clear();
                     Console.WriteLine("Aktualizace ADIS modulu byly úspěšně dokončena.");
                     //Run Monitoring again
-                    System.Diagnostics.Process.Start(System.IO.Path.Combine(currentfolder, "monitoring.exe"));
+                    System.Diagnostics.Process.Start(System.IO.Path.Combine(currentfolder, "Monitoring.exe"));
                 }
                 catch (Exception ex)
                 {

@@ -156,8 +156,8 @@ namespace Monitoring.Tests.MainWindow
                 Directory.CreateDirectory(folder);
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MonitoringUpdateADIS.exe"), Path.Combine(folder, "MonitoringUpdateADIS.exe"), true);
                 File.WriteAllText(Path.Combine(folder, "ADISREGParser.update.dll"), "new");
-                File.WriteAllText(Path.Combine(folder, "monitoring.exe"), "#!/bin/sh\ntouch \"$(dirname \"$0\")/started\"\n");
-                System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(folder, "monitoring.exe") + "\"").WaitForExit();
+                File.WriteAllText(Path.Combine(folder, "Monitoring.exe"), "#!/bin/sh\ntouch \"$(dirname \"$0\")/started\"\n");
+                System.Diagnostics.Process.Start("chmod", "+x \"" + Path.Combine(folder, "Monitoring.exe") + "\"").WaitForExit();
                 Files.ExecutionDirectory = folder;
                 typeof(ResultWindows).GetMethod("EventsUpdate_UpdateAdisNeededFce", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
                 string restart = null;

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Monitoring.Tests.MonitoringUpdateADIS
@@ -9,14 +10,26 @@ namespace Monitoring.Tests.MonitoringUpdateADIS
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "updadis-" + Guid.NewGuid().ToString("N"));
 
+        // The program folder as the build leaves it (008_Monitoring/bin/<configuration>/net48), beside the tests' own.
+        static readonly string program = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../008_Monitoring/bin",
+            Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48"));
+
         public UpdaterProcessTests()
         {
             Directory.CreateDirectory(dir);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MonitoringUpdateADIS.exe"), Path.Combine(dir, "MonitoringUpdateADIS.exe"));
+            foreach (string file in Directory.GetFiles(program)) File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
             File.WriteAllText(Path.Combine(dir, "ADISREGParser.dll"), "old");
+            // the restarted program keeps its data in the test's folder
+            string config = Path.Combine(dir, "Monitoring.exe.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("<add key=\"DataPath\" value=\"\"", "<add key=\"DataPath\" value=\"" + Path.Combine(dir, "data") + "\""));
         }
 
         public void Dispose() => Directory.Delete(dir, true);
+
+        /// <summary>The processes running the program of the test's folder.</summary>
+        int[] Programs() => Directory.GetDirectories("/proc").Select(p => Path.GetFileName(p)).Where(p => p.All(char.IsDigit))
+            .Where(p => { try { return File.ReadAllText("/proc/" + p + "/cmdline").Contains(Path.Combine(dir, "Monitoring.exe")); } catch (IOException) { return false; } catch (UnauthorizedAccessException) { return false; } })
+            .Select(int.Parse).ToArray();
 
         Process Start()
         {
@@ -34,20 +47,23 @@ namespace Monitoring.Tests.MonitoringUpdateADIS
         [Fact]
         public void SwapsInTheUpdateAndStartsMonitoring()
         {
-            File.WriteAllText(Path.Combine(dir, "ADISREGParser.update.dll"), "new");
-            // The program to restart: a placeholder that leaves a mark when started.
-            File.WriteAllText(Path.Combine(dir, "monitoring.exe"), "#!/bin/sh\ntouch started\n");
-            Process.Start("chmod", $"+x \"{Path.Combine(dir, "monitoring.exe")}\"").WaitForExit();
+            Assert.True(File.Exists(Path.Combine(program, "MonitoringUpdateADIS.exe")));
+            File.Copy(Path.Combine(program, "ADISREGParser.dll"), Path.Combine(dir, "ADISREGParser.update.dll"));
             using (var p = Start())
             {
-                Assert.Contains("úspěšně dokončena", p.StandardOutput.ReadToEnd());
+                // the restarted program holds the updater's output open: read up to the updater's own line
+                string line;
+                while (!(line = p.StandardOutput.ReadLine()).Contains("úspěšně dokončena")) { }
                 Assert.True(p.WaitForExit(20000));
             }
-            Assert.Equal("new", File.ReadAllText(Path.Combine(dir, "ADISREGParser.dll")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(program, "ADISREGParser.dll")), File.ReadAllBytes(Path.Combine(dir, "ADISREGParser.dll")));
             Assert.False(File.Exists(Path.Combine(dir, "ADISREGParser.update.dll")));
-            for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "started")); i++)
+            // the program of that folder, started again
+            int[] started = Programs();
+            for (int i = 0; i < 50 && started.Length == 0; i++, started = Programs())
                 System.Threading.Thread.Sleep(100);
-            Assert.True(File.Exists(Path.Combine(dir, "started")));
+            foreach (int id in started) Process.GetProcessById(id).Kill();
+            Assert.NotEmpty(started);
         }
 
         [Fact]
