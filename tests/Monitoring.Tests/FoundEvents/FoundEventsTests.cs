@@ -77,6 +77,123 @@ namespace Monitoring.Tests.FoundEvents
             return seen;
         }
 
+        /// <summary>Runs the test on the results window that the main window opens (open), on its own thread, once its rows are loaded.</summary>
+        static void FromMainWindow<T>(Func<ResultWindows, T> open, Action<T> test) where T : WinForms.FoundEventsWindow
+        {
+            Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
+            MainWindow.MainWindowTests.OnItsOwnThread(() =>
+            {
+                var main = new ResultWindows(new string[0]);
+                try
+                {
+                    T window = open(main);
+                    WaitFor(() => window.mdbDataView1.DataSource != null);
+                    test(window);
+                }
+                finally { main.Dispose(); }
+            });
+        }
+
+        /// <summary>Changes the window's state and waits until its rows are loaded again.</summary>
+        static void Reload(WinForms.FoundEventsWindow window, Action change)
+        {
+            bool loaded = false;
+            MdbDataView.DataLoadedEventHandler done = () => loaded = true;
+            window.mdbDataView1.DataLoaded += done;
+            change();
+            WaitFor(() => loaded);
+            window.mdbDataView1.DataLoaded -= done;
+        }
+
+        static string[] Shown(WinForms.FoundEventsWindow window, string column) => window.mdbDataView1.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column].Value.ToString()).ToArray();
+
+        /// <summary>Exports as the window's export button does; a timer closes the PDF's message box, and the export dialog once done, and returns what that dialog said.</summary>
+        string ExportFrom(WinForms.FoundEventsWindow window, string name, IR.Export.FileType type)
+        {
+            string file = Path.Combine(data.Folder, name), said = null;
+            if (type != IR.Export.FileType.CSV || !name.StartsWith("existing")) File.Delete(file);
+            using (var close = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                close.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                        if (!dialog.GetType().Name.StartsWith("ExportData")) dialog.Close();
+                        else if (dialog.Controls.OfType<Button>().Single().Text == "Ok")
+                        {
+                            said = string.Join("|", dialog.Controls.OfType<Label>().Select(l => l.Text));
+                            dialog.Close();
+                        }
+                };
+                close.Start();
+                window.Export(file, type);
+            }
+            return said;
+        }
+
+        /// <summary>The lines of text that the PDF report draws: one a row, and the footer of each page.</summary>
+        static int PdfTextLines(string file) =>
+            PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify).Pages.Cast<PdfSharp.Pdf.PdfPage>()
+                .Sum(p => PdfSharp.Pdf.Content.ContentReader.ReadContent(p).OfType<PdfSharp.Pdf.Content.Objects.COperator>().Count(o => o.OpCode.OpCodeName == PdfSharp.Pdf.Content.Objects.OpCodeName.Tj));
+
+        static void IrEvents()
+        {
+            Execute("DELETE FROM Vysledky", MonitoringDatabase.Vysledky);
+            Execute("DELETE FROM Subjekty", MonitoringDatabase.DataSubjekty);
+            Execute("DELETE FROM SledovaneSubjekty", MonitoringDatabase.SledovaneSubjekty);
+            Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (1, 'INS 11/2024', 'Alfa s.r.o.', '12345678', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
+            Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (2, 'INS 12/2024', 'Beta a.s.', '87654321', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
+            foreach (var (id, spis, oddil, read) in new[] { (1, 11, "A", 1), (2, 11, "B", 0), (3, 12, "A", 0) })
+                Execute(string.Format("INSERT INTO Vysledky (ID, SPISZNACKA, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, DATUMPRAVNIMOCI, VEDLDOKUMENT, PRECTENO) VALUES ({0}, 'INS {1}/2024', 'Událost {0}', 'http://doc/{0}', #2024-01-0{0}#, '{2}', {0}, 'KONKURS', '', 0, {3})", id, spis, oddil, read), MonitoringDatabase.Vysledky);
+        }
+
+        [Fact]
+        public void IrWindowExportsTheRowsItShowsToCsvXmlAndPdf()
+        {
+            IrEvents();
+            FromMainWindow(main => { main.ShowFoundEvents(false); return main.FoundEventsForm; }, window =>
+            {
+                string[] shown = Shown(window, "POPISUDALOSTI");
+                Assert.Equal(new[] { "Událost 3", "Událost 2", "Událost 1" }, shown);
+                Assert.Contains("3 záznamů", ExportFrom(window, "ir.csv", IR.Export.FileType.CSV));
+                string[] csv = File.ReadAllLines(Path.Combine(data.Folder, "ir.csv"));
+                Assert.Equal("Popis události", csv[0].Split(';')[4].Trim('"'));
+                Assert.Equal(shown, csv.Skip(1).Select(l => l.Split(';')[4].Trim('"')));
+                Assert.Contains("3 záznamů", ExportFrom(window, "ir.xml", IR.Export.FileType.XML));
+                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "ir.xml")).Where(l => l.Contains("<POPISUDALOSTI>")).Select(l => l.Split('>')[1].Split('<')[0]));
+                ExportFrom(window, "ir.pdf", IR.Export.FileType.PDF);
+                Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, "ir.pdf")));
+            });
+        }
+
+        [Fact]
+        public void IrWindowsViewsAndFiltersNarrowTheRowsItShowsAndExports()
+        {
+            IrEvents();
+            FromMainWindow(main => { main.ShowFoundEvents(false); return main.FoundEventsForm; }, window =>
+            {
+                Reload(window, () => window.OnlyUnread.Checked = true);
+                Assert.Equal(new[] { "Událost 3", "Událost 2" }, Shown(window, "POPISUDALOSTI"));
+                Reload(window, () => { window.Events.Oddil = "A"; window.ReloadData(); });
+                Assert.Equal(new[] { "Událost 3" }, Shown(window, "POPISUDALOSTI"));
+                Reload(window, () => { window.Events.Oddil = ""; window.ViewType.SelectedItem = IR.MainMenu.ViewTypeEnum.AllSubjects; });
+                Assert.Equal(new[] { "Beta a.s.", "Alfa s.r.o." }, Shown(window, "NAZEVOSOBY"));
+                Reload(window, () => { window.ActivateFullText("alfa"); window.ReloadFullText(); });
+                Assert.Contains("1 záznamů", ExportFrom(window, "subjects.csv", IR.Export.FileType.CSV));
+                Assert.Equal(new[] { "\"Spisová značka\";\"Název subjektu\";\"IČ\";\"Stav řízení\"", "\"INS 11/2024\";\"Alfa s.r.o.\";\"12345678\";\"KONKURS\"" },
+                    File.ReadAllLines(Path.Combine(data.Folder, "subjects.csv")));
+            });
+        }
+
+        [Fact]
+        public void AnExportToAFileThatExistsEndsInTheDialogWithItsError()
+        {
+            IrEvents();
+            File.WriteAllText(Path.Combine(data.Folder, "existing.csv"), "kept");
+            FromMainWindow(main => { main.ShowFoundEvents(false); return main.FoundEventsForm; }, window =>
+                Assert.Contains("Chyba: ", ExportFrom(window, "existing.csv", IR.Export.FileType.CSV)));
+            Assert.Equal("kept", File.ReadAllText(Path.Combine(data.Folder, "existing.csv")));
+        }
+
         [Fact]
         public void ZpResultsAreListedAndExportedAllOrSelected()
         {

@@ -36,7 +36,7 @@ namespace Monitoring.Tests.MainWindow
         /// Runs a test on a thread of its own, whose message queue ends with the window, and puts back the
         /// program's static fields after it.
         /// </summary>
-        static void OnItsOwnThread(Action test)
+        internal static void OnItsOwnThread(Action test)
         {
             var statics = Statics();
             Exception failure = null;

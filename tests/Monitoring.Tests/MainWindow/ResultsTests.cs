@@ -80,6 +80,7 @@ namespace Monitoring.Tests.MainWindow
                     ShowAndWaitFor(results, () => results.mdbDataView1.Rows.Count >= 2);
                     results.ActivateFullText("líšeň");
                     results.ReloadFullText();
+                    ShowAndWaitFor(results, () => results.mdbDataView1.Rows.Count == 1);
                     Assert.Equal("Beta s.r.o.", results.mdbDataView1.Rows.Cast<DataGridViewRow>().Single().Cells["NAZEV"].Value);
                     results.Close();
                     Assert.False(results.IsDisposed);

@@ -46,6 +46,7 @@ public class MdbDataView : DataGridView
         TempDB = new MdbDataViewTempDB();
         ExternalTables = new ExternalTableCollection();
         SqlQuery = string.Empty;
+        SqlParameters = new List<object>();
         TemporaryFilesFolder = Path.GetTempPath();
         AllowUserToAddRows = false;
         AllowUserToDeleteRows = false;
@@ -62,6 +63,11 @@ public class MdbDataView : DataGridView
     /// Dotaz, jehož výsledek grid zobrazuje
     /// </summary>
     public string SqlQuery { get; set; }
+
+    /// <summary>
+    /// Hodnoty parametrů ? dotazu SqlQuery v pořadí, v jakém v něm stojí
+    /// </summary>
+    public List<object> SqlParameters { get; private set; }
 
     /// <summary>
     /// Tabulky, nad kterými dotaz běží
@@ -113,9 +119,10 @@ public class MdbDataView : DataGridView
             foreach (ExternalTable table in ExternalTables)
                 MdbDatabaseManager.LinkTable(table.Database, table.Name, TempDB.Database.GetThisDatabase());
 
-            DatabaseResult result = MdbClient.Execute(SqlQuery, path, password);
-            if (result.State != DatabaseResult.StateEnum.Ok) throw result.Exception;
-            DataTable data = (DataTable)result.Result;
+            DataTable data = new DataTable();
+            OleDbCommand select = MdbClient.prepareCommand(SqlQuery, path, password);
+            foreach (object value in SqlParameters) select.Parameters.AddWithValue("?", value);
+            new OleDbDataAdapter(select).Fill(data);
 
             MdbClient.ExecuteNonQuery("DROP TABLE Temp", path, password);
             MdbObjectType.MdbTableClass temp = new MdbObjectType.MdbTableClass();

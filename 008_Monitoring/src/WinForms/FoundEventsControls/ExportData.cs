@@ -200,7 +200,7 @@ namespace Monitoring.WinForms.FoundEventsControls
         public void SaveCSV(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(ExportCSVThread);
+            ExecutiveThread = new Thread(() => Catch(ExportCSVThread));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -208,7 +208,7 @@ namespace Monitoring.WinForms.FoundEventsControls
         public void SaveXML(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(ExportXMLThread);
+            ExecutiveThread = new Thread(() => Catch(ExportXMLThread));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -236,6 +236,22 @@ namespace Monitoring.WinForms.FoundEventsControls
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
+        /// <summary>
+        /// A failed export (a query error, a file that already exists) ends in the dialog with its
+        /// message instead of ending the program.
+        /// </summary>
+        void Catch(ThreadStart export)
+        {
+            try { export(); }
+            catch (Exception ex)
+            {
+                Program.Logger.Error("ApplicationError", ex);
+                Error = "Chyba: " + ex.Message;
+                Finished = true;
+            }
+        }
+        string Error = null;
+
         private void ExportData_Load(object sender, EventArgs e)
         {
 
@@ -650,7 +666,7 @@ namespace Monitoring.WinForms.FoundEventsControls
                 this.MinimumSize = new System.Drawing.Size(Size.Width, Size.Height - HideH);
                 this.MaximumSize = new System.Drawing.Size(Size.Width, Size.Height - HideH);
                 Size = new Size(Size.Width, Size.Height - HideH);
-                label5.Text = "100%";
+                label5.Text = Error ?? "100%";
                 // The button text doubles as the state flag that button1_Click reads. "Ok" means
                 // finished, and anything else means cancel.
                 button1.Text = "Ok";
