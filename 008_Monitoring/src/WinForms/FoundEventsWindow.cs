@@ -250,18 +250,25 @@ namespace Monitoring.WinForms
     }
 
     /// <summary>
-    /// Nalezení plátci DPH: platné záznamy SubjektyDPH se skupinou a hashem rychlého importu;
-    /// LoadGroup (-1 = všechny) a LoadHash (prázdný = všechny) omezí zobrazené řádky.
+    /// Nalezení plátci DPH podle zobrazení MainMenu (subjekty, nespolehliví plátci, neplátci, účty)
+    /// se sloupci, které čte ExportDataDPH, se skupinou a hashem rychlého importu; LoadGroup
+    /// (-1 = všechny) a LoadHash (prázdný = všechny) omezí zobrazené řádky.
     /// </summary>
     public class FoundEventsDPH : FoundEventsWindow
     {
         public int LoadGroup = -1;
         public string LoadHash = "";
+        public FoundEventsControlsDPH.MainMenu Menu = new FoundEventsControlsDPH.MainMenu(true);
+        public FoundEventsControlsDPH.FiltersEvents Events = new FoundEventsControlsDPH.FiltersEvents(true);
+        public FoundEventsControlsDPH.FiltersSubject Subject = new FoundEventsControlsDPH.FiltersSubject(true);
+        public FoundEventsControlsDPH.FullText Search = new FoundEventsControlsDPH.FullText(true);
 
         public FoundEventsDPH(ResultWindows parent) : base(parent, Module.GetCurrentModuleName(Module.ModuleType.DPH))
         {
             mdbDataView1.ExternalTables.Add(Databases.VysledkyDPH.VysledkyDPH.GetThisDatabase(), Databases.VysledkyDPH.TablesDefinition.SubjektyDPH.Name);
+            mdbDataView1.ExternalTables.Add(Databases.VysledkyDPH.VysledkyDPH.GetThisDatabase(), "UctyDPH");
             mdbDataView1.ExternalTables.Add(Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.GetThisDatabase(), Databases.SledovaneSubjektyDPH.TablesDefinition.SledovaneSubjektyDPH.Name);
+            mdbDataView1.ExternalTables.Add(Databases.SledovaneSubjektyDPH.SledovaneSubjektyDBDPH.GetThisDatabase(), "SkupinyDPH");
             mdbDataView1.DataLoaded += () => mdbDataView1.Columns["HASH"].Visible = false;
             mdbDataView1.CellDoubleClick += (s, e) =>
             {
@@ -269,6 +276,7 @@ namespace Monitoring.WinForms
                 DataGridViewRow row = mdbDataView1.Rows[e.RowIndex];
                 new FoundPlatceDPH().ShowPlatceDPH(row.Cells["DIC"].Value.ToString(), row.Cells["SKUPINA"].Value.ToString());
             };
+            SetStates(Menu, Events, Subject, Search);
         }
 
         /// <summary>Načte výsledky znovu a omezí je na LoadGroup a LoadHash.</summary>
@@ -276,10 +284,42 @@ namespace Monitoring.WinForms
 
         protected override string Query()
         {
-            Like(FullText.Text.Trim(), "TBL1.DIC", "TBL1.NAZEV");
+            bool accounts = Menu.ViewType >= FoundEventsControlsDPH.MainMenu.ViewTypeEnum.AccountsAll && Menu.ViewType <= FoundEventsControlsDPH.MainMenu.ViewTypeEnum.AccountsNotMonitored;
+            Search.Nazev = FullText.Text.Trim();
+            Like(Search.Nazev, "TBL1.DIC", "TBL1.NAZEV");
+            Like(Search.DIC, "TBL1.DIC");
+            Like(Search.IC, "TBL2.IC");
+            Like(Subject.Nazev, "TBL1.NAZEV");
+            Like(Subject.DIC, "TBL1.DIC");
+            Like(Subject.IC, "TBL2.IC");
+            if (Subject.Skupina >= 0) And("TBL1.ID_SKUPINY = ?", Subject.Skupina);
+            if (Subject.Uzivatel >= 0) And("TBL1.ID_SKUPINY IN (SELECT ID FROM SkupinyDPH WHERE ID_UZIVATEL = ?)", Subject.Uzivatel);
             if (LoadGroup >= 0) And("TBL1.ID_SKUPINY = ?", LoadGroup);
             if (LoadHash.Length > 0) And("TBL2.HASH = ?", LoadHash);
-            return "SELECT TBL1.DIC, TBL1.NAZEV, TBL1.CELKOVY_STAV, TBL1.CELKOVY_STAV_UCTY, TBL1.CAS, TBL1.ID_SKUPINY AS SKUPINA, TBL2.HASH FROM SubjektyDPH AS TBL1 LEFT JOIN SledovaneSubjektyDPH AS TBL2 ON (TBL1.DIC_ORIGINAL = TBL2.DIC_ORIGINAL AND TBL1.ID_SKUPINY = TBL2.SKUPINA) WHERE TBL1.HISTORIE <> 1" + Where().Replace(" WHERE ", " AND ") + " ORDER BY TBL1.ID DESC";
+            if (!Menu.ShowHistory) And(accounts ? "TBL3.HISTORIE <> 1" : "TBL1.HISTORIE <> 1");
+            if (Menu.ViewOnlyUnRead) And(accounts ? "TBL3.PRECTENO = 0" : "TBL1.PRECTENO = 0");
+            if (Events.FromDateFilter) And("TBL1.CAS >= ?", Events.FromDate.Date);
+            if (Events.ToDateFilter) And("TBL1.CAS < ?", Events.ToDate.Date.AddDays(1));
+            if (Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.NotRealiblePayerDPH) And("TBL1.NESPOLEHLIVY_PLATCE = 'ANO'");
+            if (Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.NotPayerDPH) And("TBL1.PLATCE_DPH = 'NE'");
+            // Stav účtu: 1 v pořádku, 3 nezveřejněný a 4 s ukončenou platností (oba monitorované)
+            if (Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.AccountsInvalid) And("TBL3.CELKOVY_STAV IN (3, 4)");
+            if (Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.AccountsNotMonitored) And("TBL3.MONITOROVANY = 0");
+
+            string notes = Menu.ShowPoznamky ? ", TBL2.USERSYS, TBL2.POZNAMKA" + string.Concat(Poznamky.notes.MNP.Select(c => ", TBL2." + c.NAME)) : "";
+            string subjects = "SubjektyDPH AS TBL1 LEFT JOIN SledovaneSubjektyDPH AS TBL2 ON (TBL1.DIC_ORIGINAL = TBL2.DIC_ORIGINAL AND TBL1.ID_SKUPINY = TBL2.SKUPINA)";
+            if (accounts)
+                return "SELECT TBL3.ID, TBL1.DIC, TBL1.NAZEV, TBL3.UCET, TBL3.DATUMZVEREJNENI, TBL3.DATUMZVEREJNENIUKONCENI, TBL3.CELKOVY_STAV_TEXT, TBL1.ID_SKUPINY AS SKUPINA, TBL2.HASH" + notes +
+                    " FROM UctyDPH AS TBL3 INNER JOIN (" + subjects + ") ON TBL3.ID_COMPANY = TBL1.ID" + Where() + " ORDER BY TBL3.ID DESC";
+            return "SELECT TBL1.ID, TBL2.IC, TBL1.DIC, TBL1.NAZEV, TBL1.TYP_SUBJEKTU, TBL1.CELKOVY_STAV, TBL1.CELKOVY_STAV_UCTY, TBL1.PLATCE_DPH, TBL1.NESPOLEHLIVY_PLATCE_TEXT, TBL1.NESPOLEHLIVY_PLATCE_DATUM_ZVEREJNENI, TBL2.LAST_UPDATE, TBL1.ADRESA, TBL1.TYP, TBL1.CAS, TBL1.ID_SKUPINY AS SKUPINA, TBL2.HASH" + notes +
+                " FROM " + subjects + Where() + " ORDER BY TBL1.ID DESC";
+        }
+
+        protected override Form ExportDialog(bool csv, string path, bool selected)
+        {
+            FoundEventsControlsDPH.ExportDataDPH export = new FoundEventsControlsDPH.ExportDataDPH(mdbDataView1, Menu.ViewType, Menu.ShowPoznamky, Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.FullText) { ExportSelected = selected };
+            if (csv) export.SaveCSV(path); else export.SaveXML(path);
+            return export;
         }
     }
 

@@ -195,6 +195,31 @@ namespace Monitoring.Tests.FoundEvents
         }
 
         [Fact]
+        public void DphWindowExportsTheRowsOfItsSubjectAndAccountViews()
+        {
+            Execute("DELETE FROM SubjektyDPH", MonitoringDatabase.VysledkyDPH);
+            Execute("DELETE FROM UctyDPH", MonitoringDatabase.VysledkyDPH);
+            foreach (var (id, dic, nazev, historie) in new[] { (1, "CZ11111111", "Alfa", 0), (2, "CZ22222222", "Beta", 0), (3, "CZ11111111", "Alfa dříve", 1) })
+                Execute(string.Format("INSERT INTO SubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, CELKOVY_STAV, PLATCE_DPH, NESPOLEHLIVY_PLATCE, HISTORIE, PRECTENO, ID_SKUPINY) VALUES ({0}, '{1}', '{1}', '{2}', 'V pořádku', 'ANO', 'NE', {3}, 0, 1)", id, dic, nazev, historie), MonitoringDatabase.VysledkyDPH);
+            foreach (var (id, ucet, stav) in new[] { (1, "123/0100", 1), (2, "456/0300", 3) })
+                Execute(string.Format("INSERT INTO UctyDPH (ID, ID_COMPANY, DIC, UCET, CELKOVY_STAV, CELKOVY_STAV_TEXT, MONITOROVANY, HISTORIE, PRECTENO) VALUES ({0}, 1, 'CZ11111111', '{1}', {2}, 'stav {2}', 1, 0, 0)", id, ucet, stav), MonitoringDatabase.VysledkyDPH);
+            FromMainWindow(main => { main.ShowFoundEventsDPH(false); return main.FoundEventsFormDPH; }, window =>
+            {
+                string[] shown = Shown(window, "NAZEV");
+                Assert.Equal(new[] { "Beta", "Alfa" }, shown);
+                Assert.Contains("2 záznamů", ExportFrom(window, "dph.csv", IR.Export.FileType.CSV));
+                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "dph.csv")).Skip(1).Select(l => l.Split(';')[3].Trim('"')));
+                ExportFrom(window, "dph.pdf", IR.Export.FileType.PDF);
+                Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, "dph.pdf")));
+
+                Reload(window, () => window.ViewType.SelectedItem = DPH.MainMenu.ViewTypeEnum.AccountsInvalid);
+                Assert.Equal(new[] { "456/0300" }, Shown(window, "UCET"));
+                Assert.Contains("1 záznamů", ExportFrom(window, "ucty.xml", IR.Export.FileType.XML));
+                Assert.Equal(new[] { "456/0300" }, File.ReadAllLines(Path.Combine(data.Folder, "ucty.xml")).Where(l => l.Contains("<Účet>")).Select(l => l.Split('>')[1].Split('<')[0]));
+            });
+        }
+
+        [Fact]
         public void ZpResultsAreListedAndExportedAllOrSelected()
         {
             Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);

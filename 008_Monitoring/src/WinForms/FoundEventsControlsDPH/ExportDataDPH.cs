@@ -122,7 +122,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
         public void SaveCSV(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(new ThreadStart(ExportCSVThread));
+            ExecutiveThread = new Thread(() => Catch(ExportCSVThread));
             // Applying Program.culture here makes Convert and ToString calls on the worker thread
             // format values the same way as the UI.
             ExecutiveThread.CurrentCulture = Program.culture;
@@ -132,7 +132,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
         public void SaveXML(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(new ThreadStart(ExportXMLThread));
+            ExecutiveThread = new Thread(() => Catch(ExportXMLThread));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -153,6 +153,23 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             RunThread();
         }
         #endregion
+        /// <summary>
+        /// A failed export (a query error, a file that already exists) ends in the dialog with its
+        /// message instead of ending the program.
+        /// </summary>
+        private void Catch(ThreadStart export)
+        {
+            try { export(); }
+            catch (Exception ex)
+            {
+                Program.Logger.Error("ApplicationError", ex);
+                Error = "Chyba: " + ex.Message;
+                Finished = true;
+            }
+        }
+
+        private string Error = null;
+
         private void ExportData_Load(object sender, System.EventArgs e)
         {
 
@@ -706,7 +723,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                 this.MinimumSize = new Size(this.Size.Width, this.Size.Height - i);
                 this.MaximumSize = new Size(this.Size.Width, this.Size.Height - i);
                 this.Size = new Size(this.Size.Width, this.Size.Height - i);
-                label5.Text = "100%";
+                label5.Text = Error ?? "100%";
                 button1.Text = "Ok";
                 timer1.Stop();                
                 // These remove the waiting picture and the "in progress" label. The labels below
