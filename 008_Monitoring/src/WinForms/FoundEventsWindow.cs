@@ -324,19 +324,45 @@ namespace Monitoring.WinForms
     }
 
     /// <summary>
-    /// Nalezení dlužníci zdravotních pojišťoven: záznamy VysledkyZP.
+    /// Nalezení dlužníci zdravotních pojišťoven podle zobrazení MainMenu (všichni, s dluhem, bez
+    /// dluhu) se sloupci, které čte ExportDataZP.
     /// </summary>
     public class FoundEventsZP : FoundEventsWindow
     {
+        public FoundEventsControlsZP.MainMenu Menu = new FoundEventsControlsZP.MainMenu(true);
+        public FoundEventsControlsZP.FiltersSubject Subject = new FoundEventsControlsZP.FiltersSubject(true);
+        public FoundEventsControlsZP.FullText Search = new FoundEventsControlsZP.FullText(true);
+
         public FoundEventsZP(ResultWindows parent) : base(parent, Module.GetCurrentModuleName(Module.ModuleType.ZP))
         {
             mdbDataView1.ExternalTables.Add(Databases.VysledkyZP.VysledkyZP.GetThisDatabase(), Databases.VysledkyZP.TablesDefinition.VysledkyZP.Name);
+            mdbDataView1.ExternalTables.Add(Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.GetThisDatabase(), "SledovaneSubjektyZP");
+            mdbDataView1.ExternalTables.Add(Databases.SledovaneSubjektyZP.SledovaneSubjektyDBZP.GetThisDatabase(), "SkupinyZP");
+            SetStates(Menu, Subject, Search);
         }
 
         protected override string Query()
         {
-            Like(FullText.Text.Trim(), "IC", "NAZEV", "ADRESA");
-            return "SELECT IC, NAZEV, ADRESA, DLUH, TYP, STATUS FROM VysledkyZP" + Where() + " ORDER BY ID DESC";
+            Search.Nazev = FullText.Text.Trim();
+            Like(Search.Nazev, "TBL1.IC", "TBL1.NAZEV", "TBL1.ADRESA");
+            Like(Search.IC, "TBL1.IC");
+            Like(Subject.Nazev, "TBL1.NAZEV");
+            Like(Subject.IC, "TBL1.IC");
+            Like(Subject.Adresa, "TBL1.ADRESA");
+            if (Subject.Skupina >= 0) And("TBL2.SKUPINA = ?", Subject.Skupina);
+            if (Subject.Uzivatel >= 0) And("TBL2.SKUPINA IN (SELECT ID FROM SkupinyZP WHERE ID_UZIVATEL = ?)", Subject.Uzivatel);
+            if (Menu.ViewOnlyUnRead) And("TBL1.PRECTENO = 0");
+            if (Menu.ViewType == FoundEventsControlsZP.MainMenu.ViewTypeEnum.SubjectsWithRecord) And("TBL1.STATUS = 'DEBTOR'");
+            if (Menu.ViewType == FoundEventsControlsZP.MainMenu.ViewTypeEnum.SubjectsWithoutRecord) And("TBL1.STATUS <> 'DEBTOR'");
+            string notes = Menu.ShowPoznamky ? ", TBL2.USERSYS, TBL2.POZNAMKA" + string.Concat(Poznamky.notes.MZP.Select(c => ", TBL2." + c.NAME)) : "";
+            return "SELECT TBL1.ID, TBL1.IC, TBL1.NAZEV, TBL1.ADRESA, TBL1.DLUH, TBL1.TYP, TBL1.STATUS" + notes + " FROM VysledkyZP AS TBL1 LEFT JOIN SledovaneSubjektyZP AS TBL2 ON TBL1.IC = TBL2.IC" + Where() + " ORDER BY TBL1.ID DESC";
+        }
+
+        protected override Form ExportDialog(bool csv, string path, bool selected)
+        {
+            FoundEventsControlsZP.ExportDataZP export = new FoundEventsControlsZP.ExportDataZP(mdbDataView1, Menu.ViewType, Menu.ShowPoznamky, false) { ExportSelected = selected };
+            if (csv) export.SaveCSV(path); else export.SaveXML(path);
+            return export;
         }
     }
 }

@@ -220,6 +220,27 @@ namespace Monitoring.Tests.FoundEvents
         }
 
         [Fact]
+        public void ZpWindowExportsTheRowsOfItsViewToCsvXmlAndPdf()
+        {
+            Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
+            foreach (var (id, nazev, status) in new[] { (1, "Alfa", "DEBTOR"), (2, "Beta", "NOTDEBTOR"), (3, "Gama", "DEBTOR") })
+                Execute(string.Format("INSERT INTO VysledkyZP (ID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES ({0}, '{0}{0}', '{1}', 'Praha', {0}00, 'VZP', '{2}', 0)", id, nazev, status), MonitoringDatabase.VysledkyZP);
+            FromMainWindow(main => { main.ShowFoundEventsZP(false); return main.FoundEventsFormZP; }, window =>
+            {
+                Assert.Equal(3, window.mdbDataView1.Rows.Count);
+                Reload(window, () => window.ViewType.SelectedItem = ZP.MainMenu.ViewTypeEnum.SubjectsWithRecord);
+                string[] shown = Shown(window, "NAZEV");
+                Assert.Equal(new[] { "Gama", "Alfa" }, shown);
+                Assert.Contains("2 záznamů", ExportFrom(window, "zp.csv", IR.Export.FileType.CSV));
+                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "zp.csv")).Skip(1).Select(l => l.Split(';')[2].Trim('"')));
+                Assert.Contains("2 záznamů", ExportFrom(window, "zp.xml", IR.Export.FileType.XML));
+                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "zp.xml")).Where(l => l.Contains("<Název_subjektu>")).Select(l => l.Split('>')[1].Split('<')[0]));
+                ExportFrom(window, "zp.pdf", IR.Export.FileType.PDF);
+                Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, "zp.pdf")));
+            });
+        }
+
+        [Fact]
         public void ZpResultsAreListedAndExportedAllOrSelected()
         {
             Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);

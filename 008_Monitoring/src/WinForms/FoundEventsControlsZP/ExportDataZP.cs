@@ -253,7 +253,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         {
             this.Path = Path;
 
-            ExecutiveThread = new System.Threading.Thread(new System.Threading.ThreadStart(ExportCSVThread));
+            ExecutiveThread = new System.Threading.Thread(() => Catch(ExportCSVThread));
             // Program.culture controls how numbers and dates turn into text through ToString in
             // the exported rows.
             ExecutiveThread.CurrentCulture = Program.culture;
@@ -264,7 +264,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         {
             this.Path = Path;
 
-            ExecutiveThread = new System.Threading.Thread(new System.Threading.ThreadStart(ExportXMLThread));
+            ExecutiveThread = new System.Threading.Thread(() => Catch(ExportXMLThread));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -286,6 +286,23 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
+
+        /// <summary>
+        /// A failed export (a query error, a file that already exists) ends in the dialog with its
+        /// message instead of ending the program.
+        /// </summary>
+        private void Catch(System.Threading.ThreadStart export)
+        {
+            try { export(); }
+            catch (Exception ex)
+            {
+                Program.Logger.Error("ApplicationError", ex);
+                Error = "Chyba: " + ex.Message;
+                Finished = true;
+            }
+        }
+
+        private string Error = null;
 
         private void ExportData_Load(object sender, EventArgs e)
         {
@@ -705,7 +722,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
                 MinimumSize = new Size(Size.Width, Size.Height - m);
                 MaximumSize = new Size(Size.Width, Size.Height - m);
                 Size = new Size(Size.Width, Size.Height - m);
-                this.label5.Text = "100%";
+                this.label5.Text = Error ?? "100%";
                 // The button's caption is the state flag read by button1_Click. Changing the text
                 // "Ok" changes its behaviour.
                 button1.Text = "Ok";
