@@ -37,10 +37,10 @@ namespace Monitoring.WinForms
             Size = new Size(1000, 640);
             StartPosition = FormStartPosition.CenterScreen;
 
-            FlowLayoutPanel top = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 40, Padding = new Padding(5, 5, 5, 0) };
-            FullText = new TextBox { Width = 200 };
+            FlowLayoutPanel top = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 40, Padding = new Padding(5, 5, 5, 0), WrapContents = false };
+            FullText = new TextBox { Width = 170 };
             FullText.KeyDown += (s, e) => { if (e.KeyCode == Keys.Return) ReloadFullText(); };
-            ViewType = new ComboBox { Width = 190, DropDownStyle = ComboBoxStyle.DropDownList };
+            ViewType = new ComboBox { Width = 170, DropDownStyle = ComboBoxStyle.DropDownList };
             OnlyUnread = new CheckBox { Text = "Jen nepřečtené", AutoSize = true, Margin = new Padding(3, 6, 3, 3) };
             Button filters = new Button { Text = "Filtr…", AutoSize = true };
             filters.Click += (s, e) => ShowFilters();

@@ -200,7 +200,7 @@ namespace Monitoring.WinForms.FoundEventsControls
         public void SaveCSV(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(() => Catch(ExportCSVThread));
+            ExecutiveThread = new Thread(Export.Catching(ExportCSVThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -208,7 +208,7 @@ namespace Monitoring.WinForms.FoundEventsControls
         public void SaveXML(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(() => Catch(ExportXMLThread));
+            ExecutiveThread = new Thread(Export.Catching(ExportXMLThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -236,21 +236,13 @@ namespace Monitoring.WinForms.FoundEventsControls
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
-        /// <summary>
-        /// A failed export (a query error, a file that already exists) ends in the dialog with its
-        /// message instead of ending the program.
-        /// </summary>
-        void Catch(ThreadStart export)
+        /// <summary>The message of a failed export, shown when the dialog finishes.</summary>
+        private string Error = null;
+        private void Failed(Exception ex)
         {
-            try { export(); }
-            catch (Exception ex)
-            {
-                Program.Logger.Error("ApplicationError", ex);
-                Error = "Chyba: " + ex.Message;
-                Finished = true;
-            }
+            Error = "Chyba: " + ex.Message;
+            Finished = true;
         }
-        string Error = null;
 
         private void ExportData_Load(object sender, EventArgs e)
         {
@@ -303,8 +295,7 @@ namespace Monitoring.WinForms.FoundEventsControls
             }
             else
             {
-                // Finished is set before the throw so the dialog still reaches its finished state
-                // even when the worker thread dies.
+                // The exception ends in the dialog (Export.Catching), which shows its message.
                 Finished = true;
                 throw dr.Exception;
             }

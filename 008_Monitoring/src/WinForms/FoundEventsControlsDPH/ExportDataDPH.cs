@@ -122,7 +122,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
         public void SaveCSV(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(() => Catch(ExportCSVThread));
+            ExecutiveThread = new Thread(FoundEventsControls.Export.Catching(ExportCSVThread, Failed));
             // Applying Program.culture here makes Convert and ToString calls on the worker thread
             // format values the same way as the UI.
             ExecutiveThread.CurrentCulture = Program.culture;
@@ -132,7 +132,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
         public void SaveXML(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(() => Catch(ExportXMLThread));
+            ExecutiveThread = new Thread(FoundEventsControls.Export.Catching(ExportXMLThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -153,22 +153,13 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             RunThread();
         }
         #endregion
-        /// <summary>
-        /// A failed export (a query error, a file that already exists) ends in the dialog with its
-        /// message instead of ending the program.
-        /// </summary>
-        private void Catch(ThreadStart export)
-        {
-            try { export(); }
-            catch (Exception ex)
-            {
-                Program.Logger.Error("ApplicationError", ex);
-                Error = "Chyba: " + ex.Message;
-                Finished = true;
-            }
-        }
-
+        /// <summary>The message of a failed export, shown when the dialog finishes.</summary>
         private string Error = null;
+        private void Failed(Exception ex)
+        {
+            Error = "Chyba: " + ex.Message;
+            Finished = true;
+        }
 
         private void ExportData_Load(object sender, System.EventArgs e)
         {
@@ -295,16 +286,14 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             }
             else
             {
-                // Finished is set before rethrowing so the timer still collapses the dialog. The
-                // exception ends the background thread itself.
+                // The exception ends in the dialog (Export.Catching), which shows its message.
                 Finished = true;
                 throw (dr_.Exception);
             }
 
             int max_id = 0;            
 
-            // CreateNew makes this throw if the file already exists, so callers must hand over a
-            // path that is not yet on disk.
+            // CreateNew makes this throw if the file already exists; the dialog shows the error.
             using (FileStream fs = new FileStream(Path, System.IO.FileMode.CreateNew, FileAccess.Write))
             {
                 using (System.IO.StreamWriter sw = new System.IO.StreamWriter(fs, AppSettings.Encoding))

@@ -253,7 +253,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         {
             this.Path = Path;
 
-            ExecutiveThread = new System.Threading.Thread(() => Catch(ExportCSVThread));
+            ExecutiveThread = new System.Threading.Thread(FoundEventsControls.Export.Catching(ExportCSVThread, Failed));
             // Program.culture controls how numbers and dates turn into text through ToString in
             // the exported rows.
             ExecutiveThread.CurrentCulture = Program.culture;
@@ -264,7 +264,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         {
             this.Path = Path;
 
-            ExecutiveThread = new System.Threading.Thread(() => Catch(ExportXMLThread));
+            ExecutiveThread = new System.Threading.Thread(FoundEventsControls.Export.Catching(ExportXMLThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -287,22 +287,13 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             RunThread();
         }
 
-        /// <summary>
-        /// A failed export (a query error, a file that already exists) ends in the dialog with its
-        /// message instead of ending the program.
-        /// </summary>
-        private void Catch(System.Threading.ThreadStart export)
-        {
-            try { export(); }
-            catch (Exception ex)
-            {
-                Program.Logger.Error("ApplicationError", ex);
-                Error = "Chyba: " + ex.Message;
-                Finished = true;
-            }
-        }
-
+        /// <summary>The message of a failed export, shown when the dialog finishes.</summary>
         private string Error = null;
+        private void Failed(Exception ex)
+        {
+            Error = "Chyba: " + ex.Message;
+            Finished = true;
+        }
 
         private void ExportData_Load(object sender, EventArgs e)
         {
@@ -430,8 +421,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
 
             var I = 0;
 
-            // CreateNew throws if the file already exists, so the caller must remove or pick a
-            // fresh path first. That exception is raised on the export thread.
+            // CreateNew throws if the file already exists; the dialog shows the error.
             using (FileStream fs = new FileStream(this.Path, FileMode.CreateNew, FileAccess.Write))
             {
                 using (StreamWriter sw = new StreamWriter(fs, AppSettings.Encoding))
