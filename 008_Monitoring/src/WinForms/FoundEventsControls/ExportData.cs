@@ -200,7 +200,7 @@ namespace Monitoring.WinForms.FoundEventsControls
         public void SaveCSV(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(ExportCSVThread);
+            ExecutiveThread = new Thread(Export.Catching(ExportCSVThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -208,7 +208,7 @@ namespace Monitoring.WinForms.FoundEventsControls
         public void SaveXML(string Path)
         {
             this.Path = Path;
-            ExecutiveThread = new Thread(ExportXMLThread);
+            ExecutiveThread = new Thread(Export.Catching(ExportXMLThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -236,6 +236,14 @@ namespace Monitoring.WinForms.FoundEventsControls
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
+        /// <summary>The message of a failed export, shown when the dialog finishes.</summary>
+        private string Error = null;
+        private void Failed(Exception ex)
+        {
+            Error = "Chyba: " + ex.Message;
+            Finished = true;
+        }
+
         private void ExportData_Load(object sender, EventArgs e)
         {
 
@@ -287,8 +295,7 @@ namespace Monitoring.WinForms.FoundEventsControls
             }
             else
             {
-                // Finished is set before the throw so the dialog still reaches its finished state
-                // even when the worker thread dies.
+                // The exception ends in the dialog (Export.Catching), which shows its message.
                 Finished = true;
                 throw dr.Exception;
             }
@@ -650,7 +657,7 @@ namespace Monitoring.WinForms.FoundEventsControls
                 this.MinimumSize = new System.Drawing.Size(Size.Width, Size.Height - HideH);
                 this.MaximumSize = new System.Drawing.Size(Size.Width, Size.Height - HideH);
                 Size = new Size(Size.Width, Size.Height - HideH);
-                label5.Text = "100%";
+                label5.Text = Error ?? "100%";
                 // The button text doubles as the state flag that button1_Click reads. "Ok" means
                 // finished, and anything else means cancel.
                 button1.Text = "Ok";

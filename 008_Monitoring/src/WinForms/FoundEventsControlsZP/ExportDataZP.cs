@@ -253,7 +253,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         {
             this.Path = Path;
 
-            ExecutiveThread = new System.Threading.Thread(new System.Threading.ThreadStart(ExportCSVThread));
+            ExecutiveThread = new System.Threading.Thread(FoundEventsControls.Export.Catching(ExportCSVThread, Failed));
             // Program.culture controls how numbers and dates turn into text through ToString in
             // the exported rows.
             ExecutiveThread.CurrentCulture = Program.culture;
@@ -264,7 +264,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         {
             this.Path = Path;
 
-            ExecutiveThread = new System.Threading.Thread(new System.Threading.ThreadStart(ExportXMLThread));
+            ExecutiveThread = new System.Threading.Thread(FoundEventsControls.Export.Catching(ExportXMLThread, Failed));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
         }
@@ -285,6 +285,14 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             ExecutiveThread = new System.Threading.Thread(new System.Threading.ThreadStart(ExportODSThread));
             ExecutiveThread.CurrentCulture = Program.culture;
             RunThread();
+        }
+
+        /// <summary>The message of a failed export, shown when the dialog finishes.</summary>
+        private string Error = null;
+        private void Failed(Exception ex)
+        {
+            Error = "Chyba: " + ex.Message;
+            Finished = true;
         }
 
         private void ExportData_Load(object sender, EventArgs e)
@@ -413,8 +421,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
 
             var I = 0;
 
-            // CreateNew throws if the file already exists, so the caller must remove or pick a
-            // fresh path first. That exception is raised on the export thread.
+            // CreateNew throws if the file already exists; the dialog shows the error.
             using (FileStream fs = new FileStream(this.Path, FileMode.CreateNew, FileAccess.Write))
             {
                 using (StreamWriter sw = new StreamWriter(fs, AppSettings.Encoding))
@@ -705,7 +712,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
                 MinimumSize = new Size(Size.Width, Size.Height - m);
                 MaximumSize = new Size(Size.Width, Size.Height - m);
                 Size = new Size(Size.Width, Size.Height - m);
-                this.label5.Text = "100%";
+                this.label5.Text = Error ?? "100%";
                 // The button's caption is the state flag read by button1_Click. Changing the text
                 // "Ok" changes its behaviour.
                 button1.Text = "Ok";
