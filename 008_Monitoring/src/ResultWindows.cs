@@ -328,6 +328,11 @@ namespace Monitoring
 
             panel5.Hide();
 
+            // With no registered user the start is a first launch: the wizard opens over the main
+            // window once it is shown (Shown comes once, where Mono raises Load a second time from
+            // the Show in ResultWindows_Load).
+            Shown += (sender, e) => { if (!Registration.HasUser) firstLaunch(); };
+
             EventsUpdate.UpdateAdisNeeded += EventsUpdate_UpdateAdisNeeded;
             EventsUpdate.ApplicationRestartNeeded += EventsUpdate_ApplicationRestartNeeded;
 
