@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Monitoring.SoftwareUpdate;
+using Communication;
+using Monitoring.Tests.FirstLaunchWizard;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.MainWindow.ResultsTests;
@@ -175,6 +177,84 @@ namespace Monitoring.Tests.MainWindow
                 window.Dispose();
                 Module.CurrentModule = module;
                 Execute("DELETE FROM VysledkyZP WHERE ID IN (901, 902)", MonitoringDatabase.VysledkyZP);
+            }
+        }
+
+        [Fact]
+        public void AFirstStartOpensTheWizardWhoseStornoLetsTheMainWindowGoOn()
+        {
+            Program.culture = new System.Globalization.CultureInfo("cs-CZ", false);
+            SUpdate.NewVersionStatus = SUpdate.NewVersionStateEnum.Started;
+            Proxy before = Internet.ProxySettings;
+            try { OnItsOwnThread(FirstStart); }
+            finally { Internet.ProxySettings = before; }
+            Proxy saved = ProxyIniHandler.ReadProxyFromIni();
+            Assert.Equal(new object[] { Proxy.UsingProxyEnum.Disabled, "proxy.example", 3128 }, new object[] { saved.UsingProxy, saved.Adress, saved.Port });
+        }
+
+        /// <summary>
+        /// The main window on the collection's data folder, where no user is registered: the window opens
+        /// the wizard itself, which is gone through page by page and left by Storno.
+        /// </summary>
+        void FirstStart()
+        {
+            var texts = new System.Collections.Generic.List<string>();
+            WinForms.FirstLaunch wizard = null;
+            ResultWindows window = new ResultWindows(new string[0]);
+            // the message boxes: the wizard's are told and closed, the start's refused licence answered No
+            using (var boxes = new Timer { Interval = 50 })
+            {
+                boxes.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                    {
+                        string text = Dialogs.Field<string>(box, "msgbox_text");
+                        if (!text.Contains("reaktivační klíč?")) texts.Add(text);
+                        Dialogs.Field<Button[]>(box, "buttons")[text.Contains("reaktivační klíč?") ? 1 : 0].PerformClick();
+                    }
+                };
+                boxes.Start();
+                MonitoredSubjectsTests.SubjectsWindow.WhenShown("FirstLaunch", form =>
+                {
+                    wizard = (WinForms.FirstLaunch)form;
+                    MonitoredSubjectsTests.SubjectsWindow.WhenShown("NetworkSettings", settings =>
+                    {
+                        Dialogs.Field<RadioButton>(settings, "radioButton2").Checked = true;
+                        Dialogs.Field<TextBox>(settings, "ADRESA").Text = "proxy.example";
+                        Dialogs.Field<TextBox>(settings, "PORT").Text = "3128";
+                        Dialogs.Field<Button>(settings, "button1").PerformClick();
+                    });
+                    Dialogs.Field<WinForms.Step1_Network>(wizard, "step1_Network1").button1.PerformClick();
+                    Button next = Dialogs.Field<Button>(wizard, "button1");
+                    next.PerformClick();
+                    WinForms.ActivationKey16 key = Dialogs.Field<WinForms.Step2_Registration>(wizard, "step2").activationKey161;
+                    key.FillKEY("MIR1-2345");
+                    Dialogs.Field<Button>(key, "button1").PerformClick();
+                    key.FillKEY("MIR1-2345-6789-ABCD");
+                    Dialogs.Field<Button>(key, "button1").PerformClick();
+                    next.PerformClick();
+                    Dialogs.Field<Button>(wizard, "button2").PerformClick();
+                });
+                try
+                {
+                    window.Show();
+                    DateTime end = DateTime.Now.AddSeconds(60);
+                    Func<bool> done = () => wizard != null && wizard.IsDisposed && window.Visible && !Application.OpenForms.Cast<Form>().Any(f => f.Modal)
+                        && (SUpdate.NewVersionStatus == SUpdate.NewVersionStateEnum.Finished || SUpdate.NewVersionStatus == SUpdate.NewVersionStateEnum.Failed);
+                    while (!done() && DateTime.Now < end)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    Assert.True(done());
+                    Assert.Equal(new[] { "Aktivační klíč musí mít 16 znaků (písmena a číslice), zadejte jej prosím celý.", "Chyba serveru. Aktivační klíč nelze ověřit.", "Nejprve musíte software zaregistrovat." }, texts);
+                    Assert.Equal(Module.ModuleType.DASHBOARD, Module.CurrentModule);
+                }
+                finally
+                {
+                    window.Hide();
+                    window.Dispose();
+                }
             }
         }
 
