@@ -132,6 +132,13 @@ namespace Monitoring.WinForms
             And("(" + string.Join(" OR ", columns.Select(c => c + " LIKE ?")) + ")", columns.Select(c => (object)("%" + text + "%")).ToArray());
         }
 
+        /// <summary>Podmínka skupiny a uživatele filtru subjektů (sloupec skupiny, tabulka skupin modulu); -1 nic nezúží.</summary>
+        protected void GroupAndUser(string column, string groups, int skupina, int uzivatel)
+        {
+            if (skupina >= 0) And(column + " = ?", skupina);
+            if (uzivatel >= 0) And(column + " IN (SELECT ID FROM " + groups + " WHERE ID_UZIVATEL = ?)", uzivatel);
+        }
+
         protected string Where() => Conditions.Count == 0 ? "" : " WHERE " + string.Join(" AND ", Conditions);
 
         /// <summary>Dialog s filtry okna, po potvrzení načte výsledky znovu.</summary>
@@ -212,8 +219,7 @@ namespace Monitoring.WinForms
             Like(Subject.IC, "TBL2.IC");
             Like(Subject.SpisZnacka, "TBL1.SPISZNACKA");
             Like(Subject.Poznamka, "TBL3.POZNAMKA");
-            if (Subject.Skupina >= 0) And("TBL3.SKUPINA = ?", Subject.Skupina);
-            if (Subject.Uzivatel >= 0) And("TBL3.SKUPINA IN (SELECT ID FROM Skupiny WHERE ID_UZIVATEL = ?)", Subject.Uzivatel);
+            GroupAndUser("TBL3.SKUPINA", "Skupiny", Subject.Skupina, Subject.Uzivatel);
             if (Menu.ViewOnlyUnRead) And("TBL1.PRECTENO = 0");
             if (Menu.ViewOnlyWithPDF) And("Len(TBL1.IDDOKUMENT) > 0");
             if (Menu.DontShowSecondaryEvents) And("TBL1.VEDLDOKUMENT = 0");
@@ -292,8 +298,7 @@ namespace Monitoring.WinForms
             Like(Subject.Nazev, "TBL1.NAZEV");
             Like(Subject.DIC, "TBL1.DIC");
             Like(Subject.IC, "TBL2.IC");
-            if (Subject.Skupina >= 0) And("TBL1.ID_SKUPINY = ?", Subject.Skupina);
-            if (Subject.Uzivatel >= 0) And("TBL1.ID_SKUPINY IN (SELECT ID FROM SkupinyDPH WHERE ID_UZIVATEL = ?)", Subject.Uzivatel);
+            GroupAndUser("TBL1.ID_SKUPINY", "SkupinyDPH", Subject.Skupina, Subject.Uzivatel);
             if (LoadGroup >= 0) And("TBL1.ID_SKUPINY = ?", LoadGroup);
             if (LoadHash.Length > 0) And("TBL2.HASH = ?", LoadHash);
             if (!Menu.ShowHistory) And(accounts ? "TBL3.HISTORIE <> 1" : "TBL1.HISTORIE <> 1");
@@ -349,8 +354,7 @@ namespace Monitoring.WinForms
             Like(Subject.Nazev, "TBL1.NAZEV");
             Like(Subject.IC, "TBL1.IC");
             Like(Subject.Adresa, "TBL1.ADRESA");
-            if (Subject.Skupina >= 0) And("TBL2.SKUPINA = ?", Subject.Skupina);
-            if (Subject.Uzivatel >= 0) And("TBL2.SKUPINA IN (SELECT ID FROM SkupinyZP WHERE ID_UZIVATEL = ?)", Subject.Uzivatel);
+            GroupAndUser("TBL2.SKUPINA", "SkupinyZP", Subject.Skupina, Subject.Uzivatel);
             if (Menu.ViewOnlyUnRead) And("TBL1.PRECTENO = 0");
             if (Menu.ViewType == FoundEventsControlsZP.MainMenu.ViewTypeEnum.SubjectsWithRecord) And("TBL1.STATUS = 'DEBTOR'");
             if (Menu.ViewType == FoundEventsControlsZP.MainMenu.ViewTypeEnum.SubjectsWithoutRecord) And("TBL1.STATUS <> 'DEBTOR'");

@@ -135,6 +135,17 @@ namespace Monitoring.Tests.FoundEvents
             PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify).Pages.Cast<PdfSharp.Pdf.PdfPage>()
                 .Sum(p => PdfSharp.Pdf.Content.ContentReader.ReadContent(p).OfType<PdfSharp.Pdf.Content.Objects.COperator>().Count(o => o.OpCode.OpCodeName == PdfSharp.Pdf.Content.Objects.OpCodeName.Tj));
 
+        /// <summary>Exports the window's rows to name.csv, .xml and .pdf; each holds the rows shown (the CSV's column, the XML's element, a PDF line a row).</summary>
+        void ExportsHold(WinForms.FoundEventsWindow window, string[] shown, string name, int csvColumn, string xmlElement)
+        {
+            Assert.Contains(shown.Length + " záznamů", ExportFrom(window, name + ".csv", IR.Export.FileType.CSV));
+            Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, name + ".csv")).Skip(1).Select(l => l.Split(';')[csvColumn].Trim('"')));
+            Assert.Contains(shown.Length + " záznamů", ExportFrom(window, name + ".xml", IR.Export.FileType.XML));
+            Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, name + ".xml")).Where(l => l.Contains("<" + xmlElement + ">")).Select(l => l.Split('>')[1].Split('<')[0]));
+            ExportFrom(window, name + ".pdf", IR.Export.FileType.PDF);
+            Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, name + ".pdf")));
+        }
+
         static void IrEvents()
         {
             Execute("DELETE FROM Vysledky", MonitoringDatabase.Vysledky);
@@ -154,14 +165,8 @@ namespace Monitoring.Tests.FoundEvents
             {
                 string[] shown = Shown(window, "POPISUDALOSTI");
                 Assert.Equal(new[] { "Událost 3", "Událost 2", "Událost 1" }, shown);
-                Assert.Contains("3 záznamů", ExportFrom(window, "ir.csv", IR.Export.FileType.CSV));
-                string[] csv = File.ReadAllLines(Path.Combine(data.Folder, "ir.csv"));
-                Assert.Equal("Popis události", csv[0].Split(';')[4].Trim('"'));
-                Assert.Equal(shown, csv.Skip(1).Select(l => l.Split(';')[4].Trim('"')));
-                Assert.Contains("3 záznamů", ExportFrom(window, "ir.xml", IR.Export.FileType.XML));
-                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "ir.xml")).Where(l => l.Contains("<POPISUDALOSTI>")).Select(l => l.Split('>')[1].Split('<')[0]));
-                ExportFrom(window, "ir.pdf", IR.Export.FileType.PDF);
-                Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, "ir.pdf")));
+                ExportsHold(window, shown, "ir", 4, "POPISUDALOSTI");
+                Assert.Equal("Popis události", File.ReadAllLines(Path.Combine(data.Folder, "ir.csv"))[0].Split(';')[4].Trim('"'));
             });
         }
 
@@ -231,12 +236,7 @@ namespace Monitoring.Tests.FoundEvents
                 Reload(window, () => window.ViewType.SelectedItem = ZP.MainMenu.ViewTypeEnum.SubjectsWithRecord);
                 string[] shown = Shown(window, "NAZEV");
                 Assert.Equal(new[] { "Gama", "Alfa" }, shown);
-                Assert.Contains("2 záznamů", ExportFrom(window, "zp.csv", IR.Export.FileType.CSV));
-                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "zp.csv")).Skip(1).Select(l => l.Split(';')[2].Trim('"')));
-                Assert.Contains("2 záznamů", ExportFrom(window, "zp.xml", IR.Export.FileType.XML));
-                Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "zp.xml")).Where(l => l.Contains("<Název_subjektu>")).Select(l => l.Split('>')[1].Split('<')[0]));
-                ExportFrom(window, "zp.pdf", IR.Export.FileType.PDF);
-                Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, "zp.pdf")));
+                ExportsHold(window, shown, "zp", 2, "Název_subjektu");
             });
         }
 
