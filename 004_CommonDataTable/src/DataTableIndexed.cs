@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
@@ -138,14 +139,14 @@ namespace CommonDataTable
                     swapped = false;
                     for (int i = 0; i < rows.Length - 1; i++)
                     {
-                        if (ascORdesc.Equals(1) && rows[i][ColuDPHndex].GetHashCode() > rows[i + 1][ColuDPHndex].GetHashCode())
+                        if (ascORdesc.Equals(1) && Comparer.Default.Compare(SortValue(rows[i][ColuDPHndex]), SortValue(rows[i + 1][ColuDPHndex])) > 0)
                         {
                             DataRow temp = rows[i];
                             rows[i] = rows[i + 1];
                             rows[i + 1] = temp;
                             swapped = true;
                         }
-                        else if (ascORdesc.Equals(2) && rows[i][ColuDPHndex].GetHashCode() < rows[i + 1][ColuDPHndex].GetHashCode())
+                        else if (ascORdesc.Equals(2) && Comparer.Default.Compare(SortValue(rows[i][ColuDPHndex]), SortValue(rows[i + 1][ColuDPHndex])) < 0)
                         {
                             DataRow temp = rows[i];
                             rows[i] = rows[i + 1];
@@ -160,6 +161,14 @@ namespace CommonDataTable
             TimeSpan succFind = EndOn - StartOn;
 
             return rows;
+        }
+
+        /// <summary>
+        /// The value a sort compares; DBNull sorts before every other value.
+        /// </summary>
+        private static Object SortValue(Object Value)
+        {
+            return Value == DBNull.Value ? null : Value;
         }
 
         /// <summary>

@@ -58,6 +58,7 @@ namespace FileGarbageCollector
                 while (true)
                 {
                     // Rows marked Deleted stay in the table and are skipped on every later pass.
+                    lock (table)
                     foreach (DataRow row in table.Rows)
                     {
                         if (!row["Status"].ToString().Equals("Deleted", StringComparison.InvariantCultureIgnoreCase))
@@ -121,27 +122,17 @@ namespace FileGarbageCollector
             }
         }
         /// <summary>
-        /// Watches new.mdb in the root of drive C and shows each change in a message box.
+        /// Puts the file into the table, with its expiry in seconds, and starts the thread that
+        /// deletes it. Adding a path again watches it anew.
         /// </summary>
         public static void Add(String FileToWatch, int FileExpirationTimeMinutes = 0)
         {
-            FileSystemWatcher watcher = new FileSystemWatcher();
-            watcher.Path = @"c:\";
-
-            /* Watch for changes in LastAccess and LastWrite times, and
-               the renaming of files or directories. */
-            watcher.NotifyFilter = NotifyFilters.FileName 
-                                    | NotifyFilters.DirectoryName 
-                                    | NotifyFilters.LastWrite
-                                    | NotifyFilters.LastAccess;
-
-            watcher.Filter = "new.mdb";
-
-            watcher.Changed += new FileSystemEventHandler(OnChanged);
-
-            // No events are raised until this flag is set.
-            watcher.EnableRaisingEvents = true;
-            MessageBox.Show("added");
+            ReloadTable();
+            lock (table)
+            {
+                table.LoadDataRow(new Object[] { FileToWatch, FileExpirationTimeMinutes * 60, false, DateTime.Now, "" }, true);
+            }
+            ReloadThread();
         }
         private static void OnChanged(object source, FileSystemEventArgs e)
         {

@@ -1238,9 +1238,10 @@ namespace Monitoring
                         }
                         else
                         {
-                            // The parts are cleared when they do not make a valid account. A
-                            // separate-columns account then needs both CISLO and KODBANKY to be
-                            // valid.
+                            // The account and its parts are cleared when they do not make a valid
+                            // account. A separate-columns account then needs both CISLO and
+                            // KODBANKY to be valid.
+                            UCET = "";
                             PREDCISLI = "";
                             CISLO = "";
                             KODBANKY = "";

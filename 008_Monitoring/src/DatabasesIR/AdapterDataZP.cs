@@ -81,8 +81,7 @@ namespace Monitoring.DatabasesIR
 
         public void AddOrUpdate(Int32 ROWID, String IC, String NAZEV, String ADRESA, Int32 DLUH, String TYP, String STATUS, string STATUS_TEXT)
         {
-            // A ROWID not found means insert; the new row then gets the next local counter value,
-            // not the ROWID passed in.
+            // A ROWID not found means insert; the new row keeps the server's ROWID passed in.
             DataRow Row = Table.Rows.Find(ROWID);
             Boolean Insert = false;
             if (Row == null)
@@ -90,7 +89,7 @@ namespace Monitoring.DatabasesIR
                 Row = Table.NewRow();
                 Insert = true;
                 this.ROWID ++;
-                Row["ROWID"] = this.ROWID;
+                Row["ROWID"] = ROWID;
             }
 
 

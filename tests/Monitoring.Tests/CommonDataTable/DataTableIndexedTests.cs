@@ -57,6 +57,9 @@ namespace Monitoring.Tests.CommonDataTable
         public void FindAppliesTheRequestedSort()
         {
             Assert.Equal(new[] { 4, 2, 1 }, Ids("DIC = 'CZ1'", "ID DESC"));
+            foreach (string name in new[] { "Gama", "Delta", "Zeta", "Beta" })
+                table.Rows.Add(table.Rows.Count + 1, name, 7);
+            Assert.Equal(new[] { 8, 6, 5, 7 }, Ids("HISTORIE = 7", "DIC ASC"));
         }
 
         [Fact]

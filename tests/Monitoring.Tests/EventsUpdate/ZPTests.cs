@@ -17,11 +17,13 @@ namespace Monitoring.Tests.EventsUpdateTests
         {
             DBMonitoring.SledovaneSubjektyZP.ExecuteNonQuery("INSERT INTO SledovaneSubjektyZP (ID, IC, SKUPINA) VALUES (1, '12345678', 1)");
             DBMonitoring.SledovaneSubjektyZP.ExecuteNonQuery("INSERT INTO SledovaneSubjektyZP (ID, IC, SKUPINA) VALUES (2, '87654321', 1)");
-            ServerFile(data, "zp.json", "[" + Debtor(1, "12345678", "ACTIVE") + "," + Debtor(2, "11111111", "ACTIVE") + "]");
+            ServerFile(data, "zp.json", "[" + Debtor(101, "12345678", "ACTIVE") + "," + Debtor(102, "11111111", "ACTIVE") + "]");
+            Call("RunZPPart");
+            ServerFile(data, "zp.json", "[" + Debtor(101, "12345678", "ACTIVE") + "," + Debtor(102, "11111111", "ACTIVE") + "," + Debtor(103, "22222222", "ACTIVE") + "]");
 
             Call("RunZPPart");
 
-            Assert.Equal("11111111;12345678", Query("SELECT IC FROM DATA ORDER BY IC", Monitoring.Databases.DataZP.DataZP.Path));
+            Assert.Equal("101 12345678;102 11111111;103 22222222", Query("SELECT ROWID, IC FROM DATA ORDER BY ROWID", Monitoring.Databases.DataZP.DataZP.Path));
             Assert.Equal("12345678 ACTIVE;87654321 NOTDEBTOR", Query("SELECT IC, STATUS FROM VysledkyZP ORDER BY IC", Monitoring.Databases.VysledkyZP.VysledkyZP.Path));
         }
     }

@@ -36,7 +36,7 @@ namespace Monitoring.Tests.Modules
         [Fact]
         public void VatPayersAreImportedFromCsvWithTheirAccounts()
         {
-            string csv = Csv(data, "dph.csv", "DIC;NAZEV;ADRESA;UCET", "CZ25596641;Alfa;Praha;19-2000145399/0800", "CZ25596641;Alfa;Praha;CZ6508000000192000145399", "CZ12A;Špatné;;");
+            string csv = Csv(data, "dph.csv", "DIC;NAZEV;ADRESA;UCET", "CZ25596641;Alfa;Praha;19-2000145399/0800", "CZ25596641;Alfa;Praha;CZ6508000000192000145399", "CZ25596641;Alfa;Praha;12AB/0100", "CZ12A;Špatné;;");
             Config("INSERT INTO MIRModuleImportFileProfilesDPH (ID, NAZEV, SOUBOR, STRUKTURA_CSV) VALUES (1, 'p', '{0}', '-1;0;1;2;-1;-1;1;-1;-1;-1;-1;3;[];false')", csv);
 
             Run("Modul1_DPH_Start");
