@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using System.Windows.Forms;
 using System.IO;
 using System.Data;
 
@@ -133,10 +132,6 @@ namespace FileGarbageCollector
                 table.LoadDataRow(new Object[] { FileToWatch, FileExpirationTimeMinutes * 60, false, DateTime.Now, "" }, true);
             }
             ReloadThread();
-        }
-        private static void OnChanged(object source, FileSystemEventArgs e)
-        {
-            MessageBox.Show(e.FullPath + Environment.NewLine + e.ChangeType.ToString());
         }
     }
 }

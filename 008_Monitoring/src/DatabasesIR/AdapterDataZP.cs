@@ -13,7 +13,6 @@ namespace Monitoring.DatabasesIR
     {
         OleDbDataAdapter Adapter = null;
         public DataTable Table = null;
-        private Int32 ROWID = 0;
         public AdapterDataZP()
         {
             Adapter = new OleDbDataAdapter("SELECT ROWID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, STATUS_TEXT FROM Data", OledbConnectionClass.Connect(DataZP.Path, DataZP.Password));
@@ -26,10 +25,6 @@ namespace Monitoring.DatabasesIR
 
             prepareInsertCommand();
             prepareUpdateCommand();
-
-            // Starts the local counter from the stored maximum; it stays 0 for an empty table, so
-            // the first new row gets 1.
-            if (Table.Rows.Count > 0) ROWID = Convert.ToInt32(Table.Compute("MAX(ROWID)", ""));
         }
 
         private void prepareInsertCommand()
@@ -88,7 +83,6 @@ namespace Monitoring.DatabasesIR
             {
                 Row = Table.NewRow();
                 Insert = true;
-                this.ROWID ++;
                 Row["ROWID"] = ROWID;
             }
 

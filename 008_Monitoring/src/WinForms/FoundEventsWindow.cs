@@ -139,6 +139,9 @@ namespace Monitoring.WinForms
             if (uzivatel >= 0) And(column + " IN (SELECT ID FROM " + groups + " WHERE ID_UZIVATEL = ?)", uzivatel);
         }
 
+        /// <summary>Sloupce poznámek subjektu z tabulky table: USERSYS, POZNAMKA a vlastní sloupce modulu.</summary>
+        protected static string Notes(string table, Cols columns) => ", " + table + ".USERSYS, " + table + ".POZNAMKA" + string.Concat(columns.Select(c => ", " + table + "." + c.NAME));
+
         protected string Where() => Conditions.Count == 0 ? "" : " WHERE " + string.Join(" AND ", Conditions);
 
         /// <summary>Dialog s filtry okna, po potvrzení načte výsledky znovu.</summary>
@@ -233,7 +236,7 @@ namespace Monitoring.WinForms
             if (Events.IDFrom >= 0) And("TBL1.ID >= ?", Events.IDFrom);
             if (Events.IDTo >= 0) And("TBL1.ID <= ?", Events.IDTo);
 
-            string subject = "TBL1.SPISZNACKA, TBL2.NAZEVOSOBY, TBL2.IC, TBL2.RC" + (Menu.ShowPoznamky ? ", TBL3.USERSYS, TBL3.POZNAMKA" + string.Concat(Poznamky.notes.MIR.Select(c => ", TBL3." + c.NAME)) : "");
+            string subject = "TBL1.SPISZNACKA, TBL2.NAZEVOSOBY, TBL2.IC, TBL2.RC" + (Menu.ShowPoznamky ? Notes("TBL3", Poznamky.notes.MIR) : "");
             string from = " FROM (Vysledky AS TBL1 LEFT JOIN (SELECT SPISZNACKA, MAX(" + (company ? "NAZEVOSOBY" : "OSOBA") + ") AS NAZEVOSOBY, MAX(IC) AS IC, MAX(RC) AS RC FROM Subjekty WHERE DRUHROLEVRIZENI = 'DLUŽNÍK' GROUP BY SPISZNACKA) AS TBL2 ON TBL1.SPISZNACKA = TBL2.SPISZNACKA)" +
                 " LEFT JOIN SledovaneSubjekty AS TBL3 ON " + (company ? "TBL2.IC = TBL3.IC" : "(TBL1.IDENTIFIKATOR = TBL3.IC OR TBL1.IDENTIFIKATOR = TBL3.RC)") + Where();
             switch (Menu.ViewType)
@@ -311,7 +314,7 @@ namespace Monitoring.WinForms
             if (Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.AccountsInvalid) And("TBL3.CELKOVY_STAV IN (3, 4)");
             if (Menu.ViewType == FoundEventsControlsDPH.MainMenu.ViewTypeEnum.AccountsNotMonitored) And("TBL3.MONITOROVANY = 0");
 
-            string notes = Menu.ShowPoznamky ? ", TBL2.USERSYS, TBL2.POZNAMKA" + string.Concat(Poznamky.notes.MNP.Select(c => ", TBL2." + c.NAME)) : "";
+            string notes = Menu.ShowPoznamky ? Notes("TBL2", Poznamky.notes.MNP) : "";
             string subjects = "SubjektyDPH AS TBL1 LEFT JOIN SledovaneSubjektyDPH AS TBL2 ON (TBL1.DIC_ORIGINAL = TBL2.DIC_ORIGINAL AND TBL1.ID_SKUPINY = TBL2.SKUPINA)";
             if (accounts)
                 return "SELECT TBL3.ID, TBL1.DIC, TBL1.NAZEV, TBL3.UCET, TBL3.DATUMZVEREJNENI, TBL3.DATUMZVEREJNENIUKONCENI, TBL3.CELKOVY_STAV_TEXT, TBL1.ID_SKUPINY AS SKUPINA, TBL2.HASH" + notes +
@@ -358,7 +361,7 @@ namespace Monitoring.WinForms
             if (Menu.ViewOnlyUnRead) And("TBL1.PRECTENO = 0");
             if (Menu.ViewType == FoundEventsControlsZP.MainMenu.ViewTypeEnum.SubjectsWithRecord) And("TBL1.STATUS = 'DEBTOR'");
             if (Menu.ViewType == FoundEventsControlsZP.MainMenu.ViewTypeEnum.SubjectsWithoutRecord) And("TBL1.STATUS <> 'DEBTOR'");
-            string notes = Menu.ShowPoznamky ? ", TBL2.USERSYS, TBL2.POZNAMKA" + string.Concat(Poznamky.notes.MZP.Select(c => ", TBL2." + c.NAME)) : "";
+            string notes = Menu.ShowPoznamky ? Notes("TBL2", Poznamky.notes.MZP) : "";
             return "SELECT TBL1.ID, TBL1.IC, TBL1.NAZEV, TBL1.ADRESA, TBL1.DLUH, TBL1.TYP, TBL1.STATUS" + notes + " FROM VysledkyZP AS TBL1 LEFT JOIN SledovaneSubjektyZP AS TBL2 ON TBL1.IC = TBL2.IC" + Where() + " ORDER BY TBL1.ID DESC";
         }
 
