@@ -24,6 +24,8 @@ namespace Monitoring
     {
         private void ResultWindows_Load(object sender, EventArgs e)
         {
+            // Once a start: under Mono the this.Show() below raises Load a second time.
+            Load -= ResultWindows_Load;
             panel2.Hide();
             panel6.Hide();
             panel35.Hide();

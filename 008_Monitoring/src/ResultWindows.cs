@@ -329,8 +329,7 @@ namespace Monitoring
             panel5.Hide();
 
             // With no registered user the start is a first launch: the wizard opens over the main
-            // window once it is shown (Shown comes once, where Mono raises Load a second time from
-            // the Show in ResultWindows_Load).
+            // window once it is shown.
             Shown += (sender, e) => { if (!Registration.HasUser) firstLaunch(); };
 
             EventsUpdate.UpdateAdisNeeded += EventsUpdate_UpdateAdisNeeded;

@@ -258,6 +258,48 @@ namespace Monitoring.Tests.MainWindow
             }
         }
 
+        [Fact]
+        public void OneClickOfTheDashboardsTrialButtonAsksOnceAndShowsOneAnswer()
+        {
+            SUpdate.NewVersionStatus = SUpdate.NewVersionStateEnum.Started;
+            var texts = new System.Collections.Generic.List<string>();
+            OnItsOwnThread(() =>
+            {
+                // the start's refused licence answered No, the wizard of the first launch left by Storno
+                using (var boxes = new Timer { Interval = 50 })
+                {
+                    boxes.Tick += (sender, e) =>
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                        {
+                            string text = Dialogs.Field<string>(box, "msgbox_text");
+                            texts.Add(text);
+                            Dialogs.Field<Button[]>(box, "buttons")[text.Contains("reaktivační klíč?") ? 1 : 0].PerformClick();
+                        }
+                    };
+                    boxes.Start();
+                    bool wizardLeft = false;
+                    MonitoredSubjectsTests.SubjectsWindow.WhenShown("FirstLaunch", wizard => { Dialogs.Field<Button>(wizard, "button2").PerformClick(); wizardLeft = true; });
+                    var started = new Timer { Interval = 100 };
+                    started.Tick += (sender, e) =>
+                    {
+                        var window = Application.OpenForms.OfType<ResultWindows>().SingleOrDefault();
+                        if (window == null || !window.Visible || !wizardLeft || Application.OpenForms.Cast<Form>().Any(f => f.Modal)
+                            || SUpdate.NewVersionStatus == SUpdate.NewVersionStateEnum.Started) return;
+                        started.Dispose();
+                        texts.Clear();
+                        Control trial = Find<WinForms.MainWindowDashboard>(window, "mainWindowDashboard1").NothingActivatedComponent.MIR_ACTIVATE_TRIAL;
+                        typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trial, new object[] { EventArgs.Empty });
+                        window.Close();
+                    };
+                    started.Start();
+                    typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] });
+                }
+            });
+            Application.DoEvents();
+            Assert.Equal(new[] { "Zkušební verze aplikace již byla pod Vaším účtem aktivána. Pro novou aktivaci prosím kontaktujte společnost syleLin." }, texts);
+        }
+
         /// <summary>Program.Main as the user starts it, on a thread of its own; the message box it ends with, answered.</summary>
         static string StartMessage()
         {
