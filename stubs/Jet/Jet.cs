@@ -22,6 +22,18 @@ namespace JetStandIn
         }
     }
 
+    /// <summary>Jet's LIKE, % and _ as wildcards, without regard to case for every letter (SQLite's own folds A–Z only); SQLite calls like(pattern, text).</summary>
+    [SqliteFunction(Name = "LIKE", Arguments = 2, FuncType = FunctionType.Scalar)]
+    public class JetLike : SqliteFunction
+    {
+        public override object Invoke(object[] args)
+        {
+            if (args[0] is DBNull || args[1] is DBNull) return DBNull.Value;
+            string pattern = "^" + Regex.Escape(Convert.ToString(args[0], System.Globalization.CultureInfo.InvariantCulture)).Replace("%", ".*").Replace("_", ".") + "$";
+            return Regex.IsMatch(Convert.ToString(args[1], System.Globalization.CultureInfo.InvariantCulture), pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.CultureInvariant) ? 1 : 0;
+        }
+    }
+
     /// <summary>Jet's First(): the value of the group's first row as read.</summary>
     [SqliteFunction(Name = "JETFIRST", Arguments = 1, FuncType = FunctionType.Aggregate)]
     public class JetFirst : SqliteFunction
@@ -73,10 +85,11 @@ namespace JetStandIn
         static Jet()
         {
             SqliteFunction.RegisterFunction(typeof(JetTextCollation));
+            SqliteFunction.RegisterFunction(typeof(JetLike));
             SqliteFunction.RegisterFunction(typeof(JetFirst));
             SqliteFunction.RegisterFunction(typeof(JetLast));
             // The files still open when the domain goes are closed first: left to the finalizers of an
-            // unloading domain, SQLite calls back into its collation and aggregates there.
+            // unloading domain, SQLite calls back into its collation and functions there.
             AppDomain.CurrentDomain.DomainUnload += (sender, e) =>
             {
                 SqliteConnection[] left;

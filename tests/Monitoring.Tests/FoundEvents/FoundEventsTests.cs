@@ -152,7 +152,7 @@ namespace Monitoring.Tests.FoundEvents
             Execute("DELETE FROM Subjekty", MonitoringDatabase.DataSubjekty);
             Execute("DELETE FROM SledovaneSubjekty", MonitoringDatabase.SledovaneSubjekty);
             Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (1, 'INS 11/2024', 'Alfa s.r.o.', '12345678', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
-            Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (2, 'INS 12/2024', 'Beta a.s.', '87654321', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
+            Execute("INSERT INTO Subjekty (ID, SPISZNACKA, NAZEVOSOBY, IC, STATE, DRUHROLEVRIZENI) VALUES (2, 'INS 12/2024', 'Úpadce a.s.', '87654321', 'ACTIVE', 'DLUŽNÍK')", MonitoringDatabase.DataSubjekty);
             foreach (var (id, spis, oddil, read) in new[] { (1, 11, "A", 1), (2, 11, "B", 0), (3, 12, "A", 0) })
                 Execute(string.Format("INSERT INTO Vysledky (ID, SPISZNACKA, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHSTAVRIZENI, DATUMPRAVNIMOCI, VEDLDOKUMENT, PRECTENO) VALUES ({0}, 'INS {1}/2024', 'Událost {0}', 'http://doc/{0}', #2024-01-0{0}#, '{2}', {0}, 'KONKURS', '', 0, {3})", id, spis, oddil, read), MonitoringDatabase.Vysledky);
         }
@@ -181,7 +181,9 @@ namespace Monitoring.Tests.FoundEvents
                 Reload(window, () => { window.Events.Oddil = "A"; window.ReloadData(); });
                 Assert.Equal(new[] { "Událost 3" }, Shown(window, "POPISUDALOSTI"));
                 Reload(window, () => { window.Events.Oddil = ""; window.ViewType.SelectedItem = IR.MainMenu.ViewTypeEnum.AllSubjects; });
-                Assert.Equal(new[] { "Beta a.s.", "Alfa s.r.o." }, Shown(window, "NAZEVOSOBY"));
+                Assert.Equal(new[] { "Úpadce a.s.", "Alfa s.r.o." }, Shown(window, "NAZEVOSOBY"));
+                Reload(window, () => { window.ActivateFullText("úpadce"); window.ReloadFullText(); });
+                Assert.Equal(new[] { "Úpadce a.s." }, Shown(window, "NAZEVOSOBY"));
                 Reload(window, () => { window.ActivateFullText("alfa"); window.ReloadFullText(); });
                 Assert.Contains("1 záznamů", ExportFrom(window, "subjects.csv", IR.Export.FileType.CSV));
                 Assert.Equal(new[] { "\"Spisová značka\";\"Název subjektu\";\"IČ\";\"Stav řízení\"", "\"INS 11/2024\";\"Alfa s.r.o.\";\"12345678\";\"KONKURS\"" },
