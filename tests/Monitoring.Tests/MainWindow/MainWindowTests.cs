@@ -180,6 +180,23 @@ namespace Monitoring.Tests.MainWindow
             }
         }
 
+        /// <summary>The message boxes as they come: the start's refused licence answered No, the others told (texts) and closed.</summary>
+        static Timer AnswerBoxes(System.Collections.Generic.List<string> texts)
+        {
+            var boxes = new Timer { Interval = 50 };
+            boxes.Tick += (sender, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                {
+                    string text = Dialogs.Field<string>(box, "msgbox_text");
+                    if (!text.Contains("reaktivační klíč?")) texts.Add(text);
+                    Dialogs.Field<Button[]>(box, "buttons")[text.Contains("reaktivační klíč?") ? 1 : 0].PerformClick();
+                }
+            };
+            boxes.Start();
+            return boxes;
+        }
+
         [Fact]
         public void AFirstStartOpensTheWizardWhoseStornoLetsTheMainWindowGoOn()
         {
@@ -201,19 +218,8 @@ namespace Monitoring.Tests.MainWindow
             var texts = new System.Collections.Generic.List<string>();
             WinForms.FirstLaunch wizard = null;
             ResultWindows window = new ResultWindows(new string[0]);
-            // the message boxes: the wizard's are told and closed, the start's refused licence answered No
-            using (var boxes = new Timer { Interval = 50 })
+            using (AnswerBoxes(texts))
             {
-                boxes.Tick += (sender, e) =>
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
-                    {
-                        string text = Dialogs.Field<string>(box, "msgbox_text");
-                        if (!text.Contains("reaktivační klíč?")) texts.Add(text);
-                        Dialogs.Field<Button[]>(box, "buttons")[text.Contains("reaktivační klíč?") ? 1 : 0].PerformClick();
-                    }
-                };
-                boxes.Start();
                 MonitoredSubjectsTests.SubjectsWindow.WhenShown("FirstLaunch", form =>
                 {
                     wizard = (WinForms.FirstLaunch)form;
@@ -265,19 +271,9 @@ namespace Monitoring.Tests.MainWindow
             var texts = new System.Collections.Generic.List<string>();
             OnItsOwnThread(() =>
             {
-                // the start's refused licence answered No, the wizard of the first launch left by Storno
-                using (var boxes = new Timer { Interval = 50 })
+                // the wizard of the first launch left by Storno
+                using (AnswerBoxes(texts))
                 {
-                    boxes.Tick += (sender, e) =>
-                    {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
-                        {
-                            string text = Dialogs.Field<string>(box, "msgbox_text");
-                            texts.Add(text);
-                            Dialogs.Field<Button[]>(box, "buttons")[text.Contains("reaktivační klíč?") ? 1 : 0].PerformClick();
-                        }
-                    };
-                    boxes.Start();
                     bool wizardLeft = false;
                     MonitoredSubjectsTests.SubjectsWindow.WhenShown("FirstLaunch", wizard => { Dialogs.Field<Button>(wizard, "button2").PerformClick(); wizardLeft = true; });
                     var started = new Timer { Interval = 100 };
