@@ -201,6 +201,12 @@ namespace Monitoring
             // until the window is shown.
             this.ShowInTaskbar = false;
             this.Visible = false;
+            // The handle is made (and the form laid out on it) while the form is hidden: under Mono
+            // a form whose handle is first made by its Show raises Load inside that making, and the
+            // ShowInTaskbar that Load sets would leave it without a handle for the Invokes of the
+            // start's threads.
+            CreateHandle();
+            PerformLayout();
             InitializeEvents();
             loadSettings();
         }
@@ -213,6 +219,8 @@ namespace Monitoring
             InitializeComponent();
             ShowInTaskbar = false;
             this.Visible = false;
+            CreateHandle();
+            PerformLayout();
             InitializeEvents();
             loadSettings();
         }

@@ -180,7 +180,7 @@ namespace Monitoring.Tests.MainWindow
             }
         }
 
-        /// <summary>The message boxes as they come: the start's refused licence answered No, the others told (texts) and closed.</summary>
+        /// <summary>The message boxes as they come, told (texts): the start's refused licence answered No, the others closed.</summary>
         static Timer AnswerBoxes(System.Collections.Generic.List<string> texts)
         {
             var boxes = new Timer { Interval = 50 };
@@ -189,7 +189,7 @@ namespace Monitoring.Tests.MainWindow
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
                 {
                     string text = Dialogs.Field<string>(box, "msgbox_text");
-                    if (!text.Contains("reaktivační klíč?")) texts.Add(text);
+                    texts.Add(text);
                     Dialogs.Field<Button[]>(box, "buttons")[text.Contains("reaktivační klíč?") ? 1 : 0].PerformClick();
                 }
             };
@@ -253,7 +253,7 @@ namespace Monitoring.Tests.MainWindow
                         System.Threading.Thread.Sleep(20);
                     }
                     Assert.True(done());
-                    Assert.Equal(new[] { "Aktivační klíč musí mít 16 znaků (písmena a číslice), zadejte jej prosím celý.", "Chyba serveru. Aktivační klíč nelze ověřit.", "Nejprve musíte software zaregistrovat." }, texts);
+                    Assert.Equal(new[] { "Aktivační klíč musí mít 16 znaků (písmena a číslice), zadejte jej prosím celý.", "Chyba serveru. Aktivační klíč nelze ověřit.", "Nejprve musíte software zaregistrovat." }, texts.Where(t => !t.Contains("reaktivační klíč?")));
                     Assert.Equal(Module.ModuleType.DASHBOARD, Module.CurrentModule);
                 }
                 finally
@@ -265,24 +265,28 @@ namespace Monitoring.Tests.MainWindow
         }
 
         [Fact]
-        public void OneClickOfTheDashboardsTrialButtonAsksOnceAndShowsOneAnswer()
+        public void TheStartAsksOnceAboutTheRefusedLicenceAndOneClickOfTheDashboardsTrialButtonShowsOneAnswer()
         {
             SUpdate.NewVersionStatus = SUpdate.NewVersionStateEnum.Started;
             var texts = new System.Collections.Generic.List<string>();
+            int refusals = 0;
             OnItsOwnThread(() =>
             {
-                // the wizard of the first launch left by Storno
+                // the start's version check, whose refused licence is asked about, done while the first
+                // launch's wizard is open; the wizard then left by Storno
                 using (AnswerBoxes(texts))
                 {
                     bool wizardLeft = false;
-                    MonitoredSubjectsTests.SubjectsWindow.WhenShown("FirstLaunch", wizard => { Dialogs.Field<Button>(wizard, "button2").PerformClick(); wizardLeft = true; });
                     var started = new Timer { Interval = 100 };
                     started.Tick += (sender, e) =>
                     {
+                        if (SUpdate.NewVersionStatus != SUpdate.NewVersionStateEnum.Finished && SUpdate.NewVersionStatus != SUpdate.NewVersionStateEnum.Failed) return;
+                        var wizard = Application.OpenForms.OfType<WinForms.FirstLaunch>().SingleOrDefault(f => f.Visible);
+                        if (wizard != null && !wizardLeft) { Dialogs.Field<Button>(wizard, "button2").PerformClick(); wizardLeft = true; return; }
                         var window = Application.OpenForms.OfType<ResultWindows>().SingleOrDefault();
-                        if (window == null || !window.Visible || !wizardLeft || Application.OpenForms.Cast<Form>().Any(f => f.Modal)
-                            || SUpdate.NewVersionStatus == SUpdate.NewVersionStateEnum.Started) return;
+                        if (window == null || !window.Visible || !wizardLeft || Application.OpenForms.Cast<Form>().Any(f => f.Modal)) return;
                         started.Dispose();
+                        refusals = texts.Count(t => t.Contains("reaktivační klíč?"));
                         texts.Clear();
                         Control trial = Find<WinForms.MainWindowDashboard>(window, "mainWindowDashboard1").NothingActivatedComponent.MIR_ACTIVATE_TRIAL;
                         typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trial, new object[] { EventArgs.Empty });
@@ -293,6 +297,7 @@ namespace Monitoring.Tests.MainWindow
                 }
             });
             Application.DoEvents();
+            Assert.Equal(1, refusals);
             Assert.Equal(new[] { "Zkušební verze aplikace již byla pod Vaším účtem aktivána. Pro novou aktivaci prosím kontaktujte společnost syleLin." }, texts);
         }
 
