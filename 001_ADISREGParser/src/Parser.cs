@@ -413,7 +413,7 @@ namespace ADISREGParser
                   companyRow["DIC_JOIN"] = "CZ" + dicNalezeno.Substring(splitted[0].Trim().IndexOf("-") + 1);
 
                 // když vyplněno IČ - konkretní zadání, chci to protáhnout do tabulky COMPANIES.  
-                int dashIndex = dicNalezeno.IndexOf("-");
+                int dashIndex = dicNalezeno.Replace("CZ", "").Replace("Cz", "").Replace("cZ", "").Replace("cz", "").IndexOf("-");
 
                 // When the input number differs from the one on the page, the input is stored as
                 // DIC_ORIGINAL and the page value as DIC_SKUPINOVE. Prefix case variants and any
