@@ -344,7 +344,7 @@ namespace Common
                         #endregion
 
                         #region Message
-                        if (xDoc.DocumentElement.ChildNodes[1].Name.Equals("message", StringComparison.InvariantCultureIgnoreCase) == true)
+                        if (xDoc.DocumentElement.ChildNodes.Count > 1 && xDoc.DocumentElement.ChildNodes[1].Name.Equals("message", StringComparison.InvariantCultureIgnoreCase) == true)
                         {
                             Message = xDoc.DocumentElement.ChildNodes[1].InnerText;
                             // Message is assigned before messageTextType is read, so the XML
