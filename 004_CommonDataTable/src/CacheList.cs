@@ -16,7 +16,7 @@ namespace CommonDataTable
         /// </summary>
         public void Add(string CONDITION, Object VALUE)
         {
-            if (this.IndexOf(CONDITION).Equals(-1))
+            if (!this.IndexOf(CONDITION).Equals(-1))
                 return;
             int l = 0;
             int r = items.Count - 1;
@@ -38,9 +38,9 @@ namespace CommonDataTable
             else
             {
                 if ((items.Count > 0) && (String.Compare(items[m].Condition, CONDITION) > 0))
-                    items.Insert(m + 1, new CacheListItem(CONDITION, VALUE));
-                else
                     items.Insert(m, new CacheListItem(CONDITION, VALUE));
+                else
+                    items.Insert(m + 1, new CacheListItem(CONDITION, VALUE));
             }
         }
 
@@ -59,7 +59,7 @@ namespace CommonDataTable
             int r = items.Count - 1;
             int m = (int)Math.Floor((l + r) / 2d);
 
-            while ((l <= r) && (!CONDITION.Equals(items[m])))
+            while ((l <= r) && (!CONDITION.Equals(items[m].Condition)))
             {
                 if (String.Compare(CONDITION, items[m].Condition) < 0)
                     r = m - 1;
@@ -94,7 +94,7 @@ namespace CommonDataTable
         {
             if (Object.ReferenceEquals(left.Condition, right.Condition))
                 return false;
-            else if (left.Value.Equals(right.Condition))
+            else if (String.Equals(left.Condition, right.Condition))
                 return false;
             else if (String.Compare(left.Condition, right.Condition) < 0)
                 return true;
@@ -106,7 +106,7 @@ namespace CommonDataTable
         {
             if (Object.ReferenceEquals(left.Condition, right.Condition))
                 return false;
-            else if (left.Value.Equals(right.Condition))
+            else if (String.Equals(left.Condition, right.Condition))
                 return false;
             else if (String.Compare(left.Condition, right.Condition) > 0)
                 return true;

@@ -243,6 +243,9 @@ namespace CommonDataTable
                         if (index.ColumnName.Equals(item1.COLUMN, StringComparison.InvariantCultureIgnoreCase))
                         {
                             PrimaryKeyValueList pkvList = index.SelectItems(item1.VALUE, item1.OPERATOR);
+                            // The index caches its lists and AND and OR change lists in place, so
+                            // a copy is taken.
+                            if (pkvList != null) pkvList = new PrimaryKeyValueList { Items = new List<PrimaryKeyValue>(pkvList.Items) };
                             EvaluatedPostfix.Add(pkvList);
                             break;
                         }
