@@ -249,7 +249,7 @@ namespace CommonDataTable
                 t.Columns.Add(new DataColumn(String.Format("PKV_{0}", i), typeof(String)));
             }
 
-            for (int i = 0; i < this.list.Count - 1; i++)
+            for (int i = 0; i < this.list.Count; i++)
             {
                 DataRow tempr = t.NewRow();
                 tempr[0] = this.list[i].Value;
