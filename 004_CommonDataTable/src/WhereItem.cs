@@ -16,17 +16,15 @@ namespace CommonDataTable
     public void CreateItem(string item)
     {
       item = item.Trim();
-      // The split is case-sensitive while the EndsWith checks ignore case, so lowercase "is null"
-      // is not split off.
       string[] parts = System.Text.RegularExpressions.Regex.Split(item, @"=|\<\>|\!=|IS NULL|IS NOT NULL");
       if (item.EndsWith("IS NULL", StringComparison.InvariantCultureIgnoreCase))
       {
-        COLUMN = parts[0].Trim();
+        COLUMN = item.Substring(0, item.Length - "IS NULL".Length).Trim();
         OPERATOR = "IS NULL";
       }
       else if (item.EndsWith("IS NOT NULL", StringComparison.InvariantCultureIgnoreCase))
       {
-        COLUMN = parts[0].Trim();
+        COLUMN = item.Substring(0, item.Length - "IS NOT NULL".Length).Trim();
         OPERATOR = "IS NOT NULL";
       }
       else
