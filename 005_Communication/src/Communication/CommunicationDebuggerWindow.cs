@@ -58,6 +58,7 @@ namespace Communication
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.RichTextBox richTextBox1;
         public CommunicationDebugger.CommunicationDebuggerItemChangedHandler itemHandler = null;
+        private CommunicationDebugger.CommunicationDebuggerItemChangedHandler itemChangedSubscription = null;
         private System.ComponentModel.IContainer components = null;
         public CommunicationDebuggerWindow()
         {
@@ -81,12 +82,13 @@ namespace Communication
             debugTable.PrimaryKey = new DataColumn[] { debugTable.Columns["HASH"] };
             itemHandler = new CommunicationDebugger.CommunicationDebuggerItemChangedHandler(ChangeItem);
             
-            // The subscription is never removed, so a closed window stays referenced by the static
-            // event; the IsHandleCreated check skips updates once the handle is gone.
-            CommunicationDebugger.CommunicationDebuggerItemChanged += new CommunicationDebugger.CommunicationDebuggerItemChangedHandler(delegate(CommunicationDebugger.CommunicationDebuggerItem item)
+            // The subscription is removed when the window closes; the IsHandleCreated check skips
+            // updates until the handle exists.
+            itemChangedSubscription = new CommunicationDebugger.CommunicationDebuggerItemChangedHandler(delegate(CommunicationDebugger.CommunicationDebuggerItem item)
             {
                 if (this.IsHandleCreated) this.Invoke(itemHandler, new object[] { item });                
-            });            
+            });
+            CommunicationDebugger.CommunicationDebuggerItemChanged += itemChangedSubscription;
         }              
 
         private void CommunicationDebuggerWindow_Load(object sender, EventArgs e)
@@ -188,6 +190,7 @@ namespace Communication
         /// </summary>
         private void CommunicationDebuggerWindow_FormClosed(object sender, FormClosedEventArgs e)
         {
+            CommunicationDebugger.CommunicationDebuggerItemChanged -= itemChangedSubscription;
             isShown = false;
         }
         protected override void Dispose(bool disposing)
