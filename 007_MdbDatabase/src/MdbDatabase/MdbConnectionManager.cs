@@ -118,9 +118,9 @@ namespace MdbDatabase
             }
             else if (TypeValue == DataType.Type.Boolean)
             {
-                // Boolean is written as adBinary, and FromAdoxType maps adBinary back to Boolean,
-                // so the two stay symmetric. ToOleDbType uses OleDbType.Boolean instead.
-                return ADOX.DataTypeEnum.adBinary;
+                // Boolean is written as adBoolean, and FromAdoxType maps adBoolean back to Boolean,
+                // so the two stay symmetric. ToOleDbType uses OleDbType.Boolean as well.
+                return ADOX.DataTypeEnum.adBoolean;
             }
             else return ADOX.DataTypeEnum.adVarWChar;
         }
@@ -150,7 +150,7 @@ namespace MdbDatabase
             {
                 return Type.Memo;
             }
-            else if (TypeValue == ADOX.DataTypeEnum.adBinary)
+            else if (TypeValue == ADOX.DataTypeEnum.adBinary || TypeValue == ADOX.DataTypeEnum.adBoolean)
             {
                 return Type.Boolean;
             }
