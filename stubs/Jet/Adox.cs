@@ -287,6 +287,8 @@ namespace ADOX
 
         public IEnumerator GetEnumerator() { return Items.ToList().GetEnumerator(); }
 
+        public int Count { get { return Items.Count; } }
+
         /// <summary>A Column object keeps its own type and size; a name gets the type and size given here.</summary>
         public void Append(object Item, DataTypeEnum Type = DataTypeEnum.adVarWChar, int DefinedSize = 0)
         {

@@ -553,6 +553,7 @@ namespace MdbObjectType
                                         acolumn.Properties["Autoincrement"].Value = column.AutoIncrement;
                                     }
                                     bool hasIndex = false;
+                                    List<string> indexesToDelete = new List<string>();
                                     foreach (ADOX.Index index in table.Indexes)
                                     {
                                         bool indexHasColumn = false;
@@ -564,14 +565,18 @@ namespace MdbObjectType
                                                 indexHasColumn = true;
                                             }
                                         }
-                                        // Any index that contains this column is deleted when the
-                                        // column should not be indexed, even a multi-column index
-                                        // or the primary key.
-                                        if (!column.Index & indexHasColumn)
+                                        // A single-column index on this column that is not the
+                                        // primary key is deleted when the column should not be
+                                        // indexed.
+                                        if (!column.Index & indexHasColumn & !index.PrimaryKey & index.Columns.Count == 1)
                                         {
                                             //remove current indexx                                           
-                                            table.Indexes.Delete(index.Name);
+                                            indexesToDelete.Add(index.Name);
                                         }
+                                    }
+                                    foreach (string indexName in indexesToDelete)
+                                    {
+                                        table.Indexes.Delete(indexName);
                                     }
                                     // Only a new index is added; an existing one that covers the
                                     // column in any position counts as present.
