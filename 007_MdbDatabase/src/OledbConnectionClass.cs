@@ -27,8 +27,10 @@ public static class OledbConnectionClass
         // A null path returns null, which prepareCommand passes on as the command's connection.
         if (Path == null)  return null;
         
+        lock (Connections)
+        {
         bool jeLiNajde = false;
-        // Unlike Close, this search and add run without the list lock.
+        // Like Close, this search and add run under the list lock.
         for (int i=Connections.Count-1;i>=0;i--)
         {
             OleDbConnection c = Connections[i];
@@ -55,6 +57,7 @@ public static class OledbConnectionClass
             OleDbOutput = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path + ";Jet OLEDB:Database Password=" + Password + ";Jet OLEDB:Database Locking Mode=1");
             OleDbOutput.Open();
             Connections.Add(OleDbOutput);
+        }
         }
 
         return OleDbOutput;
@@ -156,7 +159,8 @@ public static class OledbConnectionClass
     /// <param name="Path">Path to DB</param>
     public static bool IsConnected(string Path)
     {
-        // Reads the list without taking the lock.
+        lock (Connections)
+        {
         try
         {
             if (Connections == null || Connections.Count == 0)
@@ -185,6 +189,7 @@ public static class OledbConnectionClass
         catch (System.Exception ex)
         {
             throw ex;
+        }
         }
     }
 
