@@ -181,21 +181,20 @@ namespace Monitoring
             MatchCollection OldColumnsNames = r.Matches(UpdateCommand);
             for (int i = 0; i < OldColumnsNames.Count; i++)
             {
-                // Parameter types come from ColumnsNames[i], not from token i, so the two orders
-                // must match for types to line up.
+                // Parameter types, sizes and source columns come from token i itself.
                 if (!OldColumnsNames[i].ToString().Replace("%", "").Equals("ID", StringComparison.OrdinalIgnoreCase))
                 {
                     count++;
                     switch (DbType.ToLower())
                     {
                         case "oledb":
-                            ((OleDbCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOleDbTypeFromSystemType(TableUcty.Columns[ColumnsNames[i].ToString()].DataType), TableUcty.Columns[ColumnsNames[i].ToString()].MaxLength, ColumnsNames[i].ToString());
+                            ((OleDbCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOleDbTypeFromSystemType(TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].DataType), TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
                             break;
                         case "odbc":
-                            ((OdbcCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOdbcTypeFromSystemType(TableUcty.Columns[ColumnsNames[i].ToString()].DataType), TableUcty.Columns[ColumnsNames[i].ToString()].MaxLength, ColumnsNames[i].ToString());
+                            ((OdbcCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOdbcTypeFromSystemType(TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].DataType), TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
                             break;
                         case "sqlclient":
-                            ((SqlCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetSqlDbTypeFromSystemType(TableUcty.Columns[ColumnsNames[i].ToString()].DataType), TableUcty.Columns[ColumnsNames[i].ToString()].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
+                            ((SqlCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetSqlDbTypeFromSystemType(TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].DataType), TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
                             break;
                     }
                 }
