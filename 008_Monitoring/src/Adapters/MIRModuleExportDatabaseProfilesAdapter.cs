@@ -211,13 +211,11 @@ namespace Monitoring.Adapters
         }
 
         /// <summary>
-        /// This first saves added and modified rows through the adapter, then deletes the
-        /// remembered IDs. If the adapter throws, none of the deletes run.
+        /// This first deletes the remembered IDs, then saves added and modified rows through the
+        /// adapter, so a new row may take a deleted ID. If a delete throws, the adapter does not run.
         /// </summary>
         public void Update()
         {
-            this.Adapter.Update(Table);
-
             // Each delete runs as its own statement outside the adapter. If one fails, the earlier
             // deletes stay done and the later ones are skipped.
             foreach (int id in deleted)
@@ -232,7 +230,9 @@ namespace Monitoring.Adapters
                     throw result.Exception;
                 }
             }
+            deleted.Clear();
 
+            this.Adapter.Update(Table);
         }
     }
 
