@@ -167,25 +167,25 @@ namespace Monitoring.Adapters
 
 
         /// <summary>
-        /// Saves inserts and updates through the adapter, then deletes each queued ID directly. If
-        /// any delete reports an exception, it is rethrown and the remaining IDs are not processed.
+        /// Deletes each queued ID directly, then saves inserts and updates through the adapter. If
+        /// any delete reports an exception, it is rethrown and the remaining IDs and the inserts
+        /// and updates are not processed.
         /// </summary>
         public void Update()
         {
-            // Runs first, so rows that were added or modified are written even if a later direct
-            // delete fails.
-            Adapter.Update(Table);
             //smazání odebraných řádků přímo v mdb databázi
             foreach (int delete_index in deleted)
             {
                 // The ID is formatted into the SQL text. This is possible only because the list
-                // holds ints. The list is never cleared, so later calls repeat these deletes,
-                // which then match no rows.
+                // holds ints. The list is cleared once every queued delete has run.
                 DatabaseResult dr =  MdbClient.ExecuteNonQuery(String.Format(@"DELETE FROM MIRModuleExportDatabaseProfilesDPH WHERE ID = {0}", delete_index), Config.Path, Config.Password);
                 if (dr.State == DatabaseResult.StateEnum.EXCEPTION) {
                     throw dr.Exception;
                 }
             }
+            deleted.Clear();
+            // Runs after the deletes, so a new row that took a deleted ID is not deleted with it.
+            Adapter.Update(Table);
         }
     }
 }
