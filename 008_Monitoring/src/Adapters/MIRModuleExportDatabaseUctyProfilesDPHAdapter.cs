@@ -153,10 +153,8 @@ namespace Monitoring.Adapters {
         /// Aktualizace dat v DB
         /// </summary>
         public void Update() {
-            // Inserts and updates go first. Rows removed through Delete are no longer in Table, so
-            // they are handled by the loop below.
-            this.Adapter.Update(this.Table);
-
+            // Deletes go first. Rows removed through Delete are no longer in Table, so they are
+            // handled by the loop below; inserts and updates follow it.
             foreach (Int32 ID in deleted)
             {
                 // This runs on a separate connection through MdbClient, outside the adapter's
@@ -166,6 +164,9 @@ namespace Monitoring.Adapters {
                 if (dr.State == DatabaseResult.StateEnum.Exception)
                     throw dr.Exception;
             }
+            deleted.Clear();
+
+            this.Adapter.Update(this.Table);
         }
 
     }
