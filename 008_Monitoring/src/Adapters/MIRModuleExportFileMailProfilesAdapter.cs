@@ -134,19 +134,19 @@ namespace Monitoring.Adapters {
         }
 
         public void Update() {
-            // Inserts and updates run first, then the queued deletions are applied through a
-            // separate connection.
-            Adapter.Update(Table);
+            // The queued deletions are applied first through a separate connection, then the
+            // inserts and updates run.
             foreach (int i in deleted) {
                 // The ID is an int, so formatting it into the SQL is limited to digits and a sign.
                 DatabaseResult result = MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleExportFileMailProfiles WHERE ID = {0}", i), Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
                 if (result.State == DatabaseResult.StateEnum.Error) {
                     // Throws on the first failed DELETE; IDs already processed stay deleted, and
-                    // because the list is never cleared, a later Update repeats every queued
-                    // DELETE.
+                    // the inserts and updates are not run.
                     throw result.Exception;
                 }
             }
+            deleted.Clear();
+            Adapter.Update(Table);
         }
     }
 }
