@@ -151,13 +151,11 @@ namespace Monitoring.Adapters
         }
 
         /// <summary>
-        /// Writes pending changes in two steps. First the adapter inserts Added rows and updates
-        /// Modified rows. Then every ID recorded by Delete is removed with its own statement.
+        /// Writes pending changes in two steps. First every ID recorded by Delete is removed with its
+        /// own statement. Then the adapter inserts Added rows and updates Modified rows.
         /// </summary>
         public void Update()
         {
-            Adapter.Update(Table);
-
             // deleted rows update
             foreach (int ID in deleted)
             {
@@ -167,11 +165,12 @@ namespace Monitoring.Adapters
                 if (result.State == DatabaseResult.StateEnum.Error)
                 {
                     // The first failed delete stops the loop, and the IDs after it are not deleted
-                    // in this call. Inserts and updates made by Adapter.Update above are already
-                    // written by then.
+                    // in this call. Inserts and updates are not written either.
                     throw result.Exception;
                 }
             }
+            deleted.Clear();
+            Adapter.Update(Table);
         }
     }
 }
