@@ -139,13 +139,11 @@ namespace Monitoring.Adapters
         }
     
         /// <summary>
-        /// Saves inserts and edits first, then runs the recorded deletes one statement at a time,
-        /// each through its own connection.
+        /// Runs the recorded deletes first, one statement at a time, each through its own
+        /// connection, then saves inserts and edits.
         /// </summary>
         public void Update()
         {
-            // If this throws, none of the recorded deletes run.
-            Adapter.Update(Table);
             foreach (int i in deleted)
             {
                 // The ID is formatted into the SQL as an integer. It comes from the deleted list,
@@ -156,6 +154,9 @@ namespace Monitoring.Adapters
                 if (dr.State == DatabaseResult.StateEnum.Error)
                     throw dr.Exception;
             } 
+            deleted.Clear();
+            // If a delete above throws, inserts and edits are not saved.
+            Adapter.Update(Table);
         }
     }
 }
