@@ -89,18 +89,19 @@ namespace Monitoring.Adapters
         }
     
         /// <summary>
-        /// Inserts and edits are saved first, then the recorded deletes. The first failing delete
-        /// throws and stops the rest.
+        /// The recorded deletes are run first, then inserts and edits are saved. The first failing
+        /// delete throws and stops the rest.
         /// </summary>
         public void Update()
         {
-            Adapter.Update(Table);
             foreach (int i in deleted)
             {
                 DatabaseResult dr = MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleImportFileProfiles WHERE ID = {0}", i), Databases.Config.Config.Path, Databases.Config.Config.Password);
                 if (dr.State == DatabaseResult.StateEnum.Error)
                     throw dr.Exception;
             } 
+            deleted.Clear();
+            Adapter.Update(Table);
         }
     }
 }
