@@ -102,9 +102,7 @@ namespace Monitoring.Adapters
         /// </summary>
         public void Update()
         {
-            // Inserts and updates are written first. The removed IDs are then deleted one by one.
-            this.Adapter.Update(this.Table);
-
+            // The removed IDs are deleted one by one first. Inserts and updates are written after.
             foreach(int d in deleted)
             {
                 DatabaseResult res = MdbClient.ExecuteNonQuery(string.Format("DELETE FROM MIRModuleImportFileProfilesDPH WHERE ID = {0}", d), Config.Path, Config.Password);
@@ -113,6 +111,9 @@ namespace Monitoring.Adapters
                 if (res.State == DatabaseResult.StateEnum.Error)
                     throw res.Exception;
             }
+            deleted.Clear();
+
+            this.Adapter.Update(this.Table);
         }
 
     }
