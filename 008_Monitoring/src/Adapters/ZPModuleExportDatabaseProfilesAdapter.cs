@@ -149,10 +149,9 @@ namespace Monitoring.Adapters
         /// </summary>
         public void Update()
         {
-            // Inserts and changes are written first and the remembered deletions afterwards. The
+            // The remembered deletions are written first and inserts and changes afterwards. The
             // removed rows are no longer in Table, so the adapter's DeleteCommand is never used
             // for them.
-            Adapter.Update(Table);
             foreach (int id in deleted)
             {
                 // Each ID is deleted by its own statement through a separate call to the database
@@ -164,6 +163,8 @@ namespace Monitoring.Adapters
                 if (result.State == DatabaseResult.StateEnum.Error)
                     throw result.Exception;
             }
+            deleted.Clear();
+            Adapter.Update(Table);
         }
     }
     /// <summary>
