@@ -134,11 +134,9 @@ namespace Monitoring.Adapters
         }
         public void Update()
         {
-            // Inserts Added rows and updates Modified rows first. The queued deletes run
-            // afterwards on their own connection, so a failure there leaves the inserts and
-            // updates already saved.
-            Adapter.Update(Table);
-
+            // The queued deletes run first on their own connection, so a failure there leaves
+            // the inserts and updates unsaved. Added rows are inserted and Modified rows updated
+            // afterwards, so a row inserted with a reused ID stays stored.
             foreach (int ID in deleted)
             {
                 // Each queued ID is deleted with its own statement. The ID is an int, so the
@@ -148,6 +146,9 @@ namespace Monitoring.Adapters
                 // call.
                 if (dbResult.State == DatabaseResult.StateEnum.ERROR) throw dbResult.Exception;
             }
+            deleted.Clear();
+
+            Adapter.Update(Table);
         }
     }
 }
