@@ -10,7 +10,7 @@ namespace Monitoring.Adapters
 {
     /// <summary>
     /// Loads the whole ZPModuleImportDatabaseProfiles table into memory and writes edits back. Rows
-    /// removed through Delete are tracked by ID and deleted with their own statements after the
+    /// removed through Delete are tracked by ID and deleted with their own statements before the
     /// adapter update.
     /// </summary>
     internal class ZPModuleImportDatabaseProfilesAdapter
@@ -198,28 +198,27 @@ namespace Monitoring.Adapters
         }
 
         /// <summary>
-        /// Saves inserts and changes first, then runs the recorded deletes. The first failed delete
-        /// throws, and the later IDs are left unprocessed.
+        /// Runs the recorded deletes first, then saves inserts and changes. The first failed delete
+        /// throws, and the later IDs, inserts and changes are left unprocessed.
         /// </summary>
         public void Update()
         {
-            // Assigns no new IDs. Each added row must already carry its own ID, for example
-            // GetMaxID + 1.
-            Adapter.Update(Table);
-
             // delete rows
             foreach (int index in deleted)
             {
                 // The ID is an int, so it always formats as a plain number. This runs through
                 // MdbClient on its own connection, not through Adapter's connection.
                 var result = MdbClient.ExecuteNonQuery("DELETE FROM ZPModuleImportDatabaseProfiles WHERE ID = " + string.Format("{0}", index), Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
-                // The deleted list is never cleared here, so calling Update again repeats these
-                // deletes for the same IDs.
                 if (result.State == DatabaseResult.StateEnum.Error)
                 {
                     throw result.Exception;
                 }
             }
+            deleted.Clear();
+
+            // Assigns no new IDs. Each added row must already carry its own ID, for example
+            // GetMaxID + 1.
+            Adapter.Update(Table);
         }
 
     }
