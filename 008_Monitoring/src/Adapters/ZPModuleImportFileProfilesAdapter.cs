@@ -126,20 +126,21 @@ namespace Monitoring.Adapters
 
         public void Update()
         {
-            // Inserts and updates are saved first, then the recorded deletes run. A failed delete
-            // throws and the remaining IDs are not deleted.
-            Adapter.Update(Table);
-
+            // The recorded deletes run first, then inserts and updates are saved. A failed delete
+            // throws and the remaining IDs, inserts and updates are not saved.
             // delete rows
             foreach (int index in deleted)
             {
-                // The deleted list is not cleared here, so a later Update repeats these deletes.
+                // The deleted list is cleared once all these deletes have run.
                 var result = MdbClient.ExecuteNonQuery("DELETE FROM ZPModuleImportFileProfiles WHERE ID = " + string.Format("{0}", index), Monitoring.Databases.Config.Config.Path, Monitoring.Databases.Config.Config.Password);
                 if (result.State == DatabaseResult.StateEnum.Error)
                 {
                     throw result.Exception;
                 }
             }
+            deleted.Clear();
+
+            Adapter.Update(Table);
         }
 
     }
