@@ -64,7 +64,7 @@ namespace Monitoring
                     Address = subject.Sidlo?.TextovaAdresa ?? string.Empty
                 };
             }
-            catch (HttpException ex)
+            catch (Exception ex) when (ex is HttpException || ex is AggregateException)
             {
                 return new AresSubjectResponse
                 {
@@ -130,7 +130,7 @@ namespace Monitoring
                     Address = string.Empty
                 };
             }
-            catch (HttpException)
+            catch (Exception ex) when (ex is HttpException || ex is AggregateException)
             {
                 return new AresSubjectResponse
                 {
