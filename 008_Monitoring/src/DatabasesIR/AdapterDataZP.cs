@@ -70,7 +70,7 @@ namespace Monitoring.DatabasesIR
             for (int i = 0; i < FieldNames.Length; i++)
             {
                 ii++;
-                Adapter.UpdateCommand.Parameters.Add("p" + ii.ToString(), OleDbType.VarWChar, 100, FieldNames[i]);
+                Adapter.UpdateCommand.Parameters.Add("p" + ii.ToString(), Common.OleDbDataType.GetOleDbTypeFromSystemType(Table.Columns[FieldNames[i]].DataType), Table.Columns[FieldNames[i]].MaxLength, FieldNames[i]);
             }
         }
 
