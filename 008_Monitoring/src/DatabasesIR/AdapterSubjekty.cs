@@ -74,7 +74,7 @@ namespace Monitoring.DatabasesIR
             {
                 ROWID = Convert.ToInt32(Table.Compute("MAX(ROWID)", ""));
                 object num = Table.Compute("MAX(TEMPID)", "");
-                if (num != null)
+                if (num != null && num != DBNull.Value)
                 {
                     AutoIncrement = Convert.ToInt32(num);
                 }
