@@ -42,6 +42,8 @@ namespace CommonDataTable
           VALUE = VALUE.Substring(1);
         if (VALUE.EndsWith("'") || VALUE.EndsWith("\""))
           VALUE = VALUE.Substring(0, VALUE.Length - 1);
+        // A quote inside the value is written doubled, as in DataTable.Select.
+        VALUE = VALUE.Replace("''", "'");
       }
     }
   }

@@ -243,7 +243,7 @@ namespace Monitoring.DatabasesIR
             {//u skupiny rovnou zkontrolujeme oboje - přece jen skupinu lze hledat šeredně i podle názvu.
                 // Group registrations share a DIC, so the name is part of the match. Ordering by
                 // ID processes the older version first.
-                DataRow[] Rows = Table.Find(string.Format("NAZEV = '{1}' AND (DIC = '{0}' OR DIC_JOIN = '{0}') AND (HISTORIE = 0 OR HISTORIE IS NULL)" + FullTextFilter, NewRow["DIC"], NewRow["NAZEV"]), "ID ASC");// musí být hotovo před tím, než budeme brát další update, proto toto pořadí
+                DataRow[] Rows = Table.Find(string.Format("NAZEV = '{1}' AND (DIC = '{0}' OR DIC_JOIN = '{0}') AND (HISTORIE = 0 OR HISTORIE IS NULL)" + FullTextFilter, NewRow["DIC"], NewRow["NAZEV"].ToString().Replace("'", "''")), "ID ASC");// musí být hotovo před tím, než budeme brát další update, proto toto pořadí
                 if (Rows.Length != 0)
                 {
                     newSubject = true;
@@ -589,7 +589,7 @@ namespace Monitoring.DatabasesIR
             }
             else
             {
-                DataRow[] Rows = Table.Find(string.Format("NAZEV = '{1}' AND (DIC = '{0}' OR DIC_JOIN = '{0}') AND (HISTORIE = 0 OR HISTORIE IS NULL)", DIC, Nazev));
+                DataRow[] Rows = Table.Find(string.Format("NAZEV = '{1}' AND (DIC = '{0}' OR DIC_JOIN = '{0}') AND (HISTORIE = 0 OR HISTORIE IS NULL)", DIC, Nazev.Replace("'", "''")));
                 if (Rows.Length != 0)
                 {
                     Row = Rows;
