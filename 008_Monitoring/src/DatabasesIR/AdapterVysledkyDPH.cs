@@ -62,19 +62,19 @@ namespace Monitoring.DatabasesIR
             Adapter.UpdateCommand.CommandTimeout = 30;
             Adapter.UpdateCommand.CommandType = System.Data.CommandType.Text;
             Adapter.UpdateCommand.Connection = Adapter.SelectCommand.Connection;
-            // Parameter order matters: the six SET columns first, then the two WHERE columns,
+            // Parameter order matters: the six SET columns first, then the WHERE column,
             // matching FieldNames below.
-            Adapter.UpdateCommand.CommandText = "UPDATE VysledkyDPH SET TYP_REGISTRACE = ?, DATUM_UCINNOSTI = ?, DATUM_ZRUSENI = ?, STAV = ?, CAS = ?, ID_SKUPINY = ? WHERE ID_COMPANY = ? AND DIC = ?";
+            Adapter.UpdateCommand.CommandText = "UPDATE VysledkyDPH SET TYP_REGISTRACE = ?, DATUM_UCINNOSTI = ?, DATUM_ZRUSENI = ?, STAV = ?, CAS = ?, ID_SKUPINY = ? WHERE ID = ?";
             Adapter.UpdateCommand.Parameters.Clear();
 
-            // ID_COMPANY and DIC come last because they feed the WHERE clause.
-            string[] FieldNames = { "TYP_REGISTRACE", "DATUM_UCINNOSTI", "DATUM_ZRUSENI", "STAV", "CAS", "ID_SKUPINY", "ID_COMPANY", "DIC" };
+            // ID comes last because it feeds the WHERE clause.
+            string[] FieldNames = { "TYP_REGISTRACE", "DATUM_UCINNOSTI", "DATUM_ZRUSENI", "STAV", "CAS", "ID_SKUPINY", "ID" };
 
             int ii = 0;
             for (int i = 0; i < FieldNames.Length; i++)
             {
                 ii++;
-                Adapter.UpdateCommand.Parameters.Add("p" + ii.ToString(), System.Data.OleDb.OleDbType.VarWChar, 100, FieldNames[i]);
+                Adapter.UpdateCommand.Parameters.Add("p" + ii.ToString(), Common.OleDbDataType.GetOleDbTypeFromSystemType(Table.Columns[FieldNames[i]].DataType), Table.Columns[FieldNames[i]].MaxLength, FieldNames[i]);
             }
         }
 
