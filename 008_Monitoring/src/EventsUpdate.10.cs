@@ -104,11 +104,11 @@ namespace Monitoring {
                     }
 
                     string FilterState = "";
-                    // The state filter opens its own WHERE only when there is no type filter.
-                    // Otherwise it is ORed onto it. For example, " WHERE ((A) AND (B)) OR (S)"
-                    // lets an event in state S through whatever its type.
+                    // Without a type filter the state filter opens its own WHERE, or is ANDed onto
+                    // the excluded types. Otherwise it is ORed onto it. For example,
+                    // " WHERE ((A) AND (B)) OR (S)" lets an event in state S through whatever its type.
                     if (TypUdalosti.BuildString().Length == 0 && StavUdalosti.BuildString().Length > 0) {
-                        FilterState = " WHERE (" + StavUdalosti.BuildString() + ")";
+                        FilterState = (FilterEvents.Length > 0 ? " AND (" : " WHERE (") + StavUdalosti.BuildString() + ")";
                     }
                     if (TypUdalosti.BuildString().Length > 0 && StavUdalosti.BuildString().Length > 0) {
                         FilterState = " OR (" + StavUdalosti.BuildString() + ")";
@@ -185,7 +185,11 @@ namespace Monitoring {
                                     }
                                 }
                             }
+                        } else {
+                            ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad Skupinami.");
+                            ExportFailedModul3 = true;
                         }
+                        DokoncenoModul3CSV = 1;
                     } else {
                         string CommandMirEvents = null;
 
