@@ -46,11 +46,11 @@ namespace Monitoring
             // Company mode uses IČ, private mode uses RČ matched against the IC column, and the
             // full mode tries both.
             if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
-              Skupiny = SkupinyTableModul3.Select(string.Format("IC = '{0}'", Row["IC"]));
+              Skupiny = SkupinyTableModul3?.Select(string.Format("IC = '{0}'", Row["IC"]));
             else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
-              Skupiny = SkupinyTableModul3.Select(string.Format("IC = '{0}' OR IC = '{1}'", Row["IC"], Row["RC"]));
+              Skupiny = SkupinyTableModul3?.Select(string.Format("IC = '{0}' OR IC = '{1}'", Row["IC"], Row["RC"]));
             else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
-              Skupiny = SkupinyTableModul3.Select(string.Format("IC = '{0}'", Row["RC"]));
+              Skupiny = SkupinyTableModul3?.Select(string.Format("IC = '{0}'", Row["RC"]));
             else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
             {
               // An ID that cannot be parsed becomes 0. Each group row builds an AND filter from
@@ -67,15 +67,15 @@ namespace Monitoring
                 foreach (System.Data.DataRow Row2 in DataTable2.Rows)
                 {
                   Common.StringBuilder StringBuilderQuery = new Common.StringBuilder(" AND ");
-                  if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_NAZEV].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.NAZEV, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY]));
-                  if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_JMENO].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.JMENO, Row[Monitoring.Databases.Vysledky.Columns.JMENO]));
-                  if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_PRIJMENI].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.PRIJMENI, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY]));
+                  if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_NAZEV].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.NAZEV, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY].ToString().Replace("'", "''")));
+                  if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_JMENO].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.JMENO, Row[Monitoring.Databases.Vysledky.Columns.JMENO].ToString().Replace("'", "''")));
+                  if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_PRIJMENI].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.PRIJMENI, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY].ToString().Replace("'", "''")));
                   if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_IC].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.IC, Row[Monitoring.Databases.Vysledky.Columns.IC]));
                   if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_RC].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.RC, Row[Monitoring.Databases.Vysledky.Columns.RC]));
                   if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_DATUMNAROZENI].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.DATUMNAROZENI, Row[Monitoring.Databases.Vysledky.Columns.DATUMNAROZENI]));
 
                   if (StringBuilderQuery.BuildString().Length == 0) continue;
-                  Skupiny = SkupinyTableModul3.Select(StringBuilderQuery.BuildString());
+                  Skupiny = SkupinyTableModul3?.Select(StringBuilderQuery.BuildString());
                 }
               }
             }
@@ -85,8 +85,8 @@ namespace Monitoring
             for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
               notes.Add(new Common.StringBuilder(", "));
 
-            // Skupiny stays null if no branch or group assigned it, and then this loop throws.
-            foreach (System.Data.DataRow Row2 in Skupiny)
+            // Skupiny stays null if no branch or group assigned it, and then no group rows are used.
+            foreach (System.Data.DataRow Row2 in Skupiny ?? new System.Data.DataRow[0])
             {
               if (Row2["POZNAMKA"] != System.DBNull.Value && PoznamkaIndex.Contains(Row2["POZNAMKA"].ToString()) == false)
               {
@@ -190,6 +190,8 @@ namespace Monitoring
       else
       {
         ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází XML.");
+        DokoncenoModul3 = 1;
+        ExportFailedModul3 = true;
       } // End else
     } // End doCommand
 
@@ -272,11 +274,11 @@ namespace Monitoring
                 System.Data.DataRow[] Skupiny = null;
 
                 if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
-                  Skupiny = SkupinyTableModul3.Select(string.Format("IC = '{0}'", Row["IC"]));
+                  Skupiny = SkupinyTableModul3?.Select(string.Format("IC = '{0}'", Row["IC"]));
                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
-                  Skupiny = SkupinyTableModul3.Select(string.Format("IC = '{0}' OR IC = '{1}'", Row["IC"], Row["RC"]));
+                  Skupiny = SkupinyTableModul3?.Select(string.Format("IC = '{0}' OR IC = '{1}'", Row["IC"], Row["RC"]));
                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
-                  Skupiny = SkupinyTableModul3.Select(string.Format("IC = '{0}'", Row["RC"]));
+                  Skupiny = SkupinyTableModul3?.Select(string.Format("IC = '{0}'", Row["RC"]));
                 else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
                 {
                   int skupinaIdValue;
@@ -289,15 +291,15 @@ namespace Monitoring
                     foreach (DataRow Row2 in DataTable2.Rows)
                     {
                       Common.StringBuilder StringBuilderQuery = new Common.StringBuilder(" AND ");
-                      if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_NAZEV].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.NAZEV, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY]));
-                      if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_JMENO].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.JMENO, Row[Monitoring.Databases.Vysledky.Columns.JMENO]));
-                      if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_PRIJMENI].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.PRIJMENI, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY]));
+                      if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_NAZEV].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.NAZEV, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY].ToString().Replace("'", "''")));
+                      if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_JMENO].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.JMENO, Row[Monitoring.Databases.Vysledky.Columns.JMENO].ToString().Replace("'", "''")));
+                      if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_PRIJMENI].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.PRIJMENI, Row[Monitoring.Databases.Vysledky.Columns.NAZEVOSOBY].ToString().Replace("'", "''")));
                       if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_IC].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.IC, Row[Monitoring.Databases.Vysledky.Columns.IC]));
                       if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_RC].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.RC, Row[Monitoring.Databases.Vysledky.Columns.RC]));
                       if (Row2[Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SKUPINY.COMPARE_DATUMNAROZENI].ToString().Equals("1") == true) StringBuilderQuery.AddString(string.Format("{0} = '{1}'", Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Columns.SEZNAM.DATUMNAROZENI, Row[Monitoring.Databases.Vysledky.Columns.DATUMNAROZENI]));
 
                       if (StringBuilderQuery.BuildString().Length == 0) continue;
-                      Skupiny = SkupinyTableModul3.Select(StringBuilderQuery.BuildString());
+                      Skupiny = SkupinyTableModul3?.Select(StringBuilderQuery.BuildString());
                     }
                   }
                 }
@@ -306,7 +308,7 @@ namespace Monitoring
                 for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
                   notes.Add(new Common.StringBuilder(", "));
 
-                foreach (System.Data.DataRow Row2 in Skupiny)
+                foreach (System.Data.DataRow Row2 in Skupiny ?? new System.Data.DataRow[0])
                 {
                   if (Row2["POZNAMKA"] != System.DBNull.Value && PoznamkaIndex.Contains(Row2["POZNAMKA"].ToString()) == false)
                   {
@@ -502,6 +504,7 @@ namespace Monitoring
             catch (Exception Ex)
             {
               ProblemInModule(ModuleProblemEnum.SendEmailProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, "Nepodařilo se odeslat email: " + Ex.Message);
+              ExportFailedModul3 = true;
             }
           }
 
@@ -541,6 +544,8 @@ namespace Monitoring
       {
         ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází Email.");
         Program.Logger.Error(string.Format("Nepodařilo se vykonat Dotaz nad databází Email. {0}", Command), dr.Exception);
+        DokoncenoModul3 = 1;
+        ExportFailedModul3 = true;
       } // End if
     } // End doCommandEmail
   }
