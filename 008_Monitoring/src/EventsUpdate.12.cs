@@ -17,8 +17,8 @@ namespace Monitoring
 		/// Runs Command against the results database and appends one semicolon-separated line per
 		/// returned event to Writer. Returns the MYID of the last written event, or the incoming
 		/// index when nothing is written, so a caller can page on from there. Sets
-		/// DokoncenoModul3CSV to 1 when the query returns no rows or when the Top10000 limit is
-		/// reached.
+		/// DokoncenoModul3CSV to 1 when the query returns no rows or fails, or when the Top10000
+		/// limit is reached.
 		/// </summary>
 		private static int doCommandCSV(string Command, DataRow row, StreamWriter Writer, int index, bool Top10000, string SkupinaID)
 		{
@@ -44,19 +44,19 @@ namespace Monitoring
 						{
 							// Matches watch-group rows by IC alone. Single quotes are doubled so
 							// the value stays inside the DataTable.Select string literal.
-							groupRows = Monitoring.EventsUpdate.SkupinyTableModul3CSV.Select(string.Format("IC = '{0}'", eventRow["IC"].ToString().Replace("'", "''")));
+							groupRows = Monitoring.EventsUpdate.SkupinyTableModul3CSV?.Select(string.Format("IC = '{0}'", eventRow["IC"].ToString().Replace("'", "''")));
 						}
 						else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
 						{
 							// A subject may be registered under either identifier, so the row
 							// matches when its IC column equals the event's IC or the event's RC.
-							groupRows = Monitoring.EventsUpdate.SkupinyTableModul3CSV.Select(string.Format("IC = '{0}' OR IC = '{1}'", eventRow["IC"].ToString().Replace("'", "''"), eventRow["RC"].ToString().Replace("'", "''")));
+							groupRows = Monitoring.EventsUpdate.SkupinyTableModul3CSV?.Select(string.Format("IC = '{0}' OR IC = '{1}'", eventRow["IC"].ToString().Replace("'", "''"), eventRow["RC"].ToString().Replace("'", "''")));
 						}
 						else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
 						{
 							// Here the IC column of the group table is compared with the event's
 							// RC.
-							groupRows = Monitoring.EventsUpdate.SkupinyTableModul3CSV.Select(string.Format("IC = '{0}'", eventRow["RC"].ToString().Replace("'", "''")));
+							groupRows = Monitoring.EventsUpdate.SkupinyTableModul3CSV?.Select(string.Format("IC = '{0}'", eventRow["RC"].ToString().Replace("'", "''")));
 						}
 						else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
 						{
@@ -107,7 +107,7 @@ namespace Monitoring
 										// the group is skipped.
 										continue;
 									}
-									groupRows = Monitoring.EventsUpdate.SkupinyTableModul3.Select(filterBuilder.BuildString());
+									groupRows = Monitoring.EventsUpdate.SkupinyTableModul3?.Select(filterBuilder.BuildString());
 								}
 							}
 						}
@@ -121,8 +121,8 @@ namespace Monitoring
 						}
 						// groupRows stays null when the AppType matches no branch, or when the
 						// FullDataExtended lookup fails or finds no usable group; the foreach then
-						// throws.
-						foreach (DataRow matchRow in groupRows)
+						// sees no rows.
+						foreach (DataRow matchRow in groupRows ?? new DataRow[0])
 						{
 							// The added lists drop duplicate texts when several matching rows
 							// carry the same note, user or group.
@@ -296,6 +296,8 @@ namespace Monitoring
 			else
 			{
 				Monitoring.EventsUpdate.ProblemInModule(Monitoring.EventsUpdate.ModuleProblemEnum.MDBCommandProblem, Monitoring.EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, Monitoring.EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází CSV.");
+				Monitoring.EventsUpdate.DokoncenoModul3CSV = 1;
+				Monitoring.EventsUpdate.ExportFailedModul3 = true;
 			}
 			return index;
 		}
