@@ -79,7 +79,7 @@ namespace Monitoring
 							{
 								DateTime Now2 = DateTime.Now;
 
-								List<SkupinaStruct> skupinyStructs = skupinyTableList.FindAll(c => c.IC.Equals(RowData["IC"].ToString()) || c.RC.Equals(RowData["RC"].ToString()));
+								List<SkupinaStruct> skupinyStructs = skupinyTableList.FindAll(c => c.IC.Equals(RowData["IC"].ToString()) || (RowData["RC"].ToString().Length > 0 && c.RC.Equals(RowData["RC"].ToString())));
 								RowSkupiny = new DataRow[skupinyStructs.Count];
 								for (int i = 0; i < skupinyStructs.Count; i++)
 								{
@@ -89,7 +89,7 @@ namespace Monitoring
 							}
 							else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
 							{
-								RowSkupiny = SkupinyTableModul4.Select(string.Format("IC = '{0}'", RowData["IC"]));
+								RowSkupiny = SkupinyTableModul4?.Select(string.Format("IC = '{0}'", RowData["IC"]));
 							}
 							else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
 							{
@@ -103,9 +103,9 @@ namespace Monitoring
 										{
 											StringBuilder SkupinaCommand = new StringBuilder(" AND ");
 
-											if (rowSkupina["COMPARE_NAZEV"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("NAZEV = '{0}'", RowData["NAZEV"]));
-											if (rowSkupina["COMPARE_JMENO"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("JMENO = '{0}'", RowData["JMENO"]));
-											if (rowSkupina["COMPARE_PRIJMENI"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("PRIJMENI = '{0}'", RowData["NAZEV"]));
+											if (rowSkupina["COMPARE_NAZEV"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("NAZEV = '{0}'", RowData["NAZEV"].ToString().Replace("'", "''")));
+											if (rowSkupina["COMPARE_JMENO"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("JMENO = '{0}'", RowData["JMENO"].ToString().Replace("'", "''")));
+											if (rowSkupina["COMPARE_PRIJMENI"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("PRIJMENI = '{0}'", RowData["NAZEV"].ToString().Replace("'", "''")));
 											if (rowSkupina["COMPARE_IC"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("IC = '{0}'", RowData["IC"]));
 											if (rowSkupina["COMPARE_RC"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("RC = '{0}'", RowData["RC"]));
 											if (rowSkupina["COMPARE_DATUMNAROZENI"].ToString().Equals("1")) SkupinaCommand.AddString(string.Format("DATUMNAROZENI = '{0}'", RowData["DATUMNAROZENI"]));
@@ -116,7 +116,7 @@ namespace Monitoring
 												continue;
 											}
 
-											RowSkupiny = SkupinyTableModul4.Select(SkupinaCommand.BuildString());
+											RowSkupiny = SkupinyTableModul4?.Select(SkupinaCommand.BuildString());
 											SkupinaCommand.Clear();
 											SkupinaCommand = null;
 										}
@@ -308,6 +308,8 @@ namespace Monitoring
 			else
 			{
 				EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseMIR, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
+				DokoncenoModul4 = 1;
+				ExportFailedModul4 = true;
 			}
 		}
 
@@ -336,7 +338,7 @@ namespace Monitoring
 						importOfSubjectsZP.Csv.CsvSettings.Splitter = ';';
 						importOfSubjectsZP.Csv.CsvSettings.UseTextQuantifier = false;
 						bool value;
-						if (bool.TryParse(Settings[Settings.Length - 1], out value))
+						if (bool.TryParse(Settings[Settings.Length >= 8 ? 6 : Settings.Length - 1], out value))
 						{
 							// Pokud je hodnota true, tak CSV nemá hlavičku => false
 							// Pokud je hodnota false, tak CSV má hlavičku => true
@@ -504,6 +506,7 @@ namespace Monitoring
 						}
 						// Připojím databázi
 						dbConnection.Open();
+						IDbTransaction dbTransaction = null;
 						try
 						{
 							// Nastavení objektů pro připojení k dané databázi
@@ -513,10 +516,10 @@ namespace Monitoring
 							// Pokud se nachází v transakci, pak smazu data
 							if (row["SQL_TRANSACTION"].ToString().Length > 0)
 							{
-								IDbTransaction dbTransaction = dbConnection.BeginTransaction();
+								dbTransaction = dbConnection.BeginTransaction();
 
 								// Vytvoření dotazu
-								dbCommand.CommandText = ConnectToDatabase.createCommand(row, false, false);
+								dbCommand.CommandText = row["SQL_TRANSACTION"].ToString();
 								dbCommand.Transaction = dbTransaction;
 
 								// Provedení dotazu
@@ -524,6 +527,7 @@ namespace Monitoring
 
 								// Zpracovaní transakce
 								dbTransaction.Commit();
+								dbTransaction = null;
 							}
 
 							// Vytvoření dotazu
@@ -538,7 +542,7 @@ namespace Monitoring
 							// Processing
 							int Count = 0;
 							List<int> indexes = new List<int>();
-							for (int i = 0; i < Poznamky.notes.MIR.Count; i++)
+							for (int i = 0; i < Poznamky.notes.MZP.Count; i++)
 							{
 								indexes.Add(DtTable.Columns.Contains("NOTE_" + i.ToString()) ? DtTable.Columns.IndexOf(DtTable.Columns["NOTE_" + i.ToString()]) : -1);
 							}
@@ -599,7 +603,16 @@ namespace Monitoring
 						}
 						catch (Exception ex)
 						{
+							if (dbTransaction != null)
+							{
+								try { dbTransaction.Rollback(); }
+								catch (Exception) { }
+							}
 							EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.ConnectionCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleImportDatabaseZP, EventsUpdate.ModuleProblemSeverityEnum.Warning, string.Format("Nepodařilo se provést dotaz na databázi: " + ex.Message));
+						}
+						finally
+						{
+							dbConnection.Dispose();
 						}
 					}
 					catch (ThreadAbortException ex)

@@ -232,6 +232,7 @@ namespace Monitoring
                             }
                         }
 
+                        ExportFailedModul4 = false;
                         try
                         {
                             IDbConnection con = null;
@@ -428,13 +429,14 @@ namespace Monitoring
                         catch (Exception ex)
                         {
                             ProblemInModule(ModuleProblemEnum.ConnectionProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseMIR, ModuleProblemSeverityEnum.Warning, string.Format("Spojení nebylo navázáno: " + ex.Message));
+                            ExportFailedModul4 = true;
                         }
 
-                        // This is reached even after a connection or query failure caught below.
-                        // In that case the watermark and next-run time still move forward, so
-                        // events up to MAX(MYID) are not retried for this profile.
+                        // This is reached even after a connection or query failure caught above.
+                        // In that case only the next-run time moves forward; the watermark stays,
+                        // so the events are retried for this profile.
                         DatabaseResult dbRes = MonitoringMdbClient.ExecuteScalar("SELECT MAX(MYID) FROM Vysledky", MonitoringDatabase.Vysledky);
-                        if (dbRes.State == DatabaseResult.StateEnum.Success)
+                        if (!ExportFailedModul4 && dbRes.State == DatabaseResult.StateEnum.Success)
                         {
                             if (dbRes.Result != DBNull.Value)
                             {
@@ -460,7 +462,7 @@ namespace Monitoring
                         // EXPORT_WHEN is read as a number of minutes. For example, a value of 60
                         // after a run at 10:15 makes NEXT_EXPORT 11:15, which CheckNextExport
                         // compares against on later passes.
-                        row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(Convert.ToInt32(row["EXPORT_WHEN"]));
+                        row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(row["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(row["EXPORT_WHEN"]));
                         adapterProfily.Update();
                     }
                 }
