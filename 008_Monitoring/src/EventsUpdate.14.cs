@@ -83,13 +83,13 @@ namespace Monitoring
                                 // warning fires once, on the 51st poll (about 10 s), but polling
                                 // goes on. If the count keeps succeeding yet stays short, the loop
                                 // never exits. If the warning is reached while dbResult.Exception
-                                // is null, reading its Message throws.
+                                // is null, the warning carries no error text.
                                 while (dbResult == null || (dbResult != null && dbResult.State == DatabaseResult.StateEnum.OK && Convert.ToInt32(dbResult.Result) < SledTable.Table.Rows.Count))
                                 {
                                     dbResult = DBMonitoring.SledovaneSubjektyZP.ExecuteScalar("SELECT COUNT(*) AS POCET FROM ZPModuleExportFileMailSledIdent");
                                     Thread.Sleep(200);
                                     NUMOFWAITLOOPS++;
-                                    if (NUMOFWAITLOOPS.Equals(50)) ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + dbResult.Exception.Message));
+                                    if (NUMOFWAITLOOPS.Equals(50)) ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + dbResult.Exception?.Message));
                                 }
                             }
                         }
@@ -101,6 +101,7 @@ namespace Monitoring
                         // file run pages through all matching results from the start, and
                         // per-subject filtering depends on EXPORT_WHICH_EVENTS.
                         int LASTID = 0;
+                        bool EXPORTFAILED = false;
                         int NUMOFEVENTSPROEMAIL = 0;
                         // TYPE 0 means export to a file. Any other value, and also a null TYPE,
                         // takes the e-mail branch.
@@ -151,7 +152,7 @@ namespace Monitoring
                                     if (AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithAccountSystem) SqlComm = "SELECT TBL1.*, TBL2.ID AS UZIVATEL_ID, TBL2.NAZEV AS UZIVATEL_TEXT FROM (SELECT TBL1.IC, TBL1.POZNAMKA, TBL1.USERSYS" + Poznamky.notes.MZP.GetDbSelectQuery("TBL1.", ", ") + ", TBL2.ID AS SKUPINA_ID, TBL2.NAZEV AS SKUPINA_TEXT, TBL2.ID_UZIVATEL FROM (SELECT * FROM SledovaneSubjektyZP" + CreateGroupWhere(row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(row["UZIVATEL"]) : -1, row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(row["SKUPINA"]) : -1, Module.ModuleType.ZP) + ") AS TBL1 INNER JOIN SkupinyZP AS TBL2 ON TBL1.SKUPINA = TBL2.ID) AS TBL1 INNER JOIN UzivateleZP AS TBL2 ON TBL1.ID_UZIVATEL = TBL2.ID"; else SqlComm = "SELECT TBL1.IC, TBL1.POZNAMKA, TBL1.USERSYS" + Poznamky.notes.MZP.GetDbSelectQuery("TBL1.", ", ") + ", TBL2.ID AS SKUPINA_ID, TBL2.NAZEV AS SKUPINA_TEXT, TBL2.ID_UZIVATEL FROM (SELECT * FROM SledovaneSubjektyZP" + CreateGroupWhere(row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(row["UZIVATEL"]) : -1, row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(row["SKUPINA"]) : -1, Module.ModuleType.ZP) + ") AS TBL1 INNER JOIN SkupinyZP AS TBL2 ON TBL1.SKUPINA = TBL2.ID";
                                     DatabaseResult dbMonitoringResult = MdbDatabase.MonitoringMdbClient.Execute(SqlComm, MonitoringDatabase.VysledkyZP);
                                     // If this query fails, dtMonitoringZaznamy stays null, and the
-                                    // Select call on it later throws for the first result row.
+                                    // results are written without note, user-system and group data.
                                     if (dbMonitoringResult.State == DatabaseResult.StateEnum.OK)
                                     {
                                         dtMonitoringZaznamy = (DataTable)dbMonitoringResult.Result;
@@ -161,10 +162,9 @@ namespace Monitoring
                                         ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
                                     }
                                     // This pages through results in blocks of 5000, ordered by
-                                    // MYID, and moves LASTID past each block. The loop ends only
-                                    // when a page comes back empty. A failed query leaves CYKL at
-                                    // 0 and repeats the same query, so a persistent failure keeps
-                                    // the loop running.
+                                    // MYID, and moves LASTID past each block. The loop ends
+                                    // when a page comes back empty. A failed query reports a
+                                    // warning and also ends the loop.
                                     while (CYKL < 1)
                                     {
                                         string SqlComm2 = "";
@@ -189,7 +189,7 @@ namespace Monitoring
                                                 foreach (DataRow sloupecek in resTable.Rows)
                                                 {
                                                     //Monitoring.mdb
-                                                    DataRow[] found = dtMonitoringZaznamy.Select(string.Format("IC = '{0}'", sloupecek["IC"]));
+                                                    DataRow[] found = dtMonitoringZaznamy != null ? dtMonitoringZaznamy.Select(string.Format("IC = '{0}'", sloupecek["IC"])) : new DataRow[0];
                                                     List<StringBuilder> StringBuildersNote = new List<StringBuilder>();
                                                     // One builder per configured extra note column. The
                                                     // index i lines up with Poznamky.notes.MZP[i] here
@@ -271,6 +271,8 @@ namespace Monitoring
                                         else
                                         {
                                             ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází XML.");
+                                            EXPORTFAILED = true;
+                                            CYKL = 1;
                                         }
                                     }//konec while(cykl < 1)
                                     XML.WriteEndElement();
@@ -289,7 +291,7 @@ namespace Monitoring
                                 // only when EXPORT_WHICH_EVENTS is 1, which is a different test
                                 // from the XML branch, where any value other than 0 filters by
                                 // SledIdent.
-                                InsertToCsvFileZP(row, NewCsveFilePath, LASTID, !(row["EXPORT_WHICH_EVENTS"] != DBNull.Value && Convert.ToInt32(row["EXPORT_WHICH_EVENTS"]) == 1), false);
+                                if (!InsertToCsvFileZP(row, NewCsveFilePath, LASTID, !(row["EXPORT_WHICH_EVENTS"] != DBNull.Value && Convert.ToInt32(row["EXPORT_WHICH_EVENTS"]) == 1), false)) EXPORTFAILED = true;
                             }
                         }
                         else // odešlem tam kde je 
@@ -384,7 +386,8 @@ namespace Monitoring
                             }
 
                             // Each pass fetches up to 5000 new results and sends one e-mail
-                            // holding them. The loop ends on the first empty page, which can
+                            // holding them. The loop ends on the first empty page or a failed
+                            // query, which can
                             // itself send a final mail when nothing at all was found.
                             while (CYKL < 1)
                             {
@@ -430,7 +433,7 @@ namespace Monitoring
                                             dotext.AddString("Stav: <strong>" + sloupecek["STATUS_TEXT"].ToString() + "</strong>");
                                             emailBody += "<p>" + dotext.BuildString() + "</p>";
                                             //Monitoring.mdb
-                                            DataRow[] found = dtMonitoringZaznamy.Select(string.Format("IC = '{0}'", sloupecek["IC"]));
+                                            DataRow[] found = dtMonitoringZaznamy != null ? dtMonitoringZaznamy.Select(string.Format("IC = '{0}'", sloupecek["IC"])) : new DataRow[0];
                                             List<StringBuilder> StringBuildersNote = new List<StringBuilder>();
                                             for (int i = 0; i < Poznamky.notes.MZP.Count; i++) StringBuildersNote.Add(new StringBuilder(", "));
                                             foreach (var row7 in found)
@@ -521,6 +524,8 @@ namespace Monitoring
                                 else
                                 {
                                     ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází Email.");
+                                    EXPORTFAILED = true;
+                                    CYKL = 1;
                                 }
                                 // Sends after any page that added records. It also sends once when
                                 // nothing was found at all, because NUMOFEVENTSPROEMAIL2 is still
@@ -544,7 +549,7 @@ namespace Monitoring
                                         // of the previous mail. The "all" and "increments" files
                                         // receive identical arguments, so they differ only in file
                                         // name.
-                                        InsertToCsvFileZP(row, sCsvFileName1, LASTMAILID, true, true);
+                                        if (!InsertToCsvFileZP(row, sCsvFileName1, LASTMAILID, true, true)) EXPORTFAILED = true;
                                         Attachment attach = new Attachment(sCsvFileName1);
                                         MailMessage.Attachments.Add(attach);
                                         FileInfo fi = new FileInfo(sCsvFileName1);
@@ -552,7 +557,7 @@ namespace Monitoring
                                     }
                                     if (row["EMAIL_ATT_PRIRUSTKY"] != DBNull.Value && Convert.ToInt32(row["EMAIL_ATT_PRIRUSTKY"]) == 1)
                                     {
-                                        InsertToCsvFileZP(row, sCsvFileName2, LASTMAILID, true, true);
+                                        if (!InsertToCsvFileZP(row, sCsvFileName2, LASTMAILID, true, true)) EXPORTFAILED = true;
                                         Attachment attach = new Attachment(sCsvFileName2);
                                         MailMessage.Attachments.Add(attach);
                                         FileInfo fi = new FileInfo(sCsvFileName2);
@@ -598,6 +603,7 @@ namespace Monitoring
                                     catch (Exception ex)
                                     {
                                         ProblemInModule(ModuleProblemEnum.SendEmailProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, "Nepodařilo se odeslat email: " + ex.Message);
+                                        EXPORTFAILED = true;
                                     }
                                     // Disposing the message releases its attachments' file
                                     // handles. Without this, deleting the temporary CSV files
@@ -629,7 +635,8 @@ namespace Monitoring
                                         emailBody += "<div style=\"width: 100%; height: auto; float: left; margin-bottom: 10px;\">" + row["EMAIL_MESSAGESTART"].ToString() + "</div>";
                                     }
                                     // Records how far this mail reached. The value is overwritten
-                                    // at the end of the profile whenever MAX(ID) can be read.
+                                    // at the end of the profile when MAX(ID) can be read and no
+                                    // query or send failed.
                                     row["LAST_ID"] = TEMPLASTID;
                                     LASTMAILID = TEMPLASTID;
                                     NUMOFCYKLESPROEMAIL = 0;
@@ -644,7 +651,7 @@ namespace Monitoring
                         DatabaseResult dbResultSec = MdbDatabase.MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM VYSLEDKYZP", MonitoringDatabase.VysledkyZP);
                         if (dbResultSec.State == DatabaseResult.StateEnum.OK)
                         {
-                            if (dbResultSec.Result != DBNull.Value)
+                            if (dbResultSec.Result != DBNull.Value && !EXPORTFAILED)
                             {
                                 row["LAST_ID"] = Convert.ToInt32(dbResultSec.Result);
                                 DataRow[] found2 = SledTable.Table.Select(string.Format("PROFILE_ID = {0}", row["ID"]));
@@ -659,7 +666,7 @@ namespace Monitoring
                         // plus 1 hour. A null EXPORT_WHEN converts to 0, so the profile is due
                         // again immediately.
                         row["LAST_EXPORT"] = DateTime.Now;
-                        row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(Convert.ToInt32(row["EXPORT_WHEN"]));
+                        row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(row["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(row["EXPORT_WHEN"]));
                     }
                 }
                 else
