@@ -16,8 +16,9 @@ namespace Monitoring
 {
 public partial class EventsUpdate
 {
-  private static void InsertToCsvFileZP(DataRow profil, string FilePath, int index, bool All, bool Top10000) {
+  private static bool InsertToCsvFileZP(DataRow profil, string FilePath, int index, bool All, bool Top10000) {
     int r = 0;
+    bool ok = true;
     int radky = 0;
     using (var Vystup = new StreamWriter(new FileStream(FilePath, FileMode.CreateNew), System.Text.Encoding.Default)) {
       string head1 = null;
@@ -81,7 +82,7 @@ public partial class EventsUpdate
 
           if (resultTable.Rows.Count > 0) {
             foreach (System.Data.DataRow row in resultTable.Rows) {
-              System.Data.DataRow[] drs = tableSledovaneSubjektyUzivatele.Select(string.Format("IC = '{0}'", row["IC"]));
+              System.Data.DataRow[] drs = tableSledovaneSubjektyUzivatele != null ? tableSledovaneSubjektyUzivatele.Select(string.Format("IC = '{0}'", row["IC"])) : new System.Data.DataRow[0];
               List<StringBuilder> PoznamkyPom = new List<StringBuilder>();
               for (int i = 0; i < Poznamky.notes.MZP.Count; i++)
                 PoznamkyPom.Add(new StringBuilder(", "));
@@ -140,10 +141,13 @@ public partial class EventsUpdate
         }
         else {
           ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileZP, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází CSV.");
+          r = 1;
+          ok = false;
         }
       }
       Vystup.Close();
     }
+    return ok;
   }
 
   //------------------ Definice modulu 4 (Export výsledků do databáze ZP) ----------------
@@ -165,6 +169,7 @@ public partial class EventsUpdate
         Count++;
         if (CheckNextExport(record["NEXT_EXPORT"].ToString()))
         {
+          bool exportOk = true;
           //Sledident plneni dat
           string sql = null;
           sql = "SELECT TBLA1.IC FROM (SELECT TBL2.* FROM (SELECT MAX(ID) AS ID FROM SledovaneSubjektyZP" + CreateGroupWhere(record["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(record["UZIVATEL"]) : -1, record["SKUPINA"] != DBNull.Value ? Convert.ToInt32(record["SKUPINA"]) : -1, Module.ModuleType.ZP) + " GROUP BY IC) AS TBL1 INNER JOIN SledovaneSubjektyZP AS TBL2 ON TBL1.ID = TBL2.ID) AS TBLA1 LEFT JOIN ZPModuleExportDatabaseSledIdent AS TBL2 ON (TBLA1.IC = TBL2.IDENTIFIKATOR AND TBL2.PROFILE_ID = " + record["ID"]?.ToString() + ") WHERE TBL2.ID IS NULL";
@@ -189,7 +194,9 @@ public partial class EventsUpdate
                 i++;
                 if (i.Equals(50))
                 {
-                  ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseZP, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + output.Exception.Message));
+                  ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseZP, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + (output.Exception != null ? output.Exception.Message : "")));
+                  exportOk = false;
+                  break;
                 }
               }
             }
@@ -203,9 +210,9 @@ public partial class EventsUpdate
           int MaximumLastId = 0;
           string LastDateExport = "";
 
+          IDbConnection connection = null;
           try
           {
-            IDbConnection connection = null;
             IDbCommand command = null;
             IDbTransaction transaction = null;
 
@@ -277,7 +284,7 @@ public partial class EventsUpdate
                 if (resultTable.Rows.Count > 0)
                 {
                   foreach (System.Data.DataRow row in resultTable.Rows) {
-                    System.Data.DataRow[] drs = tableSledovaneSubjektyUzivatele.Select(string.Format("IC = '{0}'", row["IC"]));
+                    System.Data.DataRow[] drs = tableSledovaneSubjektyUzivatele != null ? tableSledovaneSubjektyUzivatele.Select(string.Format("IC = '{0}'", row["IC"])) : new System.Data.DataRow[0];
                     foreach(System.Data.DataRow dr in drs) {
                       if (dr["POZNAMKA"] != DBNull.Value && !check_poznamky.Contains(dr["POZNAMKA"].ToString())) {
                         poznamky.AddString(dr["POZNAMKA"].ToString());
@@ -434,6 +441,8 @@ public partial class EventsUpdate
               else
               {
                 ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseZP, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
+                radky = 1;
+                exportOk = false;
               }
             }
           }
@@ -444,10 +453,16 @@ public partial class EventsUpdate
           catch (Exception ex)
           {
             ProblemInModule(ModuleProblemEnum.ConnectionProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseZP, ModuleProblemSeverityEnum.Warning, string.Format("Spojení nebylo navázáno: " + ex.Message));
+            exportOk = false;
+          }
+          finally
+          {
+            if (connection != null)
+              connection.Dispose();
           }
 
           DatabaseResult output2 = MdbDatabase.MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
-          if (output2.State == DatabaseResult.StateEnum.Success)
+          if (exportOk && output2.State == DatabaseResult.StateEnum.Success)
           {
             if (output2.Result != DBNull.Value)
             {
@@ -463,7 +478,7 @@ public partial class EventsUpdate
           }
           // aktualizace záznamu v tabulce exportních profilů
           record["LAST_EXPORT"] = DateTime.Now;
-          record["NEXT_EXPORT"] = DateTime.Now.AddMinutes(Convert.ToInt32(record["EXPORT_WHEN"]));
+          record["NEXT_EXPORT"] = DateTime.Now.AddMinutes(record["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(record["EXPORT_WHEN"]));
           ZPExportProfilesAdapter.Update();
         }
       }
