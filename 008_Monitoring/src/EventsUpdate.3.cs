@@ -167,16 +167,18 @@ namespace Monitoring
                                     }
 
                                     // From here on, row["DIC"] holds the group number. Every write
-                                    // below uses the group number, not the member number.
+                                    // below uses the group number; only the UctyDPH update finds the
+                                    // accounts by the member number kept in staryDIC.
+                                    string staryDIC = row["DIC"].ToString();
                                     row["DIC"] = row["DIC_SKUPINOVE"];
                                     if (HTML) adapterSubjekty.AddOrUpdate(row, row["TYP"].ToString().Equals("Skupinová registrace", StringComparison.OrdinalIgnoreCase), false, false);
                                     if (!RECOVERY) adapterHistorieDIC.AddOrUpdate(row["DIC"].ToString(), DataFileID);
                                     adapterLastUpdate.UpdateDIC(row["DIC"].ToString(), row["DIC_JOIN"].ToString(), XML, HTML);
 
                                     // předpokládám že existuje postupná skupina, i když by měla být stejná až na identifikátor
-                                    DatabaseResult sqlResult = MdbClient.ExecuteNonQuery(string.Format("UPDATE UctyDPH SET DIC = '{0}' WHERE DIC = '{1}'", EscapeSql(row["DIC_SKUPINOVE"]), EscapeSql(row["DIC"])), VysledkyDPH.VysledkyDPH.Path, VysledkyDPH.VysledkyDPH.Password);
+                                    DatabaseResult sqlResult = MdbClient.ExecuteNonQuery(string.Format("UPDATE UctyDPH SET DIC = '{0}' WHERE DIC = '{1}'", EscapeSql(row["DIC_SKUPINOVE"]), EscapeSql(staryDIC)), VysledkyDPH.VysledkyDPH.Path, VysledkyDPH.VysledkyDPH.Password);
                                     if (sqlResult.State == DatabaseResult.StateEnum.Exception)
-                                        throw new Exception(string.Format("Nelze aktualizovat UctyDPH, nové dič: {0}, staré dič: {1}, chyba: {2}", row["DIC_SKUPINOVE"], row["DIC"], sqlResult.Exception.Message));
+                                        throw new Exception(string.Format("Nelze aktualizovat UctyDPH, nové dič: {0}, staré dič: {1}, chyba: {2}", row["DIC_SKUPINOVE"], staryDIC, sqlResult.Exception.Message));
                                 }
                                 else
                                 {
