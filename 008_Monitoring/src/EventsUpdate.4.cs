@@ -446,6 +446,7 @@ namespace Monitoring
                             }
 
                             dbConnection.Open();
+                            IDbTransaction dbTransaction = null;
 
                             try
                             {
@@ -454,11 +455,12 @@ namespace Monitoring
 
                                 if (importDatabaseProfileRow["SQL_TRANSACTION"].ToString().Length > 0)
                                 {
-                                    IDbTransaction dbTransaction = dbConnection.BeginTransaction();
-                                    dbCommand.CommandText = ConnectToDatabase.createCommand(importDatabaseProfileRow, true, false);
+                                    dbTransaction = dbConnection.BeginTransaction();
+                                    dbCommand.CommandText = importDatabaseProfileRow["SQL_TRANSACTION"].ToString();
                                     dbCommand.Transaction = dbTransaction;
                                     dbCommand.ExecuteNonQuery();
                                     dbTransaction.Commit();
+                                    dbTransaction = null;
                                 }
                                 dbCommand.CommandText = ConnectToDatabase.createCommand(importDatabaseProfileRow, true, false);
                                 DataSet dataSet = new DataSet();
@@ -540,7 +542,16 @@ namespace Monitoring
                             }
                             catch (Exception ex)
                             {
+                                if (dbTransaction != null)
+                                {
+                                    try { dbTransaction.Rollback(); }
+                                    catch (Exception) { }
+                                }
                                 ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleImportDatabaseDPH, ModuleProblemSeverityEnum.Warning, String.Format("Nepodařilo se provést dotaz na databázi: " + ex.Message, new object[] { }));
+                            }
+                            finally
+                            {
+                                dbConnection.Dispose();
                             }
                         }
                         catch (ThreadAbortException threadAbortEx)
