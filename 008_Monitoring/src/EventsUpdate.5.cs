@@ -87,7 +87,7 @@ namespace Monitoring
                                     repeat++;
                                     if (repeat.Equals(50))
                                     {
-                                        ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileDPH, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + dbResultMdbInsert.Exception.Message));
+                                        ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileDPH, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + (dbResultMdbInsert.Exception != null ? dbResultMdbInsert.Exception.Message : "")));
                                     }
                                 }
                             }
@@ -101,6 +101,7 @@ namespace Monitoring
                         // the per-subject mode, LASTID.
                         int lastId = 0;
                         int lastIdEmail = 0;
+                        bool exportFailed = false;
                         int countEventsInProfile = 0;
                         int countEvents = 0;
 
@@ -133,8 +134,7 @@ namespace Monitoring
                                     xmlDoc.WriteStartElement("data");
                                     // Reads the results in pages of 5000 rows ordered by ID, using
                                     // lastId as the cursor. The loop ends only when a page comes
-                                    // back empty. A failed query leaves lastId unchanged, so the
-                                    // same page is attempted again.
+                                    // back empty or a query fails.
                                     while (exitRepeat < 1)
                                     {
                                         string aaa = "";
@@ -278,6 +278,8 @@ namespace Monitoring
                                         else
                                         {
                                             ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileDPH, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází XML.");
+                                            exitRepeat = 1;
+                                            exportFailed = true;
                                         }
                                     }
                                     xmlDoc.WriteEndElement();
@@ -289,7 +291,7 @@ namespace Monitoring
                                 string path = rowProfile["FILEPATH"].ToString();
                                 path = string.Format("{0}{1:yyyMMdd_HHmmss_fff}{2}", path.Substring(0, path.Length - 4), DateTime.Now, path.Substring(path.Length - 4));
 
-                                InsertToCsvFileDPH(rowProfile, path, lastId, rowProfile["EXPORT_WHICH_EVENTS"] != DBNull.Value && Convert.ToInt32(rowProfile["EXPORT_WHICH_EVENTS"]) == 1, false, "");
+                                if (!InsertToCsvFileDPH(rowProfile, path, lastId, rowProfile["EXPORT_WHICH_EVENTS"] != DBNull.Value && Convert.ToInt32(rowProfile["EXPORT_WHICH_EVENTS"]) == 1, false, "")) exportFailed = true;
                             }
                         }
                         else
@@ -496,6 +498,8 @@ namespace Monitoring
                                 {
                                     Program.Logger.Error("Dotaz: " + command);
                                     ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileDPH, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází Email.");
+                                    exitRepeat = 1;
+                                    exportFailed = true;
                                 }
 
                                 // Each page of up to 5000 rows becomes its own e-mail. The
@@ -577,6 +581,7 @@ namespace Monitoring
                                     catch (Exception ex)
                                     {
                                         ProblemInModule(ModuleProblemEnum.SendEmailProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileDPH, ModuleProblemSeverityEnum.Warning, "Nepodařilo se odeslat email: " + ex.Message);
+                                        exportFailed = true;
                                     }
                                     // The temporary CSV files are deleted whether or not sending
                                     // succeeded. Deletion errors are ignored.
@@ -622,15 +627,14 @@ namespace Monitoring
                             }
                         }
 
-                        // Whatever was exported, the profile's LAST_ID and every LASTID for this
-                        // profile are moved to the current MAX(ID) of SubjektyDPH. The next run
-                        // therefore starts after everything present now, including rows that were
-                        // skipped because a query failed. When the table is empty, MAX returns
-                        // DBNull and nothing is changed.
+                        // Unless a query or a send failed, the profile's LAST_ID and every LASTID
+                        // for this profile are moved to the current MAX(ID) of SubjektyDPH. The
+                        // next run therefore starts after everything present now. When the table
+                        // is empty, MAX returns DBNull and nothing is changed.
                         DatabaseResult dbResult = MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM SubjektyDPH", MonitoringDatabase.VysledkyDPH);
                         if (dbResult.State.Equals(DatabaseResult.StateEnum.Ok))
                         {
-                            if (dbResult.Result != DBNull.Value)
+                            if (dbResult.Result != DBNull.Value && !exportFailed)
                             {
                                 rowProfile["LAST_ID"] = Convert.ToInt32(dbResult.Result);
                                 DataRow[] rowsSledIdentLastIds = sledIdentAdapter.Table.Select(string.Format("PROFILE_ID = {0}", rowProfile["ID"]));
@@ -644,7 +648,7 @@ namespace Monitoring
                         rowProfile["LAST_EXPORT"] = DateTime.Now;
                         // EXPORT_WHEN is the run interval in minutes, counted from the end of this
                         // run.
-                        rowProfile["NEXT_EXPORT"] = DateTime.Now.AddMinutes((double)Convert.ToInt32(rowProfile["EXPORT_WHEN"]));
+                        rowProfile["NEXT_EXPORT"] = DateTime.Now.AddMinutes((double)(rowProfile["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(rowProfile["EXPORT_WHEN"])));
                     }
                 }
                 else

@@ -25,8 +25,9 @@ namespace Monitoring {
         /// rows with a larger ID are read. FileMode.CreateNew throws if FilePath already exists, so
         /// the caller must supply a new path.
         /// </summary>
-        private static void InsertToCsvFileDPH(DataRow profil, string FilePath, int index, bool All, bool Top10000, string HASH = "") {
+        private static bool InsertToCsvFileDPH(DataRow profil, string FilePath, int index, bool All, bool Top10000, string HASH = "") {
             int i = 0;
+            bool ok = true;
             int counter = 0; ;
             // Encoding.Default is the system ANSI code page, not UTF-8, so the Czech header text
             // depends on the machine's regional settings.
@@ -47,7 +48,7 @@ namespace Monitoring {
                 csv.WriteLine(Project);
 
                 // Keyset paging: each pass asks for rows with ID greater than index. The loop ends
-                // when a page comes back empty or the Top10000 limit is reached.
+                // when a page comes back empty, the Top10000 limit is reached or a query fails.
                 while (i < 1) {
                     string SQL = null;
                     if (All) {
@@ -110,10 +111,13 @@ namespace Monitoring {
                         }
                     } else {
                         ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileDPH, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází CSV.");
+                        i = 1;
+                        ok = false;
                     }
                 }
                 csv.Close();
             }
+            return ok;
         }
 
         /// <summary>
