@@ -102,7 +102,7 @@ namespace Monitoring
                                     i++;
                                     if (i.Equals(50)) //50x200ms = 10s
                                     {
-                                        ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseDPH, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + dr.Exception.Message));
+                                        ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseDPH, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + (dr.Exception != null ? dr.Exception.Message : "")));
                                     }
                                 }
                                 #endregion
@@ -117,11 +117,12 @@ namespace Monitoring
                         int id = 0;
                         ArrayList dicExport = new ArrayList();
                         string whereQuery = "";
+                        bool exportOk = true;
+                        IDbConnection con = null;
                         try
                         {
                             #region Připojení k databázi (včetně transakcí)
 
-                            IDbConnection con = null;
                             IDbCommand insertCommand = null;
                             IDbCommand deleteCommand = null;
                             IDbDataAdapter adapter = null;
@@ -474,6 +475,8 @@ namespace Monitoring
                                 else
                                 {
                                     ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseDPH, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
+                                    pocitadlo = 1;
+                                    exportOk = false;
                                 }
 
                             }
@@ -486,15 +489,21 @@ namespace Monitoring
                         catch (Exception ex)
                         {
                             ProblemInModule(ModuleProblemEnum.ConnectionProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseDPH, ModuleProblemSeverityEnum.Warning, string.Format("Spojení nebylo navázáno: " + ex.Message));
+                            exportOk = false;
+                        }
+                        finally
+                        {
+                            if (con != null)
+                                con.Dispose();
                         }
 
                         #region Update Last_ID
                         // LAST_ID becomes MAX(ID) over all of SubjektyDPH. This runs after the
-                        // export try/catch, so it also happens when the connection failed. Every
+                        // export try/catch, and only when the export did not fail. Every
                         // SledIdent row of this profile gets the same LASTID, so the next run
                         // exports only results with a higher ID.
                         DatabaseResult updateLastId = MdbDatabase.MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM SubjektyDPH", MonitoringDatabase.VysledkyDPH);
-                        if (updateLastId.State == DatabaseResult.StateEnum.CorrectData)
+                        if (exportOk && updateLastId.State == DatabaseResult.StateEnum.CorrectData)
                         {
                             if (updateLastId.Result != DBNull.Value)
                             {
@@ -513,7 +522,7 @@ namespace Monitoring
                         row["LAST_EXPORT"] = DateTime.Now;
                         // The next export is scheduled EXPORT_WHEN minutes from now. Example: 60
                         // runs the export again one hour after this one finishes.
-                        row["NEXT_EXPORT"] = Convert.ToDateTime(DateTime.Now).AddMinutes(Convert.ToInt32(row["EXPORT_WHEN"])); //přičte se čas za kolik se spustí další export
+                        row["NEXT_EXPORT"] = Convert.ToDateTime(DateTime.Now).AddMinutes(row["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(row["EXPORT_WHEN"])); //přičte se čas za kolik se spustí další export
                         ad.Update();
                     }
                 }
