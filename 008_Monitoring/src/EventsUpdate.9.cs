@@ -346,6 +346,7 @@ namespace Monitoring
                             }
 
                             connection.Open();
+                            IDbTransaction transaction = null;
                             try
                             {
                                 //COMMAND
@@ -357,11 +358,13 @@ namespace Monitoring
                                 // runs with no transaction attached.
                                 if (Row["SQL_TRANSACTION"].ToString().Length > 0)
                                 {
-                                    IDbTransaction transaction = connection.BeginTransaction();
-                                    command.CommandText = ConnectToDatabase.createCommand(Row, false, AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended);
+                                    transaction = connection.BeginTransaction();
+                                    command.CommandText = Row["SQL_TRANSACTION"].ToString();
                                     command.Transaction = transaction;
                                     command.ExecuteNonQuery();
                                     transaction.Commit();
+                                    transaction = null;
+                                    command.Transaction = null;
                                 }
 
                                 command.CommandText = ConnectToDatabase.createCommand(Row, false, AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended);
@@ -500,7 +503,16 @@ namespace Monitoring
                             }
                             catch (Exception ex)
                             {
+                                if (transaction != null)
+                                {
+                                    try { transaction.Rollback(); }
+                                    catch (Exception) { }
+                                }
                                 ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleImportDatabaseMIR, ModuleProblemSeverityEnum.Warning, string.Format("Nepodařilo se provést dotaz na databázi: " + ex.Message));
+                            }
+                            finally
+                            {
+                                connection.Dispose();
                             }
                         }
                         catch (System.Threading.ThreadAbortException ex)
