@@ -209,6 +209,8 @@ namespace Monitoring
 		private static int DataFileID = -1;
 
 		private static int DokoncenoModul3 = 0;
+		// Set when a query or send of the current module 3 profile fails; its LASTIDs then stay.
+		private static bool ExportFailedModul3 = false;
 		private static int Soubor_DBIndex_XML = 0;
 		private static int Soubor_DBIndex_CSV = 0;
 		private static int Email_DBIndex = 0;
@@ -228,6 +230,8 @@ namespace Monitoring
 		private static string Body = "";
 
 		private static int DokoncenoModul4 = 0;
+		// Set when the current module 4 profile's export fails; its LASTIDs then stay.
+		private static bool ExportFailedModul4 = false;
 		private static int Database_DBIndex = 0;
 		private static System.Data.DataTable SkupinyTableModul4 = null;
 	}

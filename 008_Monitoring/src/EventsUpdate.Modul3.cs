@@ -49,6 +49,7 @@ namespace Monitoring
                 Email_DBIndex = 0;
                 OldEmailIndex = 0;
                 EmailsSend = 0;
+                ExportFailedModul3 = false;
                 BodyPocetUdalosti = 0;
                 // Profiles beyond the licensed maximum are not exported. Each one still produces a
                 // warning through ProblemInModule on every pass, and is still saved by
@@ -191,7 +192,7 @@ namespace Monitoring
                                             {
                                                 // The exception message comes from the last count
                                                 // attempt.
-                                                ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + Result3.Exception.Message));
+                                                ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + (Result3.Exception != null ? Result3.Exception.Message : "")));
                                             }
                                         }
                                     }
@@ -235,7 +236,7 @@ namespace Monitoring
                                             Row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(Row["UZIVATEL"]) : -1,
                                             Row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(Row["SKUPINA"]) : -1, ModuleType.IR) +
                                     " GROUP BY IC) AS TBL1 INNER JOIN SledovaneSubjekty " +
-                                    "AS TBL2 ON TBL1.ID = TBL2.ID) AS TBL2 ON TBL1.RC = TBL2.RC) AS TBLA1 " +
+                                    "AS TBL2 ON TBL1.ID = TBL2.ID) AS TBL2 ON TBL1.RC = TBL2.IC) AS TBLA1 " +
                                     "LEFT JOIN MIRModuleExportFileMailSledIdent AS TBL2 ON (TBLA1.SPISZNACKA = TBL2.IDENTIFIKATOR AND TBL2.PROFILE_ID = " +
                                     Row["ID"] + ") WHERE TBL2.ID IS NULL";
 
@@ -365,9 +366,10 @@ namespace Monitoring
                                         }
                                         string WhereStavyString = "";
                                         // With no event types, the case-state list becomes the
-                                        // WHERE clause on its own.
+                                        // WHERE clause, or is added with AND to the participant
+                                        // exclusion.
                                         if (WhereUdalostItemsWhereEventsUdalosti.BuildString().Length == 0 && WhereUdalostItemsWhereStavyRizeni.BuildString().Length > 0)
-                                            WhereStavyString = " WHERE (" + WhereUdalostItemsWhereStavyRizeni.BuildString() + ")";
+                                            WhereStavyString = (WhereUdalostiString.Length > 0 ? " AND (" : " WHERE (") + WhereUdalostItemsWhereStavyRizeni.BuildString() + ")";
                                         // With event types present, case states are added with OR.
                                         // An event then qualifies by matching either its type or
                                         // its case state. With the example above, this appends "
@@ -379,6 +381,7 @@ namespace Monitoring
                                         {
                                             string CommandSkupiny2 = "SELECT * FROM SKUPINY" + CreateGroupIDWhere(Row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(Row["UZIVATEL"]) : -1,
                                             Row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(Row["SKUPINA"]) : -1, SkupinyTableModul4);
+                                            DokoncenoModul3 = 1;
                                             DatabaseResult Result2 = MdbClient.Execute(CommandSkupiny2, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
                                             if (Result2.State == DatabaseResult.StateEnum.Ok)
                                             {
@@ -491,6 +494,11 @@ namespace Monitoring
                                                         doCommandXML(Command, Row, SkupinyRow["ID"].ToString());
                                                     }
                                                 }
+                                            }
+                                            else
+                                            {
+                                                ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad Skupinami.");
+                                                ExportFailedModul3 = true;
                                             }
                                         }
                                         else
@@ -808,7 +816,7 @@ namespace Monitoring
                                 }
                                 string WhereStavyString = "";
                                 if (WhereUdalostItemsWhereEventsUdalosti.BuildString().Length == 0 && WhereUdalostItemsWhereStavyRizeni.BuildString().Length > 0)
-                                    WhereStavyString = " WHERE (" + WhereUdalostItemsWhereStavyRizeni.BuildString() + ")";
+                                    WhereStavyString = (WhereUdalostiString.Length > 0 ? " AND (" : " WHERE (") + WhereUdalostItemsWhereStavyRizeni.BuildString() + ")";
                                 if (WhereUdalostItemsWhereEventsUdalosti.BuildString().Length > 0 && WhereUdalostItemsWhereStavyRizeni.BuildString().Length > 0)
                                     WhereStavyString = " OR (" + WhereUdalostItemsWhereStavyRizeni.BuildString() + ")";
 
@@ -817,6 +825,7 @@ namespace Monitoring
                                 {
                                     string CommandSkupiny2 = "SELECT * FROM SKUPINY" + CreateGroupIDWhere(Row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(Row["UZIVATEL"]) : -1,
                                     Row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(Row["SKUPINA"]) : -1, SkupinyTableModul4);
+                                    DokoncenoModul3 = 1;
                                     DatabaseResult Result2 = MdbClient.Execute(CommandSkupiny2, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Path, Monitoring.Databases.SledovaneSubjekty.SledovaneSubjektyDB.Password);
                                     if (Result2.State == DatabaseResult.StateEnum.Ok)
                                     {
@@ -885,6 +894,11 @@ namespace Monitoring
                                                 doCommandEmail(Command, Row, WhereUdalostItemsWhereEventsUdalosti, WhereUdalostItemsWhereZmenaUcastnika, WhereUdalostItemsWhereStavyRizeni, Pocet2 == SkupinyTable.Rows.Count ? true : false, SkupinyRow["ID"].ToString());
                                             }
                                         }
+                                    }
+                                    else
+                                    {
+                                        ProblemInModule(ModuleProblemEnum.MDBCommandProblem, ModuleProblemModuleNameEnum.ModuleExportEmailFileMIR, ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad Skupinami.");
+                                        ExportFailedModul3 = true;
                                     }
                                 }
                                 else
@@ -962,10 +976,11 @@ namespace Monitoring
                         }
 
                         // The cursor moves to the highest MYID in the whole Vysledky table, not to
-                        // the highest ID exported. Events that were filtered out or skipped are
-                        // therefore never reconsidered.
+                        // the highest ID exported. Events that were filtered out are therefore
+                        // never reconsidered. After a failed query or send it stays, so the
+                        // events are exported again on the next run.
                         DatabaseResult ResultMaxId = MonitoringMdbClient.ExecuteScalar("SELECT MAX(MYID) FROM Vysledky", MonitoringDatabase.Vysledky);
-                        if (ResultMaxId.State == DatabaseResult.StateEnum.Ok)
+                        if (!ExportFailedModul3 && ResultMaxId.State == DatabaseResult.StateEnum.Ok)
                         {
                             // On an empty Vysledky table MAX returns null, and LAST_ID and every
                             // case's LASTID stay as they were.
@@ -989,7 +1004,7 @@ namespace Monitoring
                         // EXPORT_WHEN is a number of minutes. With 60, the next export is due one
                         // hour after now. A null value makes Convert.ToInt32 return 0, so the
                         // profile is due again on the next pass.
-                        Row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(Convert.ToInt32(Row["EXPORT_WHEN"]));
+                        Row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(Row["EXPORT_WHEN"] != DBNull.Value ? Convert.ToInt32(Row["EXPORT_WHEN"]) : 0);
                     }
                 }
                 else
