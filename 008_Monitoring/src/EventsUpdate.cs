@@ -84,7 +84,7 @@ namespace Monitoring
                   // After 50 polls (about 10 seconds) a warning is raised. Polling does not stop
                   // at this point; the message only reports the delay.
                   if (num2 == 50)
-                    EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.ConnectionCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + databaseResult.Exception.Message));
+                    EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.ConnectionCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + databaseResult.Exception?.Message));
                 }
               }
             }
@@ -93,6 +93,8 @@ namespace Monitoring
             // Paging cursor over UctyDPH.ID. Starting at 0 means every monitored account is a
             // candidate, and the SledIdent LASTID join then limits output to unexported ones.
             int num2_1 = 0;
+            bool exportOk = true;
+            adapter = (AdapterDatabaseUcty) null;
             try
             {
               IDbConnection idbConnection = (IDbConnection) null;
@@ -209,8 +211,11 @@ namespace Monitoring
                 adapter = new AdapterDatabaseUcty(arrayList1, arrayList2, row["DOTAZ_TABULKA"].ToString(), idbConnection, logPathWrite);
               }
               else
+              {
                 EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nejsou vyplněny všechny povinné údaje (DIČ, Účet, DatumZveřejnění, DatumZveřejněníUkončení nebo Vlastní SQL Dotazy - Select, Insert, Update).");
-              int num2_2 = 0;
+                exportOk = false;
+              }
+              int num2_2 = adapter == null ? 1 : 0;
               StringBuilder stringBuilderPoznamka = (StringBuilder) null;
               StringBuilder stringBuilderUsersys = (StringBuilder) null;
               StringBuilder stringBuilderUzivatelSkupina = (StringBuilder) null;
@@ -234,8 +239,7 @@ namespace Monitoring
               {
                 // Keyset paging: each pass reads at most 5000 monitored accounts with ID above
                 // num2_1, ordered by ID, and num2_1 advances to the last ID read. The loop ends
-                // only on a pass that returns no rows, so a failing query here repeats on every
-                // pass.
+                // on a pass that returns no rows or on a failing query.
                 string text = "SELECT TOP 5000 TBLA1.* FROM (SELECT TBL1.*, TBL2.LAST_UPDATE AS POSL_AKTUALIZACE, \"\" AS POZNAMKA, \"\" AS SYSTEM, \"\" AS UZIVATEL_SKUPINA FROM (SELECT ID, DIC, UCET, PREDCISLI, CISLO, KODBANKY, DATUMZVEREJNENI, DATUMZVEREJNENIUKONCENI FROM UCTYDPH WHERE MONITOROVANY = 1) AS TBL1 INNER JOIN (SELECT TBL2.* FROM (SELECT MAX(ID) AS ID FROM SledovaneSubjektyDPH" + EventsUpdate.CreateGroupWhere(row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(row["UZIVATEL"]) : -1, row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(row["SKUPINA"]) : -1, Module.ModuleType.DPH) + " GROUP BY DIC) AS TBL1 INNER JOIN SledovaneSubjektyDPH AS TBL2 ON TBL1.ID = TBL2.ID) AS TBL2 ON (TBL1.DIC = TBL2.DIC) WHERE TBL1.ID > " + num2_1.ToString() + ") AS TBLA1 INNER JOIN MIRModuleExportDatabaseUctySledIdentDPH AS TBL2 ON ((TBLA1.DIC = TBL2.IDENTIFIKATOR) AND TBLA1.ID > TBL2.LASTID AND TBL2.PROFILE_ID = " + (row["ID"]?.ToString() ?? "") + ") ORDER BY TBLA1.ID";
                 DatabaseResult result1 = MonitoringMdbClient.Execute(text, MonitoringDatabase.VysledkyDPH);
                 if (result1.State == DatabaseResult.StateEnum.Success)
@@ -248,7 +252,7 @@ namespace Monitoring
                       // Every grouping row for this DIC is merged into one export row. Notes,
                       // systems and user/group labels are deduplicated through the three lists and
                       // joined by the ", " builders.
-                      DataRow[] dataRowArray = dataTable.Select(string.Format("DIC = '{0}'", row1["DIC"]));
+                      DataRow[] dataRowArray = dataTable != null ? dataTable.Select(string.Format("DIC = '{0}'", row1["DIC"])) : new DataRow[0];
                       foreach (DataRow dataRow in dataRowArray)
                       {
                         if (dataRow["POZNAMKA"] != DBNull.Value)
@@ -308,10 +312,14 @@ namespace Monitoring
                     num2_2 = 1;
                 }
                 else
+                {
                   EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
+                  num2_2 = 1;
+                  exportOk = false;
+                }
               }
               // Flushes all AddOrUpdate calls for this profile to the external database at once.
-              adapter.Update();
+              adapter?.Update();
             }
             catch (ThreadAbortException ex)
             {
@@ -322,12 +330,13 @@ namespace Monitoring
             catch (Exception ex)
             {
               EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.ConnectionProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, string.Format("Spojení nebylo navázáno: " + ex.Message));
+              exportOk = false;
             }
-            // Whether or not the export succeeded, the profile and all its identifiers are moved
+            // When the export succeeded, the profile and all its identifiers are moved
             // to the current maximum account ID. Accounts up to that ID are then not offered again
             // on the next run.
             DatabaseResult databaseResult1 = MonitoringMdbClient.ExecuteScalar("SELECT MAX(ID) FROM UctyDPH", MonitoringDatabase.VysledkyDPH);
-            if (databaseResult1.State == DatabaseResult.StateEnum.Success)
+            if (exportOk && databaseResult1.State == DatabaseResult.StateEnum.Success)
             {
               if (databaseResult1.Result != DBNull.Value)
               {
@@ -339,7 +348,7 @@ namespace Monitoring
             }
             row["LAST_EXPORT"] = (object) DateTime.Now;
             // Next run time is now plus EXPORT_WHEN minutes. For example, 60 at 10:00 gives 11:00.
-            row["NEXT_EXPORT"] = (object) DateTime.Now.AddMinutes((double) Convert.ToInt32(row["EXPORT_WHEN"]));
+            row["NEXT_EXPORT"] = (object) DateTime.Now.AddMinutes((double) (row["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(row["EXPORT_WHEN"])));
             profilesDphAdapter.Update();
           }
         }
