@@ -579,6 +579,7 @@ namespace Monitoring
                             PREDCISLI = "";
                             CISLO = "";
                             KODBANKY = "";
+                            UCET = "";
                         }
                     }
                 }
@@ -1381,14 +1382,31 @@ namespace Monitoring
                 foreach (DataRow Row in Table.Rows)
                 {
                     DataRow row = TableName.NewRow();
-                    for (int x = 0; x < TableName.Columns.Count && x < Table.Columns.Count; x++)
-                    {
-                        row[x] = Row[x];
-                    }
+                    SetMappedValue(row, "IC", Row, Column_1_IC);
+                    SetMappedValue(row, "DIC", Row, Column_6_DIC);
+                    SetMappedValue(row, "NAZEV", Row, Column_2_NAZEV);
+                    SetMappedValue(row, "ADRESA", Row, Column_3_ADRESA);
+                    SetMappedValue(row, "USERSYS", Row, Column_4_USERSYS);
+                    SetMappedValue(row, "POZNAMKA", Row, Column_5_POZNAMKA);
+                    SetMappedValue(row, "PREDCISLI", Row, Column_7_PREDCISLI);
+                    SetMappedValue(row, "CISLO", Row, Column_8_CISLO);
+                    SetMappedValue(row, "KODBANKY", Row, Column_9_KODBANKY);
+                    SetMappedValue(row, "UCET", Row, Column_10_UCET);
                     TableName.Rows.Add(row);
                 }
 
                 return TableName;
+            }
+
+            /// <summary>
+            /// Copies one mapped value. An index of -1 means the column is not mapped.
+            /// </summary>
+            private void SetMappedValue(DataRow Target, string Name, DataRow Source, int Index)
+            {
+                if (Index != -1 && Index < Source.Table.Columns.Count)
+                {
+                    Target[Name] = Source[Index];
+                }
             }
 
             public class XlsSettingsClass

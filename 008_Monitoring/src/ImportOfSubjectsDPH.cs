@@ -471,7 +471,7 @@ namespace Monitoring
 
                                 // A note column whose mapping is 0 or less is set to an empty
                                 // string, not DBNull.
-                                for (int i = 0; i < notesMapping.Count; i++) DR[Poznamky.notes.MNP[i].NAME] = notesMapping[i] > 0 && SplittedRow.Length > (notesMapping[i] - 1) ? SplittedRow[notesMapping[i]] : "";
+                                for (int i = 0; i < notesMapping.Count; i++) DR[Poznamky.notes.MNP[i].NAME] = notesMapping[i] > 0 && SplittedRow.Length > notesMapping[i] ? SplittedRow[notesMapping[i]] : "";
 
                                 DT.Rows.Add(DR);
                             }
@@ -656,10 +656,7 @@ namespace Monitoring
             }
 
             /// <summary>
-            /// Copies the sheet by position, not through the Column_* mapping. Source column i goes
-            /// to target column i, up to the smaller of the two column counts. The sheet's columns
-            /// must therefore already be in the order IC, DIC, NAZEV, ADRESA, USERSYS, POZNAMKA,
-            /// PREDCISLI, CISLO, KODBANKY, UCET.
+            /// Copies the sheet through the Column_* mapping; an unmapped value stays DBNull.
             /// </summary>
             public DataTable GetDataTable()
             {
@@ -681,16 +678,31 @@ namespace Monitoring
                 foreach (DataRow SourceRow in Table.Rows)
                 {
                     DataRow DR = DT.NewRow();
-                    for (int i = 0; i < DT.Columns.Count && i < Table.Columns.Count; i++) // 10 - count of required columns for import
-                    {
-                        // The cell is assigned as-is into a string column, where ADO.NET converts
-                        // it. DBNull stays DBNull.
-                        DR[i] = SourceRow[i];
-                    }
+                    SetMappedValue(DR, "IC", SourceRow, Column_1_IC);
+                    SetMappedValue(DR, "DIC", SourceRow, Column_6_DIC);
+                    SetMappedValue(DR, "NAZEV", SourceRow, Column_2_NAZEV);
+                    SetMappedValue(DR, "ADRESA", SourceRow, Column_3_ADRESA);
+                    SetMappedValue(DR, "USERSYS", SourceRow, Column_4_USERSYS);
+                    SetMappedValue(DR, "POZNAMKA", SourceRow, Column_5_POZNAMKA);
+                    SetMappedValue(DR, "PREDCISLI", SourceRow, Column_7_PREDCISLI);
+                    SetMappedValue(DR, "CISLO", SourceRow, Column_8_CISLO);
+                    SetMappedValue(DR, "KODBANKY", SourceRow, Column_9_KODBANKY);
+                    SetMappedValue(DR, "UCET", SourceRow, Column_10_UCET);
                     DT.Rows.Add(DR);
                 }
 
                 return DT;
+            }
+
+            /// <summary>
+            /// Copies one mapped value. An index of -1 means the column is not mapped.
+            /// </summary>
+            private void SetMappedValue(DataRow Target, string Name, DataRow Source, int Index)
+            {
+                if (Index != -1 && Index < Source.Table.Columns.Count)
+                {
+                    Target[Name] = Source[Index];
+                }
             }
         }
         #endregion
