@@ -290,8 +290,8 @@ namespace Monitoring
             }
             
             /// <summary>
-            /// Finds the row again from the key values rather than from the ID argument, and
-            /// overwrites all fields. Unlike AddSubject, empty strings are stored as "", not
+            /// Finds the row again from the key values, together with the ID argument in
+            /// FullDataExtended, and overwrites all fields. Unlike AddSubject, empty strings are stored as "", not
             /// DBNull. Empty note values leave the old note unchanged.
             /// </summary>
             private void UpdateSubject(int ID, string IC, string NAZEV, string ADRESA, string USERSYS, string POZNAMKA, string SKUPINA, string RC, string JMENO, string PRIJMENI, string DATUMNAROZENI, List<string> notesValues)
@@ -333,7 +333,7 @@ namespace Monitoring
                     }
 
                     // Vyhledání řádku k úpravě
-                    dr = DT.Select("SKUPINA='" + EscapeFilterValue(SKUPINA) + "'" + (temp.BuildString().Length > 0 ? " And " + temp.BuildString() : ""))[0];
+                    dr = DT.Select("ID = " + ID.ToString() + " And SKUPINA='" + EscapeFilterValue(SKUPINA) + "'" + (temp.BuildString().Length > 0 ? " And " + temp.BuildString() : ""))[0];
 
                     // Ukončení vyhledávaní, ukončení stringbuilderu.
                     temp = null;
@@ -371,7 +371,7 @@ namespace Monitoring
             private void DeleteSuject(int ID)
             {
                 // Vyhledání řádku k úpravě
-                System.Data.DataRow dr = DT.Rows.Find((object)ID);
+                System.Data.DataRow dr = DT.Select("ID = " + ID.ToString())[0];
 
                 // Smazání daného řádku
                 dr.Delete();
@@ -1126,7 +1126,7 @@ namespace Monitoring
                                     dr["DATUMNAROZENI"] = strSplit[this.Column_9_DATUMNAROZENI];
                                 }
                                 for (int i = 0; i < notesMapping.Count; i++)
-                                    dr[Poznamky.notes.MIR[i].NAME] = ((notesMapping[i] > 0 && strSplit.Length > (notesMapping[i] - 1)) ? strSplit[notesMapping[i]] : "");
+                                    dr[Poznamky.notes.MIR[i].NAME] = ((notesMapping[i] > 0 && strSplit.Length > notesMapping[i]) ? strSplit[notesMapping[i]] : "");
                                 
                                 tab.Rows.Add(dr);
                             }
