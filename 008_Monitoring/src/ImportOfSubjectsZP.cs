@@ -276,7 +276,7 @@ namespace Monitoring
 
             private void DeleteSuject(int ID)
             {
-                DataRow dr = DT.Rows.Find(ID);
+                DataRow dr = DT.Select("ID = " + ID)[0];
                 dr.Delete();
             }
 
@@ -769,7 +769,7 @@ namespace Monitoring
                                     }
 
                                     for (int i = 0; i < notesMapping.Count; i++)
-                                        dr[Poznamky.notes.MZP[i].NAME] = (notesMapping[i] > 0 && values.Length > (notesMapping[i] - 1) ? values[notesMapping[i]] : "");
+                                        dr[Poznamky.notes.MZP[i].NAME] = (notesMapping[i] > 0 && values.Length > notesMapping[i] ? values[notesMapping[i]] : "");
 
                                     dt.Rows.Add(dr);
                                 }
