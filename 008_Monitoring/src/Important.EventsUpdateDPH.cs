@@ -524,11 +524,13 @@ namespace Monitoring
                 }
 
 
+                // Reload entries were already counted off above, so only the fresh rows are taken
+                // from Count here.
+                Count -= ICOList.Count - DICToReload.Count;
+
                 // Reload entries have been taken into this batch, so clearing them here keeps the
                 // next batch from sending them again.
                 DICToReload.Clear();
-
-                Count -= count;
 
                 // An empty batch would send an empty query, so it stops the whole run instead.
                 if (ICOList.Count == 0) throw new Exception("DIC to parse - zero length.");
@@ -572,6 +574,7 @@ namespace Monitoring
                         result = false;
                         Program.Logger.Error(String.Format("Stahování ze serveru ADISReg počet Subjektů v odpovědi neodpovídá počtu zaslaných DIČ: {0} - {1} URL: {2}", 
                             ICOList.Count, companyTable.Rows.Count, control.CreateURL()));
+                        break;
                     }
                     else
                         break;
