@@ -171,11 +171,11 @@ namespace Monitoring
                     AppSettings.MIRAutomaticActualizationDisable = Convert.ToInt32(Settings.GetValue("MIR_Automatic_Actualization_Disable")) > 0;
                 }
 
-                // These three lines call Equals directly on the setting value, so unlike the
-                // blocks around them they need GetValue to return non-null for these keys.
-                if (!Settings.GetValue("AutomaticImportFromCentralToMir").Equals("")) AppSettings.AutomaticImportFromCentralToMir = Convert.ToInt32(Settings.GetValue("AutomaticImportFromCentralToMir")) > 0;
-                if (!Settings.GetValue("AutomaticImportFromCentralToMdph").Equals("")) AppSettings.AutomaticImportFromCentralToMdph = Convert.ToInt32(Settings.GetValue("AutomaticImportFromCentralToMdph")) > 0;
-                if (!Settings.GetValue("AutomaticImportFromCentralToMzp").Equals("")) AppSettings.AutomaticImportFromCentralToMzp = Convert.ToInt32(Settings.GetValue("AutomaticImportFromCentralToMzp")) > 0;
+                // For these three settings, a null or empty value keeps the default, as in the
+                // blocks around them.
+                if (Settings.GetValue("AutomaticImportFromCentralToMir") != null && !Settings.GetValue("AutomaticImportFromCentralToMir").Equals("")) AppSettings.AutomaticImportFromCentralToMir = Convert.ToInt32(Settings.GetValue("AutomaticImportFromCentralToMir")) > 0;
+                if (Settings.GetValue("AutomaticImportFromCentralToMdph") != null && !Settings.GetValue("AutomaticImportFromCentralToMdph").Equals("")) AppSettings.AutomaticImportFromCentralToMdph = Convert.ToInt32(Settings.GetValue("AutomaticImportFromCentralToMdph")) > 0;
+                if (Settings.GetValue("AutomaticImportFromCentralToMzp") != null && !Settings.GetValue("AutomaticImportFromCentralToMzp").Equals("")) AppSettings.AutomaticImportFromCentralToMzp = Convert.ToInt32(Settings.GetValue("AutomaticImportFromCentralToMzp")) > 0;
 
 
                 if (Settings.GetValue("DPH_Actualization_Hour") == null)
