@@ -146,6 +146,7 @@ namespace Monitoring.WinForms.Modules
             EmailAttPrirustky.Checked = false;
             EmailMessageStart.Text = "";
             EmailDontSentIfNoEvents.Checked = false;
+            EmailDontSentBody.Checked = false;
 
             // Placed after the sender is set; if the index changes, the handler sets the same
             // sender again and disables the field.
