@@ -398,9 +398,10 @@ namespace Monitoring.WinForms
             }
 
             // Set while combos are filled programmatically, so that filling them does not trigger
-            // a full reload for each item.
+            // a full reload for each item. A new row still needs a group (see the end).
             if (lockEventReload)
             {
+                if (ComboBox1.SelectedIndex <= 0) DataGridView1.AllowUserToAddRows = false;
                 return;
             }
 

@@ -39,6 +39,7 @@ namespace Monitoring.WinForms
                 if (filterValue.Length > 0)
                 {
                     filterValue = filterValue.Replace("\'", "\'\'");
+                    filterValue = Regex.Replace(filterValue, @"[\*%\[\]]", "[$0]");
 
                     // Only string columns are searched. A LIKE on a numeric or date column would
                     // make Select throw. Each column adds one "LIKE" term, and the terms are
