@@ -415,11 +415,14 @@ namespace Monitoring.WinForms
 						}
 						else if (row.Cells["STATEUCTY"].Value.ToString().Equals("EDITED", StringComparison.InvariantCultureIgnoreCase))
 						{
-							// Unlike the subject rows, this has no Detached check. An EDITED
-							// account whose ID_UCTY is not yet in the table gets a new detached
-							// row here, and AcceptChanges or SetModified throws on it.
-							dataRow.AcceptChanges();
-							dataRow.SetModified();
+							// As for the subject rows, an EDITED account whose ID_UCTY is not in
+							// the table gets a new detached row here, and both calls are skipped,
+							// because on a detached row they would throw.
+							if (dataRow.RowState != DataRowState.Detached)
+							{
+								dataRow.AcceptChanges();
+								dataRow.SetModified();
+							}
 						}
 						else
 						{
