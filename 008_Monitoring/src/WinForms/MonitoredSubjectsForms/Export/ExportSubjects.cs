@@ -195,6 +195,11 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                 // Finished is set before the throw so the timer still switches the dialog to its
                 // finished layout.
                 Finished = true;
+                if (Thread.CurrentThread == ExecutiveThread)
+                {
+                    Program.Logger.Error("ApplicationError", cnt.Exception);
+                    return;
+                }
                 throw cnt.Exception;
             }
 
@@ -228,7 +233,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                             // accounts yields several rows with the same ID. The inner query and
                             // the INNER JOIN on the group table mean only subjects whose SKUPINA
                             // matches a group row are exported.
-                            read = DBMonitoring.SledovaneSubjektyDPH.Execute("SELECT TOP 1000 TBL1.ID, TBL1.IC AS [IČ], TBL1.DIC AS [DIČ], TBL1.NAZEV AS [Název subjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznámka], TBL1.USERSYS AS [Systém uživatele], TBL1.SKUPINA AS [Skupina ID], TBL2.NAZEV AS [Skupina Název], TBL1.UCET AS [Účet], TBL1.PREDCISLI AS [Předčíslí], TBL1.CISLO AS [Číslo], TBL1.KODBANKY AS [Kód banky] FROM (SELECT TBL1.ID, TBL1.IC, TBL1.DIC, TBL1.NAZEV, TBL1.ADRESA, TBL1.POZNAMKA, TBL1.USERSYS, TBL1.SKUPINA, TBL2.UCET, TBL2.PREDCISLI, TBL2.CISLO, TBL2.KODBANKY FROM SledovaneSubjektyDPH AS TBL1 LEFT JOIN UctyDPH AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU WHERE TBL1.ID > " + MinID.ToString() + ") AS TBL1 INNER JOIN SkupinyDPH AS TBL2 ON TBL1.SKUPINA = TBL2.ID ORDER BY TBL1.ID");
+                            read = DBMonitoring.SledovaneSubjektyDPH.Execute("SELECT TBL1.ID, TBL1.IC AS [IČ], TBL1.DIC AS [DIČ], TBL1.NAZEV AS [Název subjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznámka], TBL1.USERSYS AS [Systém uživatele], TBL1.SKUPINA AS [Skupina ID], TBL1.SKUPINANAZEV AS [Skupina Název], TBL2.UCET AS [Účet], TBL2.PREDCISLI AS [Předčíslí], TBL2.CISLO AS [Číslo], TBL2.KODBANKY AS [Kód banky] FROM (SELECT TOP 1000 TBL3.ID, TBL3.IC, TBL3.DIC, TBL3.NAZEV, TBL3.ADRESA, TBL3.POZNAMKA, TBL3.USERSYS, TBL3.SKUPINA, TBL4.NAZEV AS SKUPINANAZEV FROM SledovaneSubjektyDPH AS TBL3 INNER JOIN SkupinyDPH AS TBL4 ON TBL3.SKUPINA = TBL4.ID WHERE TBL3.ID > " + MinID.ToString() + " ORDER BY TBL3.ID) AS TBL1 LEFT JOIN UctyDPH AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU ORDER BY TBL1.ID");
                         }
                         else if (ModuleType == Module.ModuleType.ZP)
                         {
@@ -236,7 +241,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                         }
                         else if (ModuleType == Module.ModuleType.DASHBOARD)
                         {
-                            read = DBMonitoring.SledovaneSubjektyCentral.Execute("SELECT TOP 1000 TBL1.ID, TBL1.IC AS [IČ], TBL1.DIC AS [DIČ], TBL1.NAZEV AS [Název subjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznámka], TBL1.USERSYS AS [Systém uživatele], TBL1.SKUPINA AS [Skupina ID], TBL2.NAZEV AS [Skupina Název], TBL1.UCET AS [Účet], TBL1.PREDCISLI AS [Předčíslí], TBL1.CISLO AS [Číslo], TBL1.KODBANKY AS [Kód banky] FROM (SELECT TBL1.ID, TBL1.IC, TBL1.DIC, TBL1.NAZEV, TBL1.ADRESA, TBL1.POZNAMKA, TBL1.USERSYS, TBL1.SKUPINA, TBL2.UCET, TBL2.PREDCISLI, TBL2.CISLO, TBL2.KODBANKY FROM SledovaneSubjektyCentral AS TBL1 LEFT JOIN UctyCentral AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU WHERE TBL1.ID > " + MinID.ToString() + ") AS TBL1 INNER JOIN SkupinyCentral AS TBL2 ON TBL1.SKUPINA = TBL2.ID ORDER BY TBL1.ID");
+                            read = DBMonitoring.SledovaneSubjektyCentral.Execute("SELECT TBL1.ID, TBL1.IC AS [IČ], TBL1.DIC AS [DIČ], TBL1.NAZEV AS [Název subjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznámka], TBL1.USERSYS AS [Systém uživatele], TBL1.SKUPINA AS [Skupina ID], TBL1.SKUPINANAZEV AS [Skupina Název], TBL2.UCET AS [Účet], TBL2.PREDCISLI AS [Předčíslí], TBL2.CISLO AS [Číslo], TBL2.KODBANKY AS [Kód banky] FROM (SELECT TOP 1000 TBL3.ID, TBL3.IC, TBL3.DIC, TBL3.NAZEV, TBL3.ADRESA, TBL3.POZNAMKA, TBL3.USERSYS, TBL3.SKUPINA, TBL4.NAZEV AS SKUPINANAZEV FROM SledovaneSubjektyCentral AS TBL3 INNER JOIN SkupinyCentral AS TBL4 ON TBL3.SKUPINA = TBL4.ID WHERE TBL3.ID > " + MinID.ToString() + " ORDER BY TBL3.ID) AS TBL1 LEFT JOIN UctyCentral AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU ORDER BY TBL1.ID");
                         }
 
                         if (read.State == DatabaseResult.StateEnum.Finished)
@@ -318,6 +323,11 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                             fs.Close();
 
                             Finished = true;
+                            if (Thread.CurrentThread == ExecutiveThread)
+                            {
+                                Program.Logger.Error("ApplicationError", read.Exception);
+                                return;
+                            }
                             throw read.Exception;
                         }
                     }
@@ -367,9 +377,10 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
             }
             else
             {
-                // Finished is set before the throw so the timer can end the waiting layout.
+                // Finished is set so the timer can end the waiting layout.
                 Finished = true;
-                throw cnt.Exception;
+                Program.Logger.Error("ApplicationError", cnt.Exception);
+                return;
             }
 
             // Export
@@ -397,7 +408,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                     }
                     else if (ModuleType == Module.ModuleType.DPH)
                     {
-                        read = DBMonitoring.SledovaneSubjektyDPH.Execute("SELECT TOP 1000 TBL1.ID, TBL1.IC AS [IC], TBL1.DIC AS [DIC], TBL1.NAZEV AS [NazevSubjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznamka], TBL1.USERSYS AS [SystemUzivatele], TBL1.SKUPINA AS [SkupinaID], TBL2.NAZEV AS [SkupinaNazev], TBL1.UCET AS [Ucet], TBL1.PREDCISLI AS [Predcisli], TBL1.CISLO AS [Cislo], TBL1.KODBANKY AS [KodBanky] FROM (SELECT TBL1.ID, TBL1.IC, TBL1.DIC, TBL1.NAZEV, TBL1.ADRESA, TBL1.POZNAMKA, TBL1.USERSYS, TBL1.SKUPINA, TBL2.UCET, TBL2.PREDCISLI, TBL2.CISLO, TBL2.KODBANKY FROM SledovaneSubjektyDPH AS TBL1 LEFT JOIN UctyDPH AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU WHERE TBL1.ID > " + MinID.ToString() + ") AS TBL1 INNER JOIN SkupinyDPH AS TBL2 ON TBL1.SKUPINA = TBL2.ID ORDER BY TBL1.ID");
+                        read = DBMonitoring.SledovaneSubjektyDPH.Execute("SELECT TBL1.ID, TBL1.IC AS [IC], TBL1.DIC AS [DIC], TBL1.NAZEV AS [NazevSubjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznamka], TBL1.USERSYS AS [SystemUzivatele], TBL1.SKUPINA AS [SkupinaID], TBL1.SKUPINANAZEV AS [SkupinaNazev], TBL2.UCET AS [Ucet], TBL2.PREDCISLI AS [Predcisli], TBL2.CISLO AS [Cislo], TBL2.KODBANKY AS [KodBanky] FROM (SELECT TOP 1000 TBL3.ID, TBL3.IC, TBL3.DIC, TBL3.NAZEV, TBL3.ADRESA, TBL3.POZNAMKA, TBL3.USERSYS, TBL3.SKUPINA, TBL4.NAZEV AS SKUPINANAZEV FROM SledovaneSubjektyDPH AS TBL3 INNER JOIN SkupinyDPH AS TBL4 ON TBL3.SKUPINA = TBL4.ID WHERE TBL3.ID > " + MinID.ToString() + " ORDER BY TBL3.ID) AS TBL1 LEFT JOIN UctyDPH AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU ORDER BY TBL1.ID");
                     }
                     else if (ModuleType == Module.ModuleType.ZP)
                     {
@@ -405,7 +416,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                     }
                     else if (ModuleType == Module.ModuleType.DASHBOARD)
                     {
-                        read = DBMonitoring.SledovaneSubjektyCentral.Execute("SELECT TOP 1000 TBL1.ID, TBL1.IC AS [IC], TBL1.DIC AS [DIC], TBL1.NAZEV AS [NazevSubjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznamka], TBL1.USERSYS AS [SystemUzivatele], TBL1.SKUPINA AS [SkupinaID], TBL2.NAZEV AS [SkupinaNazev], TBL1.UCET AS [Ucet], TBL1.PREDCISLI AS [Predcisli], TBL1.CISLO AS [Cislo], TBL1.KODBANKY AS [KodBanky] FROM (SELECT TBL1.ID, TBL1.IC, TBL1.DIC, TBL1.NAZEV, TBL1.ADRESA, TBL1.POZNAMKA, TBL1.USERSYS, TBL1.SKUPINA, TBL2.UCET, TBL2.PREDCISLI, TBL2.CISLO, TBL2.KODBANKY FROM SledovaneSubjektyCentral AS TBL1 LEFT JOIN UctyCentral AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU WHERE TBL1.ID > " + MinID.ToString() + ") AS TBL1 INNER JOIN SkupinyCentral AS TBL2 ON TBL1.SKUPINA = TBL2.ID ORDER BY TBL1.ID");
+                        read = DBMonitoring.SledovaneSubjektyCentral.Execute("SELECT TBL1.ID, TBL1.IC AS [IC], TBL1.DIC AS [DIC], TBL1.NAZEV AS [NazevSubjektu], TBL1.ADRESA AS [Adresa], TBL1.POZNAMKA AS [Poznamka], TBL1.USERSYS AS [SystemUzivatele], TBL1.SKUPINA AS [SkupinaID], TBL1.SKUPINANAZEV AS [SkupinaNazev], TBL2.UCET AS [Ucet], TBL2.PREDCISLI AS [Predcisli], TBL2.CISLO AS [Cislo], TBL2.KODBANKY AS [KodBanky] FROM (SELECT TOP 1000 TBL3.ID, TBL3.IC, TBL3.DIC, TBL3.NAZEV, TBL3.ADRESA, TBL3.POZNAMKA, TBL3.USERSYS, TBL3.SKUPINA, TBL4.NAZEV AS SKUPINANAZEV FROM SledovaneSubjektyCentral AS TBL3 INNER JOIN SkupinyCentral AS TBL4 ON TBL3.SKUPINA = TBL4.ID WHERE TBL3.ID > " + MinID.ToString() + " ORDER BY TBL3.ID) AS TBL1 LEFT JOIN UctyCentral AS TBL2 ON TBL1.ID = TBL2.ID_SUBJEKTU ORDER BY TBL1.ID");
                     }
 
                     if (read.State == DatabaseResult.StateEnum.Finished)
@@ -444,7 +455,8 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.Export
                     else
                     {
                         Finished = true;
-                        throw read.Exception;
+                        Program.Logger.Error("ApplicationError", read.Exception);
+                        return;
                     }
                 }
 
