@@ -149,6 +149,7 @@ namespace Monitoring.WinForms.MonitoredSubjectsForms.ImportZP._01_CSV_ZP
                 this.comboBox5.Items.Add("(nezadáno)");
                 foreach (ComboBox combo in this.boxes)
                 {
+                    combo.Items.Clear();
                     combo.Items.Add("(nezadáno)");
                     // Selecting the placeholder here fires the handler while only that one item
                     // exists, resetting the stored mapping to -1 before the file columns are
