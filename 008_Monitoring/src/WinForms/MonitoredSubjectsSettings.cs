@@ -45,7 +45,7 @@ namespace Monitoring.WinForms
             // Repair runs only when the option is turned on. Turning it off changes the setting
             // and touches no database.
             if (AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithAccountSystem) {
-                if (repairGroups())
+                if (repairGroups() && IsHandleCreated)
                     Close();
             }
         }
