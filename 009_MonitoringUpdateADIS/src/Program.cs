@@ -30,6 +30,7 @@ namespace MonitoringUpdateADIS
                         if (p.ProcessName.Equals("Monitoring", StringComparison.InvariantCultureIgnoreCase))
                         {
                             p.Kill(); //Kill Monitoring to be shure that ADISREGParser.dll will not be locked
+                            p.WaitForExit();
                         }
                     }
                     //Remove original ADIS module and move updated to it's place
