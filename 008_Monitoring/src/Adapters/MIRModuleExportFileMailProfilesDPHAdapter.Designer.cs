@@ -117,12 +117,10 @@ namespace Monitoring.Adapters {
         }
 
         /// <summary>
-        /// Update table through adapter, then delete memorized rows from DB using MDB Client
+        /// Delete memorized rows from DB using MDB Client, then update table through adapter
         /// </summary>
         public void Update()
         {
-            Adapter.Update(Table);
-
             //mazani z DB
             foreach (int id in deleted) //radky odebrane z tabulky adapter nesmaze, proto se delete statement provede takto
             {
@@ -130,8 +128,9 @@ namespace Monitoring.Adapters {
                 if (result.State == DatabaseResult.StateEnum.ERROR)
                     throw result.Exception;
             }
+            deleted.Clear();
 
-
+            Adapter.Update(Table);
         }
     }
 } 
