@@ -76,6 +76,29 @@ namespace Monitoring.Tests.ModuleSettings
             Assert.Null(Stored(table, nameColumn, name, column));
         }
 
+        [Theory]
+        [MemberData(nameof(Screens))]
+        public void ANewProfileTakesTheIdOfADeletedOneAndIsKept(Func<Form> open, string table, string nameColumn, Func<Form, Control> edited, string column)
+        {
+            string old = "Stary " + table, name = "Novy " + table, value = "/tmp/" + table + ".csv";
+            using (Form screen = open())
+            {
+                AddProfile(screen, old);
+                Save(screen);
+            }
+            using (Form screen = open())
+            {
+                Profiles profiles = Select(screen, old);
+                Ui.Answer(DialogResult.Yes, () => profiles.button4_Click(null, null));
+                AddProfile(screen, name);
+                edited(screen).Text = value;
+                Save(screen);
+            }
+            Assert.Equal(value, Stored(table, nameColumn, name, column));
+            Assert.Null(Stored(table, nameColumn, old, column));
+            MdbClient.ExecuteNonQuery(string.Format("DELETE FROM {0} WHERE {1} = '{2}'", table, nameColumn, name), Databases.Config.Config.Path, Databases.Config.Config.Password);
+        }
+
         internal static Profiles AddProfile(Form screen, string name)
         {
             Profiles profiles = Ui.Get<Profiles>(screen, "profiles1");
