@@ -44,7 +44,7 @@ namespace Monitoring
       EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.Modul4_DPH;
       MIRModuleExportDatabaseUctyProfilesDPHAdapter profilesDphAdapter = new MIRModuleExportDatabaseUctyProfilesDPHAdapter();
       MIRModuleExportDatabaseUctySledIdentDPHAdapter sledIdentDphAdapter = new MIRModuleExportDatabaseUctySledIdentDPHAdapter();
-      AdapterDatabaseUcty adapter = (AdapterDatabaseUcty) null;
+      AdapterDatabaseUcty adapter = null;
       int num1 = 0;
       foreach (DataRow row in profilesDphAdapter.Table.Rows)
       {
@@ -70,20 +70,20 @@ namespace Monitoring
                 foreach (DataRow row1 in result1.Rows)
                   sledIdentDphAdapter.Add(Convert.ToInt32(row["ID"]), row1["DIC"].ToString(), 0);
                 sledIdentDphAdapter.Update();
-                DatabaseResult databaseResult = (DatabaseResult) null;
-                int num2 = -1;
+                DatabaseResult databaseResult = null;
+                int pollCount = -1;
                 // Waits until the count of SledIdent rows in the database reaches the in-memory
                 // table count, polling every 200 ms. This lets the rows just added become visible
                 // before the export query joins on them. The loop keeps going while the count is
                 // short and ends as soon as a query fails.
-                while (databaseResult == null || databaseResult != null && databaseResult.State == DatabaseResult.StateEnum.Success && Convert.ToInt32((object) databaseResult.Result) < sledIdentDphAdapter.Table.Rows.Count)
+                while (databaseResult == null || databaseResult != null && databaseResult.State == DatabaseResult.StateEnum.Success && Convert.ToInt32(databaseResult.Result) < sledIdentDphAdapter.Table.Rows.Count)
                 {
                   databaseResult = DBMonitoring.SledovaneSubjektyDPH.ExecuteScalar("SELECT COUNT(*) AS POCET FROM MIRModuleExportDatabaseUctySledIdentDPH");
                   Thread.Sleep(200);
-                  ++num2;
+                  ++pollCount;
                   // After 50 polls (about 10 seconds) a warning is raised. Polling does not stop
                   // at this point; the message only reports the delay.
-                  if (num2 == 50)
+                  if (pollCount == 50)
                     EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.ConnectionCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + databaseResult.Exception?.Message));
                 }
               }
@@ -92,12 +92,12 @@ namespace Monitoring
               EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad SledIdent.");
             // Paging cursor over UctyDPH.ID. Starting at 0 means every monitored account is a
             // candidate, and the SledIdent LASTID join then limits output to unexported ones.
-            int num2_1 = 0;
+            int lastAccountId = 0;
             bool exportOk = true;
-            adapter = (AdapterDatabaseUcty) null;
+            adapter = null;
             try
             {
-              IDbConnection idbConnection = (IDbConnection) null;
+              IDbConnection idbConnection = null;
               string logPathWrite = "";
               // 0 = OleDb, 1 = ODBC, 2 = SqlClient using the raw stored connection string. Any
               // other value leaves the connection null.
@@ -112,7 +112,7 @@ namespace Monitoring
                   logPathWrite = "odbc";
                   break;
                 case 2:
-                  idbConnection = (IDbConnection) new SqlConnection(row["PRIPOJENI_VLASTNI"].ToString());
+                  idbConnection = new SqlConnection(row["PRIPOJENI_VLASTNI"].ToString());
                   logPathWrite = "sqlclient";
                   break;
               }
@@ -132,80 +132,80 @@ namespace Monitoring
                   {
                     // arrayList1 holds the fixed source field names and arrayList2 the client
                     // column names at the same index, so the pairs must be added together.
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_ID"].ToString());
-                    arrayList1.Add((object) "ID");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_ID"].ToString());
+                    arrayList1.Add("ID");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_DIC"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_DIC"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_DIC"].ToString());
-                    arrayList1.Add((object) "DIC");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_DIC"].ToString());
+                    arrayList1.Add("DIC");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_UCET"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_UCET"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_UCET"].ToString());
-                    arrayList1.Add((object) "UCET");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_UCET"].ToString());
+                    arrayList1.Add("UCET");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_PREDCISLI"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_PREDCISLI"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_PREDCISLI"].ToString());
-                    arrayList1.Add((object) "PREDCISLI");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_PREDCISLI"].ToString());
+                    arrayList1.Add("PREDCISLI");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_CISLO"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_CISLO"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_CISLO"].ToString());
-                    arrayList1.Add((object) "CISLO");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_CISLO"].ToString());
+                    arrayList1.Add("CISLO");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_KODBANKY"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_KODBANKY"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_KODBANKY"].ToString());
-                    arrayList1.Add((object) "KODBANKY");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_KODBANKY"].ToString());
+                    arrayList1.Add("KODBANKY");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_DATUMZVEREJNENI"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_DATUMZVEREJNENI"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_DATUMZVEREJNENI"].ToString());
-                    arrayList1.Add((object) "DATUMZVEREJNENI");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_DATUMZVEREJNENI"].ToString());
+                    arrayList1.Add("DATUMZVEREJNENI");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_DATUMZVEREJNENIUKONCENI"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_DATUMZVEREJNENIUKONCENI"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_DATUMZVEREJNENIUKONCENI"].ToString());
-                    arrayList1.Add((object) "DATUMZVEREJNENIUKONCENI");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_DATUMZVEREJNENIUKONCENI"].ToString());
+                    arrayList1.Add("DATUMZVEREJNENIUKONCENI");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_POSL_AKTUALIZACE"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_POSL_AKTUALIZACE"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_POSL_AKTUALIZACE"].ToString());
-                    arrayList1.Add((object) "POSL_AKTUALIZACE");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_POSL_AKTUALIZACE"].ToString());
+                    arrayList1.Add("POSL_AKTUALIZACE");
                   }
                 }
                 if (row["DOTAZ_SLOUPEC_UZIVATEL_SKUPINA"] != DBNull.Value)
                 {
                   if (row["DOTAZ_SLOUPEC_UZIVATEL_SKUPINA"].ToString().Length > 0)
                   {
-                    arrayList2.Add((object) row["DOTAZ_SLOUPEC_UZIVATEL_SKUPINA"].ToString());
-                    arrayList1.Add((object) "UZIVATEL_SKUPINA");
+                    arrayList2.Add(row["DOTAZ_SLOUPEC_UZIVATEL_SKUPINA"].ToString());
+                    arrayList1.Add("UZIVATEL_SKUPINA");
                   }
                 }
                 adapter = new AdapterDatabaseUcty(arrayList1, arrayList2, row["DOTAZ_TABULKA"].ToString(), idbConnection, logPathWrite);
@@ -215,17 +215,17 @@ namespace Monitoring
                 EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nejsou vyplněny všechny povinné údaje (DIČ, Účet, DatumZveřejnění, DatumZveřejněníUkončení nebo Vlastní SQL Dotazy - Select, Insert, Update).");
                 exportOk = false;
               }
-              int num2_2 = adapter == null ? 1 : 0;
-              StringBuilder stringBuilderPoznamka = (StringBuilder) null;
-              StringBuilder stringBuilderUsersys = (StringBuilder) null;
-              StringBuilder stringBuilderUzivatelSkupina = (StringBuilder) null;
+              int pagingDone = adapter == null ? 1 : 0;
+              StringBuilder stringBuilderPoznamka = null;
+              StringBuilder stringBuilderUsersys = null;
+              StringBuilder stringBuilderUzivatelSkupina = null;
               ArrayList arrayList3 = new ArrayList();
               ArrayList arrayList4 = new ArrayList();
               ArrayList arrayList5 = new ArrayList();
               StringBuilder stringBuilder1 = new StringBuilder(", ");
               StringBuilder stringBuilder2 = new StringBuilder(", ");
               StringBuilder stringBuilder3 = new StringBuilder(", ");
-              DataTable dataTable = (DataTable) null;
+              DataTable dataTable = null;
               string groupSqlCommand = "";
               // Lookup of notes, systems and group names per DIC. With the account system on, the
               // user name is joined as well, and labels take the form "user (group)".
@@ -235,12 +235,12 @@ namespace Monitoring
                 dataTable = (DataTable) databaseResult.Result;
               else
                 EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
-              while (num2_2 < 1)
+              while (pagingDone < 1)
               {
                 // Keyset paging: each pass reads at most 5000 monitored accounts with ID above
-                // num2_1, ordered by ID, and num2_1 advances to the last ID read. The loop ends
+                // lastAccountId, ordered by ID, and lastAccountId advances to the last ID read. The loop ends
                 // on a pass that returns no rows or on a failing query.
-                string text = "SELECT TOP 5000 TBLA1.* FROM (SELECT TBL1.*, TBL2.LAST_UPDATE AS POSL_AKTUALIZACE, \"\" AS POZNAMKA, \"\" AS SYSTEM, \"\" AS UZIVATEL_SKUPINA FROM (SELECT ID, DIC, UCET, PREDCISLI, CISLO, KODBANKY, DATUMZVEREJNENI, DATUMZVEREJNENIUKONCENI FROM UCTYDPH WHERE MONITOROVANY = 1) AS TBL1 INNER JOIN (SELECT TBL2.* FROM (SELECT MAX(ID) AS ID FROM SledovaneSubjektyDPH" + EventsUpdate.CreateGroupWhere(row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(row["UZIVATEL"]) : -1, row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(row["SKUPINA"]) : -1, Module.ModuleType.DPH) + " GROUP BY DIC) AS TBL1 INNER JOIN SledovaneSubjektyDPH AS TBL2 ON TBL1.ID = TBL2.ID) AS TBL2 ON (TBL1.DIC = TBL2.DIC) WHERE TBL1.ID > " + num2_1.ToString() + ") AS TBLA1 INNER JOIN MIRModuleExportDatabaseUctySledIdentDPH AS TBL2 ON ((TBLA1.DIC = TBL2.IDENTIFIKATOR) AND TBLA1.ID > TBL2.LASTID AND TBL2.PROFILE_ID = " + (row["ID"]?.ToString() ?? "") + ") ORDER BY TBLA1.ID";
+                string text = "SELECT TOP 5000 TBLA1.* FROM (SELECT TBL1.*, TBL2.LAST_UPDATE AS POSL_AKTUALIZACE, \"\" AS POZNAMKA, \"\" AS SYSTEM, \"\" AS UZIVATEL_SKUPINA FROM (SELECT ID, DIC, UCET, PREDCISLI, CISLO, KODBANKY, DATUMZVEREJNENI, DATUMZVEREJNENIUKONCENI FROM UCTYDPH WHERE MONITOROVANY = 1) AS TBL1 INNER JOIN (SELECT TBL2.* FROM (SELECT MAX(ID) AS ID FROM SledovaneSubjektyDPH" + EventsUpdate.CreateGroupWhere(row["UZIVATEL"] != DBNull.Value ? Convert.ToInt32(row["UZIVATEL"]) : -1, row["SKUPINA"] != DBNull.Value ? Convert.ToInt32(row["SKUPINA"]) : -1, Module.ModuleType.DPH) + " GROUP BY DIC) AS TBL1 INNER JOIN SledovaneSubjektyDPH AS TBL2 ON TBL1.ID = TBL2.ID) AS TBL2 ON (TBL1.DIC = TBL2.DIC) WHERE TBL1.ID > " + lastAccountId.ToString() + ") AS TBLA1 INNER JOIN MIRModuleExportDatabaseUctySledIdentDPH AS TBL2 ON ((TBLA1.DIC = TBL2.IDENTIFIKATOR) AND TBLA1.ID > TBL2.LASTID AND TBL2.PROFILE_ID = " + (row["ID"]?.ToString() ?? "") + ") ORDER BY TBLA1.ID";
                 DatabaseResult result1 = MonitoringMdbClient.Execute(text, MonitoringDatabase.VysledkyDPH);
                 if (result1.State == DatabaseResult.StateEnum.Success)
                 {
@@ -257,43 +257,43 @@ namespace Monitoring
                       {
                         if (dataRow["POZNAMKA"] != DBNull.Value)
                         {
-                          if (!arrayList3.Contains((object) dataRow["POZNAMKA"].ToString()))
+                          if (!arrayList3.Contains(dataRow["POZNAMKA"].ToString()))
                           {
                             stringBuilder1.AddString(dataRow["POZNAMKA"].ToString());
-                            arrayList3.Add((object) dataRow["POZNAMKA"].ToString());
+                            arrayList3.Add(dataRow["POZNAMKA"].ToString());
                           }
                         }
                         if (dataRow["USERSYS"] != DBNull.Value)
                         {
-                          if (!arrayList4.Contains((object) dataRow["USERSYS"].ToString()))
+                          if (!arrayList4.Contains(dataRow["USERSYS"].ToString()))
                           {
                             stringBuilder2.AddString(dataRow["USERSYS"].ToString());
-                            arrayList4.Add((object) dataRow["USERSYS"].ToString());
+                            arrayList4.Add(dataRow["USERSYS"].ToString());
                           }
                         }
                         if (AppSettings.AccountSystem == AppSettings.AccountSystemEnum.WithAccountSystem)
                         {
                           if (dataRow["UZIVATEL_TEXT"] != DBNull.Value)
                           {
-                            if (!arrayList5.Contains((object) string.Format("{0}-{1}", (object) dataRow["UZIVATEL_TEXT"].ToString(), (object) dataRow["SKUPINA_TEXT"].ToString())))
+                            if (!arrayList5.Contains(string.Format("{0}-{1}", dataRow["UZIVATEL_TEXT"].ToString(), dataRow["SKUPINA_TEXT"].ToString())))
                             {
-                              stringBuilder3.AddString(string.Format("{0} ({1})", (object) dataRow["UZIVATEL_TEXT"].ToString(), (object) dataRow["SKUPINA_TEXT"].ToString()));
-                              arrayList5.Add((object) string.Format("{0}-{1}", (object) dataRow["UZIVATEL_TEXT"].ToString(), (object) dataRow["SKUPINA_TEXT"].ToString()));
+                              stringBuilder3.AddString(string.Format("{0} ({1})", dataRow["UZIVATEL_TEXT"].ToString(), dataRow["SKUPINA_TEXT"].ToString()));
+                              arrayList5.Add(string.Format("{0}-{1}", dataRow["UZIVATEL_TEXT"].ToString(), dataRow["SKUPINA_TEXT"].ToString()));
                             }
                           }
                         }
-                        else if (dataRow["SKUPINA_TEXT"] != DBNull.Value && !arrayList5.Contains((object) string.Format("{0}", (object) dataRow["SKUPINA_TEXT"].ToString())))
+                        else if (dataRow["SKUPINA_TEXT"] != DBNull.Value && !arrayList5.Contains(string.Format("{0}", dataRow["SKUPINA_TEXT"].ToString())))
                         {
-                          stringBuilder3.AddString(string.Format("{0}", (object) dataRow["SKUPINA_TEXT"].ToString()));
-                          arrayList5.Add((object) string.Format("{0}", (object) dataRow["SKUPINA_TEXT"].ToString()));
+                          stringBuilder3.AddString(string.Format("{0}", dataRow["SKUPINA_TEXT"].ToString()));
+                          arrayList5.Add(string.Format("{0}", dataRow["SKUPINA_TEXT"].ToString()));
                         }
                       }
                       if (stringBuilder1.BuildString().Length > 0)
-                        row1["POZNAMKA"] = (object) stringBuilder1.BuildString();
+                        row1["POZNAMKA"] = stringBuilder1.BuildString();
                       if (stringBuilder2.BuildString().Length > 0)
-                        row1["SYSTEM"] = (object) stringBuilder2.BuildString();
+                        row1["SYSTEM"] = stringBuilder2.BuildString();
                       if (stringBuilder3.BuildString().Length > 0)
-                        row1["UZIVATEL_SKUPINA"] = (object) stringBuilder3.BuildString();
+                        row1["UZIVATEL_SKUPINA"] = stringBuilder3.BuildString();
                       adapter.AddOrUpdate(row1);
                       // Builders and dedup lists are reset per exported account, so labels from
                       // one DIC never leak into the next.
@@ -305,16 +305,16 @@ namespace Monitoring
                       arrayList5.Clear();
                       // Records the paging cursor. Rows must stay ordered by ID, or accounts
                       // between cursor positions would be skipped.
-                      num2_1 = Convert.ToInt32(row1["ID"].ToString());
+                      lastAccountId = Convert.ToInt32(row1["ID"].ToString());
                     }
                   }
                   else
-                    num2_2 = 1;
+                    pagingDone = 1;
                 }
                 else
                 {
                   EventsUpdate.ProblemInModule(EventsUpdate.ModuleProblemEnum.MDBCommandProblem, EventsUpdate.ModuleProblemModuleNameEnum.ModuleExportDatabaseUctyDPH, EventsUpdate.ModuleProblemSeverityEnum.Warning, "Nepodařilo se vykonat Dotaz nad databází.");
-                  num2_2 = 1;
+                  pagingDone = 1;
                   exportOk = false;
                 }
               }
@@ -340,15 +340,15 @@ namespace Monitoring
             {
               if (databaseResult1.Result != DBNull.Value)
               {
-                row["LAST_ID"] = (object) Convert.ToInt32(databaseResult1.Result);
+                row["LAST_ID"] = Convert.ToInt32(databaseResult1.Result);
                 foreach (DataRow dataRow in sledIdentDphAdapter.Table.Select(string.Format("PROFILE_ID = {0}", row["ID"])))
-                  dataRow["LASTID"] = (object) Convert.ToInt32(databaseResult1.Result);
+                  dataRow["LASTID"] = Convert.ToInt32(databaseResult1.Result);
                 sledIdentDphAdapter.Update();
               }
             }
-            row["LAST_EXPORT"] = (object) DateTime.Now;
+            row["LAST_EXPORT"] = DateTime.Now;
             // Next run time is now plus EXPORT_WHEN minutes. For example, 60 at 10:00 gives 11:00.
-            row["NEXT_EXPORT"] = (object) DateTime.Now.AddMinutes((double) (row["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(row["EXPORT_WHEN"])));
+            row["NEXT_EXPORT"] = DateTime.Now.AddMinutes(row["EXPORT_WHEN"] == DBNull.Value ? 0 : Convert.ToInt32(row["EXPORT_WHEN"]));
             profilesDphAdapter.Update();
           }
         }
@@ -359,7 +359,7 @@ namespace Monitoring
     {
       EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.Started_ZP;
       EventsUpdate.ReportStatsToServer("LastMzpUpdateStart>" + DateTime.Now.ToString());
-      Program.Logger.Info((object) "EventsUpate ZP started");
+      Program.Logger.Info("EventsUpate ZP started");
       EventsUpdate.RunImportFromCentralToMzp();
       // Import modules run before the local database update, and the export modules run only after
       // new events have been found.
@@ -377,7 +377,7 @@ namespace Monitoring
         EventsUpdate.Modul3_ZP_Start();
       if (Licences.ZPModuleExport && Settings.GetValue("ZP_ModuleExport").Equals("1"))
         EventsUpdate.Modul4_ZP_Start();
-      Program.Logger.Info((object) "EventsUpdate ZP finished");
+      Program.Logger.Info("EventsUpdate ZP finished");
       EventsUpdateLog.AddUpdateToLogZP(true);
       EventsUpdate.ReportStatsToServer("LastMzpUpdateFinished>" + DateTime.Now.ToString());
       EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.Finished_ZP;
@@ -405,10 +405,10 @@ namespace Monitoring
         // The server reports how many subjects lie beyond the local maximum ROWID. This is the
         // target count for the download loop.
         XmlDocument xmlDocument = Communications.PostRequestWebService(Communications.Server_syleLin + "DataServiceZP.asmx/GetCountSubjekty", "ID=" + result1.ToString(), true);
-        int num1 = Convert.ToInt32(xmlDocument.DocumentElement.ChildNodes[0].Value);
+        int subjectCount = Convert.ToInt32(xmlDocument.DocumentElement.ChildNodes[0].Value);
         Monitoring.DatabasesIR.AdapterDataZP adapterDataZp = new Monitoring.DatabasesIR.AdapterDataZP();
-        int num2 = 0;
-        while (num2 < num1)
+        int receivedCount = 0;
+        while (receivedCount < subjectCount)
         {
           // Each request continues from the last received ID (result1), so batches follow on until
           // the count is reached.
@@ -456,9 +456,9 @@ namespace Monitoring
                 }
               }
               adapterDataZp.AddOrUpdate(id, ic, nazev, adresa, dluh, zpTyp, status, state);
-              ++num2;
+              ++receivedCount;
               // Progress is truncated to a whole percent. For example, 250 of 1000 gives 25.
-              EventsUpdate.PercentFinishedSet = (double) (int) (Convert.ToDouble(num2) / Convert.ToDouble(num1) * 100.0);
+              EventsUpdate.PercentFinishedSet = (double) (int) (Convert.ToDouble(receivedCount) / Convert.ToDouble(subjectCount) * 100.0);
               // Advances the cursor. This relies on the service returning subjects in ascending ID
               // order.
               result1 = id;
@@ -466,18 +466,18 @@ namespace Monitoring
             adapterDataZp.Update();
           }
           else
-            num2 = num1;
-          if (num2 >= num1)
+            receivedCount = subjectCount;
+          if (receivedCount >= subjectCount)
             EventsUpdate.PercentFinishedSet = 100.0;
           else
-            EventsUpdate.PercentFinishedSet = (double) (int) (Convert.ToDouble(num2) / Convert.ToDouble(num1) * 100.0);
+            EventsUpdate.PercentFinishedSet = (double) (int) (Convert.ToDouble(receivedCount) / Convert.ToDouble(subjectCount) * 100.0);
         }
       }
       else
         throw databaseResult.Exception;
       // Releases the cached OleDb connection to the subject database after the bulk update.
       OledbConnectionClass.Close(Monitoring.Databases.DataZP.DataZP.Path);
-      Program.Logger.Info((object) ("Databáze subjektů v insolvenci byla aktualizována na verzi: " + EventDatabase.DatabaseVersion + "."));
+      Program.Logger.Info("Databáze subjektů v insolvenci byla aktualizována na verzi: " + EventDatabase.DatabaseVersion + ".");
       EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.Running_ZP;
     }
   }
