@@ -21,7 +21,7 @@ public partial class EventsUpdate
 		/// </summary>
 		private static void DownloadInsolvencyEvents()
 		{
-			int num;
+			int eventId;
 			if (DataFiles.GetDataFiles().Length == 0)
 			{
 				EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.DownloadingMirDataFiles;
@@ -29,96 +29,95 @@ public partial class EventsUpdate
 				EventsUpdate.PercentFinishedSet = -1;
 			}
 			EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.DownloadingNewEvents_MIR;
-			bool flag = true;
+			bool downloadNextPage = true;
 			AdapterDataFile adapterDataFile = null;
-			int num1 = 0;
-			int num2 = 0;
+			int totalCount = 0;
+			int downloadedCount = 0;
 			DateTime now = DateTime.Now;
 			double num4 = 0;
-			string str = "";
-			int num5 = 0;
-			while (flag)
+			string lastPercentText = "";
+			int lastRowId = 0;
+			while (downloadNextPage)
 			{
 				if (adapterDataFile == null)
 				{
 					adapterDataFile = new AdapterDataFile();
 				}
-				if (num5 == 0)
+				if (lastRowId == 0)
 				{
-					num5 = AdapterDataFile.ComputeLastEventID();
+					lastRowId = AdapterDataFile.ComputeLastEventID();
 				}
 				// The total is fetched only once, on the first page, and is used as the
 				// denominator for progress. A total of zero makes the percentage text non-numeric,
 				// and double.Parse would then throw.
-				if (num1 == 0)
+				if (totalCount == 0)
 				{
-					XmlWebServiceMessage xmlWebServiceMessage = new XmlWebServiceMessage(Communications.PostRequestWebService(string.Concat(Communications.Server_syleLin, "DataService.asmx/GetInsolvencyEventsCount"), string.Concat("UserName=", Registration.UserName, "&HASH=", syleLinServer.HASH, "&LastID=", num5.ToString()), true));
-					if (xmlWebServiceMessage.State != XmlWebServiceMessage.StateEnum.Ok || !Number.IsNumber(xmlWebServiceMessage.Message))
+					XmlWebServiceMessage countMessage = new XmlWebServiceMessage(Communications.PostRequestWebService(string.Concat(Communications.Server_syleLin, "DataService.asmx/GetInsolvencyEventsCount"), string.Concat("UserName=", Registration.UserName, "&HASH=", syleLinServer.HASH, "&LastID=", lastRowId.ToString()), true));
+					if (countMessage.State != XmlWebServiceMessage.StateEnum.Ok || !Number.IsNumber(countMessage.Message))
 					{
 						throw new Exception("Nelze ověřit počet událostí ke stáhnutí.");
 					}
-					num1 = Convert.ToInt32(xmlWebServiceMessage.Message);
+					totalCount = Convert.ToInt32(countMessage.Message);
 				}
-				XmlWebServiceMessage xmlWebServiceMessage1 = new XmlWebServiceMessage(Communications.PostRequestWebService(string.Concat(Communications.Server_syleLin, "DataService.asmx/GetInsolvencyEvents"), string.Concat("UserName=", Registration.UserName, "&HASH=", syleLinServer.HASH, "&LastID=", num5.ToString()), true));
-				if (xmlWebServiceMessage1.State == XmlWebServiceMessage.StateEnum.Ok)
+				XmlWebServiceMessage eventsMessage = new XmlWebServiceMessage(Communications.PostRequestWebService(string.Concat(Communications.Server_syleLin, "DataService.asmx/GetInsolvencyEvents"), string.Concat("UserName=", Registration.UserName, "&HASH=", syleLinServer.HASH, "&LastID=", lastRowId.ToString()), true));
+				if (eventsMessage.State == XmlWebServiceMessage.StateEnum.Ok)
 				{
 					checked
 					{
-						using (DataTable dataTable = Monitoring.EventsUpdate.ParseMyPaidEventsToDataTable(xmlWebServiceMessage1.Message))
+						using (DataTable dataTable = Monitoring.EventsUpdate.ParseMyPaidEventsToDataTable(eventsMessage.Message))
 						{
 							if (dataTable.Rows.Count == 0)
 							{
-								flag = false;
+								downloadNextPage = false;
 							}
 							else
 							{
 								foreach (DataRow row in dataTable.Rows)
 								{
-									num2++;
-									num = Convert.ToInt32(row["ID"]);
-									int num6 = Convert.ToInt32(row["ROWID"]);
-									string str1 = row["SPISZNACKA"].ToString();
-									int num7 = Convert.ToInt32(row["TYP"]);
-									string str2 = row["TYPTEXT"].ToString();
-									string str3 = row["IDDOKUMENT"].ToString();
+									downloadedCount++;
+									eventId = Convert.ToInt32(row["ID"]);
+									int rowId = Convert.ToInt32(row["ROWID"]);
+									string spisZnacka = row["SPISZNACKA"].ToString();
+									int typ = Convert.ToInt32(row["TYP"]);
+									string typText = row["TYPTEXT"].ToString();
+									string idDokument = row["IDDOKUMENT"].ToString();
 									DateTime dateTime = Convert.ToDateTime(row["CAS"]);
-									string str4 = row["ODDIL"].ToString();
-									int num8 = Convert.ToInt32(row["PORADIVODDILU"]);
-									string str5 = row["DRUHROLEVRIZENI"].ToString();
-									string str6 = row["DATUMPRAVNIMOCI"].ToString();
-									string str7 = row["DRUHSTAVRIZENI"].ToString();
-									string str8 = row["IDOSOBYPUVODCE"].ToString();
-									string str9 = row["POZNAMKA"].ToString();
-									adapterDataFile.Add(num, num6, str1, num7, str2, str3, dateTime, str4, num8, str5, str6, str7, str8, str9, row["VEDLDOKUMENT"].ToString());
-									string str10 = string.Format("{0:0.00}", (double)num2 * (double)100 / (double)num1);
+									string oddil = row["ODDIL"].ToString();
+									int poradiVOddilu = Convert.ToInt32(row["PORADIVODDILU"]);
+									string druhRoleVRizeni = row["DRUHROLEVRIZENI"].ToString();
+									string datumPravniMoci = row["DATUMPRAVNIMOCI"].ToString();
+									string druhStavRizeni = row["DRUHSTAVRIZENI"].ToString();
+									string idOsobyPuvodce = row["IDOSOBYPUVODCE"].ToString();
+									string poznamka = row["POZNAMKA"].ToString();
+									adapterDataFile.Add(eventId, rowId, spisZnacka, typ, typText, idDokument, dateTime, oddil, poradiVOddilu, druhRoleVRizeni, datumPravniMoci, druhStavRizeni, idOsobyPuvodce, poznamka, row["VEDLDOKUMENT"].ToString());
+									string percentText = string.Format("{0:0.00}", (double)downloadedCount * (double)100 / (double)totalCount);
 									// The next request continues from the last ROWID received, so
 									// each page has to arrive in ascending ROWID order.
-									num5 = Convert.ToInt32(row["ROWID"]);
-									if (!str10.Equals(str))
+									lastRowId = Convert.ToInt32(row["ROWID"]);
+									if (!percentText.Equals(lastPercentText))
 									{
-										EventsUpdate.PercentFinishedSet = double.Parse(str10);
-										str = str10;
+										EventsUpdate.PercentFinishedSet = double.Parse(percentText);
+										lastPercentText = percentText;
 									}
 								}
 							}
 						}
-						xmlWebServiceMessage1 = null;
+						eventsMessage = null;
 						// The new last ID is reported before the page is saved locally. If the
 						// update fails, the local store stays one page behind what was reported.
-						EventsUpdate.ReportStatsToServer(string.Concat("LastMirIsirID>", num5.ToString()));
+						EventsUpdate.ReportStatsToServer(string.Concat("LastMirIsirID>", lastRowId.ToString()));
 						// Each page is written and then the adapter is cleared, so memory holds
-						// one page at a time. The next page resumes from num5, not from
+						// one page at a time. The next page resumes from lastRowId, not from
 						// ComputeLastEventID again.
 						adapterDataFile.Update();
 						adapterDataFile.Clear();
 						GC.Collect();
-						string str11 = string.Format("{0:0.00}", (double)num2 * (double)100 / (double)num1);
-						EventsUpdate.PercentFinishedSet = double.Parse(str11);
+						EventsUpdate.PercentFinishedSet = double.Parse(string.Format("{0:0.00}", (double)downloadedCount * (double)100 / (double)totalCount));
 					}
 				}
 				else
 				{
-					flag = false;
+					downloadNextPage = false;
 				}
 			}
 			EventsUpdate.PercentFinishedSet = 100;
@@ -135,14 +134,14 @@ public partial class EventsUpdate
 		{
 			EventsUpdate.EventsUpdateState = EventsUpdate.EventsUpdateStateEnum.FindingInsolvencyEvents_MIR;
 			int count = 0;
-			int num = 0;
+			int lastResultId = 0;
 			MdbObjectType.MdbDatabaseClass[] databases = DataFiles.GetDatabases();
 			// Highest result ID before matching. The counts at the end take only rows above it, so
 			// they report just what this run added. An empty table leaves it at 0.
 			DatabaseResult databaseResult = MdbClient.doExecuteScalar("SELECT MAX(MYID) FROM VYSLEDKY", Vysledky.Path, Vysledky.Password);
 			if (databaseResult.State == DatabaseResult.StateEnum.Ok && databaseResult.Result != DBNull.Value)
 			{
-				num = Convert.ToInt32(databaseResult.Result);
+				lastResultId = Convert.ToInt32(databaseResult.Result);
 			}
 
 			// Every data file is linked into the results database under its file name without the
@@ -154,79 +153,78 @@ public partial class EventsUpdate
 				OledbConnectionClass.Close(mdbDatabase.Path);
 				AdodbConnections.Close(mdbDatabase.Path);
 				string name = new FileInfo(mdbDatabase.Path).Name;
-				string str = name.Substring(0, name.Length - 4);
-				MdbDatabaseManager.LinkTable(mdbDatabase, "DATA", Vysledky.GetThisDatabase(), str);
+				string linkedTableName = name.Substring(0, name.Length - 4);
+				MdbDatabaseManager.LinkTable(mdbDatabase, "DATA", Vysledky.GetThisDatabase(), linkedTableName);
 			}
 
 			for (int j = 0; j < databases.Length; j++)
 			{
-				MdbObjectType.MdbDatabaseClass mdbDatabase1 = databases[j];
-				string name1 = new FileInfo(mdbDatabase1.Path).Name;
-				string str1 = name1.Substring(0, name1.Length - 4);
-				string str2 = "";
-				string str3 = "";
-				string str4 = "";
-				string str5 = "";
+				MdbObjectType.MdbDatabaseClass mdbDatabase = databases[j];
+				string name = new FileInfo(mdbDatabase.Path).Name;
+				string linkedTableName = name.Substring(0, name.Length - 4);
+				string joinCondition = "";
+				string rcJoinCondition = "";
+				string rcWhereCondition = "";
+				string whereCondition = "";
 				if (AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
 				{
-					string str6 = "SELECT * FROM SKUPINY";
-					DatabaseResult databaseResult1 = MdbClient.Execute(str6, SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
-					if (databaseResult1.State == DatabaseResult.StateEnum.Ok)
+					DatabaseResult skupinyResult = MdbClient.Execute("SELECT * FROM SKUPINY", SledovaneSubjektyDB.Path, SledovaneSubjektyDB.Password);
+					if (skupinyResult.State == DatabaseResult.StateEnum.Ok)
 					{
-						DataTable dataTable = ((DataTable)databaseResult1.Result).Copy();
+						DataTable dataTable = ((DataTable)skupinyResult.Result).Copy();
 						foreach (DataRow dataRow in dataTable.Rows)
 						{
-							StringBuilder stringBuilder = new StringBuilder(" AND ");
-							StringBuilder stringBuilder1 = new StringBuilder(" OR ");
+							StringBuilder joinConditions = new StringBuilder(" AND ");
+							StringBuilder identifierConditions = new StringBuilder(" OR ");
 							if (dataRow["COMPARE_NAZEV"].ToString().Equals("1"))
 							{
-								stringBuilder.AddString("TBL1.NAZEVOSOBY = TBL2.NAZEV");
+								joinConditions.AddString("TBL1.NAZEVOSOBY = TBL2.NAZEV");
 							}
 							if (dataRow["COMPARE_JMENO"].ToString().Equals("1"))
 							{
-								stringBuilder.AddString("TBL1.JMENO = TBL2.JMENO");
+								joinConditions.AddString("TBL1.JMENO = TBL2.JMENO");
 							}
 							if (dataRow["COMPARE_PRIJMENI"].ToString().Equals("1"))
 							{
-								stringBuilder.AddString("TBL1.NAZEVOSOBY = TBL2.PRIJMENI");
+								joinConditions.AddString("TBL1.NAZEVOSOBY = TBL2.PRIJMENI");
 							}
 							if (dataRow["COMPARE_IC"].ToString().Equals("1"))
 							{
-								stringBuilder.AddString("TBL1.IC = TBL2.IC");
-								stringBuilder1.AddString("(Len(TBL1.IC) = 8 And TBL1.IC <> '00000000')");
+								joinConditions.AddString("TBL1.IC = TBL2.IC");
+								identifierConditions.AddString("(Len(TBL1.IC) = 8 And TBL1.IC <> '00000000')");
 							}
 							if (dataRow["COMPARE_RC"].ToString().Equals("1"))
 							{
-								stringBuilder.AddString("TBL1.RC = TBL2.RC");
-								stringBuilder1.AddString("(Len(TBL1.RC) >= 9 And Len(TBL1.RC) <= 10)");
+								joinConditions.AddString("TBL1.RC = TBL2.RC");
+								identifierConditions.AddString("(Len(TBL1.RC) >= 9 And Len(TBL1.RC) <= 10)");
 							}
 							if (dataRow["COMPARE_DATUMNAROZENI"].ToString().Equals("1"))
 							{
-								stringBuilder.AddString("TBL1.DATUMNAROZENI = TBL2.DATUMNAROZENI");
+								joinConditions.AddString("TBL1.DATUMNAROZENI = TBL2.DATUMNAROZENI");
 							}
 							// When no identifier comparison is chosen, only the group filter
 							// applies. Otherwise at least one compared identifier has to be well
 							// formed, which keeps blank or all-zero IC values from joining every
 							// record.
-							str5    = stringBuilder1.BuildString().Length <= 0 ? "TBL2.SKUPINA = " + dataRow["ID"].ToString() : "(" + stringBuilder1.BuildString() + ") AND TBL2.SKUPINA = " + dataRow["ID"].ToString();
+							whereCondition    = identifierConditions.BuildString().Length <= 0 ? "TBL2.SKUPINA = " + dataRow["ID"].ToString() : "(" + identifierConditions.BuildString() + ") AND TBL2.SKUPINA = " + dataRow["ID"].ToString();
 							// A group with no compare flags set gets no join condition and is
 							// skipped entirely.
-							if (stringBuilder.BuildString().Length == 0)
+							if (joinConditions.BuildString().Length == 0)
 							{
 								continue;
 							}
-							DatabaseResult databaseResult2 = null;
+							DatabaseResult insertResult = null;
 							// One INSERT per watch group, filtered to that group by TBL2.SKUPINA
 							// and by the OR guard. The LEFT JOIN on ROWID skips events already in
 							// VYSLEDKY, so rerunning the update does not duplicate results. Only
 							// debtor rows ('DLUŽNÍK') of active watches are matched.
-							databaseResult2 = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO FROM (SELECT SPISZNACKA FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + stringBuilder.BuildString() + ") WHERE " + str5 + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID WHERE TBL2.ROWID IS NULL", str1), Vysledky.Path, Vysledky.Password);
-							if (databaseResult2.State == DatabaseResult.StateEnum.Failed)
+							insertResult = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO FROM (SELECT SPISZNACKA FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + joinConditions.BuildString() + ") WHERE " + whereCondition + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID WHERE TBL2.ROWID IS NULL", linkedTableName), Vysledky.Path, Vysledky.Password);
+							if (insertResult.State == DatabaseResult.StateEnum.Failed)
 							{
 								OledbConnectionClass.Close(Vysledky.Path);
-								throw databaseResult2.Exception;
+								throw insertResult.Exception;
 							}
-							count = checked(count + Convert.ToInt32(databaseResult2.Result));
+							count = checked(count + Convert.ToInt32(insertResult.Result));
 						}
 					}
 					OledbConnectionClass.Close(Vysledky.Path);
@@ -235,55 +233,55 @@ public partial class EventsUpdate
 				{
 					if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
 					{
-						str2 = "TBL1.IC = TBL2.IC";
-						str5 = "Len(TBL1.IC) = 8 And TBL1.IC <> '00000000'";
+						joinCondition = "TBL1.IC = TBL2.IC";
+						whereCondition = "Len(TBL1.IC) = 8 And TBL1.IC <> '00000000'";
 					}
 					else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData || AppSettings.AppType == AppSettings.AppTypeEnum.FullDataExtended)
 					{
-						str2 = "TBL1.IC = TBL2.IC";
-						str5 = "((Len(TBL1.IC) = 8 And TBL1.IC <> '00000000'))";
+						joinCondition = "TBL1.IC = TBL2.IC";
+						whereCondition = "((Len(TBL1.IC) = 8 And TBL1.IC <> '00000000'))";
 						// In FullData, RC is compared against the watched IC column, so watched
 						// persons keep their RC in that column too.
-						str3 = "TBL1.RC = TBL2.IC";
-						str4 = "((Len(TBL1.RC) >= 9 And Len(TBL1.RC) <= 10))";
+						rcJoinCondition = "TBL1.RC = TBL2.IC";
+						rcWhereCondition = "((Len(TBL1.RC) >= 9 And Len(TBL1.RC) <= 10))";
 					}
 					else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
 					{
-						str2 = "TBL1.RC = TBL2.IC";
-						str5 = "Len(TBL1.RC) >= 9 And Len(TBL1.RC) <= 10";
+						joinCondition = "TBL1.RC = TBL2.IC";
+						whereCondition = "Len(TBL1.RC) >= 9 And Len(TBL1.RC) <= 10";
 					}
-					DatabaseResult databaseResult3 = null;
+					DatabaseResult insertResult = null;
 					if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData)
 					{
-						databaseResult3 = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO FROM (SELECT SPISZNACKA FROM (SELECT * FROM Subjekty AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + str2 + ") WHERE " + str5 + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID WHERE TBL2.ROWID IS NULL", str1), Vysledky.Path, Vysledky.Password);
+						insertResult = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO FROM (SELECT SPISZNACKA FROM (SELECT * FROM Subjekty AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + joinCondition + ") WHERE " + whereCondition + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID WHERE TBL2.ROWID IS NULL", linkedTableName), Vysledky.Path, Vysledky.Password);
 					}
 					else if (AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
 					{
 						// In FullData two passes are made, one by IC with TYPDATA 0 and one by RC
 						// with TYPDATA 1. The duplicate check keys on ROWID plus TYPDATA, so the
 						// same event can be stored once per identifier kind.
-						databaseResult3 = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO, TYPDATA, IDENTIFIKATOR) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO, TBL1.TYPDATA, TBL1.IDENTIFIKATOR FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO, '0' AS TYPDATA, TBL3.IC AS IDENTIFIKATOR FROM (SELECT SPISZNACKA, TBL1.IC FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + str2 + ") WHERE " + str5 + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID, TYPDATA FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID AND CInt(TBL1.TYPDATA) = TBL2.TYPDATA WHERE TBL2.ROWID IS NULL", str1), Vysledky.Path, Vysledky.Password);
-						if (databaseResult3.State == DatabaseResult.StateEnum.Failed)
+						insertResult = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO, TYPDATA, IDENTIFIKATOR) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO, TBL1.TYPDATA, TBL1.IDENTIFIKATOR FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO, '0' AS TYPDATA, TBL3.IC AS IDENTIFIKATOR FROM (SELECT SPISZNACKA, TBL1.IC FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + joinCondition + ") WHERE " + whereCondition + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID, TYPDATA FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID AND CInt(TBL1.TYPDATA) = TBL2.TYPDATA WHERE TBL2.ROWID IS NULL", linkedTableName), Vysledky.Path, Vysledky.Password);
+						if (insertResult.State == DatabaseResult.StateEnum.Failed)
 						{
 							OledbConnectionClass.Close(Vysledky.Path);
-							throw databaseResult3.Exception;
+							throw insertResult.Exception;
 						}
 						else
 						{
-							databaseResult3 = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO, TYPDATA, IDENTIFIKATOR) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO, TBL1.TYPDATA, TBL1.IDENTIFIKATOR FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO, '1' AS TYPDATA, TBL3.RC AS IDENTIFIKATOR FROM (SELECT SPISZNACKA, TBL1.RC FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + str3 + ") WHERE " + str4 + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID, TYPDATA FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID AND CInt(TBL1.TYPDATA) = TBL2.TYPDATA WHERE TBL2.ROWID IS NULL", str1), Vysledky.Path, Vysledky.Password);
+							insertResult = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO, TYPDATA, IDENTIFIKATOR) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO, TBL1.TYPDATA, TBL1.IDENTIFIKATOR FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO, '1' AS TYPDATA, TBL3.RC AS IDENTIFIKATOR FROM (SELECT SPISZNACKA, TBL1.RC FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + rcJoinCondition + ") WHERE " + rcWhereCondition + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID, TYPDATA FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID AND CInt(TBL1.TYPDATA) = TBL2.TYPDATA WHERE TBL2.ROWID IS NULL", linkedTableName), Vysledky.Path, Vysledky.Password);
 						}
 					}
 					else if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData)
 					{
-						databaseResult3 = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO FROM (SELECT SPISZNACKA FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + str2 + ") WHERE " + str5 + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID WHERE TBL2.ROWID IS NULL", str1), Vysledky.Path, Vysledky.Password);
+						insertResult = MdbClient.doExecuteNonQuery(string.Format("INSERT INTO VYSLEDKY (ID, ROWID, SPISZNACKA, TYP, TYPTEXT, IDDOKUMENT, CAS, ODDIL, PORADIVODDILU, DRUHROLEVRIZENI, DATUMPRAVNIMOCI, DRUHSTAVRIZENI, IDOSOBYPUVODCE, POZNAMKA, VEDLDOKUMENT, PRECTENO) SELECT TBL1.ID, TBL1.ROWID, TBL1.SPISZNACKA, TBL1.TYP, TBL1.TYPTEXT, TBL1.IDDOKUMENT, TBL1.CAS, TBL1.ODDIL, TBL1.PORADIVODDILU, TBL1.DRUHROLEVRIZENI, TBL1.DATUMPRAVNIMOCI, TBL1.DRUHSTAVRIZENI, TBL1.IDOSOBYPUVODCE, TBL1.POZNAMKA, TBL1.VEDLDOKUMENT, TBL1.PRECTENO FROM (SELECT * FROM (SELECT TBL4.ID, TBL4.ROWID, TBL4.SPISZNACKA, TBL4.TYP, TBL4.TYPTEXT, TBL4.IDDOKUMENT, TBL4.CAS, TBL4.ODDIL, TBL4.PORADIVODDILU, TBL4.DRUHROLEVRIZENI, TBL4.DATUMPRAVNIMOCI, TBL4.DRUHSTAVRIZENI, TBL4.IDOSOBYPUVODCE, TBL4.POZNAMKA, TBL4.VEDLDOKUMENT, '0' AS PRECTENO FROM (SELECT SPISZNACKA FROM (SELECT * FROM SubjektyFull AS TBL1 INNER JOIN SledovaneSubjekty AS TBL2 ON " + joinCondition + ") WHERE " + whereCondition + " And DRUHROLEVRIZENI = 'DLUŽNÍK' And STATE = 'ACTIVE') AS TBL3 INNER JOIN {0} AS TBL4 ON TBL3.SPISZNACKA = TBL4.SPISZNACKA)) AS TBL1 LEFT JOIN (SELECT ROWID FROM Vysledky) AS TBL2 ON TBL1.ROWID = TBL2.ROWID WHERE TBL2.ROWID IS NULL", linkedTableName), Vysledky.Path, Vysledky.Password);
 					}
-					if (databaseResult3.State == DatabaseResult.StateEnum.Failed)
+					if (insertResult.State == DatabaseResult.StateEnum.Failed)
 					{
 						OledbConnectionClass.Close(Vysledky.Path);
-						throw databaseResult3.Exception;
+						throw insertResult.Exception;
 					}
 					OledbConnectionClass.Close(Vysledky.Path);
-					count = checked(count + Convert.ToInt32(databaseResult3.Result));
+					count = checked(count + Convert.ToInt32(insertResult.Result));
 				}
 				// Progress is measured on files already started, so it reaches 100 only when the
 				// caller sets it.
@@ -294,31 +292,31 @@ public partial class EventsUpdate
 			// LEFT JOIN keeps existing result-group pairs from being inserted twice.
 			if (AppSettings.AppType == AppSettings.AppTypeEnum.CompanyData || AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
 			{
-				DatabaseResult databaseResult4 = MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) SELECT TMP.ID, TMP.SKUPINA FROM (SELECT VYSL.MYID AS ID, SLED.SKUPINA FROM ((Vysledky AS VYSL INNER JOIN Subjekty AS SUBJ ON SUBJ.SPISZNACKA = VYSL.SPISZNACKA) INNER JOIN SledovaneSubjekty SLED ON SLED.IC = SUBJ.IC)) TMP LEFT JOIN VysledkySkupiny AS SK ON SK.ID_VYSLEDEK = TMP.ID AND TMP.SKUPINA = SK.ID_SKUPINA WHERE SK.ID IS NULL", Vysledky.Path, Vysledky.Password);
-				if (databaseResult4.State != DatabaseResult.StateEnum.Ok)
+				DatabaseResult groupLinkResult = MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) SELECT TMP.ID, TMP.SKUPINA FROM (SELECT VYSL.MYID AS ID, SLED.SKUPINA FROM ((Vysledky AS VYSL INNER JOIN Subjekty AS SUBJ ON SUBJ.SPISZNACKA = VYSL.SPISZNACKA) INNER JOIN SledovaneSubjekty SLED ON SLED.IC = SUBJ.IC)) TMP LEFT JOIN VysledkySkupiny AS SK ON SK.ID_VYSLEDEK = TMP.ID AND TMP.SKUPINA = SK.ID_SKUPINA WHERE SK.ID IS NULL", Vysledky.Path, Vysledky.Password);
+				if (groupLinkResult.State != DatabaseResult.StateEnum.Ok)
 				{
-					throw databaseResult4.Exception;
+					throw groupLinkResult.Exception;
 				}
 			}
 			if (AppSettings.AppType == AppSettings.AppTypeEnum.PrivateData || AppSettings.AppType == AppSettings.AppTypeEnum.FullData)
 			{
-				DatabaseResult databaseResult5 = MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) SELECT TMP.ID, TMP.SKUPINA FROM (SELECT VYSL.MYID AS ID, SLED.SKUPINA FROM ((Vysledky AS VYSL INNER JOIN SubjektyFull AS SUBJ ON SUBJ.SPISZNACKA = VYSL.SPISZNACKA) INNER JOIN SledovaneSubjekty SLED ON SLED.IC = SUBJ.RC)) TMP LEFT JOIN VysledkySkupiny AS SK ON SK.ID_VYSLEDEK = TMP.ID AND TMP.SKUPINA = SK.ID_SKUPINA WHERE SK.ID IS NULL", Vysledky.Path, Vysledky.Password);
-				if (databaseResult5.State != DatabaseResult.StateEnum.Ok)
+				DatabaseResult groupLinkResult = MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) SELECT TMP.ID, TMP.SKUPINA FROM (SELECT VYSL.MYID AS ID, SLED.SKUPINA FROM ((Vysledky AS VYSL INNER JOIN SubjektyFull AS SUBJ ON SUBJ.SPISZNACKA = VYSL.SPISZNACKA) INNER JOIN SledovaneSubjekty SLED ON SLED.IC = SUBJ.RC)) TMP LEFT JOIN VysledkySkupiny AS SK ON SK.ID_VYSLEDEK = TMP.ID AND TMP.SKUPINA = SK.ID_SKUPINA WHERE SK.ID IS NULL", Vysledky.Path, Vysledky.Password);
+				if (groupLinkResult.State != DatabaseResult.StateEnum.Ok)
 				{
-					throw databaseResult5.Exception;
+					throw groupLinkResult.Exception;
 				}
 			}
-			DatabaseResult databaseResult6 = MdbClient.doExecuteScalar(string.Format("SELECT COUNT(*) FROM VYSLEDKY WHERE MYID > {0}", num), Vysledky.Path, Vysledky.Password);
-			if (databaseResult6.State == DatabaseResult.StateEnum.Ok && databaseResult6.Result != DBNull.Value)
+			DatabaseResult foundCountResult = MdbClient.doExecuteScalar(string.Format("SELECT COUNT(*) FROM VYSLEDKY WHERE MYID > {0}", lastResultId), Vysledky.Path, Vysledky.Password);
+			if (foundCountResult.State == DatabaseResult.StateEnum.Ok && foundCountResult.Result != DBNull.Value)
 			{
-				EventsUpdate.CountOfFoundEventsMIR = Convert.ToInt32(databaseResult6.Result);
+				EventsUpdate.CountOfFoundEventsMIR = Convert.ToInt32(foundCountResult.Result);
 			}
 			// Counts only the new rows of these four event types, which are taken as new
 			// insolvency filings.
-			DatabaseResult databaseResult7 = MdbClient.doExecuteScalar(string.Format("SELECT COUNT(*) FROM VYSLEDKY WHERE MYID > {0} AND (TYP = 5 OR TYP = 6 OR TYP = 185 OR TYP = 410)", num), Vysledky.Path, Vysledky.Password);
-			if (databaseResult7.State == DatabaseResult.StateEnum.Ok && databaseResult7.Result != DBNull.Value)
+			DatabaseResult newInsolvencyCountResult = MdbClient.doExecuteScalar(string.Format("SELECT COUNT(*) FROM VYSLEDKY WHERE MYID > {0} AND (TYP = 5 OR TYP = 6 OR TYP = 185 OR TYP = 410)", lastResultId), Vysledky.Path, Vysledky.Password);
+			if (newInsolvencyCountResult.State == DatabaseResult.StateEnum.Ok && newInsolvencyCountResult.Result != DBNull.Value)
 			{
-				EventsUpdate.CountOfFoundEventsNewInsolvencyMIR = Convert.ToInt32(databaseResult7.Result);
+				EventsUpdate.CountOfFoundEventsNewInsolvencyMIR = Convert.ToInt32(newInsolvencyCountResult.Result);
 			}
 
 			return count;
@@ -337,15 +335,15 @@ public partial class EventsUpdate
 			{
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.LoadXml(xmlWebServiceMessage.Message);
-				int num = 0;
+				int filesDone = 0;
 				int count = checked(xmlDocument.DocumentElement.ChildNodes.Count);
-				string str = "";
+				string lastPercentText = "";
 				foreach (XmlNode childNode in xmlDocument.DocumentElement.ChildNodes)
 				{
 					// Each file has an equal share of 100 percent, for example 25 with four files.
 					// An empty list skips the loop, so the division by zero never runs.
-					double num1 = 100 / Convert.ToDouble(count);
-					EventsUpdate.PercentFinishedSet = (double)num * num1;
+					double fileShare = 100 / Convert.ToDouble(count);
+					EventsUpdate.PercentFinishedSet = (double)filesDone * fileShare;
 					string innerText = childNode.ChildNodes[0].InnerText;
 					WebResponse webResponse = Communications.PostRequestResponse(string.Concat(Communications.Server_syleLin, "DataFiles.asmx/GetFile"), string.Concat("UserName=", Registration.UserName, "&HASH=", syleLinServer.HASH, "&File=", innerText), true);
 					// The FULLDATA\ prefix, 9 characters, is kept in the request; the file goes without it
@@ -353,54 +351,54 @@ public partial class EventsUpdate
 					string folder = innerText.StartsWith("FULLDATA\\", StringComparison.CurrentCultureIgnoreCase) ? ApplicationFolders.CommonApplicationData.ApplicationDataFull : ApplicationFolders.CommonApplicationData.ApplicationData;
 					innerText = (!innerText.StartsWith("FULLDATA\\", StringComparison.CurrentCultureIgnoreCase) ? innerText : innerText.Substring(9));
 					long contentLength = webResponse.ContentLength;
-					long num2 = 0L;
-					string str1 = string.Format("{0}\\{1}.zip", folder, innerText);
+					long downloadedBytes = 0L;
+					string zipPath = string.Format("{0}\\{1}.zip", folder, innerText);
 					// The server-supplied name could carry ".." or a rooted path. Both target
 					// paths are resolved and have to stay under the data folder, or the file is
 					// refused.
-					if (!EventsUpdate.IsInsideFolder(folder, str1) || !EventsUpdate.IsInsideFolder(folder, string.Format("{0}\\{1}.dat", folder, innerText)))
+					if (!EventsUpdate.IsInsideFolder(folder, zipPath) || !EventsUpdate.IsInsideFolder(folder, string.Format("{0}\\{1}.dat", folder, innerText)))
 					{
 						webResponse.Close();
 						throw new Exception(string.Concat("Neplatný název souboru: ", innerText));
 					}
-					if (File.Exists(str1))
+					if (File.Exists(zipPath))
 					{
-						File.Delete(str1);
+						File.Delete(zipPath);
 					}
-					using (FileStream fileStream = new FileStream(str1, FileMode.CreateNew))
+					using (FileStream fileStream = new FileStream(zipPath, FileMode.CreateNew))
 					{
-						byte[] numArray = new byte[16384];
+						byte[] buffer = new byte[16384];
 						using (Stream responseStream = webResponse.GetResponseStream())
 						{
 							while (true)
 							{
-								int num3 = responseStream.Read(numArray, 0, 16384);
-								if (num3.Equals(0))
+								int bytesRead = responseStream.Read(buffer, 0, 16384);
+								if (bytesRead.Equals(0))
 								{
 									break;
 								}
-								num2 = checked(num2 + num3);
+								downloadedBytes = checked(downloadedBytes + bytesRead);
 								// Overall percent equals the finished files' share plus this
 								// file's fraction of its share. For file 2 of 4 at half done that
 								// is 25 + 12.5 = 37.5. An unknown ContentLength of -1 makes this
 								// value negative.
-								double num4 = Convert.ToDouble(num2) / Convert.ToDouble(contentLength) * (num1 / (double)100) * (double)100 + (double)num * num1;
+								double percent = Convert.ToDouble(downloadedBytes) / Convert.ToDouble(contentLength) * (fileShare / (double)100) * (double)100 + (double)filesDone * fileShare;
 								// Progress is only pushed when the one-decimal text changes, which
 								// limits update events.
-								if (!str.Equals(string.Format("{0:0.0}", num4)))
+								if (!lastPercentText.Equals(string.Format("{0:0.0}", percent)))
 								{
-									EventsUpdate.PercentFinishedSet = num4;
-									str = string.Format("{0:0.0}", num4);
+									EventsUpdate.PercentFinishedSet = percent;
+									lastPercentText = string.Format("{0:0.0}", percent);
 								}
-								fileStream.Write(numArray, 0, num3);
+								fileStream.Write(buffer, 0, bytesRead);
 							}
 						}
 						fileStream.Close();
 					}
 					try
 					{
-						EventsUpdate.unzipDataFile(str1, innerText, string.Format("{0}\\{1}.dat", folder, innerText));
-						File.Delete(str1);
+						EventsUpdate.unzipDataFile(zipPath, innerText, string.Format("{0}\\{1}.dat", folder, innerText));
+						File.Delete(zipPath);
 					}
 					catch (IOException ex1)
 					{
@@ -427,7 +425,7 @@ public partial class EventsUpdate
 					{
 						throw exception;
 					}
-					num = checked(num + 1);
+					filesDone = checked(filesDone + 1);
 				}
 				EventsUpdate.PercentFinishedSet = 100;
 			}
@@ -503,15 +501,15 @@ public partial class EventsUpdate
 				if (File.Exists(ExtractTo)) File.Delete(ExtractTo);
 				using (BinaryWriter binaryWriter = new BinaryWriter(new FileStream(ExtractTo, FileMode.CreateNew)))
 				{
-					byte[] numArray = new byte[16384];
+					byte[] buffer = new byte[16384];
 					while (true)
 					{
-						int num = inputStream.Read(numArray, 0, 16384);
-						if (num == 0)
+						int bytesRead = inputStream.Read(buffer, 0, 16384);
+						if (bytesRead == 0)
 						{
 							break;
 						}
-						binaryWriter.Write(numArray, 0, num);
+						binaryWriter.Write(buffer, 0, bytesRead);
 					}
 					binaryWriter.Close();
 				}
@@ -531,16 +529,16 @@ public partial class EventsUpdate
 		private static XmlDocument GetVysledkyReturnXml(List<int> List)
 		{
 			XmlDocument xmlDocument = new XmlDocument();
-			XmlNode xmlNodes = xmlDocument.CreateXmlDeclaration("1.0", "utf8", null);
-			xmlDocument.AppendChild(xmlNodes);
-			XmlNode xmlNodes1 = xmlDocument.CreateElement("values");
-			foreach (int num in List)
+			XmlNode declaration = xmlDocument.CreateXmlDeclaration("1.0", "utf8", null);
+			xmlDocument.AppendChild(declaration);
+			XmlNode valuesNode = xmlDocument.CreateElement("values");
+			foreach (int id in List)
 			{
-				XmlNode xmlNodes2 = xmlDocument.CreateElement("value");
-				xmlNodes2.InnerText = num.ToString();
-				xmlNodes1.AppendChild(xmlNodes2);
+				XmlNode valueNode = xmlDocument.CreateElement("value");
+				valueNode.InnerText = id.ToString();
+				valuesNode.AppendChild(valueNode);
 			}
-			xmlDocument.AppendChild(xmlNodes1);
+			xmlDocument.AppendChild(valuesNode);
 			return xmlDocument;
 		}
 
