@@ -305,20 +305,20 @@ namespace Monitoring.WinForms.Modules
 			for (int i = 0; i < adapter.Table.Rows.Count; i++)
 			{
 				profiles1.AddProfile(adapter.Table.Rows[i]["NAME"].ToString());
-				DataRow dataRow = IndexesOfProfiles.NewRow();
-				dataRow["ID"] = IndexesOfProfiles.Rows.Count;
-				dataRow["TYPE_OF_TABLE"] = 0;
-				dataRow["INDEX_IN_TABLE"] = i;
-				IndexesOfProfiles.Rows.Add(dataRow);
+				DataRow indexRow = IndexesOfProfiles.NewRow();
+				indexRow["ID"] = IndexesOfProfiles.Rows.Count;
+				indexRow["TYPE_OF_TABLE"] = 0;
+				indexRow["INDEX_IN_TABLE"] = i;
+				IndexesOfProfiles.Rows.Add(indexRow);
 			}
 			for (int j = 0; j < adapterDB.Table.Rows.Count; j++)
 			{
 				profiles1.AddProfile(adapterDB.Table.Rows[j]["NAME"].ToString());
-				DataRow dataRow2 = IndexesOfProfiles.NewRow();
-				dataRow2["ID"] = IndexesOfProfiles.Rows.Count;
-				dataRow2["TYPE_OF_TABLE"] = 1;
-				dataRow2["INDEX_IN_TABLE"] = j;
-				IndexesOfProfiles.Rows.Add(dataRow2);
+				DataRow indexRow = IndexesOfProfiles.NewRow();
+				indexRow["ID"] = IndexesOfProfiles.Rows.Count;
+				indexRow["TYPE_OF_TABLE"] = 1;
+				indexRow["INDEX_IN_TABLE"] = j;
+				IndexesOfProfiles.Rows.Add(indexRow);
 			}
 		}
 
@@ -353,10 +353,10 @@ namespace Monitoring.WinForms.Modules
 					{
 						exportBaseSettings1.comboBox7.Items.Add(row["NAZEV"].ToString());
 						exportDatabaseGUI1.exportBaseSettings1.comboBox7.Items.Add(row["NAZEV"].ToString());
-						DataRow dataRow2 = Users.NewRow();
-						dataRow2["ID"] = row["ID"];
-						dataRow2["NAZEV"] = row["NAZEV"];
-						Users.Rows.Add(dataRow2);
+						DataRow userRow = Users.NewRow();
+						userRow["ID"] = row["ID"];
+						userRow["NAZEV"] = row["NAZEV"];
+						Users.Rows.Add(userRow);
 					}
 					exportBaseSettings1.comboBox7.Items.Add("Přidat uživatele");
 					exportDatabaseGUI1.exportBaseSettings1.comboBox7.Items.Add("Přidat uživatele");
@@ -444,10 +444,10 @@ namespace Monitoring.WinForms.Modules
 					{
 						exportBaseSettings1.comboBox6.Items.Add(row["NAZEV"].ToString());
 						exportDatabaseGUI1.exportBaseSettings1.comboBox6.Items.Add(row["NAZEV"].ToString());
-						DataRow dataRow2 = Groups.NewRow();
-						dataRow2["ID"] = row["ID"];
-						dataRow2["NAZEV"] = row["NAZEV"];
-						Groups.Rows.Add(dataRow2);
+						DataRow groupRow = Groups.NewRow();
+						groupRow["ID"] = row["ID"];
+						groupRow["NAZEV"] = row["NAZEV"];
+						Groups.Rows.Add(groupRow);
 					}
 					exportBaseSettings1.comboBox6.Items.Add("Přidat novou skupinu");
 					exportDatabaseGUI1.exportBaseSettings1.comboBox6.Items.Add("Přidat novou skupinu");
@@ -611,27 +611,27 @@ namespace Monitoring.WinForms.Modules
 				adapter.Table.Rows[adapter.Table.Rows.Count - 1]["NAME"] = name;
 				// 0 matches the first export interval item.
 				adapter.Table.Rows[adapter.Table.Rows.Count - 1]["EXPORT_WHEN"] = 0;
-				DataRow dataRow = IndexesOfProfiles.NewRow();
-				dataRow["ID"] = IndexesOfProfiles.Rows.Count;
-				dataRow["TYPE_OF_TABLE"] = TypeIndex;
-				dataRow["INDEX_IN_TABLE"] = adapter.Table.Rows.Count - 1;
-				IndexesOfProfiles.Rows.Add(dataRow);
+				DataRow indexRow = IndexesOfProfiles.NewRow();
+				indexRow["ID"] = IndexesOfProfiles.Rows.Count;
+				indexRow["TYPE_OF_TABLE"] = TypeIndex;
+				indexRow["INDEX_IN_TABLE"] = adapter.Table.Rows.Count - 1;
+				IndexesOfProfiles.Rows.Add(indexRow);
 			}
 			else
 			{
-				int maxID2 = adapterDB.GetMaxID;
+				int maxID = adapterDB.GetMaxID;
 				adapterDB.Table.Rows.Add();
-				adapterDB.Table.Rows[adapterDB.Table.Rows.Count - 1]["ID"] = maxID2 + 1;
+				adapterDB.Table.Rows[adapterDB.Table.Rows.Count - 1]["ID"] = maxID + 1;
 				adapterDB.Table.Rows[adapterDB.Table.Rows.Count - 1]["NAME"] = name;
 				adapterDB.Table.Rows[adapterDB.Table.Rows.Count - 1]["EXPORT_WHEN"] = 0;
 				// A new database profile gets a default password for unlocking its connection
 				// settings.
 				adapterDB.Table.Rows[adapterDB.Table.Rows.Count - 1]["PW"] = "Admin";
-				DataRow dataRow2 = IndexesOfProfiles.NewRow();
-				dataRow2["ID"] = IndexesOfProfiles.Rows.Count;
-				dataRow2["TYPE_OF_TABLE"] = TypeIndex;
-				dataRow2["INDEX_IN_TABLE"] = adapterDB.Table.Rows.Count - 1;
-				IndexesOfProfiles.Rows.Add(dataRow2);
+				DataRow indexRow = IndexesOfProfiles.NewRow();
+				indexRow["ID"] = IndexesOfProfiles.Rows.Count;
+				indexRow["TYPE_OF_TABLE"] = TypeIndex;
+				indexRow["INDEX_IN_TABLE"] = adapterDB.Table.Rows.Count - 1;
+				IndexesOfProfiles.Rows.Add(indexRow);
 			}
 		}
 
@@ -648,39 +648,39 @@ namespace Monitoring.WinForms.Modules
 			if (TypeIndex == 0)
 			{
 				int maxID = adapter.GetMaxID;
-				DataRow dataRow = adapter.Table.NewRow();
+				DataRow newProfileRow = adapter.Table.NewRow();
 				foreach (DataColumn column in adapter.Table.Columns)
 				{
-					dataRow[column.ColumnName] = CurrentProfileRow[column.ColumnName];
+					newProfileRow[column.ColumnName] = CurrentProfileRow[column.ColumnName];
 				}
-				dataRow["ID"] = maxID + 1;
-				dataRow["NAME"] = name;
-				dataRow["EXPORT_WHEN"] = 0;
-				adapter.Table.Rows.Add(dataRow);
-				DataRow dataRow2 = IndexesOfProfiles.NewRow();
-				dataRow2["ID"] = IndexesOfProfiles.Rows.Count;
-				dataRow2["TYPE_OF_TABLE"] = TypeIndex;
-				dataRow2["INDEX_IN_TABLE"] = adapter.Table.Rows.Count - 1;
-				IndexesOfProfiles.Rows.Add(dataRow2);
+				newProfileRow["ID"] = maxID + 1;
+				newProfileRow["NAME"] = name;
+				newProfileRow["EXPORT_WHEN"] = 0;
+				adapter.Table.Rows.Add(newProfileRow);
+				DataRow indexRow = IndexesOfProfiles.NewRow();
+				indexRow["ID"] = IndexesOfProfiles.Rows.Count;
+				indexRow["TYPE_OF_TABLE"] = TypeIndex;
+				indexRow["INDEX_IN_TABLE"] = adapter.Table.Rows.Count - 1;
+				IndexesOfProfiles.Rows.Add(indexRow);
 			}
 			else
 			{
-				int maxID2 = adapterDB.GetMaxID;
-				DataRow dataRow3 = adapterDB.Table.NewRow();
-				foreach (DataColumn column2 in adapterDB.Table.Columns)
+				int maxID = adapterDB.GetMaxID;
+				DataRow newProfileRow = adapterDB.Table.NewRow();
+				foreach (DataColumn column in adapterDB.Table.Columns)
 				{
-					dataRow3[column2.ColumnName] = CurrentProfileRow[column2.ColumnName];
+					newProfileRow[column.ColumnName] = CurrentProfileRow[column.ColumnName];
 				}
-				dataRow3["ID"] = maxID2 + 1;
-				dataRow3["NAME"] = name;
-				dataRow3["EXPORT_WHEN"] = 0;
-				dataRow3["PW"] = "Admin";
-				adapterDB.Table.Rows.Add(dataRow3);
-				DataRow dataRow4 = IndexesOfProfiles.NewRow();
-				dataRow4["ID"] = IndexesOfProfiles.Rows.Count;
-				dataRow4["TYPE_OF_TABLE"] = TypeIndex;
-				dataRow4["INDEX_IN_TABLE"] = adapterDB.Table.Rows.Count - 1;
-				IndexesOfProfiles.Rows.Add(dataRow4);
+				newProfileRow["ID"] = maxID + 1;
+				newProfileRow["NAME"] = name;
+				newProfileRow["EXPORT_WHEN"] = 0;
+				newProfileRow["PW"] = "Admin";
+				adapterDB.Table.Rows.Add(newProfileRow);
+				DataRow indexRow = IndexesOfProfiles.NewRow();
+				indexRow["ID"] = IndexesOfProfiles.Rows.Count;
+				indexRow["TYPE_OF_TABLE"] = TypeIndex;
+				indexRow["INDEX_IN_TABLE"] = adapterDB.Table.Rows.Count - 1;
+				IndexesOfProfiles.Rows.Add(indexRow);
 			}
 		}
 
@@ -766,56 +766,56 @@ namespace Monitoring.WinForms.Modules
             // Turns the stored interval into a combo box index. exportWhenChanged does the
             // reverse, so the two tables must stay in step. For example, 1440 maps to index 6.
             // Unknown values fall back to index 0.
-            int num = 0;
+            int exportWhenIndex = 0;
             switch (CurrentProfileRow["EXPORT_WHEN"].ToString())
             {
                 case "0":
-                    num = 0;
+                    exportWhenIndex = 0;
                     break;
                 case "30":
-                    num = 1;
+                    exportWhenIndex = 1;
                     break;
                 case "60":
-                    num = 2;
+                    exportWhenIndex = 2;
                     break;
                 case "120":
-                    num = 3;
+                    exportWhenIndex = 3;
                     break;
                 case "240":
-                    num = 4;
+                    exportWhenIndex = 4;
                     break;
                 case "720":
-                    num = 5;
+                    exportWhenIndex = 5;
                     break;
                 case "1440":
-                    num = 6;
+                    exportWhenIndex = 6;
                     break;
                 case "1920":
-                    num = 7;
+                    exportWhenIndex = 7;
                     break;
                 case "2880":
-                    num = 8;
+                    exportWhenIndex = 8;
                     break;
                 case "4320":
-                    num = 9;
+                    exportWhenIndex = 9;
                     break;
                 case "5760":
-                    num = 10;
+                    exportWhenIndex = 10;
                     break;
                 case "7200":
-                    num = 11;
+                    exportWhenIndex = 11;
                     break;
                 case "8640":
-                    num = 12;
+                    exportWhenIndex = 12;
                     break;
                 case "10080":
-                    num = 13;
+                    exportWhenIndex = 13;
                     break;
                 default:
-                    num = 0;
+                    exportWhenIndex = 0;
                     break;
             }
-            exportBaseSettings1.ComboBox1.SelectedIndex = num;
+            exportBaseSettings1.ComboBox1.SelectedIndex = exportWhenIndex;
 			if (CurrentProfileRow["NEXT_EXPORT"] != null && CurrentProfileRow["NEXT_EXPORT"] != DBNull.Value)
 			{
 				// "yyy" gives the year with at least three digits, for example 2024 prints as
@@ -902,10 +902,10 @@ namespace Monitoring.WinForms.Modules
 			// The same check for the stored group.
 			if (CurrentProfileRow["SKUPINA"] != DBNull.Value && Groups.Rows.IndexOf(Groups.Rows.Find(Convert.ToInt32(CurrentProfileRow["SKUPINA"]))) < exportBaseSettings1.comboBox6.Items.Count)
 			{
-				DataRow dataRow2 = Groups.Rows.Find(Convert.ToInt32(CurrentProfileRow["SKUPINA"]));
-				if (dataRow2 != null)
+				DataRow groupRow = Groups.Rows.Find(Convert.ToInt32(CurrentProfileRow["SKUPINA"]));
+				if (groupRow != null)
 				{
-					exportBaseSettings1.comboBox6.SelectedIndex = Groups.Rows.IndexOf(dataRow2);
+					exportBaseSettings1.comboBox6.SelectedIndex = Groups.Rows.IndexOf(groupRow);
 				}
 				else
 				{
@@ -1481,10 +1481,10 @@ namespace Monitoring.WinForms.Modules
 			}
 			if (CurrentProfileRow["SKUPINA"] != DBNull.Value && Groups.Rows.IndexOf(Groups.Rows.Find(Convert.ToInt32(CurrentProfileRow["SKUPINA"]))) < exportDatabaseGUI1.exportBaseSettings1.comboBox6.Items.Count)
 			{
-				DataRow dataRow2 = Groups.Rows.Find(Convert.ToInt32(CurrentProfileRow["SKUPINA"]));
-				if (dataRow2 != null)
+				DataRow groupRow = Groups.Rows.Find(Convert.ToInt32(CurrentProfileRow["SKUPINA"]));
+				if (groupRow != null)
 				{
-					exportDatabaseGUI1.exportBaseSettings1.comboBox6.SelectedIndex = Groups.Rows.IndexOf(dataRow2);
+					exportDatabaseGUI1.exportBaseSettings1.comboBox6.SelectedIndex = Groups.Rows.IndexOf(groupRow);
 				}
 				else
 				{
@@ -1958,33 +1958,33 @@ namespace Monitoring.WinForms.Modules
 		/// </summary>
 		private bool CheckNeededColumns()
 		{
-			string text = "";
+			string errors = "";
 			foreach (DataRow row in adapterDB.Table.Rows)
 			{
-				string text2 = "";
+				string profileErrors = "";
 				if (row["DOTAZ_VLASTNI"].ToString().Equals(""))
 				{
 					if (row["DOTAZ_TABULKA"].ToString().Length == 0)
 					{
-						text2 += "- Nebyl zadán název tabulky.\n";
+						profileErrors += "- Nebyl zadán název tabulky.\n";
 					}
 					if (row["DOTAZ_SLOUPEC_IC"].ToString().Length == 0)
 					{
-						text2 += "- Nebyl zadán sloupec IČ.\n";
+						profileErrors += "- Nebyl zadán sloupec IČ.\n";
 					}
 				}
 				else if (row["DOTAZ_VLASTNI"].ToString().IndexOf("IC", StringComparison.OrdinalIgnoreCase) < 0)
 				{
-					text2 += "- Nebyl zadán sloupec DIČ.\n";
+					profileErrors += "- Nebyl zadán sloupec DIČ.\n";
 				}
-				if (text2.Length > 0)
+				if (profileErrors.Length > 0)
 				{
-					text = text + "Profil: " + row["NAME"].ToString() + "\n" + text2 + "\n";
+					errors = errors + "Profil: " + row["NAME"].ToString() + "\n" + profileErrors + "\n";
 				}
 			}
-			if (text.Length > 0)
+			if (errors.Length > 0)
 			{
-				if (MessageBox.Show("Opravdu chcete uložit správu modulů?\n\nByly nalezeny následující chyby:\n\n" + text, "Monitoring obchodních partnerů - Nesprávně nastavené profily", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+				if (MessageBox.Show("Opravdu chcete uložit správu modulů?\n\nByly nalezeny následující chyby:\n\n" + errors, "Monitoring obchodních partnerů - Nesprávně nastavené profily", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
 				{
 					return false;
 				}
