@@ -817,7 +817,7 @@ namespace Monitoring.WinForms.ModulesDPH
                 importFileGUI1.label2.Text = "CSV soubor byl úspěšně načten.";
                 importFileGUI1.checkBox1.Checked = true;
 
-                string[] str; 
+                string[] structureFields; 
                 // Encoding.Default is the system ANSI code page, so the header must be saved in
                 // that encoding for accented column names to show correctly.
                 using(System.IO.StreamReader sr = new System.IO.StreamReader(new System.IO.FileStream(importFileGUI1.textBox1.Text, System.IO.FileMode.Open, System.IO.FileAccess.Read), System.Text.Encoding.Default))
@@ -831,13 +831,13 @@ namespace Monitoring.WinForms.ModulesDPH
                         // Only the first line is read and split on ';'. An empty file gives a null
                         // line, and the resulting exception is swallowed by the catch below,
                         // leaving the combos empty.
-                        string[] str1 = sr.ReadLine().Split(';');
+                        string[] headerColumns = sr.ReadLine().Split(';');
                         // Item 0 of every column combo means "not selected". Real columns start at
                         // item 1, which is why stored indexes are shifted by one.
                         ComboBoxes_AddItem("Nevybráno");
-                        for (int i = 0; i < str1.Length; i++)
+                        for (int i = 0; i < headerColumns.Length; i++)
                         {
-                            string s = str1[i];
+                            string s = headerColumns[i];
                             // Commas, doubled double quotes and apostrophes are removed from each
                             // header name before display.
                             s = s.Replace(",", "");
@@ -889,49 +889,49 @@ namespace Monitoring.WinForms.ModulesDPH
                 // column indexes that are 0-based on the header, with -1 meaning none. Field 6 is
                 // a group ID, field 7 is the checkbox as "True" or "False", and an optional field
                 // 12 is a JSON list of note column indexes.
-                str = CurrentProfileRow["STRUKTURA_CSV"].ToString().Split(';');
-                if (str.Length >= 12)
+                structureFields = CurrentProfileRow["STRUKTURA_CSV"].ToString().Split(';');
+                if (structureFields.Length >= 12)
                 {
                     double Vysledek;
                     // The stored index is shifted by one to skip the "not selected" item. Example:
                     // a stored 2 selects item 3, the third header column. Values outside the combo
                     // are ignored and keep the default.
-                    if (double.TryParse(str[0], out Vysledek) && importFileGUI1.comboBox1.Items.Count > 1)
+                    if (double.TryParse(structureFields[0], out Vysledek) && importFileGUI1.comboBox1.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox1.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox1.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[1], out Vysledek) && importFileGUI1.comboBox7.Items.Count > 1)
+                    if (double.TryParse(structureFields[1], out Vysledek) && importFileGUI1.comboBox7.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox7.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox7.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[2], out Vysledek) && importFileGUI1.comboBox2.Items.Count > 1)
+                    if (double.TryParse(structureFields[2], out Vysledek) && importFileGUI1.comboBox2.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox2.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox2.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[3], out Vysledek) && importFileGUI1.comboBox3.Items.Count > 1)
+                    if (double.TryParse(structureFields[3], out Vysledek) && importFileGUI1.comboBox3.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox3.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox3.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[4], out Vysledek) && importFileGUI1.comboBox4.Items.Count > 1)
+                    if (double.TryParse(structureFields[4], out Vysledek) && importFileGUI1.comboBox4.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox4.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox4.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[5], out Vysledek) && importFileGUI1.comboBox5.Items.Count > 1)
+                    if (double.TryParse(structureFields[5], out Vysledek) && importFileGUI1.comboBox5.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox5.Items.Count && (int)Vysledek + 1 >= 0)
                         {
@@ -940,7 +940,7 @@ namespace Monitoring.WinForms.ModulesDPH
                     }
                     // Unlike the other fields, this one holds the group's database ID. It is
                     // looked up in Groups to find the combo position.
-                    if (double.TryParse(str[6], out Vysledek) && importFileGUI1.comboBox6.Items.Count > 1)
+                    if (double.TryParse(structureFields[6], out Vysledek) && importFileGUI1.comboBox6.Items.Count > 1)
                     {
                         if (Groups.Rows.IndexOf(Groups.Rows.Find((int)Vysledek)) < importFileGUI1.comboBox6.Items.Count)
                         {
@@ -956,7 +956,7 @@ namespace Monitoring.WinForms.ModulesDPH
                     }
                     // Compared case-insensitively against "true", matching bool.ToString() as
                     // written by BuildStrukturaCsv.
-                    if (str[7].ToLower() == "true")
+                    if (structureFields[7].ToLower() == "true")
                     {
                         importFileGUI1.checkBox1.Checked = true;
                     }
@@ -964,28 +964,28 @@ namespace Monitoring.WinForms.ModulesDPH
                     {
                         importFileGUI1.checkBox1.Checked = false;
                     }
-                    if (double.TryParse(str[8], out Vysledek) && importFileGUI1.comboBox9.Items.Count > 1)
+                    if (double.TryParse(structureFields[8], out Vysledek) && importFileGUI1.comboBox9.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox9.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox9.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[9], out Vysledek) && importFileGUI1.comboBox10.Items.Count > 1)
+                    if (double.TryParse(structureFields[9], out Vysledek) && importFileGUI1.comboBox10.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox10.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox10.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[10], out Vysledek) && importFileGUI1.comboBox11.Items.Count > 1)
+                    if (double.TryParse(structureFields[10], out Vysledek) && importFileGUI1.comboBox11.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox11.Items.Count && (int)Vysledek + 1 >= 0)
                         {
                             importFileGUI1.comboBox11.SelectedIndex = (int)Vysledek + 1;
                         }
                     }
-                    if (double.TryParse(str[11], out Vysledek) && importFileGUI1.comboBox12.Items.Count > 1)
+                    if (double.TryParse(structureFields[11], out Vysledek) && importFileGUI1.comboBox12.Items.Count > 1)
                     {
                         if ((int)Vysledek + 1 < importFileGUI1.comboBox12.Items.Count && (int)Vysledek + 1 >= 0)
                         {
@@ -995,9 +995,9 @@ namespace Monitoring.WinForms.ModulesDPH
                     // Field 12 is present only when note columns exist. Each entry is shifted by
                     // one like the other column fields, and entries beyond the available boxes or
                     // items are skipped.
-                    if (str.Length >= 13)
+                    if (structureFields.Length >= 13)
                     {
-                        List<int> ints = JsonHelper.JsonDeserialize<List<int>>(str[12]);
+                        List<int> ints = JsonHelper.JsonDeserialize<List<int>>(structureFields[12]);
                         for (int i = 0; i < ints.Count; i++)
                         {
                             if (importFileGUI1.notesBoxes.Count > i && importFileGUI1.notesBoxes[i].Items.Count > ints[i] + 1)
@@ -1738,9 +1738,9 @@ namespace Monitoring.WinForms.ModulesDPH
                 // group ID. -1 means not chosen.
                 if (dr["STRUKTURA_CSV"].ToString().Length > 0)
                 {
-                    string[] str = dr["STRUKTURA_CSV"].ToString().Split(';');
-                    if (str[1] == "-1") r += "- Nebyl zadán název sloupce DIČ.\n";
-                    if (str[6] == "-1") r += "- Nebyl zadán název Skupiny pro import.\n";
+                    string[] structureFields = dr["STRUKTURA_CSV"].ToString().Split(';');
+                    if (structureFields[1] == "-1") r += "- Nebyl zadán název sloupce DIČ.\n";
+                    if (structureFields[6] == "-1") r += "- Nebyl zadán název Skupiny pro import.\n";
                 }
                 else
                 {
