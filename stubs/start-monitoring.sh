@@ -9,7 +9,7 @@ cd "$(dirname "$0")/.."
 DATA="$(realpath -m "${1:-${TMPDIR:-/tmp}/monitoring-data}")"
 [ $# -gt 0 ] && shift
 PORT="${PORT:-8765}"
-BIN=008_Monitoring/bin/Debug/net48
+BIN=Monitoring/bin/Debug/net48
 mkdir -p "$DATA/server" "$DATA/BusinessData"
 python3 stubs/server/server.py --port "$PORT" --data "$DATA/server" &
 SERVER=$!

@@ -10,8 +10,8 @@ namespace Monitoring.Tests.MonitoringUpdateADIS
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "updadis-" + Guid.NewGuid().ToString("N"));
 
-        // The program folder as the build leaves it (008_Monitoring/bin/<configuration>/net48), beside the tests' own.
-        static readonly string program = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../008_Monitoring/bin",
+        // The program folder as the build leaves it (Monitoring/bin/<configuration>/net48), beside the tests' own.
+        static readonly string program = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../Monitoring/bin",
             Path.GetFileName(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'))), "net48"));
 
         public UpdaterProcessTests()
