@@ -66,6 +66,25 @@ namespace Monitoring.Tests.EventsUpdateTests
         }
 
         [Fact]
+        public void AnAnswerMissingAPayerEnds()
+        {
+            register.Run(AnAnswerMissingAPayerEndsIn);
+        }
+
+        static void AnAnswerMissingAPayerEndsIn()
+        {
+            Watch();
+            // The register answers the DIČ "CZ" with no payer: such an answer used to be asked again for ever.
+            DBMonitoring.SledovaneSubjektyDPH.ExecuteNonQuery("INSERT INTO SledovaneSubjektyDPH (ID, DIC, NAZEV, SKUPINA, HASH) VALUES (30, 'CZ', 'Prázdné', 1, 'IMPORT3')");
+            Exception error = null;
+            var run = new System.Threading.Thread(() => error = Record.Exception(() => Call("RunDphPart", 1, "", ""))) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(TimeSpan.FromMinutes(1)), "RunDphPart did not end");
+            Assert.Null(error);
+            Assert.EndsWith("CZ12345678 NE;CZ87654321 ANO", Query("SELECT DIC, NESPOLEHLIVY_PLATCE FROM SubjektyDPH WHERE HISTORIE = 0 AND ID_SKUPINY = 1 ORDER BY DIC", VysledkyDPH));
+        }
+
+        [Fact]
         public void QuickCheckChecksOnlyTheImportAndWritesItsFile()
         {
             register.Run(QuickCheckChecksOnlyTheImportAndWritesItsFileIn);

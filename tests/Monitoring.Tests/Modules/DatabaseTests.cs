@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
@@ -75,6 +76,43 @@ namespace Monitoring.Tests.Modules
             Run("Modul4_ZP_Start");
 
             Assert.Equal("1 25596641;2 25596641", Odbc("SELECT * FROM dluznici ORDER BY id"));
+        }
+
+        [Fact]
+        public void AnExportThatCouldNotConnectSendsTheEventsNextTime()
+        {
+            DebtorEvent();
+            Odbc("DROP TABLE IF EXISTS dluznici", "CREATE TABLE dluznici (id int, ic varchar(10))");
+            Config("INSERT INTO ZPModuleExportDatabaseProfiles (ID, NAME, EXPORT_WHEN, " + OdbcProfile + ", DOTAZ_TABULKA, DOTAZ_SLOUPEC_ID, DOTAZ_SLOUPEC_IC) VALUES (1, 'e', 60, " + OdbcProfileValues.Replace("'127.0.0.1', 'monitoring'", "'127.0.0.1', 'neni'") + ", 'dluznici', 'id', 'ic')");
+            Call("Modul4_ZP_Start");
+            EventsUpdate.CommonErrors.Clear();
+            Config("UPDATE ZPModuleExportDatabaseProfiles SET NEXT_EXPORT = NULL, PRIPOJENI_DATABAZE = 'monitoring'");
+
+            Run("Modul4_ZP_Start");
+
+            Assert.Equal("1 25596641", Odbc("SELECT * FROM dluznici"));
+        }
+
+        [Fact]
+        public void APersonMatchedByAnApostrophedSurnameIsExported()
+        {
+            // FullDataExtended matches a person by surname and first name, in a group that compares them.
+            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, IC, RC, NAZEVOSOBY, JMENO, DRUHROLEVRIZENI, STATE) VALUES ('INS 2/2024', '', '', 'O''Neil', 'Jan', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.PathFull, "");
+            MdbClient.ExecuteNonQuery("UPDATE Skupiny SET COMPARE_PRIJMENI = 1, COMPARE_JMENO = 1", SledovaneSubjektyPath, "");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, RC, NAZEV, PRIJMENI, JMENO, POZNAMKA, SKUPINA) VALUES (1, '', '', '', 'O''Neil', 'Jan', 'pozn', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 2/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '')", Monitoring.Databases.Vysledky.Vysledky.Path, "");
+            var appType = AppSettings.AppType;
+            AppSettings.AppType = AppSettings.AppTypeEnum.FullDataExtended;
+            try
+            {
+                Assert.Equal("1 INS 2/2024 pozn", Export("Modul4_Start", "MIRModuleExportDatabaseProfiles", "udalosti", "id int, spis varchar(20), pozn varchar(100)", "ID=id", "SPIS_ZNACKA=spis", "POZNAMKA=pozn"));
+            }
+            finally
+            {
+                AppSettings.AppType = appType;
+                // The export's page start is shared by all profiles and only the FullDataExtended pass resets it.
+                typeof(EventsUpdate).GetField("Database_DBIndex", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+            }
         }
     }
 }

@@ -1,6 +1,8 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
@@ -68,6 +70,51 @@ namespace Monitoring.Tests.Modules
             Assert.Contains("<ZAZNAM><ID>1</ID><SPIS_ZNACKA>INS 1/2024</SPIS_ZNACKA><IC>25596641</IC><NAZEV_OSOBY>Alfa a.s.</NAZEV_OSOBY>", files[1]);
         }
     
+        /// <summary>An XML file profile of the insolvency events, all of them (0) or the new ones (1), into a folder of its own.</summary>
+        string XmlProfile(int id, int which, string columns = "", string values = "")
+        {
+            string folder = Path.Combine(data.Folder, "MIRModuleExportFileMailProfiles" + id);
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(folder)) File.Delete(file);
+            Config("INSERT INTO MIRModuleExportFileMailProfiles (ID, NAME, TYPE, FORMAT, FILEPATH, EXPORT_WHEN, EXPORT_WHICH_EVENTS" + columns + ") VALUES ({0}, 'x', 0, 'XML', '{1}', 60, {2}" + values + ")", id, Path.Combine(folder, "export.xml"), which);
+            return folder;
+        }
+
+        [Fact]
+        public void APersonWatchedByBirthNumberIsExported()
+        {
+            // In PrivateData a watched person's birth number is kept in the subject's IC.
+            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, RC, NAZEVOSOBY, DRUHROLEVRIZENI, STATE) VALUES ('INS 2/2024', '8001011234', 'Novák', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.PathFull, "");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '8001011234', 'Novák', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 2/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '8001011234')", Monitoring.Databases.Vysledky.Vysledky.Path, "");
+            MdbClient.ExecuteNonQuery("INSERT INTO VysledkySkupiny (ID_VYSLEDEK, ID_SKUPINA) VALUES (1, 1)", Monitoring.Databases.Vysledky.Vysledky.Path, "");
+            string all = XmlProfile(1, 0), news = XmlProfile(2, 1);
+            var appType = AppSettings.AppType;
+            AppSettings.AppType = AppSettings.AppTypeEnum.PrivateData;
+            try { Run("Modul3_Start"); }
+            finally { AppSettings.AppType = appType; }
+
+            Assert.Contains("<SPIS_ZNACKA>INS 2/2024</SPIS_ZNACKA>", Files(all)[0]);
+            Assert.Contains("<SPIS_ZNACKA>INS 2/2024</SPIS_ZNACKA>", Files(news)[0]);
+        }
+
+        [Fact]
+        public void AProfileLeavingOutPersonChangesExportsTheChosenCaseStates()
+        {
+            InsolvencyEvent();
+            MdbClient.ExecuteNonQuery("UPDATE Vysledky SET DRUHSTAVRIZENI = 'KONKURS'", Monitoring.Databases.Vysledky.Vysledky.Path, "");
+            string folder = XmlProfile(1, 0, ", EXPORT_PERSON_CHANGE", ", 0");
+            Config("INSERT INTO MIRModuleExportFileMailCaseStates (ID, PROFILE_ID, STATE) VALUES (1, 1, 'KONKURS')");
+
+            // A failing export query used to be retried for ever: the run is given a minute.
+            Exception error = null;
+            var run = new Thread(() => error = Record.Exception(() => Run("Modul3_Start"))) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(TimeSpan.FromMinutes(1)), "Modul3_Start did not end");
+            Assert.Null(error);
+            Assert.Contains("<SPIS_ZNACKA>INS 1/2024</SPIS_ZNACKA>", Files(folder)[0]);
+        }
+
         [Fact]
         public void FoundEventsAreSentByEmail()
         {

@@ -57,6 +57,29 @@ namespace Monitoring.Tests.Modules
         }
     
         [Fact]
+        public void ANoteIsReadFromTheColumnMappedToIt()
+        {
+            var import = new ImportOfSubjectsIR();
+            var notes = new List<Col>(Poznamky.notes.MIR);
+            Poznamky.notes.MIR.Clear();
+            Poznamky.notes.MIR.Add(new Col { DATATYPE = "1", NAME = "NOTE_0", TEXT_NAME = "Obchodník" });
+            try
+            {
+                import.Csv.CsvSettings.Path = Csv(data, "notes.csv", "25596641;Alfa;Novák", "45000000;Beta");
+                import.Csv.CsvSettings.UseSplitter = true;
+                import.Csv.CsvSettings.Splitter = ';';
+                import.Csv.Column_1_IC = 0;
+                import.Csv.Column_2_NAZEV = 1;
+                import.Csv.notesMapping = new List<int> { 2 };
+                import.Csv.ReloadFile(0);
+                DataTable table = import.Csv.GetDataTable();
+                Assert.Equal("Novák", table.Rows[0]["NOTE_0"].ToString());
+                Assert.Equal("", table.Rows[1]["NOTE_0"].ToString());
+            }
+            finally { Poznamky.notes.MIR.Clear(); Poznamky.notes.MIR.AddRange(notes); }
+        }
+
+        [Fact]
         public void SubjectsAreReadFromXlsx()
         {
             var import = new ImportOfSubjectsIR();

@@ -28,7 +28,8 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
                 "INSERT INTO Skupiny (ID, ID_UZIVATEL, NAZEV) VALUES (1, 1, 'Dodavatelé')",
                 "INSERT INTO Skupiny (ID, ID_UZIVATEL, NAZEV) VALUES (2, 1, 'Odběratelé')",
                 "INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, ADRESA, SKUPINA) VALUES (1, '12345678', 'Alfa s.r.o.', 'Praha', 1)",
-                "INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, ADRESA, SKUPINA) VALUES (2, '87654321', 'Beta a.s.', 'Brno', 2)");
+                "INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, ADRESA, SKUPINA) VALUES (2, '87654321', 'Beta a.s.', 'Brno', 2)",
+                "INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, ADRESA, SKUPINA) VALUES (3, '11111111', 'A*B [CZ]', 'Brno', 1)");
             Sql(DBMonitoring.SledovaneSubjektyDPH, "INSERT INTO SledovaneSubjektyDPH (ID, IC, DIC, NAZEV, SKUPINA) VALUES (1, '11223344', 'CZ11223344', 'Gama', 1)");
             Sql(DBMonitoring.SledovaneSubjektyZP, "INSERT INTO SledovaneSubjektyZP (ID, IC, NAZEV, SKUPINA) VALUES (1, '44332211', 'Delta', 1)");
             Sql(DBMonitoring.SledovaneSubjektyCentral, "INSERT INTO SledovaneSubjektyCentral (ID, IC, DIC, NAZEV, SKUPINA) VALUES (1, '55667788', 'CZ55667788', 'Epsilon', 1)");
@@ -36,7 +37,7 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
             using (MonitoredSubjects window = Open(Module.ModuleType.IR))
             {
                 var ir = Field<MonitoredSubjectMIR>(window, "monitoredSubjectMIR1");
-                Assert.Equal("12345678 Alfa s.r.o.;87654321 Beta a.s.", Rows(ir.dataGridView1, "IC", "NAZEV"));
+                Assert.Equal("11111111 A*B [CZ];12345678 Alfa s.r.o.;87654321 Beta a.s.", Rows(ir.dataGridView1, "IC", "NAZEV"));
                 Assert.Equal("11223344 CZ11223344 Gama", Rows(Field<MonitoredSubjectDPH>(window, "monitoredSubjectDPH1").dataGridView1, "IC", "DIC", "NAZEV"));
                 Assert.Equal("Delta", Rows(Field<MonitoredSubjectZP>(window, "monitoredSubjectZP1").dataGridView1, "NAZEV"));
                 Assert.Equal("Epsilon", Rows(Field<MonitoredSubjectCentral>(window, "monitoredSubjectCentral1").dataGridView1, "NAZEV"));
@@ -48,6 +49,14 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
                 ir.filterBoxMIR.Text = "praha";
                 ir.filterBoxMirButton.PerformClick();
                 Assert.Equal("Alfa s.r.o.", Rows(ir.dataGridView1, "NAZEV"));
+
+                // The LIKE wildcards and brackets of a search text are taken as plain characters.
+                foreach (string text in new[] { "A*B", "[" })
+                {
+                    ir.filterBoxMIR.Text = text;
+                    ir.filterBoxMirButton.PerformClick();
+                    Assert.Equal("A*B [CZ]", Rows(ir.dataGridView1, "NAZEV"));
+                }
                 window.Close();
             }
         }
@@ -240,6 +249,7 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
             using (MonitoredSubjects window = Open(module))
             {
                 MonitoredSubjectBase panel = Field<MonitoredSubjectBase>(window, module == Module.ModuleType.ZP ? "monitoredSubjectZP1" : "monitoredSubjectMIR1");
+                panel.comboBox1.SelectedIndex = 1;
                 WhenMessage(text => { });
                 WhenShown(wizard, form =>
                 {
@@ -251,6 +261,8 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
                 });
                 panel.ImportIdentifiers.PerformClick();
                 Assert.Equal("00001234 Beta;12345678 Alfa", Rows(panel.dataGridView1, "IC", "NAZEV"));
+                // The import shows all groups again, where the grid offers no new row.
+                Assert.False(panel.dataGridView1.AllowUserToAddRows);
                 window.Close();
             }
         }
@@ -293,6 +305,9 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
                 "INSERT INTO SkupinyDPH (ID, ID_UZIVATEL, NAZEV) VALUES (1, 1, 'Plátci')",
                 "INSERT INTO SledovaneSubjektyDPH (ID, IC, DIC, NAZEV, ADRESA, SKUPINA) VALUES (1, '11223344', 'CZ11223344', 'Gama', 'Praha', 1)",
                 "INSERT INTO UctyDPH (ID, ID_SUBJEKTU, UCET, PREDCISLI, CISLO, KODBANKY) VALUES (1, 1, '19-123457/0100', '000019', '0000123457', '0100')");
+            // The export reads 1000 subjects a time: the accounts of the 1000th run past the first page.
+            Sql(DBMonitoring.SledovaneSubjektyDPH, Enumerable.Range(2, 999).Select(id => "INSERT INTO SledovaneSubjektyDPH (ID, DIC, NAZEV, SKUPINA) VALUES (" + id + ", 'CZ" + (10000000 + id) + "', 'S" + id + "', 1)")
+                .Concat(new[] { "INSERT INTO UctyDPH (ID, ID_SUBJEKTU, UCET) VALUES (2, 1000, '1000/0100')", "INSERT INTO UctyDPH (ID, ID_SUBJEKTU, UCET) VALUES (3, 1000, '2000/0100')" }).ToArray());
             string csv = Path.Combine(data.Folder, "subjekty.csv"), xml = Path.Combine(data.Folder, "subjekty.xml");
             using (MonitoredSubjects window = Open(Module.ModuleType.DPH))
             {
@@ -304,7 +319,9 @@ namespace Monitoring.Tests.MonitoredSubjectsTests
             string text = File.ReadAllText(csv, AppSettings.Encoding);
             Assert.Contains("CZ11223344", text);
             Assert.Contains("19-123457/0100", text);
+            Assert.Contains("2000/0100", text);
             Assert.Contains("Gama", File.ReadAllText(xml));
+            Assert.Contains("2000/0100", File.ReadAllText(xml));
         }
 
         [Fact]
