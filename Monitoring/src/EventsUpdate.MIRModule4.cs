@@ -268,9 +268,11 @@ namespace Monitoring
                             cmd.Connection = con;
                             cmd.Transaction = tran;
 
-                            // This must be reset before either export loop. A value left over from
-                            // the previous profile would skip that profile's export entirely.
+                            // These must be reset before either export loop. A value left over from
+                            // the previous profile would skip that profile's export, or its events
+                            // up to the last ID exported.
                             DokoncenoModul4 = 0;
+                            Database_DBIndex = 0;
 
                             string sql = "";
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Monitoring.Tests.Main;
 using Xunit;
 using static Monitoring.Tests.EventsUpdateTests.EventsUpdateData;
@@ -110,8 +109,6 @@ namespace Monitoring.Tests.Modules
             finally
             {
                 AppSettings.AppType = appType;
-                // The export's page start is shared by all profiles and only the FullDataExtended pass resets it.
-                typeof(EventsUpdate).GetField("Database_DBIndex", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             }
         }
     }
