@@ -413,12 +413,13 @@ namespace ADISREGParser
                   companyRow["DIC_JOIN"] = "CZ" + dicNalezeno.Substring(splitted[0].Trim().IndexOf("-") + 1);
 
                 // když vyplněno IČ - konkretní zadání, chci to protáhnout do tabulky COMPANIES.  
-                int dashIndex = dicNalezeno.Replace("CZ", "").Replace("Cz", "").Replace("cZ", "").Replace("cz", "").IndexOf("-");
+                string dicBezPrefixu = dicNalezeno.Replace("CZ", "").Replace("Cz", "").Replace("cZ", "").Replace("cz", "");
+                int dashIndex = dicBezPrefixu.IndexOf("-");
 
                 // When the input number differs from the one on the page, the input is stored as
                 // DIC_ORIGINAL and the page value as DIC_SKUPINOVE. Prefix case variants and any
                 // part up to "-" are removed before comparing. A re-parsed saved page has no input.
-                if (DIC != null && !DIC[actualSubject - 1].ToString().Equals(dicNalezeno.Replace("CZ", "").Replace("Cz", "").Replace("cZ", "").Replace("cz", "").Substring(dashIndex >= 0 ? dashIndex + 1 : 0)))
+                if (DIC != null && !DIC[actualSubject - 1].ToString().Equals(dicBezPrefixu.Substring(dashIndex >= 0 ? dashIndex + 1 : 0)))
                 {
                   companyRow["DIC_ORIGINAL"] = "CZ" + DIC[actualSubject - 1];
                   companyRow["DIC_SKUPINOVE"] = dicNalezeno;

@@ -507,9 +507,9 @@ namespace Monitoring
                     // Text up to the first hyphen is cut off, together with any country prefix in
                     // any letter case, so only the numeric part is sent to the parser. A value
                     // with no hyphen keeps its whole text, less the prefix.
-                    int pos = DICToReload[i].ToString().Replace("CZ", "").Replace("cz", "").Replace("Cz", "").Replace("cZ", "").IndexOf("-"); // jmeno firmy
-                    ICOList.Add(
-                    DICToReload[i].ToString().Replace("CZ", "").Replace("cz", "").Replace("Cz", "").Replace("cZ", "").Substring(pos >= 0 ? pos + 1 : 0));
+                    string dic = DICToReload[i].ToString().Replace("CZ", "").Replace("cz", "").Replace("Cz", "").Replace("cZ", "");
+                    int pos = dic.IndexOf("-"); // jmeno firmy
+                    ICOList.Add(dic.Substring(pos >= 0 ? pos + 1 : 0));
                     Count--;
                 }
                 // The fresh rows fill only the space the reload entries left in the batch.
@@ -517,8 +517,9 @@ namespace Monitoring
                 // order.
                 for (int i = 0; i < (count - DICToReload.Count); i++)
                 {
-                    int pos = DIC.Rows[countSkipped]["DIC"].ToString().Replace("CZ", "").Replace("cz", "").Replace("Cz", "").Replace("cZ", "").IndexOf("-"); // jmeno firmy
-                    string icor = DIC.Rows[countSkipped]["DIC"].ToString().Replace("CZ", "").Replace("cz", "").Replace("Cz", "").Replace("cZ", "").Substring(pos >= 0 ? pos + 1 : 0);
+                    string dic = DIC.Rows[countSkipped]["DIC"].ToString().Replace("CZ", "").Replace("cz", "").Replace("Cz", "").Replace("cZ", "");
+                    int pos = dic.IndexOf("-"); // jmeno firmy
+                    string icor = dic.Substring(pos >= 0 ? pos + 1 : 0);
                     ICOList.Add(icor);
                     countSkipped++;
                 }
