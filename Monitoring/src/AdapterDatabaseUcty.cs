@@ -182,19 +182,21 @@ namespace Monitoring
             for (int i = 0; i < OldColumnsNames.Count; i++)
             {
                 // Parameter types, sizes and source columns come from token i itself.
-                if (!OldColumnsNames[i].ToString().Replace("%", "").Equals("ID", StringComparison.OrdinalIgnoreCase))
+                string columnName = OldColumnsNames[i].ToString().Replace("%", "");
+                if (!columnName.Equals("ID", StringComparison.OrdinalIgnoreCase))
                 {
+                    DataColumn column = TableUcty.Columns[columnName];
                     count++;
                     switch (DbType.ToLower())
                     {
                         case "oledb":
-                            ((OleDbCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOleDbTypeFromSystemType(TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].DataType), TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
+                            ((OleDbCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOleDbTypeFromSystemType(column.DataType), column.MaxLength, columnName);
                             break;
                         case "odbc":
-                            ((OdbcCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOdbcTypeFromSystemType(TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].DataType), TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
+                            ((OdbcCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetOdbcTypeFromSystemType(column.DataType), column.MaxLength, columnName);
                             break;
                         case "sqlclient":
-                            ((SqlCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetSqlDbTypeFromSystemType(TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].DataType), TableUcty.Columns[OldColumnsNames[i].ToString().Replace("%", "")].MaxLength, OldColumnsNames[i].ToString().Replace("%", ""));
+                            ((SqlCommand)AdapterUcty.UpdateCommand).Parameters.Add(@"p" + i.ToString(), OleDbDataType.GetSqlDbTypeFromSystemType(column.DataType), column.MaxLength, columnName);
                             break;
                     }
                 }
