@@ -385,8 +385,9 @@ namespace Monitoring
             }
 
             // Only closes the splash if this form still exists; after a failed start this form may
-            // already be closed.
-            if(!this.IsDisposed) sw.Close();
+            // already be closed. Disposed rather than closed: under Mono a Close is ignored while a
+            // message box of the main thread is the active form, and the splash stayed on top.
+            if(!this.IsDisposed) sw.Dispose();
         }
 
         private void DataLoaded()
