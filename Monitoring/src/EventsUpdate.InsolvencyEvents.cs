@@ -421,6 +421,10 @@ public partial class EventsUpdate
 							ApplicationRestartNeeded("Je potřeba extrahovat stažené soubory subjektů.", "-unzipDataSubjectsFull");
 							StopEventsUpdate();
 						}
+						else
+						{
+							throw ex1;
+						}
 					}
 					catch (Exception exception)
 					{
