@@ -208,20 +208,21 @@ namespace Monitoring
                                     // The loop runs at least once, because dr2 starts null. It
                                     // keeps polling while the COUNT(*) over the whole table is
                                     // below the in-memory row count. The loop stops as soon as a
-                                    // query fails or the counts match. The COUNT has no PROFILE_ID
-                                    // filter, so it covers rows of every profile.
+                                    // query fails, the counts match or the problem is reported.
+                                    // The COUNT has no PROFILE_ID filter, so it covers rows of
+                                    // every profile.
                                     while (dr2 == null || (dr2.State == DatabaseResult.StateEnum.Success && Convert.ToInt32(dr2.Result) < adapterSledIdent.Table.Rows.Count))
                                     {
                                         dr2 = DBMonitoring.SledovaneSubjekty.ExecuteScalar("SELECT COUNT(*) AS POCET FROM MIRModuleExportDatabaseSledIdent");
                                         System.Threading.Thread.Sleep(200);
 
                                         counter2++;
-                                        // The problem is reported exactly once, on the 51st poll
-                                        // (counter2 starts at -1). Polling itself goes on after
-                                        // the report.
+                                        // The problem is reported once, on the 51st poll
+                                        // (counter2 starts at -1), and polling ends there.
                                         if (counter2.Equals(50))
                                         {
                                             ProblemInModule(ModuleProblemEnum.ConnectionCommandProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseMIR, ModuleProblemSeverityEnum.Warning, string.Format("Spojení bylo navázáno, ale nepodařilo se připravit subjekty pro export. " + dr2.Exception?.Message));
+                                            break;
                                         }
                                     }
                                 }
