@@ -234,9 +234,9 @@ namespace Monitoring
                         }
 
                         ExportFailedModul4 = false;
+                        IDbConnection con = null;
                         try
                         {
-                            IDbConnection con = null;
                             IDbCommand cmd = null;
                             IDbTransaction tran = null;
 
@@ -433,6 +433,13 @@ namespace Monitoring
                         {
                             ProblemInModule(ModuleProblemEnum.ConnectionProblem, ModuleProblemModuleNameEnum.ModuleExportDatabaseMIR, ModuleProblemSeverityEnum.Warning, string.Format("Spojení nebylo navázáno: " + ex.Message));
                             ExportFailedModul4 = true;
+                        }
+                        finally
+                        {
+                            // Closing the connection also rolls back a transaction left open by a
+                            // failed write.
+                            if (con != null)
+                                con.Dispose();
                         }
 
                         // This is reached even after a connection or query failure caught above.
