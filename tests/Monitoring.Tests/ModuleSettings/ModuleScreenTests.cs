@@ -99,6 +99,31 @@ namespace Monitoring.Tests.ModuleSettings
             MdbClient.ExecuteNonQuery(string.Format("DELETE FROM {0} WHERE {1} = '{2}'", table, nameColumn, name), Databases.Config.Config.Path, Databases.Config.Config.Password);
         }
 
+        /// <summary>The screens whose Uložit checks the profiles first, and the kind of profile that check finds incomplete when new.</summary>
+        public static IEnumerable<object[]> CheckedScreens()
+        {
+            yield return new object[] { (Func<Form>)(() => new MIRExportDatabase()), 0 };
+            yield return new object[] { (Func<Form>)(() => new ZPExport()), 1 };
+            yield return new object[] { (Func<Form>)(() => new MIRImportDatabase()), 0 };
+            yield return new object[] { (Func<Form>)(() => new DPHImport()), 0 };
+        }
+
+        [Theory]
+        [MemberData(nameof(CheckedScreens))]
+        public void ClosingAfterASaveDeclinedForIncompleteProfilesAsksAboutTheUnsavedChanges(Func<Form> open, int kind)
+        {
+            using (Form screen = open())
+            {
+                screen.Show();
+                if (kind > 0)
+                    ((ProfilesDPH)Ui.Get<Profiles>(screen, "profiles1")).comboBox2.SelectedIndex = kind;
+                AddProfile(screen, "Neúplný");
+                Assert.Contains("Byly nalezeny následující chyby", Ui.Answer(DialogResult.No, () => Ui.Call(screen, "button2_Click"))[0]);
+                Assert.Equal(new[] { "Opravdu chcete ukončit správu modulů bez uložení?" }, Ui.Answer(DialogResult.No, screen.Close));
+                Assert.True(screen.Visible);
+            }
+        }
+
         internal static Profiles AddProfile(Form screen, string name)
         {
             Profiles profiles = Ui.Get<Profiles>(screen, "profiles1");

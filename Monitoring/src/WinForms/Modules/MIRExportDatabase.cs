@@ -327,9 +327,9 @@ namespace Monitoring.WinForms.Modules
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
-            dontAsk = true;
             if (CheckNeededColumns() == true)
             {
+                dontAsk = true;
                 // Persists every profile in adapter.Table, not just the current one.
                 adapter.Update();
                 Close();

@@ -342,11 +342,11 @@ namespace Monitoring.WinForms.Modules
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
-            // Set before validation, so a declined save followed by a later close by other means
-            // also skips the prompt.
-            dontAsk = true;
+            // Set only once the save goes ahead, so a declined save followed by a later close by
+            // other means still asks.
             if (CheckNeededColumns())
             {
+                dontAsk = true;
                 adapter.Update();
                 Close();
             }

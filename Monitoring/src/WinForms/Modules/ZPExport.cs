@@ -483,9 +483,9 @@ namespace Monitoring.WinForms.Modules
 		/// </summary>
 		private void button2_Click(object sender, EventArgs e)
 		{
-			dontAsk = true;
 			if (CheckNeededColumns())
 			{
+				dontAsk = true;
 				// Both adapters are written, whichever profile type was edited.
 				adapter.Update();
 				adapterDB.Update();

@@ -491,16 +491,16 @@ namespace Monitoring.WinForms.ModulesDPH
 
         #region Event functions
         /// <summary>
-        /// Save button. dontAsk is set first, so the closing prompt is skipped even when the
-        /// validation dialog is declined and the form stays open.
+        /// Save button. dontAsk is set only when the save goes ahead, so the closing prompt still
+        /// comes when the validation dialog is declined and the form stays open.
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
-            dontAsk = true;
             // CheckNeededColumns only warns. The user may still save profiles that have missing
             // fields.
             if (CheckNeededColumns())
             {
+                dontAsk = true;
                 // Both tables are written, whichever kind of profile is currently shown.
                 adapter.Update();
                 adapterDB.Update();
