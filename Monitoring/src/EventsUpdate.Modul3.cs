@@ -681,7 +681,7 @@ namespace Monitoring
                             {
                                 smtp.Host = "smtp.mailhost.example";
                                 smtp.Port = 25;
-                                smtp.Credentials = new System.Net.NetworkCredential("infomail@mailhost.example", "SMTP_PASSWORD_PLACEHOLDER");
+                                smtp.Credentials = new System.Net.NetworkCredential("infomail@mailhost.example", System.Configuration.ConfigurationManager.AppSettings["BuiltInSmtpPassword"]);
                                 // The timeout is in milliseconds, so 30000 is 30 seconds.
                                 smtp.Timeout = 30000; //v milisekundach
                                 smtp.EnableSsl = false;

@@ -304,7 +304,7 @@ namespace Monitoring
                             {
                                 smtpMailOut.Host = "smtp.sylelin.cz";
                                 smtpMailOut.Port = 25;
-                                smtpMailOut.Credentials = new System.Net.NetworkCredential("infomail@sylelin.cz", "SMTP_PASSWORD_PLACEHOLDER");
+                                smtpMailOut.Credentials = new System.Net.NetworkCredential("infomail@sylelin.cz", System.Configuration.ConfigurationManager.AppSettings["BuiltInSmtpPassword"]);
                                 smtpMailOut.Timeout = 30000;
                                 smtpMailOut.EnableSsl = false;
                             }

@@ -304,7 +304,7 @@ namespace Monitoring
                             {
                                 SmtpClient.Host = "smtp.mailer.example";
                                 SmtpClient.Port = 25;
-                                SmtpClient.Credentials = new System.Net.NetworkCredential("infomail@mailer.example", "SMTP_PASSWORD_PLACEHOLDER");
+                                SmtpClient.Credentials = new System.Net.NetworkCredential("infomail@mailer.example", System.Configuration.ConfigurationManager.AppSettings["BuiltInSmtpPassword"]);
                                 SmtpClient.Timeout = 30000;
                                 SmtpClient.EnableSsl = false;
                             }
