@@ -190,7 +190,7 @@ namespace CommonDataTable
                 {
                     for (int j = 0; j < primaryKeyValue.Length; j++)
                     {
-                        primaryKeyValue[j] = deletedRows.Rows[i][deletedRows.PrimaryKey[j]];
+                        primaryKeyValue[j] = deletedRows.Rows[i][deletedRows.PrimaryKey[j], DataRowVersion.Original];
                     }
 
                     for (int k = 0; k < indexes.Count; k++)

@@ -54,6 +54,19 @@ namespace Monitoring.Tests.CommonDataTable
         }
 
         [Fact]
+        public void ClearDeletedRowsFromIndexDropsADeletedRowStillIndexed()
+        {
+            // A key deleted, accepted and added again is not taken out by its second delete.
+            table.Rows.Find(3).Delete();
+            table.AcceptChanges();
+            table.Rows.Add(3, "CZ2", 0);
+            table.AcceptChanges();
+            table.Rows.Find(3).Delete();
+            table.ClearDeletedRowsFromIndex();
+            Assert.Empty(Ids("DIC = 'CZ2'"));
+        }
+
+        [Fact]
         public void FindAppliesTheRequestedSort()
         {
             Assert.Equal(new[] { 4, 2, 1 }, Ids("DIC = 'CZ1'", "ID DESC"));
