@@ -237,7 +237,8 @@ namespace CommonDataTable
                     WhereItem item1 = new WhereItem();
                     item1.CreateItem(item);
 
-                    // A term whose column has no index adds no entry.
+                    // A term whose column has no index is answered by a one-off index built over
+                    // all rows after this loop.
                     foreach (IndexValue index in this.indexes)
                     {
                         if (index.ColumnName.Equals(item1.COLUMN, StringComparison.InvariantCultureIgnoreCase))
@@ -249,6 +250,12 @@ namespace CommonDataTable
                             EvaluatedPostfix.Add(pkvList);
                             break;
                         }
+                    }
+                    if (!this.indexes.Exists(index => index.ColumnName.Equals(item1.COLUMN, StringComparison.InvariantCultureIgnoreCase)))
+                    {
+                        IndexValue scan = new IndexValue(this.TableName, this.Columns.IndexOf(item1.COLUMN), item1.COLUMN, this.Columns[item1.COLUMN].DataType, this.PrimaryKey.Length);
+                        this.RebuildIndex(scan);
+                        EvaluatedPostfix.Add(scan.SelectItems(item1.VALUE, item1.OPERATOR));
                     }
                 }
             }

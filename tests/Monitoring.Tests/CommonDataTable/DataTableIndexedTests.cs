@@ -36,6 +36,13 @@ namespace Monitoring.Tests.CommonDataTable
         }
 
         [Fact]
+        public void FindAnswersTermsOnColumnsWithoutAnIndex()
+        {
+            Assert.Equal(new[] { 2 }, Ids("ID = 2"));
+            Assert.Equal(new[] { 1, 4 }, Ids("DIC = 'CZ1' AND (ID = 1 OR ID = 4)"));
+        }
+
+        [Fact]
         public void FindKeepsQuotedOperatorsInsideTheValue()
         {
             table.Rows.Add(5, "A AND (B)", 0);
