@@ -20,7 +20,8 @@ namespace CommonDataTable
         /// </summary>
         private List<IndexValue> indexes = new List<IndexValue>();
         /// <summary>
-        /// Column ordinals in the same order as indexes; rebuilt each time an index is added.
+        /// Column ordinals in the same order as indexes; rebuilt each time an index is added or a
+        /// column removed.
         /// </summary>
         private int[] IndexColumnsID = null;
 
@@ -660,7 +661,8 @@ namespace CommonDataTable
                 }
             };
             // Removing a column drops its index. The loop stops after one removal because the list
-            // changed during foreach.
+            // changed during foreach. The columns after it move down, so the ordinals are taken
+            // again.
             this.Columns.CollectionChanged += (sender, e) =>
             {
                 if (e.Action == CollectionChangeAction.Remove)
@@ -674,6 +676,9 @@ namespace CommonDataTable
                             break;
                         }
                     }
+                    this.IndexColumnsID = new Int32[this.indexes.Count];
+                    for (int i = 0; i < this.indexes.Count; i++)
+                        this.IndexColumnsID[i] = this.indexes[i].ColuDPHndex = this.Columns.IndexOf(this.indexes[i].ColumnName);
                 }
             };
         }

@@ -61,6 +61,15 @@ namespace Monitoring.Tests.CommonDataTable
         }
 
         [Fact]
+        public void IndexesFollowRowsAfterAnIndexedColumnIsRemoved()
+        {
+            table.Columns.Remove("DIC");
+            table.Rows.Find(3)["HISTORIE"] = 5;
+            table.Rows.Add(5, 5);
+            Assert.Equal(new[] { 3, 5 }, Ids("HISTORIE = 5"));
+        }
+
+        [Fact]
         public void ClearDeletedRowsFromIndexDropsADeletedRowStillIndexed()
         {
             // A key deleted, accepted and added again is not taken out by its second delete.
