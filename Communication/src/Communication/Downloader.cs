@@ -232,7 +232,7 @@ namespace Communication
             CommunicationDebugger.CommunicationDebuggerItem debugItem = new CommunicationDebugger.CommunicationDebuggerItem();
             debugItem.URL = uri;
             HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(new Uri(uri));
-            httpRequest.Headers.Add("SOAP:Action");
+            httpRequest.Headers.Add("SOAPAction", "\"\"");
             httpRequest.Method = "POST";
             httpRequest.ContentType = "text/xml;charset=\"utf-8\"";
             httpRequest.Accept = "text/xml";
