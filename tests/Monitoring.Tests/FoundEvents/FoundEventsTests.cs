@@ -167,6 +167,10 @@ namespace Monitoring.Tests.FoundEvents
                 Assert.Equal(new[] { "Událost 3", "Událost 2", "Událost 1" }, shown);
                 ExportsHold(window, shown, "ir", 4, "POPISUDALOSTI");
                 Assert.Equal("Popis události", File.ReadAllLines(Path.Combine(data.Folder, "ir.csv"))[0].Split(';')[4].Trim('"'));
+                window.mdbDataView1.ClearSelection();
+                window.mdbDataView1.Rows[0].Selected = window.mdbDataView1.Rows[2].Selected = window.OnlySelected.Checked = true;
+                Assert.Contains("2 záznamů", ExportFrom(window, "ir2.csv", IR.Export.FileType.CSV));
+                Assert.Equal(new[] { "Událost 3", "Událost 1" }, File.ReadAllLines(Path.Combine(data.Folder, "ir2.csv")).Skip(1).Select(l => l.Split(';')[4].Trim('"')));
             });
         }
 
@@ -223,6 +227,13 @@ namespace Monitoring.Tests.FoundEvents
                 Assert.Equal(new[] { "456/0300" }, Shown(window, "UCET"));
                 Assert.Contains("1 záznamů", ExportFrom(window, "ucty.xml", IR.Export.FileType.XML));
                 Assert.Equal(new[] { "456/0300" }, File.ReadAllLines(Path.Combine(data.Folder, "ucty.xml")).Where(l => l.Contains("<Účet>")).Select(l => l.Split('>')[1].Split('<')[0]));
+
+                Execute("INSERT INTO SubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, CELKOVY_STAV, PLATCE_DPH, NESPOLEHLIVY_PLATCE, HISTORIE, PRECTENO, ID_SKUPINY) VALUES (4, 'CZ33333333', 'CZ33333333', 'Gama', 'V pořádku', 'ANO', 'NE', 0, 0, 1)", MonitoringDatabase.VysledkyDPH);
+                Reload(window, () => window.ViewType.SelectedItem = DPH.MainMenu.ViewTypeEnum.AllSujectsDPH);
+                window.mdbDataView1.ClearSelection();
+                window.mdbDataView1.Rows[0].Selected = window.mdbDataView1.Rows[2].Selected = window.OnlySelected.Checked = true;
+                Assert.Contains("2 záznamů", ExportFrom(window, "dph2.csv", IR.Export.FileType.CSV));
+                Assert.Equal(new[] { "Gama", "Alfa" }, File.ReadAllLines(Path.Combine(data.Folder, "dph2.csv")).Skip(1).Select(l => l.Split(';')[3].Trim('"')));
             });
         }
 
@@ -268,6 +279,11 @@ namespace Monitoring.Tests.FoundEvents
                 string xml = string.Join("\n", Export(export, export.SaveXML, "zp2.xml", 2));
                 Assert.Contains("<platci_ZP>", xml);
                 Assert.Equal(new[] { "Gama", "Alfa" }, xml.Split('\n').Where(l => l.Contains("<Název_subjektu>")).Select(l => l.Split('>')[1].Split('<')[0]));
+
+                view.ClearSelection();
+                view.Rows[0].Selected = view.Rows[2].Selected = true;
+                export = new ZP.ExportDataZP(view, ZP.MainMenu.ViewTypeEnum.AllSujectsZP, false, false) { ExportSelected = true };
+                Assert.Equal(new[] { "Delta", "Alfa" }, Export(export, export.SaveXML, "zp3.xml", 2).Where(l => l.Contains("<Název_subjektu>")).Select(l => l.Split('>')[1].Split('<')[0]));
             }
         }
 
@@ -294,6 +310,7 @@ namespace Monitoring.Tests.FoundEvents
                         "FROM (Vysledky AS TBL1 INNER JOIN Subjekty AS TBL2 ON TBL1.SPISZNACKA = TBL2.SPISZNACKA) INNER JOIN SledovaneSubjekty AS TBL3 ON TBL2.IC = TBL3.IC ORDER BY TBL1.ID",
                         (Databases.Vysledky.Vysledky.GetThisDatabase(), "Vysledky"), (Databases.DataSubjekty.Subjekty.GetThisDatabase(), "Subjekty"),
                         (Databases.SledovaneSubjekty.SledovaneSubjektyDB.GetThisDatabase(), "SledovaneSubjekty"));
+                    view.ClearSelection();
                     view.Rows[2].Selected = true;
                     view.Rows[1].Selected = true;
                     var export = new IR.ExportData(view, IR.MainMenu.ViewTypeEnum.AllEvents, true) { ExportSelected = true };

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data.OleDb;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -99,10 +100,9 @@ namespace Monitoring.WinForms.FoundEventsControls
 
         /// <summary>
         /// Turns the grid selection into the lowest MdbDataViewTempID to export. The grid index
-        /// plus one is used as the ID, so row index 0 is ID 1. The selection is treated as a single
-        /// block that starts at SelectedRows[0], and the direction comes from comparing the first
-        /// two entries. Example with rows 4, 5 and 6 selected: listed in ascending order the result
-        /// is 5. Listed as 6, 5, 4 the result is 7 - 3 + 1 = 5. With no selection the result is 0.
+        /// plus one is used as the ID, so row index 0 is ID 1. The lowest selected index counts,
+        /// in whatever order the rows were selected. Example with rows 4 and 6 selected: the
+        /// result is 5. With no selection the result is 0.
         /// </summary>
         int GetSelectectedMinID()
         {
@@ -118,16 +118,8 @@ namespace Monitoring.WinForms.FoundEventsControls
             }
             else
             {
-                if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index)
-                {
-                    a = mdbDataView1.SelectedRows[0].Index + 1;
-                    b = a + mdbDataView1.SelectedRows.Count;
-                }
-                else
-                {
-                    b = mdbDataView1.SelectedRows[0].Index + 1;
-                    a = b - mdbDataView1.SelectedRows.Count + 1;
-                }
+                a = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Min(r => r.Index) + 1;
+                b = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Max(r => r.Index) + 1;
             }
 
             return a;
@@ -135,8 +127,8 @@ namespace Monitoring.WinForms.FoundEventsControls
 
         /// <summary>
         /// Upper bound that matches GetSelectectedMinID, using the same index-plus-one mapping.
-        /// Example with rows 4, 5 and 6 selected in ascending order: 5 + 3 - 1 = 7. Listed as 6, 5,
-        /// 4 the result is 6 + 1 = 7. With no selection the result is 0.
+        /// Example with rows 4 and 6 selected: 6 + 1 = 7. With no selection the result is 0. Rows
+        /// between the bounds that are not selected are skipped by the export threads.
         /// </summary>
         int GetSelectectedMaxID()
         {
@@ -150,16 +142,8 @@ namespace Monitoring.WinForms.FoundEventsControls
             }
             else
             {
-                if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index)
-                {
-                    a = mdbDataView1.SelectedRows[0].Index + 1;
-                    b = a + mdbDataView1.SelectedRows.Count - 1;
-                }
-                else
-                {
-                    b = mdbDataView1.SelectedRows[0].Index + 1;
-                    a = b - mdbDataView1.SelectedRows.Count + 1;
-                }
+                a = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Min(r => r.Index) + 1;
+                b = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Max(r => r.Index) + 1;
             }
 
             return b;
@@ -264,6 +248,7 @@ namespace Monitoring.WinForms.FoundEventsControls
             int LastID = 0;
             int selected_min_id = GetSelectectedMinID();
             int selected_max_id = GetSelectectedMaxID();
+            HashSet<int> selected_ids = new HashSet<int>(mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index + 1));
             DatabaseResult dr = null;
 
             // POCET feeds only the progress percentage. MIN_ID sets where paging starts, which for
@@ -412,6 +397,7 @@ namespace Monitoring.WinForms.FoundEventsControls
                                 }
                                 foreach (System.Data.DataRow dtrow in dt.Rows)
                                 {
+                                    if (this.ExportSelected && !selected_ids.Contains(Convert.ToInt32(dtrow["MdbDataViewTempID"]))) { LastID = Convert.ToInt32(dtrow["MdbDataViewTempID"]); continue; }
                                     int SoucetDat = 0;
                                     string line = String.Empty;
                                     foreach (System.Data.DataColumn dtcolumn in dtrow.Table.Columns)
@@ -464,6 +450,7 @@ namespace Monitoring.WinForms.FoundEventsControls
             int LastID = 0;
             int selected_min_id = GetSelectectedMinID();
             int selected_max_id = GetSelectectedMaxID();
+            HashSet<int> selected_ids = new HashSet<int>(mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index + 1));
             DatabaseResult dr = null;
 
             if (this.ExportSelected) dr = MdbClient.Execute(string.Format("SELECT COUNT(*) AS POCET, Min(MdbDataViewTempID) AS MIN_ID, Max(MdbDataViewTempID) AS MAX_ID FROM Temp WHERE MdbDataViewTempID >= {0} And MdbDataViewTempID <= {1}", selected_min_id, selected_max_id), mdbDataView1.TempDB.Database.Path, mdbDataView1.TempDB.Database.Password);
@@ -583,6 +570,7 @@ namespace Monitoring.WinForms.FoundEventsControls
                         {
                             foreach (System.Data.DataRow dtrow in dt.Rows)
                             {
+                                if (this.ExportSelected && !selected_ids.Contains(Convert.ToInt32(dtrow["MdbDataViewTempID"]))) { LastID = Convert.ToInt32(dtrow["MdbDataViewTempID"]); continue; }
                                 int SoucetDat = 0;
                                 writer.WriteStartElement("row");
                                 foreach (System.Data.DataColumn dtcolumn in dtrow.Table.Columns)

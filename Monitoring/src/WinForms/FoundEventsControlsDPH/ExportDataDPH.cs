@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -186,24 +187,12 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                 max = mdbDataView1.SelectedRows[0].Index + 1;
                 return min;
             }
-            // Only the first two selected rows are compared to tell the direction. The bounds
-            // assume the selection is one contiguous block of grid rows, and they are later used
-            // as MdbDataViewTempID values in the WHERE clause.
-            if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index) /* Select top to bot */
-            {
-                // Top-to-bottom case: with rows 4 and 5 selected first-to-last, min = 5 and max =
-                // 5 + 2 - 1 = 6. The returned min is one above the grid index, consistent with a
-                // 1-based temp ID.
-                min = mdbDataView1.SelectedRows[0].Index + 1;
-                max = min + mdbDataView1.SelectedRows.Count - 1;
-            }
-            else
-            {
-                // Bottom-to-top case: with SelectedRows[0].Index = 9 and 3 rows selected, max = 10
-                // and min = 10 - 3 + 1 = 8, giving the range 8..10.
-                max = mdbDataView1.SelectedRows[0].Index + 1;
-                min = max - mdbDataView1.SelectedRows.Count + 1;
-            }
+            // The lowest and highest selected rows give the bounds, in whatever order the rows
+            // were selected; they are later used as MdbDataViewTempID values in the WHERE clause.
+            // Example: rows 4 and 9 selected give min = 5 and max = 10. The rows between that
+            // are not selected are skipped by the export threads.
+            min = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Min(r => r.Index) + 1;
+            max = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Max(r => r.Index) + 1;
             return min;
         }
 
@@ -228,16 +217,8 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                 max = mdbDataView1.SelectedRows[0].Index + 1;
                 return min;
             }
-            if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index) /* Select top to bot */
-            {
-                min = mdbDataView1.SelectedRows[0].Index + 1;
-                max = min + mdbDataView1.SelectedRows.Count - 1;
-            }
-            else
-            {
-                max = mdbDataView1.SelectedRows[0].Index + 1;
-                min = max - mdbDataView1.SelectedRows.Count + 1;
-            }
+            min = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Min(r => r.Index) + 1;
+            max = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Max(r => r.Index) + 1;
             return max;
         }
         #endregion
@@ -247,6 +228,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             int ID = 0;
             int min = GetSelectectedMinID();
             int max = GetSelectectedMaxID();
+            HashSet<int> selected = new HashSet<int>(mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index + 1));
 
             DatabaseResult dr_;
             if (ExportSelected)
@@ -429,6 +411,11 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
 
                                 foreach (DataRow dRow in dt.Rows)
                                 {
+                                    if (ExportSelected && !selected.Contains(System.Convert.ToInt32(dRow["MdbDataViewTempID"])))
+                                    {
+                                        ID = System.Convert.ToInt32(dRow["MdbDataViewTempID"]);
+                                        continue;
+                                    }
                                     int i = 0;
 
                                     string Text = string.Empty;
@@ -489,6 +476,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
             int id = 0;
             int min = GetSelectectedMinID();
             int max = GetSelectectedMaxID();
+            HashSet<int> selected = new HashSet<int>(mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index + 1));
 
             DatabaseResult dr_;
             if (ExportSelected)
@@ -621,6 +609,11 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                         {
                             foreach (DataRow dRow in dt.Rows)
                             {
+                                if (ExportSelected && !selected.Contains(System.Convert.ToInt32(dRow["MdbDataViewTempID"])))
+                                {
+                                    id = System.Convert.ToInt32(dRow["MdbDataViewTempID"]);
+                                    continue;
+                                }
                                 writer.WriteStartElement("row");
                                 foreach (DataColumn dc in dRow.Table.Columns)
                                 {

@@ -300,9 +300,9 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
         }
 
         /// <summary>
-        /// The selection is treated as one contiguous block. The range is derived from the first
-        /// selected row's index, the order of the first two selected rows, and the count, so gaps
-        /// in a multi-row selection are not respected.
+        /// The range runs from the lowest to the highest selected row, in whatever order the rows
+        /// were selected; the rows between them that are not selected are skipped by the export
+        /// threads.
         /// </summary>
         private int GetSelectectedMinID()
         {
@@ -321,20 +321,9 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             }
             else
             {
-                if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index)
-                {
-                    // Selection is in increasing order. With first index 9 and 3 rows, min is 10
-                    // and max is 12.
-                    min = mdbDataView1.SelectedRows[0].Index + 1;
-                    max = min + mdbDataView1.SelectedRows.Count - 1;
-                }
-                else
-                {
-                    // Selection is in decreasing order. With first index 12 and 3 rows, max is 13
-                    // and min is 11.
-                    max = mdbDataView1.SelectedRows[0].Index + 1;
-                    min = max - mdbDataView1.SelectedRows.Count + 1;
-                }
+                // With rows 9 and 12 selected, min is 10 and max is 13.
+                min = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Min(r => r.Index) + 1;
+                max = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Max(r => r.Index) + 1;
             }
             return min;
         }
@@ -358,16 +347,8 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
             }
             else
             {
-                if (mdbDataView1.SelectedRows[0].Index < mdbDataView1.SelectedRows[1].Index)
-                {
-                    min = mdbDataView1.SelectedRows[0].Index + 1;
-                    max = min + mdbDataView1.SelectedRows.Count - 1;
-                }
-                else
-                {
-                    max = mdbDataView1.SelectedRows[0].Index + 1;
-                    min = max - mdbDataView1.SelectedRows.Count + 1;
-                }
+                min = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Min(r => r.Index) + 1;
+                max = mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Max(r => r.Index) + 1;
             }
             return max;
         }
@@ -378,6 +359,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
 
             int SelectedMinId = GetSelectectedMinID();
             int SelectedMaxId = GetSelectectedMaxID();
+            var SelectedIds = new HashSet<int>(mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index + 1));
 
             DatabaseResult mdbResult = null;
             if (ExportSelected)
@@ -489,6 +471,11 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
 
                                 foreach (DataRow dataRow in dt.Rows)
                                 {
+                                    if (ExportSelected && !SelectedIds.Contains(Convert.ToInt32(dataRow["MdbDataViewTempID"])))
+                                    {
+                                        ID = Convert.ToInt32(dataRow["MdbDataViewTempID"]);
+                                        continue;
+                                    }
                                     var t = 0;
                                     var writeString = string.Empty;
                                     foreach (DataColumn dataColumn in dataRow.Table.Columns)
@@ -551,6 +538,7 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
 
             int SelectedMinId = GetSelectectedMinID();
             int SelectedMaxId = GetSelectectedMaxID();
+            var SelectedIds = new HashSet<int>(mdbDataView1.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index + 1));
 
             DatabaseResult mdbResult = null;
             if (ExportSelected)
@@ -625,6 +613,11 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
                         {
                             foreach (DataRow dataRow in dt.Rows)
                             {
+                                if (ExportSelected && !SelectedIds.Contains(Convert.ToInt32(dataRow["MdbDataViewTempID"])))
+                                {
+                                    ID = Convert.ToInt32(dataRow["MdbDataViewTempID"]);
+                                    continue;
+                                }
                                 writer.WriteStartElement("row");
                                 foreach (DataColumn dataColumn in dataRow.Table.Columns)
                                 {
