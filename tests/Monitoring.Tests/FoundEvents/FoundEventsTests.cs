@@ -234,6 +234,13 @@ namespace Monitoring.Tests.FoundEvents
                 window.mdbDataView1.Rows[0].Selected = window.mdbDataView1.Rows[2].Selected = window.OnlySelected.Checked = true;
                 Assert.Contains("2 záznamů", ExportFrom(window, "dph2.csv", IR.Export.FileType.CSV));
                 Assert.Equal(new[] { "Gama", "Alfa" }, File.ReadAllLines(Path.Combine(data.Folder, "dph2.csv")).Skip(1).Select(l => l.Split(';')[3].Trim('"')));
+
+                window.OnlySelected.Checked = false;
+                Reload(window, () => { window.Menu.ShowPoznamky = true; window.ViewType.SelectedItem = DPH.MainMenu.ViewTypeEnum.AllSubjectsDPHDetail; });
+                Assert.Contains("3 záznamů", ExportFrom(window, "detail.xml", IR.Export.FileType.XML));
+                string[] detail = File.ReadAllLines(Path.Combine(data.Folder, "detail.xml"));
+                Assert.Equal(3, detail.Count(l => l.Contains("<Adresa")));
+                Assert.Equal(3, detail.Count(l => l.Contains("<Typ_osoby")));
             });
         }
 
