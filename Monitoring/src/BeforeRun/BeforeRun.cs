@@ -1167,25 +1167,25 @@ namespace Monitoring.BeforeRun
                     // vytvoříme tabulku bez duplicitního ID
                     DBResult = database.ExecuteNonQuery("SELECT ID, First(NAZEV) AS NAZEV INTO Temp" + TableName + " FROM " + TableName + " GROUP BY ID");
 
-                    // The original table is dropped only after the deduplicated copy exists. If
+                    // The original rows are deleted only after the deduplicated copy exists. If
                     // the copy fails, the duplicates stay, but no data is lost.
                     if (DBResult.State == DatabaseResult.StateEnum.OK)
                     {
                         // vymažeme původní Uživatel / Skupina
-                        DBResult = database.ExecuteNonQuery("DROP TABLE " + TableName);
+                        DBResult = database.ExecuteNonQuery("DELETE FROM " + TableName);
 
-                        // If the drop fails, the original table stays and the temporary copy stays
+                        // If the delete fails, the original rows stay and the temporary copy stays
                         // too. The next run removes the copy first.
                         if (DBResult.State == DatabaseResult.StateEnum.OK)
                         {
-                            // The table is rebuilt from the copy by SELECT INTO. The rebuilt table
-                            // holds only the ID and NAZEV columns of the copy.
-                            DBResult = database.ExecuteNonQuery("SELECT * INTO " + TableName + " FROM Temp" + TableName);
+                            // The rows of the copy go back into the emptied table, which keeps its
+                            // own columns, key and autonumber.
+                            DBResult = database.ExecuteNonQuery("INSERT INTO " + TableName + " SELECT * FROM Temp" + TableName);
                             if (DBResult.State == DatabaseResult.StateEnum.OK)
                             {
-                                // The temporary table is dropped only after the rebuild succeeds.
-                                // If the rebuild fails, the data is kept in TempTableName, and the
-                                // original table no longer exists.
+                                // The temporary table is dropped only after the rows are back.
+                                // If that fails, the data is kept in TempTableName, and the
+                                // original table is empty.
                                 DBResult = database.ExecuteNonQuery("DROP TABLE Temp" + TableName);
                             }
                         }
