@@ -623,11 +623,11 @@ namespace Monitoring
                     // Table refers to the DataTable inside XlsData; it is not a copy. Removing
                     // rows from it also changes XlsData.
                     Table = this.XlsData.Tables[Page];
-                    // Row 0 is read as column names and then removed. This happens whether or not
-                    // IsFirstRowColumnName is set, so the first row of the sheet never reaches
-                    // GetDataTable.
+                    // Row 0 is read as column names, and removed when IsFirstRowColumnName is set;
+                    // otherwise the first row of the sheet reaches GetDataTable too.
                     GetColumnsNames();
-                    Table.Rows.RemoveAt(0);
+                    if (XlsSettings.IsFirstRowColumnName)
+                        Table.Rows.RemoveAt(0);
                 }
                 catch (Exception ex)
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Monitoring.Tests.Main;
 using Xunit;
@@ -59,6 +60,13 @@ namespace Monitoring.Tests.MainWindow
                     var subjects = WinForms.MonitoringDialog.Query(MonitoringDatabase.SledovaneSubjektyDPH, "SELECT DIC, HASH FROM SledovaneSubjektyDPH WHERE SKUPINA = ?", 905);
                     // the known subject carries the check's hash; the new one waits for a licence (limit 0)
                     Assert.Equal(dialog.Hash, subjects.Rows.Cast<System.Data.DataRow>().Single()["HASH"]);
+                }
+                // a sheet without a header: its first row is a subject too
+                using (var dialog = new WinForms.QuickImportDPH(Path.Combine(Path.GetDirectoryName(SourceFile()), "dic.xlsx")))
+                {
+                    dialog.Group.SelectedIndex = dialog.Group.Items.IndexOf("Rychlé prověření");
+                    dialog.Import();
+                    Assert.Equal(dialog.Hash, WinForms.MonitoringDialog.Query(MonitoringDatabase.SledovaneSubjektyDPH, "SELECT HASH FROM SledovaneSubjektyDPH WHERE SKUPINA = ?", 905).Rows[0]["HASH"]);
                 }
             }
             finally
@@ -138,5 +146,7 @@ namespace Monitoring.Tests.MainWindow
                 Poznamky.Load();
             }
         }
+
+        static string SourceFile([CallerFilePath] string path = "") => path;
     }
 }
