@@ -238,8 +238,9 @@ namespace CommonDataTable
                     WhereItem item1 = new WhereItem();
                     item1.CreateItem(item);
 
-                    // A term whose column has no index is answered by a one-off index built over
-                    // all rows after this loop.
+                    // A term whose column has no index adds no entry in this loop and is answered
+                    // by a one-off index built over all rows after it.
+                    int entries = EvaluatedPostfix.Count;
                     foreach (IndexValue index in this.indexes)
                     {
                         if (index.ColumnName.Equals(item1.COLUMN, StringComparison.InvariantCultureIgnoreCase))
@@ -252,7 +253,7 @@ namespace CommonDataTable
                             break;
                         }
                     }
-                    if (!this.indexes.Exists(index => index.ColumnName.Equals(item1.COLUMN, StringComparison.InvariantCultureIgnoreCase)))
+                    if (EvaluatedPostfix.Count == entries)
                     {
                         IndexValue scan = new IndexValue(this.TableName, this.Columns.IndexOf(item1.COLUMN), item1.COLUMN, this.Columns[item1.COLUMN].DataType, this.PrimaryKey.Length);
                         this.RebuildIndex(scan);
