@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Monitoring.Tests.Main;
 using Xunit;
@@ -62,7 +61,7 @@ namespace Monitoring.Tests.MainWindow
                     Assert.Equal(dialog.Hash, subjects.Rows.Cast<System.Data.DataRow>().Single()["HASH"]);
                 }
                 // a sheet without a header: its first row is a subject too
-                using (var dialog = new WinForms.QuickImportDPH(Path.Combine(Path.GetDirectoryName(SourceFile()), "dic.xlsx")))
+                using (var dialog = new WinForms.QuickImportDPH(Path.Combine(Path.GetDirectoryName(Modules.ImportTests.SourceFile()), "dic.xlsx")))
                 {
                     dialog.Group.SelectedIndex = dialog.Group.Items.IndexOf("Rychlé prověření");
                     dialog.Import();
@@ -146,7 +145,5 @@ namespace Monitoring.Tests.MainWindow
                 Poznamky.Load();
             }
         }
-
-        static string SourceFile([CallerFilePath] string path = "") => path;
     }
 }

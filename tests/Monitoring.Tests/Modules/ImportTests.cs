@@ -134,6 +134,6 @@ namespace Monitoring.Tests.Modules
             Assert.Equal("", Query("SELECT DIC FROM SubjektyDPH", Monitoring.Databases.VysledkyDPH.VysledkyDPH.Path));
         }
 
-        static string SourceFile([CallerFilePath] string path = "") => path;
+        internal static string SourceFile([CallerFilePath] string path = "") => path;
     }
 }

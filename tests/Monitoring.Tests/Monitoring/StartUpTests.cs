@@ -53,12 +53,12 @@ namespace Monitoring.Tests.Main
         [Fact]
         public void ADuplicatedUserIsRepairedInTheSameTable()
         {
-            Func<string> columns = () => Snapshot().Split('\n').Single(l => l.StartsWith("SledovaneSubjekty.Uzivatele(")).Split(')')[0];
-            string before = columns();
             for (int i = 0; i < 2; i++)
                 Assert.Equal(DatabaseResult.StateEnum.Ok, Execute("INSERT INTO Uzivatele (ID, NAZEV) VALUES (9, 'Uživatel 9')", MonitoringDatabase.SledovaneSubjekty));
             BeforeRun.BeforeRun.RepairUsers();
-            Assert.Equal(before, columns());
+            // the schema check of the next start finds the table as it was made
+            var db = MonitoringDatabase.SledovaneSubjekty;
+            Assert.True(new MdbObjectType.MdbDatabaseClass(db.Path, "", db.Password, false).CheckTable(Databases.SledovaneSubjekty.TablesDefinition.Uzivatele));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Uzivatele WHERE ID = 9", MonitoringDatabase.SledovaneSubjekty)));
             Execute("DELETE FROM Uzivatele WHERE ID = 9", MonitoringDatabase.SledovaneSubjekty);
         }
