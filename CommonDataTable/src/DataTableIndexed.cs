@@ -646,6 +646,8 @@ namespace CommonDataTable
                     switch (e.Action)
                     {
                         case DataRowAction.Add:
+                            // An added row may bring back a deleted key, so its delete is not taken for a repeat.
+                            this.lastDeletedPKV = null;
                             index.AddRowToIndex(e.Row[index.ColuDPHndex], valueOfKey, ref row);
                             break;
                         case DataRowAction.Change:
@@ -705,6 +707,9 @@ namespace CommonDataTable
             for (int j = 0; j < Rows.Count; j++)
             {
                 DataRow tempRow = this.Rows[j];
+                // A deleted row left the indexes at RowDeleting, and its values can't be read.
+                if (tempRow.RowState == DataRowState.Deleted)
+                    continue;
                 Object[] valueOfKey = this.GetPrimaryKeyValueOfRow(this.Rows[j]);
                 index.AddRowToIndex(this.Rows[j][index.ColuDPHndex], valueOfKey, ref tempRow,true);
             }

@@ -177,6 +177,9 @@ namespace CommonDataTable
         {
             PrimaryKeyValue t = new PrimaryKeyValue(primaryKeyValue);
             int itemPos = this.PKV_LIST.IndexOf(t);
+            // A key already taken out at RowDeleting is not there to remove.
+            if (itemPos < 0)
+                return;
 
             this.IndexList.Remove(new IndexValueListItem(this.PKV_LIST.Items[itemPos].UniqueValue, t));
             this.PKV_LIST.Items.RemoveAt(itemPos);

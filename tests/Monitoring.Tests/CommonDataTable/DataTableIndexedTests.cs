@@ -70,16 +70,27 @@ namespace Monitoring.Tests.CommonDataTable
         }
 
         [Fact]
-        public void ClearDeletedRowsFromIndexDropsADeletedRowStillIndexed()
+        public void ADeletedRowLeavesTheIndexesAlsoWhenItsKeyWasDeletedBefore()
         {
-            // A key deleted, accepted and added again is not taken out by its second delete.
+            // A key deleted, accepted and added again is taken out by its second delete too.
             table.Rows.Find(3).Delete();
             table.AcceptChanges();
             table.Rows.Add(3, "CZ2", 0);
             table.AcceptChanges();
             table.Rows.Find(3).Delete();
+            Assert.Empty(Ids("DIC = 'CZ2'"));
             table.ClearDeletedRowsFromIndex();
             Assert.Empty(Ids("DIC = 'CZ2'"));
+        }
+
+        [Fact]
+        public void IndexesAreBuiltWhileADeletedRowIsPending()
+        {
+            table.AcceptChanges();
+            table.Rows.Find(2).Delete();
+            Assert.Equal(new[] { 1, 4 }, Ids("DIC = 'CZ1' AND (ID = 1 OR ID = 2 OR ID = 4)"));
+            table.PrimaryKey = new[] { table.Columns["ID"] };
+            Assert.Equal(new[] { 1, 4 }, Ids("DIC = 'CZ1'"));
         }
 
         [Fact]
