@@ -214,12 +214,14 @@ namespace Monitoring.Tests.FoundEvents
                 Execute(string.Format("INSERT INTO SubjektyDPH (ID, DIC, DIC_ORIGINAL, NAZEV, CELKOVY_STAV, PLATCE_DPH, NESPOLEHLIVY_PLATCE, HISTORIE, PRECTENO, ID_SKUPINY) VALUES ({0}, '{1}', '{1}', '{2}', 'V pořádku', 'ANO', 'NE', {3}, 0, 1)", id, dic, nazev, historie), MonitoringDatabase.VysledkyDPH);
             foreach (var (id, ucet, stav) in new[] { (1, "123/0100", 1), (2, "456/0300", 3) })
                 Execute(string.Format("INSERT INTO UctyDPH (ID, ID_COMPANY, DIC, UCET, CELKOVY_STAV, CELKOVY_STAV_TEXT, MONITOROVANY, HISTORIE, PRECTENO) VALUES ({0}, 1, 'CZ11111111', '{1}', {2}, 'stav {2}', 1, 0, 0)", id, ucet, stav), MonitoringDatabase.VysledkyDPH);
+            Execute("UPDATE SubjektyDPH SET TYP_SUBJEKTU = 'a.s. \"v likvidaci\"' WHERE ID = 2", MonitoringDatabase.VysledkyDPH);
             FromMainWindow(main => { main.ShowFoundEventsDPH(false); return main.FoundEventsFormDPH; }, window =>
             {
                 string[] shown = Shown(window, "NAZEV");
                 Assert.Equal(new[] { "Beta", "Alfa" }, shown);
                 Assert.Contains("2 záznamů", ExportFrom(window, "dph.csv", IR.Export.FileType.CSV));
                 Assert.Equal(shown, File.ReadAllLines(Path.Combine(data.Folder, "dph.csv")).Skip(1).Select(l => l.Split(';')[3].Trim('"')));
+                Assert.Contains("\"Beta\";\"a.s. \"\"v likvidaci\"\"\";", File.ReadAllText(Path.Combine(data.Folder, "dph.csv")));
                 ExportFrom(window, "dph.pdf", IR.Export.FileType.PDF);
                 Assert.Equal(shown.Length + 1, PdfTextLines(Path.Combine(data.Folder, "dph.pdf")));
 
@@ -250,6 +252,7 @@ namespace Monitoring.Tests.FoundEvents
             Execute("DELETE FROM VysledkyZP", MonitoringDatabase.VysledkyZP);
             foreach (var (id, nazev, status) in new[] { (1, "Alfa", "DEBTOR"), (2, "Beta", "NOTDEBTOR"), (3, "Gama", "DEBTOR") })
                 Execute(string.Format("INSERT INTO VysledkyZP (ID, IC, NAZEV, ADRESA, DLUH, TYP, STATUS, PRECTENO) VALUES ({0}, '{0}{0}', '{1}', 'Praha', {0}00, 'VZP', '{2}', 0)", id, nazev, status), MonitoringDatabase.VysledkyZP);
+            Execute("UPDATE VysledkyZP SET ADRESA = 'Praha \"Stare Mesto\"' WHERE ID = 1", MonitoringDatabase.VysledkyZP);
             FromMainWindow(main => { main.ShowFoundEventsZP(false); return main.FoundEventsFormZP; }, window =>
             {
                 Assert.Equal(3, window.mdbDataView1.Rows.Count);
@@ -257,6 +260,7 @@ namespace Monitoring.Tests.FoundEvents
                 string[] shown = Shown(window, "NAZEV");
                 Assert.Equal(new[] { "Gama", "Alfa" }, shown);
                 ExportsHold(window, shown, "zp", 2, "Název_subjektu");
+                Assert.Contains("\"Alfa\";\"Praha \"\"Stare Mesto\"\"\";", File.ReadAllText(Path.Combine(data.Folder, "zp.csv")));
             });
         }
 

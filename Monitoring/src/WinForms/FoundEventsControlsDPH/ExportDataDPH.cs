@@ -401,8 +401,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                                                 i = 1;
                                             }
                                             // Fields are wrapped in quotes and separated by
-                                            // semicolons. Embedded quotes or semicolons in values
-                                            // are written as they are.
+                                            // semicolons; quotes in values are doubled.
                                             Text += ("\"" + dc.ColumnName.ToString() + "\"");
                                         }
                                     }
@@ -432,7 +431,7 @@ namespace Monitoring.WinForms.FoundEventsControlsDPH
                                             {
                                                 i = 1;
                                             }
-                                            Text += ("\"" + dRow[dc].ToString() + "\"");
+                                            Text += ("\"" + dRow[dc].ToString().Replace("\"", "\"\"") + "\"");
                                         }
                                     }
                                     sw.WriteLine(Text);

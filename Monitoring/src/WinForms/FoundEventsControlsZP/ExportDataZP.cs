@@ -492,9 +492,8 @@ namespace Monitoring.WinForms.FoundEventsControlsZP
                                             }
 
                                             // Every value is wrapped in quotes and joined with
-                                            // semicolons. Quotes or semicolons inside a value are
-                                            // written as they are.
-                                            writeString += "\"" + dataRow[dataColumn].ToString() + "\"";
+                                            // semicolons; quotes inside a value are doubled.
+                                            writeString += "\"" + dataRow[dataColumn].ToString().Replace("\"", "\"\"") + "\"";
                                         }
                                     }
                                     sw.WriteLine(writeString);
