@@ -831,10 +831,15 @@ namespace Monitoring
                                     {
                                         DataTable SkupinyTable = ((DataTable)Result2.Result).Copy();
 
-                                        // Counts the groups seen so far. The last group is flagged
-                                        // to doCommandEmail, so the message is finished only after
-                                        // every group has added its rows.
+                                        // Counts the groups seen so far. The last group that
+                                        // compares anything is flagged to doCommandEmail, so the
+                                        // message is finished only after every group has added its
+                                        // rows; a group that compares nothing is skipped below.
                                         int Pocet2 = 0;
+                                        int PosledniSkupina = 0;
+                                        for (int i = 0; i < SkupinyTable.Rows.Count; i++)
+                                            foreach (string Compare in new[] { "COMPARE_NAZEV", "COMPARE_JMENO", "COMPARE_PRIJMENI", "COMPARE_IC", "COMPARE_RC", "COMPARE_DATUMNAROZENI" })
+                                                if (SkupinyTable.Rows[i][Compare].ToString().Equals("1")) PosledniSkupina = i + 1;
                                         foreach (DataRow SkupinyRow in SkupinyTable.Rows)
                                         {
                                             Pocet2++;
@@ -891,7 +896,7 @@ namespace Monitoring
                                                 // The group ID and the "last group" flag go to
                                                 // doCommandEmail together with the raw filter
                                                 // builders.
-                                                doCommandEmail(Command, Row, WhereUdalostItemsWhereEventsUdalosti, WhereUdalostItemsWhereZmenaUcastnika, WhereUdalostItemsWhereStavyRizeni, Pocet2 == SkupinyTable.Rows.Count ? true : false, SkupinyRow["ID"].ToString());
+                                                doCommandEmail(Command, Row, WhereUdalostItemsWhereEventsUdalosti, WhereUdalostItemsWhereZmenaUcastnika, WhereUdalostItemsWhereStavyRizeni, Pocet2 == PosledniSkupina ? true : false, SkupinyRow["ID"].ToString());
                                             }
                                         }
                                     }

@@ -116,6 +116,30 @@ namespace Monitoring.Tests.Modules
         }
 
         [Fact]
+        public void AMessageOfTheExtendedEditionIsSentWhenItsLastGroupComparesNothing()
+        {
+            // In FullDataExtended the groups' rows gather in one message, which the last group finishes.
+            MdbClient.ExecuteNonQuery("INSERT INTO Subjekty (SPISZNACKA, IC, NAZEVOSOBY, DRUHROLEVRIZENI, STATE) VALUES ('INS 2/2024', '25596641', 'Alfa a.s.', 'DLUŽNÍK', 'ACTIVE')", Monitoring.Databases.DataSubjekty.Subjekty.PathFull, "");
+            MdbClient.ExecuteNonQuery("UPDATE Skupiny SET COMPARE_IC = 1", SledovaneSubjektyPath, "");
+            MdbClient.ExecuteNonQuery("INSERT INTO Skupiny (ID, ID_UZIVATEL, NAZEV) VALUES (2, 1, 'Odběratelé')", SledovaneSubjektyPath, "");
+            DBMonitoring.SledovaneSubjekty.ExecuteNonQuery("INSERT INTO SledovaneSubjekty (ID, IC, NAZEV, SKUPINA) VALUES (1, '25596641', 'Alfa', 1)");
+            MdbClient.ExecuteNonQuery("INSERT INTO Vysledky (MYID, ID, ROWID, SPISZNACKA, TYP, TYPTEXT, CAS, PRECTENO, IDENTIFIKATOR) VALUES (1, 10, 10, 'INS 2/2024', 5, 'Vyhláška', #2024-03-05 14:30:05#, 0, '25596641')", Monitoring.Databases.Vysledky.Vysledky.Path, "");
+            string maildir = Path.Combine(data.Folder, "mail2");
+            var appType = AppSettings.AppType;
+            AppSettings.AppType = AppSettings.AppTypeEnum.FullDataExtended;
+            using (Process smtp = Smtp(maildir, out int port))
+            {
+                Config("INSERT INTO MIRModuleExportFileMailProfiles (ID, NAME, TYPE, EXPORT_WHEN, EXPORT_WHICH_EVENTS, EMAIL_FROM, EMAIL_TO, EMAIL_SMTP, EMAIL_SMTP_ADDRESS, EMAIL_SMTP_PORT) " +
+                    "VALUES (1, 'm', 1, 60, 0, 'monitoring@example.com', 'uzivatel@example.com', 1, '127.0.0.1', {0})", port);
+                try { Run("Modul3_Start"); }
+                finally { smtp.Kill(); AppSettings.AppType = appType; }
+            }
+
+            string mail = File.ReadAllText(Directory.GetFiles(Path.Combine(maildir, "new")).Single()).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None)[1];
+            Assert.Contains("Spis. zna&#269;ka: INS 2/2024", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(mail)));
+        }
+
+        [Fact]
         public void FoundEventsAreSentByEmail()
         {
             InsolvencyEvent();
