@@ -105,9 +105,11 @@ namespace Communication
                     debugItem.Loading = false;
                     if (httpResponse.Cookies.Count > 0)  httpCookie = httpResponse.Cookies;
                     string charSet = httpResponse.CharacterSet;                    
-                    // Throws for an empty or unknown charset; the exception is caught below and
-                    // reported as an error.
-                    Encoding responseEncoding = Encoding.GetEncoding(charSet);                    
+                    // A quoted charset is read without its quotes; an empty or unknown one falls
+                    // back to UTF-8, as the SOAP download reads its answer.
+                    Encoding responseEncoding;
+                    try { responseEncoding = Encoding.GetEncoding((charSet ?? "").Trim('"')); }
+                    catch (ArgumentException) { responseEncoding = Encoding.UTF8; }
                     Downloader.sourceEncoding = responseEncoding;
                     // html is still empty here, so this meta-charset branch never runs and the
                     // header charset is always used.

@@ -37,6 +37,7 @@ namespace Monitoring.Tests.Communication
                 string body = new StreamReader(c.Request.InputStream, System.Text.Encoding.UTF8).ReadToEnd();
                 string answer = $"{c.Request.HttpMethod}|{c.Request.ContentType}|{body}";
                 if (c.Request.Url.AbsolutePath == "/missing") c.Response.StatusCode = 404;
+                if (c.Request.Url.AbsolutePath == "/quoted") c.Response.ContentType = "text/html; charset=\"utf-8\"";
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(answer);
                 c.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 c.Response.Close();
@@ -52,6 +53,12 @@ namespace Monitoring.Tests.Communication
             Assert.Equal("POST|application/x-www-form-urlencoded|dic=CZ1&n=č", Internet.PostRequest(url + "a", "dic=CZ1&n=č", false));
             using (var r = Internet.PostRequestResponse(url + "b", "x=1", false))
                 Assert.Equal(HttpStatusCode.OK, ((HttpWebResponse)r).StatusCode);
+        }
+
+        [Fact]
+        public void ADownloadIsReadInTheCharsetOfItsAnswer()
+        {
+            Assert.Equal("POST|application/x-www-form-urlencoded|n=%c4%8d", (string)Downloader.ConnectAndDownloadURL(url + "quoted", "n=č")[0]);
         }
 
         [Fact]
