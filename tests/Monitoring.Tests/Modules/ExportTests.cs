@@ -135,8 +135,14 @@ namespace Monitoring.Tests.Modules
                 finally { smtp.Kill(); AppSettings.AppType = appType; }
             }
 
-            string mail = File.ReadAllText(Directory.GetFiles(Path.Combine(maildir, "new")).Single()).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None)[1];
-            Assert.Contains("Spis. zna&#269;ka: INS 2/2024", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(mail)));
+            Assert.Contains("Spis. zna&#269;ka: INS 2/2024", Mails(maildir).Values.Single());
+        }
+
+        /// <summary>The messages that the SMTP server kept in the maildir: their bodies by subject.</summary>
+        static System.Collections.Generic.Dictionary<string, string> Mails(string maildir)
+        {
+            return Directory.GetFiles(Path.Combine(maildir, "new")).Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None))
+                .ToDictionary(m => m[0].Split('\n').Single(l => l.StartsWith("Subject: ")).Substring(9), m => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(m[1])));
         }
 
         [Fact]
@@ -155,8 +161,7 @@ namespace Monitoring.Tests.Modules
                 finally { smtp.Kill(); }
             }
 
-            var mails = Directory.GetFiles(Path.Combine(maildir, "new")).Select(f => File.ReadAllText(f).Split(new[] { "\n\n" }, 2, System.StringSplitOptions.None))
-                .ToDictionary(m => m[0].Split('\n').Single(l => l.StartsWith("Subject: ")).Substring(9), m => System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(m[1])));
+            var mails = Mails(maildir);
             Assert.Contains("Alfa a.s., I&#268;: 25596641, Spis. zna&#269;ka: INS 1/2024", mails["MIRModuleExportFileMailProfiles"]);
             Assert.Contains("DIČ: <strong>CZ25596641</strong>, Název: <strong>Alfa a.s.</strong>", mails["MIRModuleExportFileMailProfilesDPH"]);
             Assert.Contains("IČ: <strong>25596641</strong><br />Název: <strong>Alfa a.s.</strong><br />Dluh: <strong>1000</strong>", mails["ZPModuleExportFileMailProfiles"]);
